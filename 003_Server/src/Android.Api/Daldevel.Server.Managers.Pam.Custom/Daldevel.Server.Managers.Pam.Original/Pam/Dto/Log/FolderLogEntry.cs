@@ -1,0 +1,11 @@
+using System;
+
+namespace Daldevel.Server.Pam.Dto.Log
+{
+    public struct FolderLogEntry
+    {
+        public Guid? ID;
+
+        public string Name;
+    }
+}

@@ -1,0 +1,9 @@
+namespace Daldevel.Server.Managers.Pam.Enums
+{
+    public enum Distribution
+    {
+        Unknown,
+        Ubuntu,
+        Debian
+    }
+}

@@ -1,0 +1,10 @@
+namespace Daldevel.Server.Managers.Pam.Enums
+{
+    public enum CheckoutReasonMode
+    {
+        Default,
+        None,
+        Mandatory,
+        Optional
+    }
+}

@@ -1,0 +1,9 @@
+namespace Daldevel.Server.Managers.Pam.Enums
+{
+    public enum ProtectedDataType
+    {
+        Unknown,
+        Password,
+        Certificate
+    }
+}

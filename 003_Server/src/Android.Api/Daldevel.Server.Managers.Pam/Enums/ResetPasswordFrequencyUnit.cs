@@ -1,0 +1,10 @@
+namespace Daldevel.Server.Managers.Pam.Enums
+{
+    public enum ResetPasswordFrequencyUnit
+    {
+        Invalid,
+        Minute,
+        Hour,
+        Day
+    }
+}

@@ -1,0 +1,11 @@
+namespace Daldevel.Server.Managers.Pam.Enums
+{
+    public enum NotificationReason
+    {
+        Invalid,
+        NotifyApproverAboutRequest,
+        NotifyOwnerOnRequestGranted,
+        NotifyOwnerOnRequestDenied,
+        NotifyApproverAndOwnerRequestCanceled
+    }
+}

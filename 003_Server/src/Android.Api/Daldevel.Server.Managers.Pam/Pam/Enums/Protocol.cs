@@ -1,0 +1,10 @@
+namespace Daldevel.Server.Managers.Pam.Enums
+{
+    public enum Protocol
+    {
+        Unknown,
+        Ldap,
+        Ldaps,
+        Ssh
+    }
+}

@@ -1,0 +1,13 @@
+namespace Daldevel.Server.EntryNextAction
+{
+    public enum EntryActions
+    {
+        Invalid,
+        Ready,
+        EntryCheckout,
+        CredentialWaitForAvailability,
+        CredentialCheckoutRequest,
+        CredentialCheckoutPending,
+        CredentialStartCheckout
+    }
+}

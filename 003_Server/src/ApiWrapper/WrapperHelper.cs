@@ -1,0 +1,7 @@
+namespace Daldevel.Server.ApiWrapper
+{
+    internal static class WrapperHelper
+    {
+        public static string DomainName { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Daldevel.Server.Pam.Dto
+{
+    public class PamResponse
+    {
+        public string Message { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using Daldevel.RemoteDesktopManager.Dbos.Todos;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.Utils;
+
+namespace Daldevel.RemoteDesktopManager.Business.DataSources.SQLite
+{
+    public class SQLiteTodoSubDataSource : DatabaseTodoSubDataSource
+    {
+    }
+}

@@ -1,0 +1,119 @@
+using System;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+using Daldevel.Mobile.Android;
+using Daldevel.RemoteDesktopManager.Kernel;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Business.DatabaseLog;
+using Daldevel.RemoteDesktopManager.Business.Profile;
+using Core.Helpers;
+
+namespace Daldevel.RemoteDesktopManager.Services
+{
+	public class ApplicationService : IApplicationService, IService
+    {
+        public string ApplicationName
+        {
+            get
+            {
+                return ApplicationManager.ApplicationName;
+            }
+        }
+
+        public IApplicationDescriptor Descriptor
+        {
+            get
+            {
+                return ApplicationManager.Descriptor;
+            }
+        }
+
+        public bool Is64Bit
+        {
+            get
+            {
+                return ApplicationManager.Is64Bit;
+            }
+        }
+
+        public bool IsInternetConnected
+        {
+            get
+            {
+                return PingManager.HasActiveInternetConnection;
+            }
+        }
+
+        public bool IsProfileEnabled
+        {
+            get
+            {
+                return ProfileService.IsEnabled;
+            }
+        }
+
+        public bool IsRemoteDesktopManager
+        {
+            get
+            {
+                return ApplicationManager.IsRemoteDesktopManager;
+            }
+        }
+
+        public string MemoryUsageText { get { return string.Empty; } }
+        
+
+        public string RunningSinceText
+        {
+            get
+            {
+                return ApplicationManager.RunningSinceText;
+            }
+        }
+
+        public string ServiceName
+        {
+            get
+            {
+                return Daldevel.RemoteDesktopManager.Javax.Crypto.SecretKeyFactory.a(89);
+            }
+        }
+
+        public bool SupportAppleScript
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        public string Version
+        {
+            get
+            {
+                return ApplicationManager.Version;
+            }
+        }
+
+        public bool IsDVLSConsole
+        {
+            get { return ApplicationManager.IsDVLSConsole; }
+        }
+
+        public int? InitializePhaseOne(string[] args)
+        {
+            return null;
+        }
+
+        public void InitializePhaseTwo(string[] args)
+        {
+        }
+
+        public bool IsProfileLevel(ProfilerLevel level)
+        {
+            return ProfileService.IsProfilerLevel(level);
+        }
+    }
+}

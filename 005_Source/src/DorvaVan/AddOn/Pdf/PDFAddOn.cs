@@ -1,0 +1,61 @@
+using System;
+using Core.Graphics;
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace RemoteDesktopManager.AddOn
+{
+	public class PDFAddOn : BaseSessionAddOn3
+	{
+		public const string ADDON_ID = "{040D2392-51A1-4E9A-A1D7-C88C5A9AD0DD}";
+
+		public override string AddOnDescription
+		{
+			get { return "PDF document viewer"; }
+		}
+
+		public override Guid AddOnID
+		{
+			get { return new Guid("{040D2392-51A1-4E9A-A1D7-C88C5A9AD0DD}"); }
+		}
+
+		public override SessionAddOnConnectionCategory ConnectionCategory
+		{
+			get { return SessionAddOnConnectionCategory.Documents; }
+		}
+
+		public override string[] Keywords
+		{
+			get { return new string[] { "Adobe", "Acrobat" }; }
+		}
+
+		public override IImage LargeImage
+		{
+			get { return ImageResources.DocumentPDFLarge; }
+		}
+
+		public override string Name
+		{
+			get { return "PDF"; }
+		}
+
+		public override IImage SmallImage
+		{
+			get { return ImageResources.DocumentPDFSmall; }
+		}
+
+		public override bool SupportEmbedded
+		{
+			get { return true; }
+		}
+
+		public override bool SupportExternal
+		{
+			get { return true; }
+		}
+
+		public override ISessionEditorUserControl CreateEditor()
+		{
+			throw new PlatformNotSupportedException();
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace Services.Android
+{
+	public class CertificateItem
+	{
+		public byte[] CertificateData { get; set; }
+		public string EncryptedPassword { get; set; }
+	}
+}

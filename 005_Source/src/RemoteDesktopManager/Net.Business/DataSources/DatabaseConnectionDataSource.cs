@@ -1,0 +1,495 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using System.Data.SqlClient;
+using System.Linq;
+using Daldevel.RemoteDesktopManager.Properties;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.AddOn.Controls;
+using Daldevel.RemoteDesktopManager.Business.AbstractEntity;
+using Daldevel.RemoteDesktopManager.Business.Log;
+using Daldevel.RemoteDesktopManager.Business.PasswordManagers;
+using Daldevel.RemoteDesktopManager.Business.SecondaryDataSource;
+using Daldevel.RemoteDesktopManager.Kernel;
+using Daldevel.RemoteDesktopManager.Services;
+using Daldevel.Utils;
+
+namespace Daldevel.RemoteDesktopManager.Business.DataSources
+{
+	public abstract partial class DatabaseConnectionDataSource : BaseConnectionDataSource, IDatabaseUpdater
+	{
+		public void SaveDataSourceSettings(DataSourceSettings dataSourceSettings, string connectionString)
+		{
+			using (IDbConnection dbConnection = this.CreateDbConnection(connectionString))
+			{
+				bool flag = dbConnection == null;
+				if (!flag)
+				{
+					this.OpenConnection(dbConnection);
+					using (IDbTransaction dbTransaction = dbConnection.BeginTransaction())
+					{
+						try
+						{
+							this.SaveDataSourceSettings(dataSourceSettings, dbTransaction);
+							dbTransaction.Commit();
+						}
+						catch (Exception ex)
+						{
+							this.Rollback(dbTransaction);
+							UIService.ShowMessage(ex.ToString());
+						}
+					}
+				}
+			}
+		}
+
+		public override void SaveDataSourceSettings(DataSourceSettings dataSourceSettings)
+		{
+			using (IDbConnection dbConnection = this.CreateDbConnection(default(int?)))
+			{
+				bool flag = dbConnection == null;
+				if (!flag)
+				{
+					this.OpenConnection(dbConnection);
+					using (IDbTransaction dbTransaction = dbConnection.BeginTransaction())
+					{
+						try
+						{
+							this.SaveDataSourceSettings(dataSourceSettings, dbTransaction);
+							dbTransaction.Commit();
+						}
+						catch (Exception ex)
+						{
+							this.Rollback(dbTransaction);
+							UIService.ShowMessage(ex.ToString());
+						}
+					}
+				}
+			}
+		}
+
+		public override void SaveUserRoamingSettings(UserRoamingSettingType settingType, string cacheId, string data)
+		{
+			bool flag = OfflineManager.IsOffline;
+			if (!flag)
+			{
+				Guid? userInfoID = SecurityManager.UserInfoID;
+				Guid guid = (userInfoID != null) ? userInfoID.GetValueOrDefault() : Guid.Empty;
+				bool flag2 = guid == Guid.Empty;
+				if (!flag2)
+				{
+					bool flag3 = string.IsNullOrEmpty(data);
+					if (flag3)
+					{
+						this.j(guid, settingType);
+					}
+					else
+					{
+						bool flag4 = string.IsNullOrEmpty(cacheId);
+						Guid guid2;
+						if (flag4)
+						{
+							guid2 = Guid.NewGuid();
+							cacheId = guid2.ToString();
+						}
+						bool flag5 = this.l(settingType);
+						if (flag5)
+						{
+							DatabaseConnectionDataSource.z(settingType, cacheId, data, guid);
+						}
+						else
+						{
+							this.s(settingType, cacheId, data, guid);
+						}
+					}
+				}
+			}
+		}
+
+		public void SendSchemaToSupport(string body = null)
+		{
+			try
+			{
+				string schemaXml;
+				using (new WaitCursor())
+				{
+					schemaXml = this.GetSchemaXml();
+				}
+				bool flag = RDMOManager.SendSchemaMessage(schemaXml, body);
+				if (flag)
+				{
+					UIService.ShowMessage(MsgResources.YourDatabaseSchemaWasSentToUsForAnalysisThankYou);
+				}
+			}
+			catch (Exception ex)
+			{
+				LogManager.LogSilentError(ex);
+				UIService.ShowErrorMessage(string.Format(MsgResources.SchemaDumpFailedWithErrorXXY, Environment.NewLine, ex.Message), false);
+			}
+		}
+
+		public virtual bool ShouldSerializeDBLoginUserName()
+		{
+			return !string.IsNullOrEmpty(this.DBLoginUserName);
+		}
+
+		public virtual bool ShouldSerializeSafeDBLoginPassword()
+		{
+			return !string.IsNullOrEmpty(this.SafeDBLoginPassword);
+		}
+
+		public override bool ShouldSerializeTwoFactorInfo()
+		{
+			return true;
+		}
+
+		public string[] SplitConnectionString(string connectionString)
+		{
+			bool flag = false;
+			char c = '\0';
+			List<char> list = new List<char>();
+			List<string> list2 = new List<string>();
+			int num = 0;
+			while (num < connectionString.Length)
+			{
+				bool flag2 = !flag;
+				bool flag3 = connectionString[num] == '\'' || connectionString[num] == '"';
+				bool flag4 = flag && connectionString[num] == c;
+				bool flag6 = connectionString[num] == ';';
+				if (flag2 && flag3)
+				{
+					c = connectionString[num];
+					flag = true;
+					list.Add(connectionString[num]);
+				}
+				else if (flag4)
+				{
+					c = '\0';
+					flag = false;
+					list.Add(connectionString[num]);
+				}
+				else if (!flag && flag6)
+				{
+					list2.Add(new string(list.ToArray()));
+					list.Clear();
+				}
+				else
+				{
+					list.Add(connectionString[num]);
+				}
+				num++;
+			}
+			return list2.ToArray();
+		}
+
+		public virtual string SQLGetDateAdd(string datepart, int number, string dateString)
+		{
+			return string.Format("DATEADD ({0}, {1}, {2})", datepart, number, dateString);
+		}
+
+		public virtual bool ValidateDatabase(Action<string> logInfo)
+		{
+			return true;
+		}
+
+		internal virtual void UpdateConnections(IEnumerable<Connection> connections, IDbTransaction transaction)
+		{
+		}
+
+		internal Connection[] GetConnections(Guid id, IDbTransaction transaction)
+		{
+			using (DebugStopwatch loadStopwatch = DebugStopwatchManager.Create("DatabaseConnectionDataSource.GetConnections", true, ProfilerLevel.NORMAL))
+			{
+				List<Connection> list = new List<Connection>();
+				List<DatabaseConnectionInformation> list2 = new List<DatabaseConnectionInformation>();
+				using (IDbCommand dbCommand = this.g(transaction.Connection, id))
+				{
+					dbCommand.Transaction = transaction;
+					using (DebugStopwatch debugStopwatch = DebugStopwatchManager.Create(DatabaseConnectionDataSource.FormatLogSQL(dbCommand.CommandText), true, ProfilerLevel.SLOW))
+					{
+						using (IDataReader dataReader = dbCommand.ExecuteReader())
+						{
+							this.w(dataReader, list2);
+						}
+					}
+					this.i(list2, list);
+				}
+				foreach (DatabaseConnectionInformation databaseConnectionInformation in list2)
+				{
+					databaseConnectionInformation.Dispose();
+				}
+				return list.ToArray();
+			}
+		}
+
+		internal virtual DataSourceSettings GetDataSourceSettings(IDbTransaction dbTransaction)
+		{
+			bool flag = !this.SupportStoredDataSourceSettings;
+			DataSourceSettings result;
+			if (flag)
+			{
+				result = new DataSourceSettings
+				{
+					SecurityProviderName = DefaultSecurityProvider.ProviderName
+				};
+			}
+			else
+			{
+				DataTable data = this.GetData("SELECT * FROM " + this.SQLTablePrefix + "DATA_SOURCE_SETTINGS", null, dbTransaction);
+				result = this.ProcessDataSourceSettings(data);
+			}
+			return result;
+		}
+
+		internal virtual string FormatFieldName(string fieldName, string alias = null, int? length = null)
+		{
+			return fieldName;
+		}
+
+		internal virtual string GetParameterPrefix(int index = 1)
+		{
+			return "@";
+		}
+
+		internal virtual string GetParameterReferencePrefix(int index = 1)
+		{
+			return "@";
+		}
+
+		protected static void AddParameters(IDbCommand dbCommand, IDbDataParameter[] dbParameters)
+		{
+			bool flag = ArrayUtils.IsNullOrEmpty(dbParameters);
+			if (!flag)
+			{
+				IDbDataParameter[] array = dbParameters;
+				for (int i = 0; i < array.Length; i++)
+				{
+					IDbDataParameter value = array[i];
+					((IList)dbCommand.Parameters).Add(value);
+				}
+			}
+		}
+
+		protected static string FormatLogSQL(IDbCommand command)
+		{
+			bool flag = BusinessManager.OptionService.IsProfilerLevel(ProfilerLevel.SLOW);
+			string result;
+			if (flag)
+			{
+				string text = "SQL: " + command.CommandText;
+				IEnumerable<IDataParameter> source = command.Parameters.Cast<IDataParameter>();
+				string seed = text;
+				Func<string, IDataParameter, string> func = (current, parameter) => current + Environment.NewLine + parameter.ParameterName + " = " + parameter.Value;
+				result = source.Aggregate(seed, func);
+			}
+			else
+			{
+				result = null;
+			}
+			return result;
+		}
+
+		protected static string FormatLogSQL(string sql)
+		{
+			return "SQL: " + sql;
+		}
+
+		protected static Guid ReadGuid(IDataReader dataReader, int columnIndex)
+		{
+			Guid? nullGuid = DatabaseConnectionDataSource.ReadNullGuid(dataReader, columnIndex);
+			Guid? guid = nullGuid;
+			bool hasValue = guid.HasValue;
+			Guid result;
+			if (hasValue)
+			{
+				result = guid.Value;
+			}
+			else
+			{
+				result = Guid.Empty;
+			}
+			return result;
+		}
+
+		protected static int ReadInt(IDataReader dataReader, int columnIndex)
+		{
+			bool flag = dataReader == null;
+			int result;
+			if (flag)
+			{
+				result = 0;
+			}
+			else
+			{
+				bool flag2 = dataReader.IsDBNull(columnIndex);
+				if (flag2)
+				{
+					result = 0;
+				}
+				else
+				{
+					result = dataReader.GetInt32(columnIndex);
+				}
+			}
+			return result;
+		}
+
+		protected static Guid? ReadNullGuid(IDataReader dataReader, int columnIndex)
+		{
+			bool flag = dataReader == null;
+			Guid? result;
+			if (flag)
+			{
+				result = null;
+			}
+			else
+			{
+				bool flag2 = dataReader.IsDBNull(columnIndex);
+				if (flag2)
+				{
+					result = null;
+				}
+				else
+				{
+					object value = dataReader.GetValue(columnIndex);
+					bool flag3 = value is Guid;
+					if (flag3)
+					{
+						result = new Guid?((Guid)value);
+					}
+					else
+					{
+						result = new Guid?(new Guid(value.ToString()));
+					}
+				}
+			}
+			return result;
+		}
+
+		protected static string ReadNullString(IDataReader dataReader, int columnIndex)
+		{
+			bool flag = dataReader == null;
+			string result;
+			if (flag)
+			{
+				result = null;
+			}
+			else
+			{
+				bool flag2 = dataReader.IsDBNull(columnIndex);
+				if (flag2)
+				{
+					result = null;
+				}
+				else
+				{
+					result = dataReader.GetString(columnIndex);
+				}
+			}
+			return result;
+		}
+
+		protected static object ToDBString(string value, int maxLength = 0)
+		{
+			bool flag = value == null;
+			object result;
+			if (flag)
+			{
+				result = DBNull.Value;
+			}
+			else
+			{
+				bool flag2 = maxLength <= 0;
+				if (flag2)
+				{
+					result = value;
+				}
+				else
+				{
+					bool flag3 = value.Length < maxLength;
+					if (flag3)
+					{
+						result = value;
+					}
+					else
+					{
+						result = value.Substring(0, maxLength);
+					}
+				}
+			}
+			return result;
+		}
+
+		protected static object ToDBString(string value)
+		{
+			bool flag = value == null;
+			object result;
+			if (flag)
+			{
+				result = DBNull.Value;
+			}
+			else
+			{
+				result = value;
+			}
+			return result;
+		}
+
+		protected void AddParameter(IDbCommand dbCommand, string name, object value)
+		{
+			bool flag = dbCommand == null;
+			if (!flag)
+			{
+				IDbDataParameter dbDataParameter = dbCommand.CreateParameter();
+				dbDataParameter.ParameterName = name;
+				dbDataParameter.Value = value;
+				((IList)dbCommand.Parameters).Add(dbDataParameter);
+			}
+		}
+
+		protected virtual void BeforeExecuteUpgrade(DatabaseUpgradeAction action)
+		{
+		}
+
+		protected virtual bool ConnectionExists(Guid connectionID, IDbTransaction transaction)
+		{
+			IDbDataParameter[] parameters = new IDbDataParameter[]
+			{
+				this.CreateParameter("CONNECTION_ID", base.GetGuidValue(connectionID, null))
+			};
+			return this.ExecuteScalar(string.Format("SELECT COUNT(CONNECTION_ID) FROM {0}CONNECTION WHERE CONNECTION_ID = @CONNECTION_ID", this.SQLTablePrefix), transaction, parameters) > 0;
+		}
+
+		protected override SecuritySubDataSource CreateSecuritySubDataSource()
+		{
+			return new DatabaseSecuritySubDataSource();
+		}
+
+		protected virtual void DeleteConnection(Connection connection, IDbTransaction dbTransaction)
+		{
+			bool isVersionHistorySupported = base.Log.IsVersionHistorySupported;
+			if (isVersionHistorySupported)
+			{
+				string commandText = string.Format("UPDATE {0}CONNECTION SET DELETED_UTC = @DELETED_UTC, DELETED_BY_USER = @DELETED_BY_USER, DELETED_BY_WINDOWS_SID = @DELETED_BY_WINDOWS_SID WHERE CONNECTION_ID = @CONNECTION_ID;", this.SQLTablePrefix);
+				List<IDbDataParameter> list = new List<IDbDataParameter>();
+				list.Add(this.CreateParameter("DELETED_UTC", DateTime.UtcNow));
+				list.Add(this.CreateParameter("DELETED_BY_WINDOWS_SID", DatabaseConnectionDataSource.ToDBString(SecurityManager.CurrentWindowsUserName)));
+				list.Add(this.CreateParameter("DELETED_BY_USER", DatabaseConnectionDataSource.ToDBString(SecurityManager.CurrentLoggedUserName)));
+				list.Add(this.CreateParameter("CONNECTION_ID", base.GetGuidValue(connection.ID, null)));
+				this.ExecuteNonQuery(commandText, dbTransaction, list.ToArray(), -1);
+			}
+			IDbDataParameter[] dbParameters = new IDbDataParameter[]
+			{
+				this.CreateParameter("CONNECTION_ID", base.GetGuidValue(connection.ID, null))
+			};
+			this.ExecuteNonQuery(string.Format("DELETE FROM {0}CONNECTION WHERE CONNECTION_ID = @CONNECTION_ID", this.SQLTablePrefix), dbTransaction, dbParameters, -1);
+		}
+
+		protected virtual string GetConnectionCacheID()
+		{
+			return this.ExecuteScalar<string>(string.Format("SELECT {1} FROM {0}CONNECTION WHERE PARENT_ID IS NULL", this.SQLTablePrefix, this.CacheFieldName), null);
+		}
+	}
+}

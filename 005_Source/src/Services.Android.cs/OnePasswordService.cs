@@ -1,0 +1,42 @@
+using OnePasswordManagement;
+using PasswordManagerAccess.OnePassword;
+
+namespace Daldevel.RemoteDesktopManager.Services
+{
+    public class OnePasswordService : IOnePasswordService
+    {
+        public string ServiceName => "OnePassword";
+
+        public Vault[] Vaults => Managers.OnePasswordManager.Vaults;
+
+        public Keychain GetKeyChain(string databaseName)
+        {
+            return Managers.OnePasswordManager.GetKeyChain(databaseName);
+        }
+
+        public Keychain GetKeyChain(string databaseName, string password)
+        {
+            return Managers.OnePasswordManager.GetKeyChain(databaseName, password);
+        }
+
+        public Keychain GetKeyChain(Business.CredentialsConnection credentialsConnection)
+        {
+            return Managers.OnePasswordManager.GetKeyChain(credentialsConnection);
+        }
+
+        public bool Initialize(string username, string password, string accountKey, string uuid, string url)
+        {
+            return Managers.OnePasswordManager.Initialize(username, password, accountKey, uuid, url);
+        }
+
+        public bool Initialize(string username, string password, string accountKey, string uuid, global::Daldevel.RemoteDesktopManager.OnePasswordWebEndpoint endpoint)
+        {
+            return Managers.OnePasswordManager.Initialize(username, password, accountKey, uuid, endpoint);
+        }
+
+        public KeychainItem SelectOnePasswordEntry(Business.CredentialsConnection credentialConnection)
+        {
+            return Managers.OnePasswordManager.SelectOnePasswordEntry(credentialConnection);
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+using Daldevel.RemoteDesktopManager.Managers;
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Services
+{
+    public class OpenedConnectionService : IOpenedConnectionService
+    {
+        public bool IsCurrent => Managers.OpenedConnectionManager.IsCurrent;
+
+        public Connection LastOpenConnection => Managers.OpenedConnectionManager.LastOpenConnection;
+
+        public Connection[] OpenedConnections => Managers.OpenedConnectionManager.OpenedConnections;
+
+        public string ServiceName => "OpenedConnection";
+
+        public void ClearLastOpenConnection()
+        {
+            OpenedConnectionManager.ClearLastOpenConnection();
+        }
+
+        public void Close(Guid connectionId)
+        {
+            OpenedConnectionManager.Close(connectionId);
+        }
+
+        public ConnectionWatcher Find(Guid id)
+        {
+            return OpenedConnectionManager.Find(id);
+        }
+
+        public bool IsOpened(Connection connection)
+        {
+            return Managers.OpenedConnectionManager.IsOpened(connection);
+        }
+
+        public void UpdateOpenedConnections()
+        {
+            Managers.OpenedConnectionManager.UpdateOpenedConnections();
+        }
+    }
+}

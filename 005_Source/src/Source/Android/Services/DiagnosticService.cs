@@ -1,0 +1,14 @@
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager.Services
+{
+    public class DiagnosticService : IDiagnosticService
+    {
+        public string ServiceName => "DiagnosticService";
+
+        public string CreateDiagnosticReport()
+        {
+            return DiagnosticManager.CreateDiagnosticReport();
+        }
+    }
+}

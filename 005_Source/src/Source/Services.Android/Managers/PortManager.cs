@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using System.Linq;
+using Daldevel.RemoteDesktopManager.Business;
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+    public static partial class PortManager
+    {
+        private static readonly Random random;
+        private static readonly PortManager.PortInfo[] registeredPorts;
+        private static readonly PortManager.PortInfo[] wellKnownPorts;
+        private static System.Collections.Generic.List<int> sessionPorts;
+
+        public static int RandomPort(int fromValue = 10000, int toValue = 65535, bool excludeWellKnownPorts = true, bool excludeRegisteredPorts = true, bool excludeSessionsPorts = true, int[] excludedCustomPorts = null)
+        {
+            int[] array = PortManager.RandomPorts(fromValue, toValue, excludeWellKnownPorts, excludeRegisteredPorts, excludeSessionsPorts, excludedCustomPorts, 1);
+            if (array.Count() > 0)
+                return array[0];
+            return -1;
+        }
+
+        public static int[] RandomPorts(int fromValue = 0, int toValue = 65535, bool excludeWellKnownPorts = true, bool excludeRegisteredPorts = true, bool excludeSessionsPorts = true, int[] excludedCustomPorts = null, int numberOfPorts = 30)
+        {
+            if (numberOfPorts == 0)
+                return new int[0];
+
+            if (fromValue < 0)
+                fromValue = 0;
+
+            if (toValue > 65535)
+                toValue = 65535;
+
+            if (toValue < fromValue)
+            {
+                int swap = toValue;
+                toValue = fromValue;
+                fromValue = swap;
+            }
+
+            toValue += 1;
+
+            List<int> triedPorts = new List<int>();
+            List<int> ports = new List<int>();
+            PortManager.sessionPorts = PortManager.GetSessionPorts();
+
+            while (true)
+            {
+                PortManager.bpf candidate = new PortManager.bpf();
+                candidate.clx = PortManager.random.Next(fromValue, toValue);
+
+                if (triedPorts.Contains(candidate.clx))
+                {
+                    if (triedPorts.Count != toValue - fromValue)
+                        continue;
+                    return ports.ToArray();
+                }
+
+                triedPorts.Add(candidate.clx);
+
+                if (excludeWellKnownPorts && Enumerable.Any<PortManager.PortInfo>((IEnumerable<PortManager.PortInfo>)PortManager.wellKnownPorts, new Func<PortManager.PortInfo, bool>(candidate.a)))
+                    continue;
+
+                if (excludeRegisteredPorts && Enumerable.Any<PortManager.PortInfo>((IEnumerable<PortManager.PortInfo>)PortManager.registeredPorts, new Func<PortManager.PortInfo, bool>(candidate.b)))
+                    continue;
+
+                if (excludeSessionsPorts && PortManager.sessionPorts.Contains(candidate.clx))
+                    continue;
+
+                if (excludedCustomPorts != null && System.Linq.Enumerable.Contains<int>((IEnumerable<int>)excludedCustomPorts, candidate.clx))
+                    continue;
+
+                ports.Add(candidate.clx);
+                if (ports.Count == numberOfPorts)
+                {
+                    ports.Sort();
+                    return ports.ToArray();
+                }
+            }
+        }
+
+        private static List<int> GetSessionPorts()
+        {
+            List<int> intList = new List<int>();
+            Daldevel.RemoteDesktopManager.Business.Connection[] connections = ConnectionManager.Connections;
+            for (int index = 0; index < connections.Length; index++)
+            {
+                Daldevel.RemoteDesktopManager.Business.Connection connection = connections[index];
+                int port = ConnectionTypeManager.GetHostPort(connection);
+                if (port <= 0)
+                    continue;
+                if (!intList.Contains(port))
+                    intList.Add(ConnectionTypeManager.GetHostPort(connection));
+            }
+            return intList;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Kernel;
+using Daldevel.RemoteDesktopManager.Kernel.Database;
+using Daldevel.RemoteDesktopManager.SQL.SQLType;
+using Daldevel.SQL.Sync.Security;
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business.DataSources
+{
+    public class SQLiteSecuritySubDataSource : DatabaseSecuritySubDataSource
+    {
+        public override Boolean IsSecurityGroupSupported => false;
+        public override Boolean IsSupported => false;
+        public override Boolean IsSystemAdministrator => true;
+        public override Boolean IsUserSupported => false;
+        public override Boolean IsWindowsAuthenticationSupported => false;
+
+        public SQLiteSecuritySubDataSource()
+            : base()
+        {
+        }
+    }
+}

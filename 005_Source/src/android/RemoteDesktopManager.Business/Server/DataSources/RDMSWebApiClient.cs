@@ -1,0 +1,383 @@
+using System;
+using System.Net;
+using System.Threading;
+using System.Windows.Forms;
+using Daldevel.RemoteDesktopManager.Business.Entities;
+using Daldevel.RemoteDesktopManager.Business.Models.DPS;
+using Daldevel.RemoteDesktopManager.Business.Results;
+using Daldevel.RemoteDesktopManager.Kernel;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.Server.ApiWrapper.Models;
+using Daldevel.Utils;
+
+namespace Daldevel.RemoteDesktopManager.Business.DataSources
+{
+    public sealed partial class RDMSWebApiClient : IRDMSClient
+    {
+        public RDMSWebApiClient()
+        {
+            this.cvo = global::l.c(4) != 0;
+        }
+
+        public BaseResultEntity UploadAttachmentDocument(Guid attachmentID, byte[] data)
+        {
+            return this.Save<SaveInfoEntity>(() => this.u_.UploadAttachmentDocument(attachmentID, data));
+        }
+
+        public bool ValidateToken()
+        {
+            return this.GetData<bool>(() => this.bg());
+        }
+
+        private static void LogProfilerLogs(RDMSLoginInfo loginInfo)
+        {
+            if (loginInfo == null)
+            {
+                return;
+            }
+
+            if (!ProfileService.IsRemoteEnabled)
+            {
+                return;
+            }
+
+            if (!ArrayUtils.IsNullOrEmpty((Array)loginInfo.ProfilerLogs))
+            {
+                ExtensionUtils.ForEach(loginInfo.ProfilerLogs, log => LogManager.LogDebug(log, true));
+            }
+        }
+
+        private void UpdateProfilerEnabled()
+        {
+            if (this.u_ == null)
+            {
+                return;
+            }
+
+            this.u_.ProfilerEnabled = ProfileService.IsRemoteEnabled;
+        }
+
+        private TResult ExecuteAction<TResult>(bsa<TResult> action, ExecuteActionLogMode logMode = default(ExecuteActionLogMode))
+            where TResult : BaseResultEntity
+        {
+            if (this.UserCanceled)
+            {
+                return default(TResult);
+            }
+
+            string key = global::k.a(11264);
+            if (DebugStopwatchManager.IsProfilingEnabled)
+            {
+                key = string.Format(global::k.a(11289), key, ReflectionUtils.ExtractDelegateMethodName(action));
+            }
+
+            using (DebugStopwatch stopwatch = DebugStopwatchManager.Create(key, global::l.c(4) != 0, (ProfilerLevel)global::l.c(27)))
+            {
+                try
+                {
+                    TResult response = action();
+
+                    if (response == null)
+                    {
+                        return default(TResult);
+                    }
+
+                    if (this.cvp && (int)response.Result == global::l.c(33))
+                    {
+                        this.DataSource.IsLogged = global::l.c(0) != 0;
+                        return this.Retry(action, key);
+                    }
+
+                    if (response.ErrorMessage == global::k.a(11281))
+                    {
+                        if (!this.cvp)
+                        {
+                            throw new UserCancelConnectionException();
+                        }
+
+                        return this.Retry(action, key);
+                    }
+
+                    return response;
+                }
+                catch (WebException ex)
+                {
+                    HttpWebResponse response = ex.Response as HttpWebResponse;
+                    if (response != null && (int)response.StatusCode == global::l.c(1300))
+                    {
+                        return this.Retry(action, key);
+                    }
+
+                    bool logged = global::l.c(0) != 0;
+                    if (logMode == default(ExecuteActionLogMode))
+                    {
+                        logged = LogManager.LogSilentError(ex);
+                    }
+                    else if ((int)logMode == global::l.c(4))
+                    {
+                        logged = LogManager.LogDebug(ex, global::l.c(4) != 0);
+                    }
+
+                    if (logged)
+                    {
+                        if (this.DataSource.IsOffline)
+                        {
+                            throw new GoOfflineException(ex.Message) { DisablePrompt = global::l.c(4) != 0 };
+                        }
+
+                        throw new UserCancelConnectionException(ex.Message);
+                    }
+
+                    if (response != null && (int)response.StatusCode == global::l.c(1301))
+                    {
+                        throw new TryGoOfflineException(ex.Message);
+                    }
+
+                    return this.Retry(action, key);
+                }
+                catch (Exception ex)
+                {
+                    if (ErrorManager.IsException<UserCancelConnectionException>(ex))
+                    {
+                        throw;
+                    }
+
+                    if (!this.UserCanceled)
+                    {
+                        LogManager.LogSilentError(ex);
+                    }
+
+                    Thread.Sleep(global::l.c(1302));
+                }
+
+                if (this.UserCanceled)
+                {
+                    return default(TResult);
+                }
+
+                try
+                {
+                    return this.Retry(action, key);
+                }
+                catch (WebException ex)
+                {
+                    HttpWebResponse response = ex.Response as HttpWebResponse;
+                    if (response != null && (int)response.StatusCode == global::l.c(1301))
+                    {
+                        throw new TryGoOfflineException(ex.Message);
+                    }
+
+                    throw;
+                }
+                catch (Exception ex)
+                {
+                    if (ErrorManager.IsException<UserCancelConnectionException>(ex))
+                    {
+                        throw;
+                    }
+
+                    if (this.UserCanceled)
+                    {
+                        return default(TResult);
+                    }
+
+                    throw;
+                }
+            }
+        }
+
+        private TResult GetData<TResult>(bsa<InfoDataEntity<TResult>> action)
+        {
+            var infoDataEntity = this.ExecuteAction(action, (ExecuteActionLogMode)global::l.c(0));
+
+            if (infoDataEntity != null)
+            {
+                return infoDataEntity.Data;
+            }
+
+            this.LogNoResult(action);
+            return default(TResult);
+        }
+
+        private TResult[] GetMultipleData<TResult>(bsa<InfoMultipleDataEntity<TResult>> action)
+        {
+            var multDataEntity = this.ExecuteAction(action, (ExecuteActionLogMode)global::l.c(0));
+
+            if (multDataEntity != null)
+            {
+                return multDataEntity.Data;
+            }
+
+            this.LogNoResult(action);
+            return new TResult[global::l.c(0)];
+        }
+
+        private BaseResultEntity Save<TResult>(bsa<TResult> action)
+            where TResult : BaseResultEntity
+        {
+            var saveInfo = (BaseResultEntity)this.ExecuteAction(action, (ExecuteActionLogMode)global::l.c(0));
+
+            if (saveInfo != null)
+            {
+                return saveInfo;
+            }
+
+            this.LogNoResult(action);
+            return new BaseResultEntity()
+            {
+                Result = SaveResult.Error
+            };
+        }
+
+        private TResult ExecuteWithLogin<TResult>(bsa<TResult> action)
+            where TResult : BaseResultEntity
+        {
+            PrepareLogin();
+            return action();
+        }
+
+        private void LogNoResult<TResult>(bsa<TResult> action)
+            where TResult : BaseResultEntity
+        {
+            string key = global::k.a(11264);
+            if (DebugStopwatchManager.IsProfilingEnabled)
+            {
+                key = string.Format(global::k.a(11289), key, ReflectionUtils.ExtractDelegateMethodName(action));
+            }
+
+            LogManager.LogSilentError(string.Format(global::k.a(82246), key));
+        }
+
+        private TResult Retry<TResult>(bsa<TResult> action, string key)
+            where TResult : BaseResultEntity
+        {
+            Thread.Sleep(global::l.c(1302));
+            Application.DoEvents();
+            this.DataSource.Logoff(global::l.c(0) != 0);
+
+            using (var debugStopwatch = DebugStopwatchManager.Create(key + global::k.a(11303), global::l.c(4) != 0, (ProfilerLevel)global::l.c(27)))
+            {
+                TResult result;
+                try
+                {
+                    result = action();
+                }
+                catch (NullReferenceException)
+                {
+                    if (this.u_ != null)
+                    {
+                        throw;
+                    }
+
+                    return default(TResult);
+                }
+
+                if (result == null)
+                {
+                    return default(TResult);
+                }
+
+                if ((int)result.Result == global::l.c(33))
+                {
+                    throw new UserCancelConnectionException();
+                }
+
+                return result;
+            }
+        }
+
+        private InfoDataEntity<bool> BackupNowRequest()
+        {
+            this.v_.BackupNow();
+            return null;
+        }
+
+        private InfoDataEntity<string[]> GenerateAlternateBackupCodesRequest()
+        {
+            return this.v_.GenerateAlternateBackupCodes();
+        }
+
+        private InfoDataEntity<bool> GenerateSendAlternateEmailValidationCodeWithLogin()
+        {
+            return this.ExecuteWithLogin(() => this.GenerateSendAlternateEmailValidationCodeRequest());
+        }
+
+        private InfoDataEntity<bool> GenerateSendAlternateEmailValidationCodeRequest()
+        {
+            return this.u_.GenerateSendAlternateEmailValidationCode();
+        }
+
+        private InfoDataEntity<AccountInfoEntity> GetAccountInfoWithLogin()
+        {
+            return this.ExecuteWithLogin(() => this.GetAccountInfoRequest());
+        }
+
+        private InfoDataEntity<AccountInfoEntity> GetAccountInfoRequest()
+        {
+            return this.u_.GetAccountInfo();
+        }
+
+        private InfoMultipleDataEntity<ConnectionStateInformation> GetAllConnectionStatesRequest()
+        {
+            return this.v_.GetAllConnectionStates();
+        }
+
+        private InfoDataEntity<AuthAnvilSettingsEntity> GetAuthAnvilSettingsRequest()
+        {
+            return this.u_.GetAuthAnvilSettings();
+        }
+
+        private InfoDataEntity<BackupJobEntity> GetBackupJobRequest()
+        {
+            return this.v_.GetBackupJob();
+        }
+
+        private InfoDataEntity<string> GetConnectionOverridesHashRequest()
+        {
+            return this.v_.GetConnectionOverridesHash();
+        }
+
+        private InfoDataEntity<CustomUserPasswordPolicy>
+            GetCustomUserPasswordPolicyRequest()
+        {
+            return this.u_.GetCustomUserPasswordPolicy();
+        }
+
+        private InfoDataEntity<DataSourceInfoEntity> GetDataSourceInfoRequest()
+        {
+            return this.v_.GetDataSourceInfo();
+        }
+
+        private InfoDataEntity<DataSourcePermissionModel>
+            GetDataSourcePermissionsRequest()
+        {
+            return this.v_.GetDataSourcePermissions();
+        }
+
+        private InfoMultipleDataEntity<DataSourceSettingHistoryEntity>
+            GetDataSourceSettingHistoriesRequest()
+        {
+            return this.v_.GetDataSourceSettingHistories();
+        }
+
+        private InfoDataEntity<DuoSettingsEntity> GetDuoSettingsWithLogin()
+        {
+            return this.ExecuteWithLogin(() => this.GetDuoSettingsRequest());
+        }
+
+        private InfoDataEntity<DuoSettingsEntity> GetDuoSettingsRequest()
+        {
+            return this.u_.GetDuoSettings(this.DataSource.ServerInfo.SupportsEncryptedDuoFields);
+        }
+
+        private InfoDataEntity<DataSourceSettings> GetDataSourceSettingsRequest()
+        {
+            return this.v_.GetDataSourceSettings(global::l.c(4) != 0);
+        }
+
+        private InfoDataEntity<bool> ExecuteBooleanRequestWithLogin()
+        {
+            return this.ExecuteWithLogin(() => this.ab());
+        }
+    }
+}
