@@ -8,14 +8,14 @@ namespace Daldevel.SpiceworksManagement.Business {
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
-    [System.Xml.Serialization.XmlRootAttribute(ElementName="records", Namespace="", IsNullable=false)]
+    [System.Xml.Serialization.XmlRootAttribute(ElementName="SpiceworksDevices", Namespace="", IsNullable=false)]
     public class SpiceworksDevices {
         
         private SpiceworksDevice[] spiceworksDeviceList;
         
         private string typeField;
 
-        [System.Xml.Serialization.XmlElementAttribute("record")]
+        [System.Xml.Serialization.XmlElementAttribute("SpiceworksDevice")]
         public SpiceworksDevice[] SpiceworksDeviceList {
             get {
                 return this.spiceworksDeviceList;

@@ -39,7 +39,7 @@ namespace Daldevel.SpiceworksManagement
 				if (xmlData.StartsWith("<?xml"))
 				{
 					{
-						if(xmlData.Contains("<records"))
+						if(!xmlData.Contains("</record>"))
 						{
 							return new SpiceworksDevicesResult(SpiceworksManager.GetMessageResource("NoDeviceData"));
 						}
@@ -76,7 +76,7 @@ namespace Daldevel.SpiceworksManagement
 
 				if (xmlData.StartsWith("<?xml"))
 				{
-					return new SpiceworksGroupsResult(new XmlSerializer(typeof(Business.SpiceworksGroup)).Deserialize(new StringReader(xmlData)) as Business.SpiceworksGroups);
+					return new SpiceworksGroupsResult(new XmlSerializer(typeof(Business.SpiceworksGroups)).Deserialize(new StringReader(xmlData)) as Business.SpiceworksGroups);
 				}
 				else
 				{

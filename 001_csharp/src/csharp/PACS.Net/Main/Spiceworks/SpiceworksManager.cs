@@ -112,7 +112,7 @@ namespace Daldevel.SpiceworksManagement
 
 		public static string[] GetDeviceGroups(SpiceworksDevice device)
 		{
-			return (device.usertag.ToLower() + device.AutoTag.ToLower()).Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+			return (device.usertag.ToLower() + "," + device.AutoTag.ToLower()).Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
 		}
 
 		public static string GetMessageResource(string resourceName)
