@@ -34,12 +34,12 @@ internal class BlockCipher
 
 	public Block Encrypt(Block block)
 	{
-		return ProcessBlock(block, ResourceTables.GetInt32(2) != 0);
+		return ProcessBlock(block, ResourceTables.GetInt32(4) != 0);
 	}
 
 	public Block Decrypt(Block block)
 	{
-		return ProcessBlock(block, ResourceTables.GetInt32(4) != 0);
+		return ProcessBlock(block, ResourceTables.GetInt32(2) != 0);
 	}
 
 	internal static uint[,] BuildEncryptTables(byte[] seed, byte[] substitution)

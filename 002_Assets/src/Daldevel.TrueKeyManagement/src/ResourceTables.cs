@@ -37,7 +37,7 @@ internal class ResourceTables
     }
     public static string Unscramble()
     {
-        char[] array = "".ToCharArray();
+        char[] array = "#65;2$".ToCharArray();
         int num = array.Length;
         while (--num >= 0)
         {
