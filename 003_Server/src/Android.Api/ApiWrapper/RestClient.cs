@@ -14,7 +14,7 @@ namespace Daldevel.Server.ApiWrapper
     {
         #region Members
 
-        private const string Accept = "Accept-application/json";
+        private const string Accept = "application/json";
         private const string Content = "text/json";
         private const string DELETE = "DELETE";
         private const string GET = "GET";

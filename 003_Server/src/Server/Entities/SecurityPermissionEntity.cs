@@ -1,5 +1,4 @@
 using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.Security;
 
 namespace Daldevel.Server.Entities
 {

@@ -10,6 +10,16 @@ namespace Daldevel.Server.ApiWrapper
 {
 	public partial class RDMSWebClient : RestClient
 	{
+		public InfoMultipleDataEntity<Contract.Response.PasswordHub.PasswordHub> GetHubs()
+		{
+			return this.GetInfoMultipleDataRequest<Contract.Response.PasswordHub.PasswordHub>("/password-hubs");
+		}
+
+		public InfoDataEntity<string> GetKeyValue(string keyName)
+		{
+			return this.GetInfoDataRequest<string>("/key-value/" + System.Net.WebUtility.UrlEncode(keyName));
+		}
+
 		public InfoDataEntity<PasswordQualityEstimator> GetPasswordStrength(string password)
 		{
 			string encryptedPassword = SessionEncrypt(password);
@@ -50,6 +60,8 @@ namespace Daldevel.Server.ApiWrapper
 		{
 			return this.PutRequest<DataSourcePermissionModel>("/data-source-settings/permissions", permissions);
 		}
+
+		public SaveInfoEntity SavePermissions(DataSourcePermissionModel permissions) => this.SaveDataSourcePermissions(permissions);
 
 		public SaveInfoEntity SaveDataSourceSettings(DataSourceSettingsEntity dataSourceSettings)
 		{

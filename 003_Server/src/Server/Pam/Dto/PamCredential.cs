@@ -1,4 +1,3 @@
-using Daldevel.RemoteDesktopManager.Security;
 using Daldevel.Server.Entities;
 using Daldevel.Server.Managers.Pam.Enums;
 using Newtonsoft.Json;

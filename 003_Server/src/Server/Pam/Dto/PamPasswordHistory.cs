@@ -1,4 +1,3 @@
-using Daldevel.RemoteDesktopManager.Security;
 using Newtonsoft.Json;
 using System;
 using System.Security;

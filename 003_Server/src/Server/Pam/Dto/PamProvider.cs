@@ -1,5 +1,4 @@
 using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.Security;
 using Daldevel.Server.Managers.Pam.Enums;
 using Daldevel.Server.NetworkDiscovery.Dto;
 using System;

@@ -229,6 +229,8 @@ namespace Daldevel.Server.ApiWrapper
 			return this.PutRequest<string>("/connection/personalconnections/save", content);
 		}
 
+		public SaveInfoEntity SavePersonalConnections(string content) => this.SavePersonnalConnections(content);
+
 		public SaveInfoEntity TruncateHistory(DateTime date)
 		{
 			var filter = new TruncateHistoryFilter

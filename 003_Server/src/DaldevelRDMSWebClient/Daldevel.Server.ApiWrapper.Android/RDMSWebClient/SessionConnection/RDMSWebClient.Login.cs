@@ -105,6 +105,8 @@ namespace Daldevel.Server.ApiWrapper
 			{ }
 		}
 
+		public void Logout() => this.LogOut();
+
 		public SaveInfoEntity ResetPassword(UserEntity user, string newPassword)
 		{
 			if (this.SessionKey != null)

@@ -96,6 +96,11 @@ namespace Daldevel.Server.ApiWrapper
 			return this.GetInfoMultipleFromBodyDataRequest<string, DuoDevice>("/security/duodevices", username);
 		}
 
+		public InfoMultipleDataEntity<DuoDevice> GetDuoLoginDevices(string userId)
+		{
+			return this.GetInfoMultipleDataRequest<DuoDevice>(string.Format("/2fa/duo-devices/{0}", userId));
+		}
+
 		public InfoDataEntity<DuoSettingsEntity> GetDuoSettings(bool supportsEncryption)
 		{
 			InfoDataEntity<DuoSettingsEntity> duoSettings;

@@ -1,0 +1,6 @@
+namespace Daldevel.Server.ApiWrapper.Contract.Response.PasswordHub
+{
+    public class PasswordHub
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Daldevel.Server.ApiWrapper.Models
+{
+    public class DataSourcePermissionModel
+    {
+    }
+}

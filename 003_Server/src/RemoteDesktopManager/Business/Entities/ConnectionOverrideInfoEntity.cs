@@ -1,0 +1,7 @@
+namespace Daldevel.RemoteDesktopManager.Business.Entities
+{
+    public class ConnectionOverrideInfoEntity
+    {
+        public string Data { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Daldevel.RemoteDesktopManager.Business.Entities
+{
+    public class DeleteConnectionLogFilter
+    {
+        public bool AllRepositories { get; set; }
+
+        public bool IncludeAdministrationLogs { get; set; }
+    }
+}

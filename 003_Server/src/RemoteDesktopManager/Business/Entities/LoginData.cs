@@ -1,0 +1,7 @@
+namespace Daldevel.RemoteDesktopManager.Business.Entities
+{
+    public class LoginData
+    {
+        public LoginParameters LoginParameters { get; set; }
+    }
+}

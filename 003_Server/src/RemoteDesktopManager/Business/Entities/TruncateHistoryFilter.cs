@@ -1,0 +1,9 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business.Entities
+{
+    public class TruncateHistoryFilter
+    {
+        public DateTime ModifiedDate { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Daldevel.RemoteDesktopManager.Business.Entities
+{
+    public class UserSaveModel
+    {
+        public SaveUserElement SavedElement { get; set; }
+
+        public UserEntity[] UserEntity { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Daldevel.RemoteDesktopManager.Business.Models
+{
+    public class UserProfileModel
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    public class MultiVaultSearchItemParameters
+    {
+        public bool IncludePrivateVault { get; set; }
+    }
+}

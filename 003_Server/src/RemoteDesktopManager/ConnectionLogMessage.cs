@@ -1,0 +1,40 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum ConnectionLogMessage
+    {
+        CheckIn,
+        CheckOut,
+        Closed,
+        ConnectionOpened,
+        Copy,
+        External,
+        ExternalProcessStarted,
+        GroupAdded,
+        GroupDeleted,
+        GroupEdited,
+        LicenseAdded,
+        LicenseDeleted,
+        LicenseEdited,
+        MacroScriptExecute,
+        MacroScriptToolEnded,
+        MacroScriptToolExecution,
+        MacroScriptToolStarted,
+        Opened,
+        RepositoryAdded,
+        RepositoryDeleted,
+        RepositoryModified,
+        RoleAdded,
+        RoleChanged,
+        RoleDestroyed,
+        TypingMacro,
+        UserAdded,
+        UserDeleted,
+        UserModify,
+        UserModifyPassword,
+        View,
+        VPNClosed,
+        VPNOpened,
+        VpnClosed = VPNClosed,
+        VpnOpened = VPNOpened
+    }
+}

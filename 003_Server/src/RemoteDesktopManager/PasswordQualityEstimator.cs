@@ -1,0 +1,6 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public class PasswordQualityEstimator
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager.Properties
+{
+    public static class MsgResources
+    {
+        public static string ShowAccessDenied
+        {
+            get { return "Access denied."; }
+        }
+    }
+}

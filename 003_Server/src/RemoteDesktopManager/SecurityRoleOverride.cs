@@ -1,0 +1,11 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum SecurityRoleOverride
+    {
+        Default,
+        AllowEditAndView,
+        Custom,
+        ForceReadOnly,
+        NoLockdown
+    }
+}

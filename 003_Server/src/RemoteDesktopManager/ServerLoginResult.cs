@@ -1,0 +1,40 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum ServerLoginResult
+    {
+        None,
+        Success,
+        Failed,
+        LoginFailed,
+        Valid,
+        GracePeriod,
+        LoginSucces,
+        TwoFactorMissingButPreconfigured,
+        LoginFailed2FA,
+        TwoFactorMissingButConfigurable,
+        WaitingClientConsent,
+        AccountDisabled,
+        AccountExpired,
+        AccountNotFound,
+        AccountPending,
+        Cancel,
+        ExpiredPassword,
+        InvalidValidationCode,
+        LockedAccount,
+        NotApproved,
+        NotFound,
+        PasswordChangeRequired,
+        PasswordExpirationApproaching,
+        ServerNotResponding,
+        TowFactorAuthenticationRequired,
+        TwoFactor,
+        TwoFactorAuthenticationRequire,
+        TwoFactorEmailConfigurationForbidden,
+        TwoFactorMustChangePassword,
+        TwoFactorServerActivatedClientForbidden,
+        TwoFactorSmsConfigurationForbidden,
+        Unknow,
+        UserPasswordMismatch,
+        ValidOffline
+    }
+}

@@ -1,0 +1,24 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum TwoFactorAuthenticationType
+    {
+        None,
+        Email,
+        GoogleAuthenticator,
+        Yubikey,
+        AzureMFA,
+        Radius,
+        SMS,
+        SecurityQuestion,
+        Sms = SMS,
+        AuthAnvil,
+        Daldevel,
+        Duo,
+        DuoMobilePush,
+        IdentityServer,
+        OneLogin,
+        RDMSMobileApp,
+        SafeNet,
+        WinAuthenticator
+    }
+}
