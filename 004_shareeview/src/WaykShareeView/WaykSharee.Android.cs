@@ -1494,36 +1494,10 @@ namespace WaykSharee
             public uint sessionId;
         }
 
-        public struct NowExecSessionParameters
-        {
-            public uint execStyle;
-            public string command;
-            public string shell;
-            public string filename;
-            public string parameters;
-            public string directory;
-            public bool outputToDisk;
-            public string outputPath;
-        }
         public struct NowInputActionDef
         {
             public ushort code;
             public ushort flags;
-        }
-        public struct NowSurfaceDefStruct
-        {
-            public ushort size;
-            public ushort flags;
-            public ushort surfaceId;
-            public ushort orientation;
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
-            public short[] rect;
-            public ushort dpiX;
-            public ushort dpiY;
-            public ushort pctScaleX;
-            public ushort pctScaleY;
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
-            public ushort[] nativeRect;
         }
         [StructLayout(LayoutKind.Sequential, Pack = 2)]
         public struct NowSurfaceListReqMsgStruct
@@ -1592,5 +1566,33 @@ namespace WaykSharee
         public delegate int OnUpdateEventHandler(IntPtr ctx, IntPtr graphics);
 
         public delegate int OnVerifyCertificateEventHandler(IntPtr iface, IntPtr cert, int result, int flags);
+    }
+
+    public struct NowExecSessionParameters
+    {
+        public uint execStyle;
+        public string command;
+        public string shell;
+        public string filename;
+        public string parameters;
+        public string directory;
+        public bool outputToDisk;
+        public string outputPath;
+    }
+
+    public struct NowSurfaceDefStruct
+    {
+        public ushort size;
+        public ushort flags;
+        public ushort surfaceId;
+        public ushort orientation;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+        public short[] rect;
+        public ushort dpiX;
+        public ushort dpiY;
+        public ushort pctScaleX;
+        public ushort pctScaleY;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+        public ushort[] nativeRect;
     }
 }

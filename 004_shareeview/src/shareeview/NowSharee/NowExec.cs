@@ -47,7 +47,7 @@ namespace WaykSharee
             return Run(NOW_EXEC_CMD, command);
         }
 
-        public int Execute(IntPtr session, IntPtr parameters)
+        public int Execute(ref IntPtr session, IntPtr parameters)
         {
             return NativeNow.NowExecChannel_Execute(NowPointer, ref session, parameters, NowPointer);
         }
@@ -83,7 +83,7 @@ namespace WaykSharee
             p.parameters = shell;
             var paramsPtr = Marshal.AllocHGlobal(Marshal.SizeOf(p));
             Marshal.StructureToPtr(p, paramsPtr, false);
-            Execute(session, paramsPtr);
+            Execute(ref session, paramsPtr);
             return session;
         }
 
@@ -97,7 +97,7 @@ namespace WaykSharee
             i.parameters = p;
             var paramsPtr = Marshal.AllocHGlobal(Marshal.SizeOf(i));
             Marshal.StructureToPtr(i, paramsPtr, false);
-            Execute(session, paramsPtr);
+            Execute(ref session, paramsPtr);
             return session;
         }
 
@@ -114,7 +114,7 @@ namespace WaykSharee
             parameters.command = content;
             var paramsPtr = Marshal.AllocHGlobal(Marshal.SizeOf(parameters));
             Marshal.StructureToPtr(parameters, paramsPtr, false);
-            Execute(session, paramsPtr);
+            Execute(ref session, paramsPtr);
             return session;
         }
     }

@@ -1,0 +1,8 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Daldevel.Wayk.Native
+{
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+    public delegate int fnShareeChannelClose(IntPtr ctx, IntPtr name, uint id, IntPtr iface);
+}

@@ -1,0 +1,9 @@
+namespace WaykView
+{
+    /// <summary>
+    /// A viewer that draws through an IRenderer.
+    /// </summary>
+    public interface IRendered
+    {
+    }
+}
