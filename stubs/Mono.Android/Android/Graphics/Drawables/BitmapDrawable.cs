@@ -1,0 +1,41 @@
+// Stand-in for Mono.Android's Android.Graphics.Drawables.BitmapDrawable: an image file decoded by System.Drawing,
+// drawn scaled into its bounds. A file that cannot be decoded gives no bitmap and draws nothing, as on Android.
+using System;
+using Android.Content.Res;
+
+namespace Android.Graphics.Drawables
+{
+	public class BitmapDrawable : Drawable
+	{
+		private readonly Bitmap bitmap;
+
+		public BitmapDrawable(Resources res, string filepath)
+		{
+			try
+			{
+				using (var image = new System.Drawing.Bitmap(filepath))
+				{
+					bitmap = new Bitmap(image.Width, image.Height);
+					for (int y = 0; y < image.Height; y++)
+						for (int x = 0; x < image.Width; x++)
+							bitmap.SetPixel(x, y, image.GetPixel(x, y).ToArgb());
+				}
+			}
+			catch (Exception)
+			{
+				bitmap = null;
+			}
+		}
+
+		public override void Draw(Canvas canvas)
+		{
+			int width = Right - Left, height = Bottom - Top;
+			if (bitmap == null || width <= 0 || height <= 0)
+				return;
+
+			for (int y = 0; y < height; y++)
+				for (int x = 0; x < width; x++)
+					canvas.Blend(Left + x, Top + y, bitmap.GetPixel(x * bitmap.Width / width, y * bitmap.Height / height));
+		}
+	}
+}
