@@ -17,7 +17,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		"ReSharper",
 		"LocalizableElement"
 	)]
-	public static class DiagnosticManager
+	public static partial class DiagnosticManager
 	{
 		public static SortableBindingList<PolicyItem> GetPolicyItems()
 		{

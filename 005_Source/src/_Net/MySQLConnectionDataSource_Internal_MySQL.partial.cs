@@ -5,7 +5,7 @@ using System.Xml.Serialization;
 
 using MySql.Data.MySqlClient;
 using Daldevel.RemoteDesktopManager.Business.PasswordManagers;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using System.Data.Common;
 using Core;

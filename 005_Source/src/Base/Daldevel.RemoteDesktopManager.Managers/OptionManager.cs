@@ -1,7 +1,7 @@
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Business.Options;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;
 using System;
@@ -11,7 +11,7 @@ using System.Threading;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-    public static class OptionManager
+    public static partial class OptionManager
     {
         private static readonly object _lock = new object();
 
@@ -538,14 +538,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             switch (tmp)
             {
-                case FileManager.OptionSourceEnum.LocalRaw:
+                case FileManager.OptionSourceEnum.LocalApplicationSettings:
                     if (File.Exists(FileManager.LocalOptionFileNameRaw))
                         File.Copy(FileManager.LocalOptionFileNameRaw, FileManager.CurrentOptionFileName);
                     else if (File.Exists(FileManager.RootOptionFileName))
                         File.Copy(FileManager.RootOptionFileName, FileManager.CurrentOptionFileName);
                     break;
 
-                case FileManager.OptionSourceEnum.LocalRoamingRaw:
+                case FileManager.OptionSourceEnum.RoamingApplicationSettings:
                     if (File.Exists(FileManager.LocalRoamingOptionFileNameRaw))
                         File.Copy(FileManager.LocalRoamingOptionFileNameRaw, FileManager.CurrentOptionFileName);
                     else if (File.Exists(FileManager.RootOptionFileName))

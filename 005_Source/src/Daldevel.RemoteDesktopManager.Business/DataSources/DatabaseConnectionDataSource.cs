@@ -6,7 +6,7 @@ using System.Security;
 using System.Text;
 using System.Xml.Serialization;
 using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;
@@ -364,7 +364,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 return false;
             }
 
-            IDbConnection dbConnection = CreateDbConnection(null);
+            IDbConnection dbConnection = CreateDbConnection();
             try
             {
                 if (dbConnection == null)
@@ -426,7 +426,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         {
             using (var stopWatch = DebugStopwatchManager.Create(FormatLogSQL(sql), true, ProfilerLevel.ExecuteNonQuery))
             {
-                using (IDbConnection dbConnection = CreateDbConnection(null))
+                using (IDbConnection dbConnection = CreateDbConnection())
                 {
                     OpenConnection(dbConnection);
                     using (IDbCommand dbCommand = CreateDbCommand(sql, dbConnection))

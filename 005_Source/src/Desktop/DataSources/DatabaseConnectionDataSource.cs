@@ -6,7 +6,7 @@ using System.Data;
 using Daldevel.RemoteDesktopManager.Business.Properties;
 using Daldevel.RemoteDesktopManager.Business.Security;
 
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.RemoteDesktopManager.Properties;

@@ -211,10 +211,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             return false;
         }
 
+#if DUPLICATE_MEMBERS // also in Source/Services.Android/DataSources/RDMSConnectionDataSource.cs, in full: one copy builds
         private bool ConfigureTwoFactor()
         {
             return false;
         }
+#endif
 
         private bool OnValidateTwoFactorCredentials(ref int timeToLock, string username, string password)
         {

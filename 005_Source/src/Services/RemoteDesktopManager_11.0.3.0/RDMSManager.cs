@@ -6,7 +6,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     using Business.Database.RDMS.WS;
     using Business.DataSources;
     using Business.Twilio.Model;
-    using Kernel;
+    using static Kernel;
     using Properties;
     using Daldevel.RemoteDesktopManager;
     using Business.Options;

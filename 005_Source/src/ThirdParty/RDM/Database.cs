@@ -135,7 +135,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 						return new Connection[0];
 					}
 
-					results = this.GetData(string.Format("SELECT * FROM {0}connections WHERE connections_RepositoryID IN ({1}) AND ({2}) ORDER BY connections_RepositoryID COLLATE NOCASE, connections_Host COLLATE NOCASE", SQLTablePrefix, repositoryParameter, this.BuildPredicates(predicate)), parameters.ToArray());
+					results = this.GetData(string.Format("SELECT * FROM {0}connections WHERE connections_RepositoryID IN ({1}) AND ({2}) ORDER BY connections_RepositoryID COLLATE NOCASE, connections_Host COLLATE NOCASE", SQLTablePrefix, repositoryParameter, BuildPredicates(predicate)), parameters.ToArray());
 				}
 				catch (Exception ex)
 				{

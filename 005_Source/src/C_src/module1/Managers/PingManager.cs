@@ -4,7 +4,7 @@ using Android.Net;
 using Android.Net.Wifi;
 using Core;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers.AddOns.AzureExplorer;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;

@@ -8,7 +8,7 @@ using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Business.Options;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using TwoFactorInfo = Daldevel.RemoteDesktopManager.Business.TwoFactorInfo;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources

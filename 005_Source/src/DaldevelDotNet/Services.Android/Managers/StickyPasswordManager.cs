@@ -1,6 +1,6 @@
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-    using Daldevel.RemoteDesktopManager.Kernel;
+    using static Daldevel.RemoteDesktopManager.Kernel;
     using Daldevel.StickyPasswordManagement;
 
     public static class StickyPasswordManager

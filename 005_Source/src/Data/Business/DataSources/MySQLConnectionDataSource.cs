@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using System.Xml.Serialization;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using MySql.Data.MySqlClient;

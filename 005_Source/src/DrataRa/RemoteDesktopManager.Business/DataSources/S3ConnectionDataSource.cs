@@ -13,7 +13,7 @@ using Amazon.S3;
 using Amazon.S3.Model;
 
 using Daldevel.RemoteDesktopManager.AddOn.Controls;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;

@@ -13,7 +13,7 @@ using Daldevel.Cloud.ApiWrapper;
 using Daldevel.Cryptography;
 using Daldevel.IdentityModel;
 using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.RDMOProxy;

@@ -7,7 +7,7 @@ using Android.Content;
 using Android.OS;
 using Android.Provider;
 using Android.Runtime;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Environment = Android.OS.Environment;
 using Daldevel.Utils.Android;
 

@@ -12,7 +12,7 @@ using Daldevel.RemoteDesktopManager.Business.AbstractEntity;
 using Daldevel.RemoteDesktopManager.Business.Log;
 using Daldevel.RemoteDesktopManager.Business.PasswordManagers;
 using Daldevel.RemoteDesktopManager.Business.SecondaryDataSource;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.Utils;
 
@@ -207,11 +207,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 				using (IDbCommand dbCommand = this.g(transaction.Connection, id))
 				{
 					dbCommand.Transaction = transaction;
-					using (DebugStopwatch debugStopwatch = DebugStopwatchManager.Create(DatabaseConnectionDataSource.FormatLogSQL(dbCommand.CommandText), true, ProfilerLevel.SLOW))
+					using (DebugStopwatch debugStopwatch = DebugStopwatchManager.Create(this.FormatLogSQL(dbCommand.CommandText), true, ProfilerLevel.SLOW))
 					{
 						using (IDataReader dataReader = dbCommand.ExecuteReader())
 						{
-							this.w(dataReader, list2);
+							this.ReadDatabaseConnectionInformation(dataReader, list2);
 						}
 					}
 					this.i(list2, list);
@@ -258,7 +258,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return "@";
 		}
 
-		protected static void AddParameters(IDbCommand dbCommand, IDbDataParameter[] dbParameters)
+		protected void AddParameters(IDbCommand dbCommand, IDbDataParameter[] dbParameters)
 		{
 			bool flag = ArrayUtils.IsNullOrEmpty(dbParameters);
 			if (!flag)
@@ -272,7 +272,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			}
 		}
 
-		protected static string FormatLogSQL(IDbCommand command)
+		protected string FormatLogSQL(IDbCommand command)
 		{
 			bool flag = BusinessManager.OptionService.IsProfilerLevel(ProfilerLevel.SLOW);
 			string result;
@@ -291,14 +291,14 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return result;
 		}
 
-		protected static string FormatLogSQL(string sql)
+		protected string FormatLogSQL(string sql)
 		{
 			return "SQL: " + sql;
 		}
 
-		protected static Guid ReadGuid(IDataReader dataReader, int columnIndex)
+		protected Guid ReadGuid(IDataReader dataReader, int columnIndex)
 		{
-			Guid? nullGuid = DatabaseConnectionDataSource.ReadNullGuid(dataReader, columnIndex);
+			Guid? nullGuid = this.ReadNullGuid(dataReader, columnIndex);
 			Guid? guid = nullGuid;
 			bool hasValue = guid.HasValue;
 			Guid result;
@@ -336,7 +336,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return result;
 		}
 
-		protected static Guid? ReadNullGuid(IDataReader dataReader, int columnIndex)
+		protected Guid? ReadNullGuid(IDataReader dataReader, int columnIndex)
 		{
 			bool flag = dataReader == null;
 			Guid? result;

@@ -5,7 +5,7 @@ using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Clients.RDMO.Entities;
 using Daldevel.RemoteDesktopManager.Clients.RDMO.WebService;
 using Daldevel.RemoteDesktopManager.DataSources.Interfaces;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using System;

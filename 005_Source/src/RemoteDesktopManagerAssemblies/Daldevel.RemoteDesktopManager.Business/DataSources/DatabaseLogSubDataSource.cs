@@ -5,7 +5,7 @@ using System.Data.Common;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business.Assistant;
 using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;
 

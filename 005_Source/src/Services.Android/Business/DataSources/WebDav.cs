@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading;
 using Daldevel.Protocols;
 using Daldevel.Protocols.FtpClient;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;
 

@@ -6,7 +6,7 @@ using Daldevel.DatabaseUpgrade;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Results;
 using Daldevel.RemoteDesktopManager.Interfaces;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;
 

@@ -5,7 +5,7 @@ using Android.OS;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Options;
 using Daldevel.RemoteDesktopManager.Data;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Services;
@@ -19,7 +19,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// <summary>
     /// Manages all Application related method and config
     /// </summary>
-    public static class ApplicationManager
+    public static partial class ApplicationManager
     {
         private static readonly DateTime startDateTime;
         private static bool inDesign;

@@ -1,6 +1,6 @@
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-    using Kernel;
+    using static Kernel;
     using PasswordManagerAccess.Common;
     using PasswordManagerAccess.ZohoVault;
     using System;

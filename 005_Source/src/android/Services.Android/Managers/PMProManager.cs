@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.PasswordManagers;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Newtonsoft.Json;
 using RestSharp;
 

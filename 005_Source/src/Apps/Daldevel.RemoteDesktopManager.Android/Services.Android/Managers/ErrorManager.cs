@@ -1,7 +1,7 @@
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Business.Options;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
 using System;
 using System.Data.SqlClient;
@@ -12,7 +12,7 @@ using Daldevel.Utils;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-    public static class ErrorManager
+    public static partial class ErrorManager
     {
         public static string GetErrorReportContent(string content, bool includeDiagnostic, string details = null)
         {

@@ -4,7 +4,7 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Daldevel.Mobile.Android;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Business.DatabaseLog;
 using Daldevel.RemoteDesktopManager.Business.Profile;

@@ -92,7 +92,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources {
         /// </summary>
         /// <param name="connectionInformations">The connection informations.</param>
         /// <param name="connections">The connections.</param>
-        private void Convert(List<DatabaseConnectionInformation> connectionInformations, List<Connection> connections) {
+        private void ConvertConnectionInformations(List<DatabaseConnectionInformation> connectionInformations, List<Connection> connections) {
             ISecurityProvider prov;
             DatabaseConnectionInformation.DecryptAndDeserializeData(this, connectionInformations);
             prov = this.SecurityProvider;

@@ -7,7 +7,7 @@ using Core.Graphics;
 
 using Daldevel.Utils;
 using Daldevel.RemoteDesktopManager.Business.Importers;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 

@@ -19,7 +19,7 @@ using Daldevel.Utils;
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
     [Serializable, XmlSerializerAssembly("Services.XmlSerializers")]
-    public class SQLServerConnectionDataSource : DatabaseConnectionDataSource
+    public partial class SQLServerConnectionDataSource : DatabaseConnectionDataSource
     {
         internal const string DIAGNOS_ROW_COUNT_SQL = "with cteTable as (select object_id, '[' + s.Name + '].[' + t.Name + ']' as Name from sys.tables t inner join sys.schemas s on s.schema_id = t.schema_id)\r\nselect 'select ' + cast(object_id as nvarchar(10)) + ' as object_id, ''' + replace(replace(Name, '[', ''), ']', '') + ''' as Name, count(*) as [Count] from ' + Name from cteTable";
 

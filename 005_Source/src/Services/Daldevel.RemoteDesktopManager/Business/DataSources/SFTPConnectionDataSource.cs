@@ -9,7 +9,7 @@ using Core;
 using Core.Graphics;
 using Daldevel.Protocols;
 using Daldevel.RemoteDesktopManager.ConnectionProviders;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 

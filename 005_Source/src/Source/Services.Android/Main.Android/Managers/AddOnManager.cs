@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;
 using RemoteDesktopManager;

@@ -11,7 +11,7 @@ using System.Xml.Linq;
 using Daldevel.RemoteDesktopManager.AddOn;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.RDMOProxy;
 using Daldevel.Utils;

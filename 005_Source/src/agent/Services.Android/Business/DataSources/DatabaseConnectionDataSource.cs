@@ -17,6 +17,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
     /// </summary>
     public abstract partial class DatabaseConnectionDataSource : BaseConnectionDataSource, IDatabaseUpdater
     {
+#if DUPLICATE_MEMBERS // also in Daldevel.RemoteDesktopManager.Business/DataSources/DatabaseConnectionDataSource.cs: one copy builds
         public override bool CachingEnabled
         {
             get { return true; }
@@ -33,11 +34,14 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         public ISecurityProvider SecurityProvider { get; set; }
 
         public virtual string SQLTablePrefix { get { return string.Empty; } }
+#endif
         internal virtual string TableConnection { get { return "Connection"; } }
         internal virtual string TableUserRoaming { get { return "UserRoaming"; } }
+#if DUPLICATE_MEMBERS // also in Daldevel.RemoteDesktopManager.Business/DataSources/DatabaseConnectionDataSource.cs: one copy builds
         protected virtual bool SupportAttachmentCount { get { return true; } }
         protected virtual bool SupportHandbookCount { get { return true; } }
         protected virtual bool SupportTodoOpenCount { get { return true; } }
+#endif
 
         private void FixTableSecurityFilter(IDbCommand cmd, bool forceRemove = false)
         {

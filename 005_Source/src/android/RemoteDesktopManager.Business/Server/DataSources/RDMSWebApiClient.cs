@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Business.Models.DPS;
 using Daldevel.RemoteDesktopManager.Business.Results;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Server.ApiWrapper.Models;
 using Daldevel.Utils;

@@ -2,7 +2,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Business.DataSources;
-    using Daldevel.RemoteDesktopManager.Kernel;
+    using static Daldevel.RemoteDesktopManager.Kernel;
     using Daldevel.RemoteDesktopManager.Services;
     using Daldevel.RemoteDesktopManager.Shared;
     using Daldevel.RemoteDesktopManager.Tools;

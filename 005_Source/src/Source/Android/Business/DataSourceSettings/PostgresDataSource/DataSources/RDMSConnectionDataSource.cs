@@ -5,7 +5,7 @@ using System.Text;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Business.Interfaces;
 using Daldevel.RemoteDesktopManager.Business.Models.DPS;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Server.ApiWrapper.Models;
@@ -127,7 +127,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
     public override void Dispose()
     {
-      this.clientWebApi.DataSource = (BaseConnectionDataSource) null;
+      this.clientWebApi.DataSource = null;
     }
 
     public override void ExecuteBatchRemoteCommands(RemoteCommandBatchContext batch)

@@ -11,7 +11,7 @@ using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Business.PasswordManagers;
 using Daldevel.RemoteDesktopManager.Business.Security.Cryptography.Helpers;
 using Daldevel.RemoteDesktopManager.CredentialProviders;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager.Managers

@@ -1,0 +1,9 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// What the browser extension needs to know about an entry.
+    /// </summary>
+    public class BrowserExtensionMetaData
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// No internet access to reach the data source.
+    /// </summary>
+    public class NoInternetException : TryGoOfflineException
+    {
+        public NoInternetException()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// The outcome of running a session tool.
+    /// </summary>
+    public class ToolExecuteResult
+    {
+    }
+}

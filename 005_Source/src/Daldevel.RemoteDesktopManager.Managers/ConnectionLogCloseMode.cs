@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+    public enum ConnectionLogCloseMode
+    {
+        Unknown,
+        External,
+        ProcessObserver,
+        eventSubmit
+    }
+}

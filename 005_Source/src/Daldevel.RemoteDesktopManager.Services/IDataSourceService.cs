@@ -1,0 +1,11 @@
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager.Services
+{
+    public interface IDataSourceService
+    {
+        DataSourceUserSettings UserSettings { get; }
+
+        void SaveUserSettings();
+    }
+}

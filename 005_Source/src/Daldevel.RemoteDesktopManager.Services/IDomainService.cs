@@ -1,0 +1,7 @@
+namespace Daldevel.RemoteDesktopManager.Services
+{
+    public interface IDomainService
+    {
+        string GetUserFullName(string domain, string username);
+    }
+}

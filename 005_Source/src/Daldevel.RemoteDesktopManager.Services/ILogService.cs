@@ -1,0 +1,15 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Services
+{
+    public interface ILogService
+    {
+        bool LogSilentError(Exception e);
+
+        void LogSilentError(string error);
+
+        void LogDebug(Exception exception);
+
+        void LogDebug(string message, DebugLevel level = DebugLevel.Debug);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Daldevel.RemoteDesktopManager.Services
+{
+    public interface IOfflineService
+    {
+        bool IsOffline { get; }
+
+        void SetUserOverrides(string content);
+    }
+}

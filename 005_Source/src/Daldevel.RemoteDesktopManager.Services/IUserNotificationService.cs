@@ -1,0 +1,7 @@
+namespace Daldevel.RemoteDesktopManager.Services
+{
+    public interface IUserNotificationService
+    {
+        void ShowStatusToolTip(string title, string message, Core.Graphics.IImage image);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager.Services
+{
+    /// <summary>
+    /// Answer of IUIService.ShowSystemMessage.
+    /// </summary>
+    public class SystemMessageResult
+    {
+        public bool DontShowMessageAgain { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum AlternateHostMode
+    {
+        Default,
+        Ask,
+        FirstOnline,
+        FirstOnlineAndRecheckOnError
+    }
+}

@@ -1,0 +1,12 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    /// <summary>
+    /// How an entry is checked out.
+    /// </summary>
+    public enum CheckOutMode
+    {
+        Default = 0,
+        Dynamic = 1,
+        Multi = 2
+    }
+}

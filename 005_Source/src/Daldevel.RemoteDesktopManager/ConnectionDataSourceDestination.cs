@@ -1,0 +1,12 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum ConnectionDataSourceDestination
+    {
+        Default,
+        Current,
+        CurrentDataSourceOrPrivate,
+        DataSource,
+        Private,
+        AllPrivateFolder
+    }
+}

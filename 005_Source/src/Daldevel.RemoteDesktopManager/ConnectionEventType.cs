@@ -1,0 +1,13 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum ConnectionEventType
+    {
+        None,
+        Default,
+        CommandLine,
+        Macro,
+        Script,
+        Prompt,
+        CopyToClipboard
+    }
+}

@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum ConnectionIsAvailable
+    {
+        None,
+        Online,
+        Offline,
+        Isnt_Configured
+    }
+}

@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum ConnectionSettingOverrideMode
+    {
+        NoOverrideMode,
+        LocalOverrideMode,
+        UserOverrideMode,
+        BothOverrideMode
+    }
+}

@@ -1,0 +1,11 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum ConnectionStateType
+    {
+        Closed,
+        Work,
+        Readonly,
+        LockEdit,
+        CheckedOut
+    }
+}

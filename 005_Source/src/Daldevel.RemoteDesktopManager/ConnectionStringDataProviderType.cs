@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum ConnectionStringDataProviderType
+    {
+        Odbc,
+        OleDB,
+        Oracle,
+        Sql
+    }
+}

@@ -1,0 +1,11 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum ConnectionStringDataSourceType
+    {
+        Odbc,
+        Oracle,
+        SqlFile,
+        SqlAzure,
+        Access
+    }
+}

@@ -1,0 +1,20 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum ContactConnectionType
+    {
+        Default,
+        Contact,
+        Person,
+        Company,
+        CompanyContact,
+        Customer,
+        Employee,
+        Partner,
+        Supplier,
+        Delinea,
+        Delinea19,
+        Dropbox,
+        GoogleDrive,
+        Teams
+    }
+}

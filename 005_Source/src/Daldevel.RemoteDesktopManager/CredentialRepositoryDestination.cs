@@ -1,0 +1,14 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum CredentialRepositoryDestination
+    {
+        None,
+        UsernameAndPassword,
+        Gateway,
+        VPN,
+        VPNUsernameAndPassword,
+        ProxyUsernameAndPassword,
+        SendKeyUsernameAndPassword,
+        MyPersonalCredentials
+    }
+}

@@ -1,0 +1,17 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum CredentialResolveMode
+    {
+        Default,
+        Undefined,
+        Auto,
+        Automatic,
+        CheckGroup,
+        IgnoreConnectionCredential,
+        UseForcePasswordIfNeeded,
+        OnlyIfUsingConnectionCredentials,
+        ImmediateResolveWithoutServer,
+        AlwaysAsk,
+        Login
+    }
+}

@@ -1,0 +1,42 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum DataEntryConnectionType
+    {
+        Blank,
+        Credential,
+        Credentials,
+        Account,
+        BankAccount,
+        Bank,
+        CreditCard,
+        Email,
+        EmailAccount,
+        Passport,
+        SecureNote,
+        Note,
+        SoftwareLicense,
+        Software,
+        Serial,
+        Web,
+        Alarm,
+        Contact,
+        Custom,
+        DataEntry,
+        DataView,
+        Driver,
+        Identity,
+        Password,
+        PasswordBoxAccount,
+        RdsFile,
+        SafeDeposit,
+        Script,
+        Server,
+        Shell,
+        SocialSecurity,
+        SshKey,
+        VarEntry,
+        Wallet,
+        Wifi,
+        WifiKey
+    }
+}

@@ -1,0 +1,11 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum DataSourceInfoUnitDisplayType
+    {
+        Value,
+        Count,
+        KiloByte,
+        PercentAndValue,
+        FileSizeProgressBar
+    }
+}

@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum DefaultBoolean
+    {
+        True = 0,
+        False = 1,
+        Default = 2,
+        Undefined = Default
+    }
+}

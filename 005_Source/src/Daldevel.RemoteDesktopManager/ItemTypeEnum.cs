@@ -1,0 +1,38 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum ItemTypeEnum
+    {
+        Connection,
+        Group,
+        Host,
+        Tool,
+        VPN,
+        Credential,
+        Contact,
+        DataEntry,
+        Document,
+        RDPConfigured,
+        DocumentAudio,
+        DocumentCompanyFile,
+        DocumentExcel,
+        DocumentExternalFile,
+        DocumentImage,
+        DocumentMedia,
+        DocumentOtherFile,
+        DocumentPdf,
+        DocumentPowerPoint,
+        DocumentText,
+        DocumentWord,
+        EntryAccount,
+        EntryCreditCard,
+        EntryCustom,
+        EntryDriver,
+        EntryEmail,
+        EntryGroup,
+        EntryIdentity,
+        EntryPassport,
+        EntryShell,
+        EntrySocialSecurity,
+        EntrySshKey
+    }
+}

@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum OnePasswordWebEndpoint
+    {
+        Global,
+        GlobalEnterprise,
+        Canada,
+        Europe
+    }
+}

@@ -1,0 +1,8 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum PopupLicenseExpirationType
+    {
+        AdministratorsOnly = 1,
+        Never = 2
+    }
+}

@@ -1,0 +1,11 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum PrivateVaultConnectionType
+    {
+        Undefined,
+        None,
+        Master,
+        Advanced,
+        DaldevelOnlineDrive
+    }
+}

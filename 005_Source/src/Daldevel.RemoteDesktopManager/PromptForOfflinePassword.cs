@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum PromptForOfflinePassword
+    {
+        Never,
+        Prompt,
+        EveryoneOnce,
+        AllowDaldevelDefaultPassword
+    }
+}

@@ -1,0 +1,15 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum ProtocolHandlerAction
+    {
+        Unknow,
+        None,
+        Open,
+        OpenDefault,
+        OpenConnection,
+        Edit,
+        EditConnection,
+        ViewPassword,
+        File
+    }
+}

@@ -1,0 +1,9 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum ProxyTunnelType
+    {
+        Http,
+        Socks4,
+        Socks5
+    }
+}

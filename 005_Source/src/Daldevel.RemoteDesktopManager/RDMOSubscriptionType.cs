@@ -1,0 +1,14 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum RDMOSubscriptionType
+    {
+        None,
+        Free,
+        RDMOStandard,
+        RDMOPremium,
+        ServerStandard,
+        ServerPremium,
+        ServerPro,
+        ServerEnterprise
+    }
+}

@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum S3ProviderType
+    {
+        Amazon,
+        CloudianHyperStore,
+        WasabiHotCloudStorage,
+        Offline
+    }
+}

@@ -1,0 +1,14 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum SaveConnectionLogResult
+    {
+        None,
+        Added,
+        Edited,
+        PasswordChanged,
+        EditedAndPasswordChanged,
+        Success,
+        SuccessDirectorySecurity,
+        FailureGeneric
+    }
+}

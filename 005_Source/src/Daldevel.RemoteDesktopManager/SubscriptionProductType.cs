@@ -1,0 +1,13 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum SubscriptionProductType
+    {
+        Basic,
+        Pro,
+        Enterprise,
+        RDMOStandard,
+        RDMOPremium,
+        ServerStandard,
+        ServerPremium
+    }
+}

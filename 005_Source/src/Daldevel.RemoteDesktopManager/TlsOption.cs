@@ -1,0 +1,9 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum TlsOption
+    {
+        Any,
+        Ssl,
+        X509
+    }
+}

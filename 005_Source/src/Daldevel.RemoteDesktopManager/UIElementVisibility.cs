@@ -1,0 +1,8 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum UIElementVisibility
+    {
+        ShowWhenDocked = 1,
+        SynchronizeWithMainWindow = 2
+    }
+}

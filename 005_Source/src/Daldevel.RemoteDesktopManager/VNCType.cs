@@ -1,0 +1,8 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum VNCType
+    {
+        VNCViewer = 0,
+        Flexvdi = 2
+    }
+}

@@ -1,0 +1,12 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum VPNApplication
+    {
+        None,
+        Custom,
+        ExistingSession,
+        ExistingSSH,
+        OpenFortiClient,
+        Pulse
+    }
+}

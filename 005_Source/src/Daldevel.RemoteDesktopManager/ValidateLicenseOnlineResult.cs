@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum ValidateLicenseOnlineResult
+    {
+        Error,
+        Fail,
+        Exists,
+        Overlap
+    }
+}

@@ -1,0 +1,14 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    public enum WebBrowserApplication
+    {
+        Default,
+        DefaultWebBrowser,
+        None,
+        WebBrowserControl,
+        Chrome,
+        Firefox,
+        Opera,
+        Safari
+    }
+}

@@ -1,0 +1,12 @@
+namespace RemoteDesktopManager.AddOn
+{
+    public enum SessionAddOnConnectionCategory
+    {
+        Remote,
+        SSH,
+        VMWare,
+        Document,
+        Documents,
+        Management
+    }
+}

@@ -1,0 +1,1072 @@
+using System;
+using System.Net;
+using Daldevel.RemoteDesktopManager.Business.Connections;
+using Daldevel.RemoteDesktopManager.Business.Entities;
+using Daldevel.RemoteDesktopManager.Business.Models.DPS;
+using Daldevel.RemoteDesktopManager.Business.Results;
+using Daldevel.RemoteDesktopManager.Business.Twilio.Model;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.Server.ApiWrapper;
+using Daldevel.Server.ApiWrapper.Models;
+using Daldevel.Server.ApiWrapper.Models.Pam.Dto;
+using Daldevel.Server.EntryNextAction;
+using Daldevel.Server.Models;
+using Daldevel.Server.Pam.Dto;
+
+namespace Daldevel.RemoteDesktopManager.Business.DataSources
+{
+    /// <summary>
+    /// The requests of <see cref="RDMSWebApiClient"/> that its other pieces call or that callers use through
+    /// <see cref="IRDMSClient"/>: each one goes to the server through 003's <see cref="RDMSWebClient"/>, before login on
+    /// the bare web client (<c>u_</c>), after login on the logged-in one (<c>v_</c>), and hands back the unwrapped result.
+    /// </summary>
+    public sealed partial class RDMSWebApiClient : IRDMSClient
+    {
+        private delegate TResult bsa<out TResult>() where TResult : BaseResultEntity;
+
+        private const int DefaultTwoFactorEmailInterval = 10;
+
+        /// <summary>
+        /// Set at construction: an expired session is logged in again and the request retried.
+        /// </summary>
+        private bool cvo;
+
+        #region Web client
+
+        /// <summary>
+        /// The web client as it is, without logging in (created by <see cref="PrepareLogin"/>).
+        /// </summary>
+        private RDMSWebClient webClient
+        {
+            get => m_webClient;
+            set => m_webClient = value;
+        }
+
+        private RDMSWebClient u_ => m_webClient;
+
+        /// <summary>
+        /// The web client of a logged-in session: logs in first when needed.
+        /// </summary>
+        private RDMSWebClient v_ => ApiClient;
+
+        private RDMSWebClient serverCache => ApiClient;
+
+        private bool cvp => cvo;
+
+        /// <summary>
+        /// An offline data source has no server to prepare a login for.
+        /// </summary>
+        private bool cvq => DataSource == null || DataSource.IsOffline;
+
+        private void EndTransaction()
+        {
+            UpdateProfilerEnabled();
+        }
+
+        #endregion
+
+        #region Execution
+
+        private BaseResultEntity ExecuteResultAction<TResult>(bsa<TResult> action)
+            where TResult : BaseResultEntity
+        {
+            return Save(action);
+        }
+
+        private TResult ExecuteDataAction<TResult>(bsa<InfoDataEntity<TResult>> action)
+        {
+            return GetData(action);
+        }
+
+        private BaseResultEntity ExecuteServicesAction<TResult>(bsa<TResult> action)
+            where TResult : BaseResultEntity
+        {
+            return Save(action);
+        }
+
+        private BaseResultEntity ExecuteServicesOrLogAction<TResult>(bsa<TResult> action, ExecuteActionLogMode logMode)
+            where TResult : BaseResultEntity
+        {
+            var result = (BaseResultEntity)ExecuteAction(action, logMode);
+
+            if (result != null)
+            {
+                return result;
+            }
+
+            LogNoResult(action);
+            return new BaseResultEntity { Result = SaveResult.Error };
+        }
+
+        private TResult ExecuteServicesActionOrDefault<TResult>(bsa<TResult> action)
+            where TResult : BaseResultEntity
+        {
+            return ExecuteAction(action, ExecuteActionLogMode.None);
+        }
+
+        private TResult ExecuteServicesDataAction<TResult>(bsa<InfoDataEntity<TResult>> action)
+        {
+            return GetData(action);
+        }
+
+        private InfoDataEntity<bool> RunBackup()
+        {
+            return BackupNowRequest();
+        }
+
+        private InfoDataEntity<bool> ab()
+        {
+            return u_.GetForcePublicIPValidation();
+        }
+
+        private InfoDataEntity<bool> bg()
+        {
+            return u_.ValidateToken();
+        }
+
+        #endregion
+
+        #region Login
+
+        public RDMSLoginInfo Login(string userName, LoginParameters parameters)
+        {
+            var serverInfo = DataSource.ServerInfo;
+
+            if (serverInfo != null && serverInfo.Failed)
+            {
+                return new RDMSLoginInfo(ServerLoginResult.ServerNotResponding);
+            }
+
+            parameters.LocalMachineName = EnvironmentUtils.MachineName;
+            parameters.LocalUserName = SecurityManager.CurrentWindowsUserName;
+
+            var dataEntity = ExecuteWithLogin(() => u_.LoginRsa(userName, parameters));
+
+            if (dataEntity?.Data == null)
+            {
+                return new RDMSLoginInfo(ServerLoginResult.Unknow) { ErrorMessage = dataEntity?.ErrorMessage };
+            }
+
+            var loginInfo = ToRDMSLogin(dataEntity.Data);
+            LogProfilerLogs(loginInfo);
+
+            return loginInfo;
+        }
+
+        public void LogOff()
+        {
+            if (m_webClient == null)
+            {
+                return;
+            }
+
+            try
+            {
+                AzureAuthManager.LogOut();
+                m_webClient.LogOut();
+            }
+            catch (Exception ex)
+            {
+                LogManager.LogDebug(ex);
+            }
+        }
+
+        public bool TouchProxy()
+        {
+            PrepareLogin();
+
+            if (u_ == null)
+            {
+                return false;
+            }
+
+            try
+            {
+                var serverInformation = u_.GetServerInformation();
+                return serverInformation != null && serverInformation.Result == SaveResult.Success;
+            }
+            catch (WebException ex)
+            {
+                LogManager.LogDebug(ex);
+                return false;
+            }
+        }
+
+        public WebServerInfo GetServerInformation()
+        {
+            var dataEntity = ExecuteWithLogin(() => u_.GetServerInformation());
+
+            return dataEntity != null && dataEntity.Result == SaveResult.Success ? dataEntity.Data : null;
+        }
+
+        public DateTime? GetServerTime()
+        {
+            try
+            {
+                Guid id = Guid.NewGuid();
+                string response = GetData(() => v_.GetServerTime(id));
+
+                var buffer = Convert.FromBase64String(response);
+                var idBytes = new byte[16];
+                var timeBytes = new byte[buffer.Length - idBytes.Length];
+                Buffer.BlockCopy(buffer, 0, idBytes, 0, idBytes.Length);
+                Buffer.BlockCopy(buffer, idBytes.Length, timeBytes, 0, timeBytes.Length);
+
+                return id != new Guid(idBytes) ? (DateTime?)null : new DateTime(BitConverter.ToInt64(timeBytes, 0));
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        public byte[][] GetServerVersions()
+        {
+            try
+            {
+                return GetMultipleData(() => v_.GetServerVersions());
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        public ServerDiagnostic GetServerDiagnostic()
+        {
+            return GetData(() => v_.GetServerDiagnostic());
+        }
+
+        public UserEntity GetCurrentUser(string password)
+        {
+            var parameters = new LoginParameters
+            {
+                Password = password,
+                RepositoryID = DataSource.RepositoryID,
+                LocalMachineName = EnvironmentUtils.MachineName,
+                LocalUserName = SecurityManager.CurrentWindowsUserName
+            };
+
+            return GetData(() => v_.GetCurrentUser(parameters));
+        }
+
+        #endregion
+
+        #region Two factor
+
+        public DuoSettingsEntity GetDuoSettings()
+        {
+            return GetData<DuoSettingsEntity>(GetDuoSettingsWithLogin);
+        }
+
+        public bool GetForcePublicIPValidation()
+        {
+            return GetData<bool>(ExecuteBooleanRequestWithLogin);
+        }
+
+        public int GetTwoFactorEmailInterval()
+        {
+            var dataEntity = ExecuteWithLogin(() => u_.GetTwoFactorEmailInterval());
+
+            if (dataEntity != null && dataEntity.Result == SaveResult.Success)
+            {
+                return dataEntity.Data;
+            }
+
+            return DefaultTwoFactorEmailInterval;
+        }
+
+        public TwoFactorInfo GetTwoFactorInfo(string userSecurityEntityID)
+        {
+            return GetData(() => v_.GetEncrypted2FAInfo(Guid.Parse(userSecurityEntityID)));
+        }
+
+        public BaseResultEntity SaveTwoFactorInfo(TwoFactorInfo twoFactorInfo)
+        {
+            PrepareLogin();
+
+            var result = Save(() => v_.SaveTwoFactorInfo(twoFactorInfo));
+            if (result.Result == SaveResult.Success)
+            {
+                ((RDMSSecuritySubDataSource)DataSource.Security).ResetCachedUserTwoFactorInfo();
+                DataSource.TwoFactorInfo = twoFactorInfo;
+            }
+
+            return result;
+        }
+
+        public BaseResultEntity SaveTwoFactorInfo(string userSecurityEntityID, TwoFactorInfo twoFactorInfo)
+        {
+            var result = Save(() => v_.SaveTwoFactorInfo(userSecurityEntityID, twoFactorInfo));
+            if (result.Result == SaveResult.Success)
+            {
+                ((RDMSSecuritySubDataSource)DataSource.Security).ResetCachedUserTwoFactorInfo();
+                if (DataSource.LoginInfo?.User?.UserSecurity != null && DataSource.LoginInfo.User.UserSecurity.ID == Guid.Parse(userSecurityEntityID))
+                {
+                    DataSource.TwoFactorInfo = twoFactorInfo;
+                }
+            }
+
+            return result;
+        }
+
+        public void SetResetTwoFactor(string userID, bool resetTwoFactor)
+        {
+            ExecuteAction(() => v_.SetResetTwoFactor(userID, resetTwoFactor), ExecuteActionLogMode.NoLog);
+        }
+
+        public BaseResultEntity SendValidationCodeEmail()
+        {
+            return ExecuteWithLogin(() => u_.SendValidationCodeEmail());
+        }
+
+        public BaseResultEntity SendValidationCodeEmail(string receipient, string secretKey)
+        {
+            return ExecuteWithLogin(() => u_.SendValidationCodeEmail(receipient, secretKey));
+        }
+
+        public BaseResultEntity SendValidationCodeEmail(Guid userID, string receipient, string secretKey)
+        {
+            return Save(() => v_.SendValidationCodeEmail(userID, receipient, secretKey));
+        }
+
+        public Message SendValidationCodeSms()
+        {
+            return ExecuteWithLogin(() => u_.SendValidationCodeSms())?.Data;
+        }
+
+        public Message SendValidationCodeSms(string receipient, string secretKey)
+        {
+            return ExecuteWithLogin(() => u_.SendValidationCodeSms(receipient, secretKey))?.Data;
+        }
+
+        public Message SendValidationCodeSms(Guid userID, string receipient, string secretKey)
+        {
+            return GetData(() => v_.SendValidationCodeSms(userID, receipient, secretKey));
+        }
+
+        #endregion
+
+        #region Data source
+
+        public DataSourceSettingsEntity GetData(string proxyConnectionCacheID, byte[] version, string repositoryID)
+        {
+            var options = new DataOptionsEntity
+            {
+                ConnectionCacheID = proxyConnectionCacheID,
+                Version = version,
+                RepositoryID = repositoryID
+            };
+
+            return GetData(() => v_.GetData(options));
+        }
+
+        public DataSourceInfoEntity GetDataSourceInfo()
+        {
+            return GetData<DataSourceInfoEntity>(GetDataSourceInfoRequest);
+        }
+
+        public DataSourcePermissionModel GetDataSourcePermissions()
+        {
+            return GetData<DataSourcePermissionModel>(GetDataSourcePermissionsRequest);
+        }
+
+        public DataSourceSettings GetEditDataSourceSettings()
+        {
+            return GetData<DataSourceSettings>(GetDataSourceSettingsRequest);
+        }
+
+        public DataSourceSettingHistoryEntity[] GetDataSourceSettingHistories()
+        {
+            return GetMultipleData<DataSourceSettingHistoryEntity>(GetDataSourceSettingHistoriesRequest);
+        }
+
+        public string GetDataSourceSettingHistoryData(int historyData)
+        {
+            return GetData(() => v_.GetDataSourceSettingHistoryData(historyData));
+        }
+
+        public bool DeleteDataSourceSettingHistory(int historyId)
+        {
+            var result = ExecuteAction(() => v_.DeleteDataSourceSettingHistory(historyId), ExecuteActionLogMode.None);
+
+            return result != null && result.Result == SaveResult.Success;
+        }
+
+        public CacheValues GetConnectionCacheIDAndVersion(Guid dataSourceID)
+        {
+            return GetData(() => v_.GetConnectionCacheIDAndVersion(dataSourceID.ToString()));
+        }
+
+        public byte[] GetMaxSessionVersion(Guid dataSourceID)
+        {
+            return GetData(() => v_.GetMaxSessionVersion(dataSourceID.ToString()));
+        }
+
+        public string GetConnectionOverridesHash()
+        {
+            return GetData<string>(GetConnectionOverridesHashRequest);
+        }
+
+        public BackupJobEntity GetBackupJob()
+        {
+            return GetData<BackupJobEntity>(GetBackupJobRequest);
+        }
+
+        public BackupLogEntity[] GetDatabaseBackupLogs(string backupLogId)
+        {
+            return GetMultipleData(() => v_.GetDatabaseBackupLogs(backupLogId));
+        }
+
+        public RemoteCommandBatchResult ExecuteBatchRemoteCommands(RemoteCommandBatchInput input)
+        {
+            return GetData(() => v_.ExecuteBatchRemoteCommands(input));
+        }
+
+        public RemoteCommandResult ExecuteRemoteCommand(string commandName, RemoteCommandInput input)
+        {
+            return GetData(() => v_.ExecuteRemoteCommand(commandName, input));
+        }
+
+        public CustomUserPasswordPolicy GetCustomUserPasswordPolicy()
+        {
+            return GetData<CustomUserPasswordPolicy>(GetCustomUserPasswordPolicyRequest);
+        }
+
+        #endregion
+
+        #region Connections
+
+        public ConnectionInfoEntity[] GetConnectionsWithMultiVaultFilter(Guid[] repositoryIDs, MultiVaultSearchItemParameters searchParameters)
+        {
+            return GetMultipleData(() => v_.GetConnectionsWithMultiVaultFilter(repositoryIDs, searchParameters));
+        }
+
+        public ConnectionType[] GetConnectionTypes(Guid[] repositoryIDs)
+        {
+            return GetMultipleData(() => v_.GetConnectionTypes(repositoryIDs));
+        }
+
+        public CredentialEntryDetails GetCredentialEntryDetails(Guid connectionId)
+        {
+            byte[] data = GetData(() => v_.GetCredentialEntryDetails(connectionId));
+
+            return data != null ? (CredentialEntryDetails)SerializationManager.LoadObjectFromBytes(data, typeof(CredentialEntryDetails)) : null;
+        }
+
+        public EntrySummary GetCredentialsTree(Guid repositoryId)
+        {
+            return GetData(() => v_.GetCredentialTree(repositoryId));
+        }
+
+        public string GetPersonalConnectionCacheID()
+        {
+            var info = ExecuteAction(() => v_.GetPersonnalConnectionCacheID(), ExecuteActionLogMode.LogNoWarningIfNoSuchMethod);
+
+            return info != null ? info.Data : string.Empty;
+        }
+
+        public string GetPersonalConnections()
+        {
+            return GetData(() => v_.GetPersonnalConnections());
+        }
+
+        public ConnectionStateInformation[] GetAllConnectionStates()
+        {
+            return GetMultipleData<ConnectionStateInformation>(GetAllConnectionStatesRequest);
+        }
+
+        public ConnectionStateInformationDetail GetCheckOut(Guid connectionID)
+        {
+            return GetData(() => v_.GetCheckOut(connectionID));
+        }
+
+        public ConnectionStateInformationDetail GetLockEdit(Guid connectionID)
+        {
+            return GetData(() => v_.GetLockEdit(connectionID));
+        }
+
+        public BaseResultEntity LockEdit(Guid connectionID)
+        {
+            return Save(() => v_.LockEdit(connectionID));
+        }
+
+        public ConnectionHistoryEntity[] GetHistory(Guid connectionID)
+        {
+            return GetMultipleData(() => v_.GetHistory(connectionID));
+        }
+
+        public string GetHistoryData(Guid connectionID, int historyID)
+        {
+            return GetData(() => v_.GetHistoryData(connectionID, historyID));
+        }
+
+        public ConnectionHistoryEntity[] GetHistoryDeleted()
+        {
+            return GetMultipleData(() => v_.GetHistoryDeleted());
+        }
+
+        public void DeleteHistory(Guid? connectionID, int? historyID, DateTime? date)
+        {
+            ExecuteAction(() => v_.DeleteHistory(connectionID, historyID, date), ExecuteActionLogMode.None);
+        }
+
+        public void EntriesDeleteHistory(Guid? connectionID, int? historyID, DateTime? date)
+        {
+            ExecuteAction(() => v_.EntriesDeleteHistory(connectionID, historyID, date), ExecuteActionLogMode.None);
+        }
+
+        public void TruncateHistory(DateTime date)
+        {
+            ExecuteAction(() => v_.TruncateHistory(date.ToUniversalTime()), ExecuteActionLogMode.NoLog);
+        }
+
+        #endregion
+
+        #region Attachments
+
+        public AttachmentItem[] GetAttachments(string connectionID)
+        {
+            return GetMultipleData(() => v_.GetAttachments(connectionID));
+        }
+
+        public AttachmentItem[] GetPrivateAttachments(string connectionID, PrivateAttachmentType privateAttachmentType)
+        {
+            return GetMultipleData(() => v_.GetPrivateAttachments(connectionID, privateAttachmentType.ToString()));
+        }
+
+        public string GetEmbeddedAttachment(string connectionID, PrivateAttachmentType privateAttachmentType)
+        {
+            return GetData(() => v_.GetEmbeddedAttachment(connectionID, privateAttachmentType.ToString()));
+        }
+
+        public byte[] DownloadAttachmentDocument(Guid attachmentID)
+        {
+            return GetData(() => v_.DownloadAttachmentDocument(attachmentID));
+        }
+
+        #endregion
+
+        #region Handbook
+
+        public ConnectionHandbookPage[] GetConnectionHandbookPages(Guid connectionID)
+        {
+            return GetMultipleData(() => v_.GetConnectionHandbookPages(connectionID));
+        }
+
+        public ConnectionHandbookPageHistory[] GetConnectionHandbookPagesHistory(Guid connectionID)
+        {
+            return GetMultipleData(() => v_.GetConnectionHandbookPagesHistory(connectionID));
+        }
+
+        public ConnectionHandbookPage[] GetHandbookPagesWithDataFilter(string filter)
+        {
+            return GetMultipleData(() => v_.GetHandbookPagesWithDataFilter(filter));
+        }
+
+        public ConnectionHandbookPage UpdateConnectionHandbookPage(ConnectionHandbookPage connectionHandbookPage)
+        {
+            return GetData(() => v_.UpdateConnectionHandbookPage(connectionHandbookPage));
+        }
+
+        public BaseResultEntity UpdateConnectionHandbookPageSummaries(ConnectionHandbookPageSummary[] summaries)
+        {
+            return Save(() => v_.UpdateConnectionHandbookPageSummaries(summaries));
+        }
+
+        public bool DeleteConnectionHandbookPage(Guid pageID)
+        {
+            var result = ExecuteAction(() => v_.DeleteConnectionHandbookPage(pageID), ExecuteActionLogMode.None);
+
+            return result != null && result.Result == SaveResult.Success;
+        }
+
+        public bool DeleteConnectionHandbookHistory(string historyID)
+        {
+            var result = ExecuteAction(() => v_.DeleteConnectionHandbookHistory(historyID), ExecuteActionLogMode.None);
+
+            return result != null && result.Result == SaveResult.Success;
+        }
+
+        #endregion
+
+        #region Logs
+
+        public ConnectionLogEntity[] GetAdministrationLogs(LogAdministrationFilter logFilter)
+        {
+            return GetMultipleData(() => v_.GetAdministrationLogs(logFilter)) ?? new ConnectionLogEntity[0];
+        }
+
+        public ConnectionLogEntity[] GetLogEntries(LogFilterEntity logFilter)
+        {
+            return GetMultipleData(() => v_.GetLogEntries(logFilter)) ?? new ConnectionLogEntity[0];
+        }
+
+        public ConnectionLogEntity[] GetOpenedConnectionInfo(Guid connectionID)
+        {
+            return GetMultipleData(() => v_.GetOpenedConnectionInfo(connectionID));
+        }
+
+        public ConnectionLogEntity[] GetOpenedConnections()
+        {
+            return GetMultipleData(() => v_.GetOpenedConnections());
+        }
+
+        public LoginAttemptEntity[] GetLoginAttempt(LoginAttemptFilterEntity filter)
+        {
+            return GetMultipleData(() => v_.GetLoginAttempt(filter));
+        }
+
+        public LogMessageEntity[] GetLogMessages(LogServerFilter filter)
+        {
+            return GetMultipleData(() => v_.GetLogMessages(filter));
+        }
+
+        public string[] GetLogProfilers()
+        {
+            return GetMultipleData(() => v_.GetLogProfilers());
+        }
+
+        public string[] GetMachineNames()
+        {
+            return GetMultipleData(() => v_.GetMachineNames());
+        }
+
+        public string[] GetGroupNames()
+        {
+            return GetMultipleData(() => v_.GetGroupNames());
+        }
+
+        public string[] GetUserNames()
+        {
+            return GetMultipleData(() => v_.GetUserNames());
+        }
+
+        public string GetConnectionLogsBackup(DeleteConnectionLogFilter filter)
+        {
+            return GetData(() => v_.GetConnectionLogsBackup(filter));
+        }
+
+        public bool DeleteConnectionLogs(DeleteConnectionLogFilter filter)
+        {
+            return GetData(() => v_.DeleteConnectionLogs(filter));
+        }
+
+        public BaseResultEntity UpdateLogEntry(ConnectionLogEntity logEntry)
+        {
+            return Save(() => v_.UpdateLogEntry(logEntry));
+        }
+
+        /// <summary>
+        /// Ends the log entry written when the session was opened (its ID is the open's result ID).
+        /// </summary>
+        public BaseResultEntity UpdateLogEntryEnd(LogConnectionClosedInfo logEntryId, DateTime endDateTime, string closePrompt)
+        {
+            var logEntry = new ConnectionLogEntity
+            {
+                ID = Guid.Parse(logEntryId.ResultID),
+                ConnectionID = logEntryId.Connection != null ? logEntryId.Connection.ID : Guid.Empty,
+                EndDateTime = endDateTime,
+                Prompt = closePrompt,
+                CloseMode = (int)logEntryId.CloseMode
+            };
+
+            return Save(() => v_.UpdateLogEntry(logEntry));
+        }
+
+        #endregion
+
+        #region Security
+
+        public UserEntity GetUser(Guid userId)
+        {
+            return GetData(() => v_.GetUser(userId));
+        }
+
+        public UserEntity[] GetUsers()
+        {
+            return GetMultipleData(() => v_.GetUsers());
+        }
+
+        public UserListItem[] GetUsersList()
+        {
+            return GetMultipleData(() => v_.GetUsersList());
+        }
+
+        public string[] GetUsersLocked()
+        {
+            return GetMultipleData(() => v_.GetUsersLocked());
+        }
+
+        public Guid[] GetUsersWithSubscription()
+        {
+            return GetMultipleData(() => v_.GetUsersWithSubscription());
+        }
+
+        public Guid[] GetUserGroupInfos(Guid userInfoId)
+        {
+            return GetMultipleData(() => v_.GetUserGroupInfos(userInfoId));
+        }
+
+        public UserInfoHistoryEntity[] GetUserInfoHistories(Guid userInfoID)
+        {
+            return GetMultipleData(() => v_.GetUserInfoHistories(userInfoID));
+        }
+
+        public string GetUserInfoHistoryData(int historyID)
+        {
+            return GetData(() => v_.GetUserInfoHistoryData(historyID));
+        }
+
+        public UserRoamingSettingModel GetUserRoamingSettings(UserRoamingSettingType settingType, string cacheId)
+        {
+            return GetData(() => v_.GetUserRoamingSettings(settingType, cacheId));
+        }
+
+        public SubscriptionEntity[] GetSubscriptions(Guid userId)
+        {
+            return GetMultipleData(() => v_.GetSubscriptions(userId));
+        }
+
+        public GroupInfoEntity[] GetGroupInfos()
+        {
+            return GetMultipleData(() => v_.GetGroupInfos());
+        }
+
+        public GroupInfoEntity[] GetGroupInfosByUserInfoId(Guid userInfoId)
+        {
+            return GetMultipleData(() => v_.GetGroupInfos(userInfoId));
+        }
+
+        public GroupInfoHistoryEntity[] GetGroupInfoHistories(Guid groupInfoID)
+        {
+            return GetMultipleData(() => v_.GetGroupInfoHistories(groupInfoID));
+        }
+
+        public string GetGroupInfoHistoryData(int historyID)
+        {
+            return GetData(() => v_.GetGroupInfoHistoryData(historyID));
+        }
+
+        public SecurityGroupAssignment[] GetSecurityGroupAssignments(Guid securityGroupId)
+        {
+            return GetMultipleData(() => v_.GetSecurityGroupAssignments(securityGroupId));
+        }
+
+        public RepositoryEntity[] GetRepositories()
+        {
+            return GetMultipleData(() => v_.GetRepositories());
+        }
+
+        public RepositoryEntity GetRepository(Guid repositoryID)
+        {
+            return GetData(() => v_.GetRepository(repositoryID));
+        }
+
+        public string GetRepositoryName(Guid repositoryID)
+        {
+            return GetData(() => v_.GetRepositoryName(repositoryID));
+        }
+
+        public RepositoryAssignmentEntity[] GetRepositoryRoles(Guid repositoryId)
+        {
+            return GetMultipleData(() => v_.GetRepositoryRoles(repositoryId));
+        }
+
+        public RepositoryAssignmentEntity[] GetRepositoryUsers(Guid repositoryId)
+        {
+            return GetMultipleData(() => v_.GetRepositoryUsers(repositoryId));
+        }
+
+        public bool IsRepositoryEmpty(Guid repositoryID)
+        {
+            return GetData(() => v_.IsRepositoryEmpty(repositoryID));
+        }
+
+        public RoleEntity[] GetRoles()
+        {
+            return GetMultipleData(() => v_.GetRoles());
+        }
+
+        public RoleAssignment[] GetRoleAssignments(Guid roleId)
+        {
+            return GetMultipleData(() => v_.GetRoleAssignments(roleId));
+        }
+
+        public ServerUserType[] SupportedServerUserTypes()
+        {
+            return GetMultipleData(() => v_.SupportedServerUserTypes());
+        }
+
+        public BaseResultEntity SaveUser(UserEntity user, SaveUserElement saveElement)
+        {
+            return Save(() => v_.SaveUser(user, saveElement));
+        }
+
+        public BaseResultEntity UpdateUserName(UserEntity user)
+        {
+            return Save(() => v_.UpdateUserName(user));
+        }
+
+        public BaseResultEntity UnlockUsers(string[] users)
+        {
+            return Save(() => v_.UnlockUsers(users));
+        }
+
+        public BaseResultEntity SaveUserSettings(string xml)
+        {
+            return Save(() => v_.SaveUserSettings(xml));
+        }
+
+        public BaseResultEntity SaveUserRoamingSetting(UserRoamingSettingModel roamingSetting)
+        {
+            return Save(() => v_.SaveUserRoamingSetting(roamingSetting));
+        }
+
+        public SaveInfoItem[] SaveSubscriptions(SubscriptionEntity[] subscriptions)
+        {
+            if (subscriptions == null || subscriptions.Length == 0)
+            {
+                return new SaveInfoItem[0];
+            }
+
+            return GetMultipleData(() => v_.SaveSubscriptions(subscriptions));
+        }
+
+        public BaseResultEntity SaveSecurityGroupsAssignments(Guid securityGroupId, SecurityGroupAssignment[] assigments)
+        {
+            return Save(() => v_.SaveSecurityGroupAssignments(securityGroupId, assigments));
+        }
+
+        public BaseResultEntity DeleteUserInfo(Guid id)
+        {
+            return Save(() => v_.DeleteUserInfo(id));
+        }
+
+        public BaseResultEntity DeleteUserInfoHistory(int historyID)
+        {
+            return Save(() => v_.DeleteUserInfoHistory(historyID));
+        }
+
+        public BaseResultEntity DeleteGroupInfo(Guid securityGroupId)
+        {
+            return Save(() => v_.DeleteGroupInfo(securityGroupId));
+        }
+
+        public BaseResultEntity DeleteGroupInfoHistory(int historyID)
+        {
+            return Save(() => v_.DeleteGroupInfoHistory(historyID));
+        }
+
+        public BaseResultEntity DeleteRepository(Guid repositoryId, Guid? newRepositoryID)
+        {
+            return Save(() => v_.DeleteRepository(repositoryId, newRepositoryID));
+        }
+
+        public BaseResultEntity DeleteRoleInfo(Guid id)
+        {
+            return Save(() => v_.DeleteRoleInfo(id));
+        }
+
+        #endregion
+
+        #region Todo
+
+        public TodoEntity[] GetTodoData(RDMSTodoFilter todoFilter)
+        {
+            return GetMultipleData(() => v_.GetTodoData(todoFilter));
+        }
+
+        public BaseResultEntity SaveTodo(TodoEntity todo)
+        {
+            return Save(() => v_.SaveTodo(todo));
+        }
+
+        #endregion
+
+        #region PAM
+
+        public BrokeringTreeItem GetPamBrokeringTree()
+        {
+            return ExecuteAction(() => v_.GetPamBrokeringTree(), ExecuteActionLogMode.LogNoWarningIfNoSuchMethod)?.Data;
+        }
+
+        public PamCredentialForBrokering GetPamCredentialsForBrokeringById(string credentialPAMID)
+        {
+            return ExecuteAction(() => v_.GetPamCredentialsForBrokeringById(Guid.Parse(credentialPAMID)), ExecuteActionLogMode.LogNoWarningIfNoSuchMethod)?.Data;
+        }
+
+        public EntryNextAction GetPamNextAction(Guid connectionID)
+        {
+            return ExecuteAction(() => v_.GetPamNextAction(connectionID), ExecuteActionLogMode.LogNoWarningIfNoSuchMethod)?.Data;
+        }
+
+        public System.Security.SecureString GetPamPassword(string credentialPAMID)
+        {
+            return ExecuteAction(() => v_.GetPamPassword(Guid.Parse(credentialPAMID)), ExecuteActionLogMode.LogNoWarningIfNoSuchMethod)?.Data;
+        }
+
+        #endregion
+
+        #region Calls
+
+        private sealed class AddLogEntryCall
+        {
+            public RDMSWebApiClient Owner { get; set; }
+
+            public ConnectionLogEntity LogEntry { get; set; }
+
+            public SaveInfoEntity Invoke()
+            {
+                return Owner.v_.AddLogEntry(LogEntry);
+            }
+        }
+
+        private sealed class AddUserCall
+        {
+            public RDMSWebApiClient Owner { get; set; }
+
+            public UserEntity User { get; set; }
+
+            public string Password { get; set; }
+
+            public BaseResultEntity Invoke()
+            {
+                return Owner.v_.AddUser(User, Password);
+            }
+        }
+
+        /// <summary>
+        /// Changes an expired password before the login completes, so on the web client as it is.
+        /// </summary>
+        private sealed class ChangePasswordByIdCall
+        {
+            public RDMSWebApiClient Owner { get; set; }
+
+            public Guid ChangePasswordID { get; set; }
+
+            public string NewPassword { get; set; }
+
+            public SaveInfoEntity Invoke()
+            {
+                return Owner.u_.ChangePassword(ChangePasswordID, NewPassword);
+            }
+        }
+
+        private sealed class ChangePasswordCall
+        {
+            public RDMSWebApiClient Owner { get; set; }
+
+            public string OldPassword { get; set; }
+
+            public string NewPassword { get; set; }
+
+            public SaveInfoEntity Invoke()
+            {
+                return Owner.v_.ChangePassword(OldPassword, NewPassword);
+            }
+        }
+
+        private sealed class CheckInCall
+        {
+            public RDMSWebApiClient Owner { get; set; }
+
+            public Guid ConnectionID { get; set; }
+
+            public SaveInfoEntity Invoke()
+            {
+                return Owner.v_.CheckIn(ConnectionID);
+            }
+        }
+
+        private sealed class CheckOutCall
+        {
+            public RDMSWebApiClient Owner { get; set; }
+
+            public Guid ConnectionID { get; set; }
+
+            public string Comment { get; set; }
+
+            public DateTime? ExpirationDate { get; set; }
+
+            public SaveInfoEntity Invoke()
+            {
+                return Owner.v_.CheckOut(ConnectionID, Comment, ExpirationDate);
+            }
+        }
+
+        private sealed class CheckoutPamCredentialCall
+        {
+            public RDMSWebApiClient Owner { get; set; }
+
+            public PamCheckout Checkout { get; set; }
+
+            public InfoDataEntity<PamCheckout> Invoke()
+            {
+                return Owner.v_.CheckoutPamCredential(Checkout);
+            }
+        }
+
+        private sealed class CreateConnectionHandbookPageCall
+        {
+            public RDMSWebApiClient Owner { get; set; }
+
+            public ConnectionHandbookPage ConnectionHandbookPage { get; set; }
+
+            public InfoDataEntity<ConnectionHandbookPage> Invoke()
+            {
+                return Owner.v_.CreateConnectionHandbookPage(ConnectionHandbookPage);
+            }
+        }
+
+        private sealed class CreatePasswordTemplateCall
+        {
+            public RDMSWebApiClient Owner { get; set; }
+
+            public PasswordConfiguration PasswordConfiguration { get; set; }
+
+            public InfoDataEntity<string> Invoke()
+            {
+                return Owner.v_.CreatePasswordConfiguration(PasswordConfiguration);
+            }
+        }
+
+        private sealed class DeleteAttachmentCall
+        {
+            public RDMSWebApiClient Owner { get; set; }
+
+            public AttachmentItem Attachment { get; set; }
+
+            public DeleteInfoEntity Invoke()
+            {
+                return Owner.v_.DeleteAttachment(Attachment);
+            }
+        }
+
+        private sealed class DeleteConnectionCall
+        {
+            public RDMSWebApiClient Owner { get; set; }
+
+            public Connection Connection { get; set; }
+
+            public DeleteInfoEntity Invoke()
+            {
+                return Owner.v_.DeleteConnection(Connection.ID.ToString());
+            }
+        }
+
+        private sealed class DownloadRecordingCall
+        {
+            public RDMSWebApiClient Owner { get; set; }
+
+            public Guid RecordingId { get; set; }
+
+            public InfoDataEntity<byte[]> Invoke()
+            {
+                return Owner.v_.DownloadRecording(RecordingId);
+            }
+        }
+
+        #endregion
+    }
+}

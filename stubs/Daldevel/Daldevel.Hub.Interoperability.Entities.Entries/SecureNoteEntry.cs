@@ -1,0 +1,10 @@
+// Stand-in for the Hub interoperability library (not available): the entry data sent to a Hub vault.
+namespace Daldevel.Hub.Interoperability.Entities.Entries
+{
+    public class SecureNoteEntry : HubEntry
+    {
+        public string Note { get; set; }
+
+        public bool StartHidden { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the maker's native protocols library (not available).
+namespace Daldevel.Protocols
+{
+    /// <summary>
+    /// A file or folder of a listing.
+    /// </summary>
+    public interface IDaldevelProtocolsResultListItem
+    {
+        string Name { get; }
+
+        long Size { get; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Daldevel.Protocols
+{
+    public enum SshServerAuthenticationResponse
+    {
+        Drop,
+        DoNotConnect,
+        Ask,
+        Continue,
+        Accept,
+        AcceptOnce
+    }
+}
