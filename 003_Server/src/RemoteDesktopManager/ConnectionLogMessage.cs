@@ -35,6 +35,15 @@ namespace Daldevel.RemoteDesktopManager
         VPNClosed,
         VPNOpened,
         VpnClosed = VPNClosed,
-        VpnOpened = VPNOpened
+        VpnOpened = VPNOpened,
+        Added,
+        Edited,
+        Deleted,
+        PasswordChanged,
+        PermissionsChanged,
+        ShortcutAdded,
+        ShortcutDeleted,
+        Information,
+        CredentialsSentToPlugin
     }
 }

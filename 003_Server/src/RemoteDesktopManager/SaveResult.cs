@@ -17,6 +17,11 @@ namespace Daldevel.RemoteDesktopManager
         Invalid,
         InvalidInputData,
         Exception,
-        AttachmentMaximumSize
+        AttachmentMaximumSize,
+        AlreadyExist,
+        InvalidEntity,
+        LicenseExpired,
+        MaxSessionReached,
+        UserLoginEmailAlreadyExists
     }
 }

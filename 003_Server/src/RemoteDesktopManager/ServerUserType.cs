@@ -15,6 +15,7 @@ namespace Daldevel.RemoteDesktopManager
         DomainUser,
         LocalUser,
         Manual,
-        WindowsAccount
+        WindowsAccount,
+        Administrator
     }
 }

@@ -36,7 +36,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 return false;
             }
 
-            return DataSource.Client.CheckIn(connectionID).Result == ResultValue.Success;
+            return DataSource.Client.CheckIn(connectionID).Result == SaveResult.Success;
         }
 
         public override bool CheckOut(Connection connection, string comment, DateTime? expirationDate)

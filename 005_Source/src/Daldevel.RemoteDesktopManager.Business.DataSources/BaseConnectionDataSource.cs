@@ -53,6 +53,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         private bool isOffline;
         private bool isReadOnly;
         private OfflineMode offlineMode;
+        [NonSerialized]
+        private OfflineEngine offlineEngine;
         private SessionCachingType sessionCachingType;
 
         #endregion
@@ -208,8 +210,13 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         [XmlIgnore]
         public bool IsOfflineCacheDirty { get; set; }
 
+        /// <summary>The state of the offline copy, read from it the first time it is needed.</summary>
         [XmlIgnore]
-        public OfflineEngine OfflineEngine { get; set; }
+        public OfflineEngine OfflineEngine
+        {
+            get { return offlineEngine ?? (offlineEngine = OfflineManager.ReadOfflineEngine(this) ?? new OfflineEngine()); }
+            set { offlineEngine = value; }
+        }
 
         [XmlIgnore]
         public bool HasPromptedForMasterKey { get; set; }

@@ -3,6 +3,7 @@ using Daldevel.RemoteDesktopManager.Business.Connections;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Business.Models.DPS;
 using Daldevel.RemoteDesktopManager.Business.Results;
+using Daldevel.RemoteDesktopManager.Business.Twilio.Model;
 using Daldevel.Server.ApiWrapper.Models;
 using Daldevel.Server.Models;
 
@@ -23,6 +24,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         void BackupNow();
 
         BaseResultEntity ChangePassword(Guid changePasswordID, string newPassword);
+
+        BaseResultEntity ChangePassword(string oldPassword, string newPassword);
 
         BaseResultEntity CheckIn(Guid connectionID);
 

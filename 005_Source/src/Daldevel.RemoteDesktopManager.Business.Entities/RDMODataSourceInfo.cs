@@ -13,6 +13,6 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 
         public string Name { get; set; }
 
-        public string SubscriptionType { get; set; }
+        public SubscriptionProductType SubscriptionType { get; set; }
     }
 }

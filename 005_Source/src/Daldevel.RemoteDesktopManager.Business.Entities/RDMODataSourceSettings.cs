@@ -90,7 +90,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 
         public bool EnableSynchronizationByNonAdministrators { get; set; }
 
-        public bool ConnectionUnsafePassword { get; set; }
+        public string ConnectionUnsafePassword { get; set; }
 
         public bool ForceApplicationPasswordWindows { get; set; }
 

@@ -11,7 +11,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         public bool OverrideCredential { get; set; }
 
-        public string CredentialConnectionID { get; set; }
+        public Guid CredentialConnectionID { get; set; }
 
         public string PersonalCredentialConnectionID { get; set; }
 
@@ -30,7 +30,7 @@ namespace Daldevel.RemoteDesktopManager.Business
             get
             {
                 return !OverrideCredential
-                    && string.IsNullOrEmpty(CredentialConnectionID)
+                    && CredentialConnectionID == Guid.Empty
                     && string.IsNullOrEmpty(PersonalCredentialConnectionID)
                     && Credentials == null
                     && CredentialsConnection == null;

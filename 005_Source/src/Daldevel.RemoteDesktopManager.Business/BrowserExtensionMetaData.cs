@@ -5,5 +5,8 @@ namespace Daldevel.RemoteDesktopManager.Business
     /// </summary>
     public class BrowserExtensionMetaData
     {
+        public string Url { get; set; }
+
+        public string UserName { get; set; }
     }
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
 using Daldevel.RemoteDesktopManager.Managers;
+using RemoteDesktopManager.AddOn;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
@@ -247,6 +248,15 @@ namespace Daldevel.RemoteDesktopManager.Business
         public bool HasImage
         {
             get { return Image != null && Image.Length > 0; }
+        }
+
+        /// <summary>
+        /// The entry's own image, as the host decodes it; null when the entry has none.
+        /// </summary>
+        [XmlIgnore]
+        public Daldevel.Drawing.Image LargeImage
+        {
+            get { return HasImage ? Kernel.BitmapWrapperFactory.Create(new MemoryStream(Image)) as Daldevel.Drawing.Image : null; }
         }
 
         [XmlIgnore]
@@ -655,6 +665,26 @@ namespace Daldevel.RemoteDesktopManager.Business
         }
 
         [XmlIgnore]
+        public bool IsSessionTool
+        {
+            get { return ConnectionType == ConnectionType.SessionTool; }
+        }
+
+        [XmlIgnore]
+        public bool IsVPN
+        {
+            get { return ConnectionType == ConnectionType.VPN; }
+        }
+
+        /// <summary>
+        /// True when the entry runs the given remote application (no remote application matches none).
+        /// </summary>
+        public bool IsRemoteApp(string remoteAppName)
+        {
+            return string.Equals(RemoteAppName ?? string.Empty, remoteAppName ?? string.Empty, StringComparison.OrdinalIgnoreCase);
+        }
+
+        [XmlIgnore]
         public bool IsInformation
         {
             get
@@ -861,6 +891,14 @@ namespace Daldevel.RemoteDesktopManager.Business
             return clone;
         }
 
+        /// <summary>
+        /// The values the server keeps in clear beside the encrypted entry.
+        /// </summary>
+        public Entities.ConnectionMetaDataEntity ToMetaDataEntity()
+        {
+            return new Entities.ConnectionMetaDataEntity { ConnectionType = ConnectionType, Group = Group, Name = Name };
+        }
+
         public Connection Copy()
         {
             return Copy(null);
@@ -889,9 +927,9 @@ namespace Daldevel.RemoteDesktopManager.Business
                 return;
             }
 
-            if (!string.IsNullOrEmpty(connectionOverride.CredentialConnectionID))
+            if (connectionOverride.CredentialConnectionID != Guid.Empty)
             {
-                CredentialConnectionID = connectionOverride.CredentialConnectionID;
+                CredentialConnectionID = connectionOverride.CredentialConnectionID.ToString();
                 PersonalConnectionID = connectionOverride.PersonalCredentialConnectionID;
                 return;
             }

@@ -28,6 +28,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         public DateTime? Expiration { get; set; }
 
+        public DateTime? WarrantyExpiration { get; set; }
+
         [XmlIgnore]
         public bool IsExpired
         {

@@ -12,6 +12,12 @@ namespace Daldevel.RemoteDesktopManager.Business
             get { return ConnectionType; }
         }
 
+        /// <summary>No sub type is an empty one: the manager compares sub types as upper-case text.</summary>
+        public override string SubType
+        {
+            get { return string.Empty; }
+        }
+
         /// <summary>Copy actions the entry offers besides its user name and password.</summary>
         public virtual ConnectionCustomAction[] ClipboardCustomActions
         {

@@ -24,5 +24,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         [XmlIgnore]
         public List<PMProToken> PMProTokenList { get; private set; }
+
+        /// <summary>
+        /// The settings as XML, as they are kept in the user's custom security.
+        /// </summary>
+        public string ToXml()
+        {
+            return Managers.SerializationManager.SaveObjectToString(this);
+        }
     }
 }

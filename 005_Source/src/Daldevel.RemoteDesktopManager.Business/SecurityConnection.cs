@@ -6,7 +6,7 @@ namespace Daldevel.RemoteDesktopManager.Business
     /// <summary>
     /// The security settings of a <see cref="Connection"/>: permissions, check out and time based access.
     /// </summary>
-    public class SecurityConnection
+    public partial class SecurityConnection
     {
         public SecurityRoleOverride RoleOverride { get; set; }
 

@@ -6,5 +6,11 @@ namespace Daldevel.RemoteDesktopManager.Business
     public class SecurityProviderConfigurationResult
     {
         public string Configuration { get; set; }
+
+        /// <summary>The pass phrase of the provider, when it needs one (null when it is not known).</summary>
+        public string Passphrase { get; set; }
+
+        /// <summary>The name of the provider configured.</summary>
+        public string SecurityProviderName { get; set; }
     }
 }

@@ -9,6 +9,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         public string ConnectionSubType { get; set; }
 
+        /// <summary>Whether the tool is shown in the lists of tools.</summary>
+        public bool Visible { get; set; } = true;
+
         public ApplicationToolConnectionType ApplicationToolConnectionType { get; set; }
 
         public string UserName { get; set; }

@@ -22,7 +22,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// The descriptors of the password manager credentials; none is registered in this code.
         /// </summary>
-        public static IConnectionTypeDescriptor[] Descriptors => _descriptors.ToArray();
+        public static CredentialResolverConnectionTypeDescriptor[] Descriptors => _descriptors.ToArray();
 
         #region Descriptors
 

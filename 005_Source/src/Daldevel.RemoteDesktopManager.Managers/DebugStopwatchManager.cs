@@ -51,6 +51,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
         }
 
         /// <summary>
+        /// Creates and starts a stopwatch that measures performance data (written in the log when it is).
+        /// </summary>
+        public static DebugStopwatch Create(string name, ProfilerLevel profilerLevel, bool isPerformanceData)
+        {
+            return Create(name, isPerformanceData, profilerLevel);
+        }
+
+        /// <summary>
         /// Creates a stopwatch that measures a part of its parent.
         /// </summary>
         /// <param name="name">The name written in the log.</param>

@@ -19,7 +19,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// The descriptors of the folder types; none is registered in this code.
         /// </summary>
-        public static IConnectionTypeDescriptor[] Descriptors => _descriptors.ToArray();
+        public static GroupConnectionTypeDescriptor[] Descriptors => _descriptors.ToArray();
 
         #region Descriptors
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Core.Graphics;
+using Daldevel.Drawing;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Services;
 

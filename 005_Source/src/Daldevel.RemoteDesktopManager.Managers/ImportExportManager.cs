@@ -9,6 +9,7 @@ using System.Text;
 using System.Xml.Serialization;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
+using RemoteDesktopManager.AddOn;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {

@@ -23,6 +23,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         private const string PrivateConnectionsExtension = ".private";
         private const string PrivateConnectionsCacheIDExtension = ".privateid";
         private const string UserOverridesExtension = ".overrides";
+        private const string EngineExtension = ".engine";
 
         private static readonly object _lock = new object();
         private static readonly Dictionary<Guid, Connection> _connections = new Dictionary<Guid, Connection>();
@@ -118,7 +119,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static void GoOffline(BaseConnectionDataSource dataSource, bool loadSecurity)
         {
-            if (dataSource == null || IsOffline)
+            if (dataSource == null || IsOffline || GoOfflineDisabler.IsActive)
             {
                 return;
             }
@@ -339,6 +340,20 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 {
                     WriteObject(dataSource, UserExtension, user);
                 }
+
+                // The stamp of the entries saved and the user, to check them and log in at the next offline session.
+                var engine = dataSource.OfflineEngine;
+                Guid cacheID;
+                engine.CacheID = Guid.TryParse(dataSource.ConnectionCacheID, out cacheID) ? cacheID : Guid.Empty;
+                engine.Version = dataSource.ConnectionCacheVersion;
+                engine.SavedOn = DateTime.Now;
+                engine.ExpirationDays = settings != null ? settings.OfflineModeExpiration : engine.ExpirationDays;
+                if (user != null && !IsOffline)
+                {
+                    engine.User = user;
+                }
+
+                WriteObject(dataSource, EngineExtension, engine);
             }
             catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {
@@ -528,6 +543,22 @@ namespace Daldevel.RemoteDesktopManager.Managers
             WriteText(DataSourceManager.DataSource, UserOverridesExtension, content);
         }
 
+        /// <summary>
+        /// The state saved with the offline copy of the data source, null when there is none.
+        /// </summary>
+        public static OfflineEngine ReadOfflineEngine(BaseConnectionDataSource dataSource)
+        {
+            try
+            {
+                return ReadObject<OfflineEngine>(dataSource, EngineExtension);
+            }
+            catch (Exception e)
+            {
+                LogManager.LogSilentError(e);
+                return null;
+            }
+        }
+
         internal static UserEntity GetOfflineUser(BaseConnectionDataSource dataSource)
         {
             try
@@ -630,16 +661,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
             switch (mode)
             {
                 case OfflineMode.Default:
-                case OfflineMode.Inherited:
                     return -1;
                 case OfflineMode.Cache:
                 case OfflineMode.AdministratorRequest:
                     return 1;
-                case OfflineMode.Read:
                 case OfflineMode.ReadOnly:
                     return 2;
                 case OfflineMode.ReadWrite:
-                case OfflineMode.ReadAndWrite:
                     return 3;
                 default:
                     return 0;
@@ -714,7 +742,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return false;
             }
 
-            var extensions = new[] { null, SettingsExtension, UserExtension, PrivateConnectionsExtension, PrivateConnectionsCacheIDExtension, UserOverridesExtension };
+            var extensions = new[] { null, SettingsExtension, UserExtension, PrivateConnectionsExtension, PrivateConnectionsCacheIDExtension, UserOverridesExtension, EngineExtension };
             var result = true;
             foreach (var extension in extensions)
             {

@@ -125,6 +125,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
             return IsSupported ? SecurityManager.SecurityDataSource.GetRepositories(true) ?? new RepositoryEntity[0] : new RepositoryEntity[0];
         }
 
+        public static string GetRepositoryName(Guid repositoryID)
+        {
+            return GetRepositoryName(repositoryID.ToString());
+        }
+
         public static string GetRepositoryName(string repositoryID)
         {
             if (IsDefault(repositoryID))

@@ -313,6 +313,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
             return userGroupInfos != null && userGroupInfos.Contains(id);
         }
 
+        public static bool HasAccess(Guid securityGroup, Guid[] userGroupInfos)
+        {
+            return HasAccess(securityGroup.ToString(), userGroupInfos);
+        }
+
         public static bool HasSecurityManagement()
         {
             return IsSecurityEnabled && IsAdministrator;

@@ -23,6 +23,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
         }
 
         /// <summary>
+        /// Runs the work item in the background; it is given no state.
+        /// </summary>
+        public static void ExecuteInBackground(WaitCallback callback)
+        {
+            ExecuteInBackground(() => callback(null));
+        }
+
+        /// <summary>
         /// Runs the action; when <paramref name="wait"/> is false it runs in the background.
         /// </summary>
         public static void Invoke(Action action, bool wait = true)

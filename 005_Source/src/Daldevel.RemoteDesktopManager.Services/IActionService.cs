@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Forms;
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Services
@@ -12,7 +13,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         void OpenConnection(Connection connection);
 
-        void EditConnection(Connection connection);
+        DialogResult EditConnection(Connection connection);
 
         void ViewPassword(Connection connection);
 

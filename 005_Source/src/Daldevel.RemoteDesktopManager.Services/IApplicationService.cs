@@ -3,5 +3,7 @@ namespace Daldevel.RemoteDesktopManager.Services
     public interface IApplicationService
     {
         string ApplicationName { get; }
+
+        bool IsInternetConnected { get; }
     }
 }

@@ -2,5 +2,6 @@ namespace Daldevel.RemoteDesktopManager.Services
 {
     public interface IInstallationPathService
     {
+        string GetFullPathForApplication(string name);
     }
 }

@@ -11,5 +11,9 @@ namespace Daldevel.RemoteDesktopManager.Services
         void LogDebug(Exception exception);
 
         void LogDebug(string message, DebugLevel level = DebugLevel.Debug);
+
+        bool LogError(Exception e);
+
+        void LogInfo(string message);
     }
 }

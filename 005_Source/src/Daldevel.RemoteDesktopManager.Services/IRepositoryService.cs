@@ -2,5 +2,8 @@ namespace Daldevel.RemoteDesktopManager.Services
 {
     public interface IRepositoryService
     {
+        string DefaultRepositoryIDString { get; }
+
+        System.Guid GlobalRepositoryID { get; }
     }
 }

@@ -195,7 +195,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         DuoDevice SelectDuoDevice(DuoDevice[] devices);
 
-        DuoAuthenticationResult ShowDuoAuthenticationLogin(DuoDevice device, TwoFactorUsageMode mode, string userName, Func<string, RDMSLoginInfo> login);
+        DuoAuthenticationResult ShowDuoAuthenticationLogin(DuoDevice device, TwoFactorUsageMode mode, string userName, Func<DuoCapability, string, string, RDMSLoginInfo> login);
 
         IRDMS2FLoginResult ShowInvalid2FACredentials(string userName);
 
@@ -207,7 +207,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         PasswordManagerLoginResult ShowLastPassLogin(string accountName);
 
-        LastPassTwoFactorResult ShowLastPassTwoFactorAuthentication(Ui.SecondFactorMethod method);
+        LastPassTwoFactorResult ShowLastPassTwoFactorAuthentication(Daldevel.LastPassManagement.Ui.SecondFactorMethod method);
 
         bool ShowLastPassTwoFactorMessage(string methodName);
 
@@ -215,7 +215,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         PasswordManagerLoginResult ShowOnePasswordLogin(string databaseName);
 
-        Passcode ShowOnePasswordTwoFactorLogin();
+        PasswordManagerAccess.OnePassword.Passcode ShowOnePasswordTwoFactorLogin();
 
         PasswordManagerEntryResult ShowSelectOnePasswordEntry(CredentialsConnection connection);
 

@@ -6,6 +6,7 @@ namespace Daldevel.RemoteDesktopManager
     public enum AllowOffline
     {
         Default = 0,
-        Dynamic = 1
+        Dynamic = 1,
+        Disabled = 2
     }
 }

@@ -2,6 +2,9 @@ namespace Daldevel.RemoteDesktopManager
 {
     public enum BackupConnectionType
     {
-        Undefined
+        Undefined,
+        OnlineBackup,
+        FileExport,
+        HtmlExport
     }
 }

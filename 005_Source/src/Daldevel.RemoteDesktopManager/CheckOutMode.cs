@@ -7,6 +7,8 @@ namespace Daldevel.RemoteDesktopManager
     {
         Default = 0,
         Dynamic = 1,
-        Multi = 2
+        Multi = 2,
+        Automatic = 3,
+        Required = 4
     }
 }

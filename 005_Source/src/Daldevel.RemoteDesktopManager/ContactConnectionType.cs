@@ -15,6 +15,8 @@ namespace Daldevel.RemoteDesktopManager
         Delinea19,
         Dropbox,
         GoogleDrive,
-        Teams
+        Teams,
+        Support,
+        Family
     }
 }

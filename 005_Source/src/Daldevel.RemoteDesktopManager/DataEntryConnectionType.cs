@@ -37,6 +37,9 @@ namespace Daldevel.RemoteDesktopManager
         VarEntry,
         Wallet,
         Wifi,
-        WifiKey
+        WifiKey,
+        Other,
+        CryptoColdStorage,
+        AddOn
     }
 }

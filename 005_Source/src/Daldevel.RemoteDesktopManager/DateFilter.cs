@@ -2,7 +2,7 @@ namespace Daldevel.RemoteDesktopManager
 {
     public enum DateFilter
     {
-        All = 0,
-        Past24Hours = 1
+        Past24Hours = 1,
+        All = 6
     }
 }

@@ -2,7 +2,7 @@ namespace Daldevel.RemoteDesktopManager
 {
     public enum DisplayMonitor
     {
-        Primary,
-        PreferedMonitor
+        PreferedMonitor = 0,
+        Primary = 4
     }
 }

@@ -21,6 +21,8 @@ namespace Daldevel.RemoteDesktopManager
         OneDriveFolder,
         GoogleDriveFolder,
         One4AllTeamsGroup,
-        PasswordBoxGroup
+        PasswordBoxGroup,
+        DataSourceStoredCredential,
+        SqlServer
     }
 }

@@ -43,6 +43,8 @@ namespace Daldevel.RemoteDesktopManager
 
         public static IDomainService DomainService => ServiceContainer.Resolve<IDomainService>();
 
+        public static IEncryptionService EncryptionService => ServiceContainer.Resolve<IEncryptionService>();
+
         public static IImportExportService ImportExportService => ServiceContainer.Resolve<IImportExportService>();
 
         public static IInstallationPathService InstallationPathService => ServiceContainer.Resolve<IInstallationPathService>();

@@ -2,6 +2,8 @@ namespace Daldevel.RemoteDesktopManager
 {
     public enum RDMODeleteResult
     {
-        AccessDenied
+        AccessDenied,
+        Success,
+        Error
     }
 }

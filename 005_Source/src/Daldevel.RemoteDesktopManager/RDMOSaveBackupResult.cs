@@ -3,6 +3,8 @@ namespace Daldevel.RemoteDesktopManager
     public enum RDMOSaveBackupResult
     {
         Error,
-        AccessDenied
+        AccessDenied,
+        Success,
+        Expired
     }
 }

@@ -6,9 +6,9 @@ namespace Daldevel.RemoteDesktopManager
         Success = (int)SaveResult.Success,
         NotFound = (int)SaveResult.NotFound,
         Forbidden = (int)SaveResult.Forbidden,
-        InvalidEntity = (int)SaveResult.Invalid,
-        AlreadyExist = 100,
-        LicenseExpired,
-        MaxSessionReached
+        InvalidEntity = (int)SaveResult.InvalidEntity,
+        AlreadyExist = (int)SaveResult.AlreadyExist,
+        LicenseExpired = (int)SaveResult.LicenseExpired,
+        MaxSessionReached = (int)SaveResult.MaxSessionReached
     }
 }

@@ -17,6 +17,21 @@ namespace Daldevel.RemoteDesktopManager
         KapeshStates,
         PasswordBoxPreload,
         TeamPassApiKeyPreload,
-        One4AllTeamsApiKeyPreload
+        One4AllTeamsApiKeyPreload,
+        CommandLine,
+        Template,
+        PSExec,
+        PowerShell,
+        PowerShellLocal,
+        VBScript,
+        Macro,
+        JitbitMacroRecorder,
+        AutoIT,
+        AutoHotKey,
+        Wasp,
+        WMI,
+        DatabaseQuery,
+        Report,
+        SSHCommandLine
     }
 }

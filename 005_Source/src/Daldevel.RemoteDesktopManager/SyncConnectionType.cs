@@ -2,6 +2,7 @@ namespace Daldevel.RemoteDesktopManager
 {
     public enum SyncConnectionType
     {
-        SynologyDrive
+        SynologyDrive,
+        EC2
     }
 }

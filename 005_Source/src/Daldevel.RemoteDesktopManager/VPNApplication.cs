@@ -7,6 +7,22 @@ namespace Daldevel.RemoteDesktopManager
         ExistingSession,
         ExistingSSH,
         OpenFortiClient,
-        Pulse
+        Pulse,
+        VPNClient,
+        RDMGateway,
+        InShell,
+        Script,
+        VPNLinuxClient,
+        LocalScript,
+        WebConsole,
+        SSHJumpHost,
+        ExistingGateway,
+        SSHNative,
+        SonicWall,
+        Cisco,
+        Microsoft,
+        Apple,
+        JumpHost,
+        AddOn
     }
 }

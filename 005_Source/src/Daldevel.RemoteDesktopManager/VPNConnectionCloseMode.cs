@@ -7,6 +7,7 @@ namespace Daldevel.RemoteDesktopManager
     {
         none = 0,
         prompt = 1,
-        close_if_no_other_connections_are_open = 2
+        close_if_no_other_connections_are_open = 2,
+        WhenSessionClose = 3
     }
 }

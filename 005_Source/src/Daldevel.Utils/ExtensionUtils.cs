@@ -9,7 +9,7 @@ namespace Daldevel.Utils
     /// </summary>
     public static class ExtensionUtils
     {
-        public static void ForEach<T>(IEnumerable<T> items, Action<T> action)
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
         {
             if (items == null)
             {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.Business.Managers;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
@@ -49,7 +48,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             todo.UserInfoID = SecurityManager.UserInfoID;
 
             var result = DataSource.Client.SaveTodo(todo);
-            if (result.Result != EnumServerResult.SUCCESS)
+            if (result.Result != SaveResult.Success)
             {
                 UIService.ShowErrorMessage(MsgResources.UnableToSaveToDo, result);
             }

@@ -114,7 +114,7 @@ namespace Services.Android.Managers
         {
             var colors = new List<CustomImageSet>();
             var generateImageNames = new List<string>();
-            generateImageNames.AddRange(ApplicationUtils.CurrentActivity.Resources.GetStringArray(Resource.Array.SampleImages));
+            generateImageNames.AddRange(ApplicationUtils.CurrentActivity.Resources.GetStringArray(global::Resources.Resource.Array.SampleImages));
 
             foreach (var image in generateImageNames)
             {

@@ -4,7 +4,6 @@ using System.Net;
 using System.Text;
 using System.IO;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Business.Resources;
 using Daldevel.Utils;
 using System.Web;
 

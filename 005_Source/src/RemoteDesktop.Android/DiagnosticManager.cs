@@ -1,4 +1,3 @@
-using Android.OS;
 using Daldevel.RemoteDesktopManager.Helpers;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.RemoteDesktopManager.Business;

@@ -69,12 +69,12 @@ namespace Daldevel.RemoteDesktopManager.Services
                 return false;
             }
 
-            if (!Managers.TwoFactorManager.GoogleAuthenticator.ValidateApplicationMode())
+            if (!RemoteDesktopManager.Managers.TwoFactorManager.GoogleAuthenticator.ValidateApplicationMode())
             {
                 return false;
             }
 
-            if (!Managers.TwoFactorManager.Yubikey.ValidateApplicationMode())
+            if (!RemoteDesktopManager.Managers.TwoFactorManager.Yubikey.ValidateApplicationMode())
             {
                 return false;
             }
@@ -98,7 +98,7 @@ namespace Daldevel.RemoteDesktopManager.Services
         {
             GetCurrentApplicationPassword(out var currentPassword);
 
-            if (string.IsNullOrEmpty(currentPassword) && !Managers.OptionManager.Options.ApplicationPasswordEncrypt)
+            if (string.IsNullOrEmpty(currentPassword) && !RemoteDesktopManager.Managers.OptionManager.Options.ApplicationPasswordEncrypt)
             {
                 return true;
             }

@@ -7,36 +7,36 @@ namespace Daldevel.RemoteDesktopManager.Services
     {
         public string ServiceName => "OnePassword";
 
-        public Vault[] Vaults => Managers.OnePasswordManager.Vaults;
+        public Vault[] Vaults => global::Daldevel.RemoteDesktopManager.Managers.OnePasswordManager.Vaults;
 
         public Keychain GetKeyChain(string databaseName)
         {
-            return Managers.OnePasswordManager.GetKeyChain(databaseName);
+            return global::Daldevel.RemoteDesktopManager.Managers.OnePasswordManager.GetKeyChain(databaseName);
         }
 
         public Keychain GetKeyChain(string databaseName, string password)
         {
-            return Managers.OnePasswordManager.GetKeyChain(databaseName, password);
+            return global::Daldevel.RemoteDesktopManager.Managers.OnePasswordManager.GetKeyChain(databaseName, password);
         }
 
         public Keychain GetKeyChain(Business.CredentialsConnection credentialsConnection)
         {
-            return Managers.OnePasswordManager.GetKeyChain(credentialsConnection);
+            return global::Daldevel.RemoteDesktopManager.Managers.OnePasswordManager.GetKeyChain(credentialsConnection);
         }
 
         public bool Initialize(string username, string password, string accountKey, string uuid, string url)
         {
-            return Managers.OnePasswordManager.Initialize(username, password, accountKey, uuid, url);
+            return global::Daldevel.RemoteDesktopManager.Managers.OnePasswordManager.Initialize(username, password, accountKey, uuid, url);
         }
 
         public bool Initialize(string username, string password, string accountKey, string uuid, global::Daldevel.RemoteDesktopManager.OnePasswordWebEndpoint endpoint)
         {
-            return Managers.OnePasswordManager.Initialize(username, password, accountKey, uuid, endpoint);
+            return global::Daldevel.RemoteDesktopManager.Managers.OnePasswordManager.Initialize(username, password, accountKey, uuid, endpoint);
         }
 
         public KeychainItem SelectOnePasswordEntry(Business.CredentialsConnection credentialConnection)
         {
-            return Managers.OnePasswordManager.SelectOnePasswordEntry(credentialConnection);
+            return global::Daldevel.RemoteDesktopManager.Managers.OnePasswordManager.SelectOnePasswordEntry(credentialConnection);
         }
     }
 }

@@ -7,11 +7,11 @@ namespace Daldevel.RemoteDesktopManager.Services
 {
     public class OpenedConnectionService : IOpenedConnectionService
     {
-        public bool IsCurrent => Managers.OpenedConnectionManager.IsCurrent;
+        public bool IsCurrent => OpenedConnectionManager.IsCurrent;
 
-        public Connection LastOpenConnection => Managers.OpenedConnectionManager.LastOpenConnection;
+        public Connection LastOpenConnection => OpenedConnectionManager.LastOpenConnection;
 
-        public Connection[] OpenedConnections => Managers.OpenedConnectionManager.OpenedConnections;
+        public Connection[] OpenedConnections => OpenedConnectionManager.OpenedConnections;
 
         public string ServiceName => "OpenedConnection";
 
@@ -32,12 +32,12 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         public bool IsOpened(Connection connection)
         {
-            return Managers.OpenedConnectionManager.IsOpened(connection);
+            return OpenedConnectionManager.IsOpened(connection);
         }
 
         public void UpdateOpenedConnections()
         {
-            Managers.OpenedConnectionManager.UpdateOpenedConnections();
+            OpenedConnectionManager.UpdateOpenedConnections();
         }
     }
 }

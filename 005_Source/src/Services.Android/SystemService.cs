@@ -2,14 +2,11 @@ using Android.Graphics;
 using Android.Webkit;
 using Android.OS;
 using Android.Runtime;
-using Android.Text;
 using Android.Util;
-using Android.Views;
 using Android.Widget;
 using System;
 using System.Diagnostics;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.Core;
 
 namespace Daldevel.RemoteDesktopManager.Services
 {

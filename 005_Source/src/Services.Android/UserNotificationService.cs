@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.Utils;
 using Services;
 using UserNotification = Daldevel.RemoteDesktopManager.Business.UserNotification;

@@ -1229,7 +1229,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			if (connection.ConnectionType == ConnectionType.Group)
 			{
-				return (connection.GroupDetails.GroupType == GroupType.DataSourceStoredCredential);
+				return (connection.GroupDetails.GroupType == GroupConnectionType.DataSourceStoredCredential);
 			}
 
 			if (connection.ConnectionType == ConnectionType.Credential)

@@ -15,7 +15,6 @@ using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources.MySQL;
 using Daldevel.RemoteDesktopManager.Business.Options;
-using Daldevel.RemoteDesktopManager.Managers.OnePasswordManager;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.Utils;
 using Daldevel.RemoteDesktopManager.Properties;

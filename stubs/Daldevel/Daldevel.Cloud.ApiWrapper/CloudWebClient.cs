@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Text;
+using Daldevel.Cloud.ApiWrapper.Models;
 using Daldevel.IdentityModel;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
@@ -168,6 +169,11 @@ namespace Daldevel.Cloud.ApiWrapper
         public InfoDataEntity<UserEntity> GetUser(Guid userID)
         {
             return Send<InfoDataEntity<UserEntity>>("GET", Route("user/{0}", userID), null);
+        }
+
+        public InfoMultipleDataEntity<PasswordHub> GetHubs()
+        {
+            return Send<InfoMultipleDataEntity<PasswordHub>>("GET", "hubs", null);
         }
 
         public InfoMultipleDataEntity<UserEntity> GetUsers()

@@ -1,4 +1,6 @@
 // Stand-in for the maker's online-service client library (not available).
+using Daldevel.IdentityModel;
+
 namespace Daldevel.Cloud.ApiWrapper
 {
     /// <summary>
@@ -9,17 +11,18 @@ namespace Daldevel.Cloud.ApiWrapper
         public DaldevelLoginCredentials(string userName, string accessToken, string refreshToken, string serialNumber, DaldevelAuthenticationContext authenticationContext)
         {
             this.UserName = userName;
-            this.AccessToken = accessToken;
+            this.BearerToken = accessToken;
             this.RefreshToken = refreshToken;
             this.SerialNumber = serialNumber;
             this.AuthenticationContext = authenticationContext;
         }
 
-        public string AccessToken { get; }
-
         public DaldevelAuthenticationContext AuthenticationContext { get; }
 
-        public string RefreshToken { get; }
+        /// <summary>The access token sent with each request; a refresh replaces it.</summary>
+        public string BearerToken { get; set; }
+
+        public string RefreshToken { get; set; }
 
         public string SerialNumber { get; }
 

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using Daldevel.RemoteDesktopManager.Business.WebAuthentication;
 using Newtonsoft.Json.Linq;
 
 namespace Daldevel.IdentityModel

@@ -1,4 +1,6 @@
 // Stand-in for the maker's native protocols library (not available).
+using System;
+
 namespace Daldevel.Protocols
 {
     /// <summary>
@@ -9,5 +11,7 @@ namespace Daldevel.Protocols
         string Name { get; }
 
         long Size { get; }
+
+        DateTime? LastModified { get; }
     }
 }

@@ -1,6 +1,6 @@
 namespace Daldevel.RemoteDesktopManager.Business
 {
-    public class MultiVaultSearchItemParameters
+    public partial class MultiVaultSearchItemParameters
     {
         public bool IncludePrivateVault { get; set; }
     }

@@ -6,6 +6,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         public TwoFactorAuthenticationType AuthenticationType { get; set; }
 
+        public DuoCapability DuoSelectedCapability { get; set; }
+
         public string DuoSelectedDeviceID { get; set; }
 
         public bool IsConfigured { get; set; }

@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-    public static class SerializationManager
+    internal static class SerializationManager
     {
         public static object LoadObjectFromBytes(byte[] data, Type type)
         {

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.Utils;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources

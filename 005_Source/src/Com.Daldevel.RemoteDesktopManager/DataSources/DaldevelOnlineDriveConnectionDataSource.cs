@@ -588,7 +588,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 {
                     var retval = UIService.ShowYesNoQuestionMessage(MsgResources.UnableToSaveLockedByAnotherProcess);
 
-                    if (retval == DialogResult.Yes)
+                    if (retval == DialogMessageResponse.Yes)
                     {
                         UIService.Sleep(1000);
                         result = WriteToOnlineStorage(connection);

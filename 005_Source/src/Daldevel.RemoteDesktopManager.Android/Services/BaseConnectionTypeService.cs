@@ -296,7 +296,7 @@ namespace Daldevel.RemoteDesktopManager.Services
         private class VPNProvider : Provider
         {
             public override string SubConnectionType => this.Connection.VPN.ApplicationSubType;
-            public override Type Type => typeof(VPNTypeDescriptors.VPNTypeDescriptor);
+            public override Type Type => typeof(Business.VPNTypeDescriptors.VPNTypeDescriptor);
             public override object ConnectionType => this.Connection.VPN.Application;
             public override Type ServiceType => typeof(VPNApplication);
 

@@ -43,9 +43,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         internal virtual string y => "DataSourceID";
 
         /// <summary>
-        /// The condition that keeps the rows of the current repository.
+        /// The condition that keeps the rows of the current repository (the global repository and, for the default
+        /// repository, the rows of no repository included).
         /// </summary>
-        internal virtual string w => SQLRepositoryFilter;
+        internal virtual string w => string.IsNullOrEmpty(SQLRepositoryFilter)
+            ? "(RepositoryID = @REPOSITORYID OR RepositoryID = @GLOBALREPOSITORYID OR (RepositoryID IS NULL AND @REPOSITORYID = @DEFAULTREPOSITORYID))"
+            : SQLRepositoryFilter;
 
         /// <summary>
         /// What goes before the columns of a SELECT that returns at most <paramref name="count"/> rows (none by default).
@@ -178,19 +181,47 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         #endregion
 
+        #region Executing
+
+        /// <summary>
+        /// Runs a statement without parameters on an open connection.
+        /// </summary>
+        public int ExecuteNonQuery(string sql, IDbConnection dbConnection)
+        {
+            return ExecuteNonQuery(sql, dbConnection, null);
+        }
+
+        /// <summary>
+        /// Runs a query without parameters on an open connection and returns its first value as a number.
+        /// </summary>
+        public int ExecuteScalar(string sql, IDbConnection dbConnection)
+        {
+            return ExecuteScalar(sql, dbConnection, null);
+        }
+
+        /// <summary>
+        /// The first column of the rows a query without parameters returns.
+        /// </summary>
+        public string[] GetDataStrings(string sql)
+        {
+            return GetDataStrings(sql, null);
+        }
+
+        #endregion
+
         #region Reading entries
 
         /// <summary>
-        /// The command that reads the entries: their data (and counts), the cached entries when the data source caches
-        /// them, the cache version, then the current repository, in that order.
+        /// The command that reads the entries: their data (and counts), the cached entries and the cache version when
+        /// the data source caches them, then the current repository, in that order (as <see cref="ReadDataSource"/> reads them).
         /// </summary>
         private IDbCommand CreateDbCommandGetConnections(IDbConnection dbConnection, bool allEntries)
         {
             string columns = "c.ID, c.Data AS Value";
             if (SupportAttachmentCount)
             {
-                columns += ", (SELECT COUNT(*) FROM {0}Attachment a WHERE a.ConnectionID = c.ID AND a.IsPrivate = 0) AS AttachmentCount"
-                    + ", (SELECT COUNT(*) FROM {0}Attachment a WHERE a.ConnectionID = c.ID AND a.IsPrivate = 1) AS AttachmentPrivateCount";
+                columns += ", (SELECT COUNT(*) FROM {0}ATTACHMENT a WHERE a.xConnectionID = c.ID AND a.xIsPrivate = 0) AS AttachmentCount"
+                    + ", (SELECT COUNT(*) FROM {0}ATTACHMENT a WHERE a.xConnectionID = c.ID AND a.xIsPrivate = 1) AS AttachmentPrivateCount";
             }
 
             if (SupportTodoOpenCount)
@@ -200,25 +231,25 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             if (IsAdvancedDataSource)
             {
-                columns += ", c.SecurityGroup AS Connection_OverrideFolderRepositorySecurity";
+                columns += ", c.SecurityGroupID AS Connection_OverrideFolderRepositorySecurity";
             }
 
             if (SupportHandbookCount)
             {
-                columns += ", (SELECT COUNT(*) FROM {0}Handbook h WHERE h.ConnectionID = c.ID) AS HandbookCount";
+                columns += ", (SELECT COUNT(*) FROM {0}_handbookpage h WHERE h.ConnectionID = c.ID) AS HandbookCount";
             }
 
-            string sql = "SELECT " + columns + " FROM {0}" + TableConnection + " c WHERE 1 = 1 {filter};";
+            string sql = "SELECT " + columns + " FROM {0}" + TableConnection + " c WHERE 1 = 1 {{filter}};";
             if (CachingEnabled)
             {
-                sql += " SELECT c.SecurityGroup AS Connection_OverrideFolderRepositorySecurity, c.ID, c.ConnectionType, c.GroupName AS \"Group\", c.RepositoryID AS SecurityAttribute"
-                    + " FROM {0}" + TableConnection + " c WHERE 1 = 1 {filter};";
+                sql += " SELECT c.SecurityGroupID AS Connection_OverrideFolderRepositorySecurity, c.ID, c.ConnectionType, c.[Group], c.RepositoryID AS SecurityAttribute"
+                    + " FROM {0}" + TableConnection + " c WHERE 1 = 1 {{filter}};";
+                sql += " SELECT MAX(VersionNumber) FROM {0}DatabaseVersion;";
             }
 
-            sql += " SELECT MAX(VersionNumber) FROM {0}DatabaseVersion;";
             if (Security != null && Security.IsRepositorySupported)
             {
-                sql += " SELECT * FROM {0}Repository WHERE ID = @CURRENTREPOSITORYID;";
+                sql += " SELECT * FROM {0}ConnectionRepository WHERE ID = @CURRENTREPOSITORYID;";
             }
 
             IDbCommand dbCommand = CreateDbCommand(string.Format(sql, SQLTablePrefix), dbConnection);
@@ -431,7 +462,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             foreach (string folder in folders)
             {
                 var parameters = new[] { CreateParameter("@GroupName", folder), CreateParameter("@ConnectionType", (int)ConnectionType.Group) };
-                int count = ExecuteScalar(string.Format("SELECT COUNT(*) FROM {0}{1} WHERE GroupName = @GroupName AND ConnectionType = @ConnectionType",
+                int count = ExecuteScalar(string.Format("SELECT COUNT(*) FROM {0}{1} WHERE [Group] = @GroupName AND ConnectionType = @ConnectionType",
                     SQLTablePrefix, TableConnection), transaction, parameters);
 
                 if (count == 0)

@@ -8,6 +8,7 @@ using System.Xml.Serialization;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
+using SecurityManager = Daldevel.RemoteDesktopManager.Managers.SecurityManager;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;
 using Newtonsoft.Json;
@@ -378,8 +379,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 {
                     Todo.DeleteTodos(connection, dbTransaction);
                     Attachment.DeleteAttachments(connection, dbTransaction);
-                    dbTransaction.Commit();
                     DeleteConnection(connection, dbTransaction);
+                    dbTransaction.Commit();
                     return true;
                 }
                 catch (Exception exception)

@@ -5,8 +5,6 @@ using Daldevel.RemoteDesktopManager.Business.Connectors;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Business.Options;
-using Daldevel.RemoteDesktopManager.Forms;
-using Daldevel.RemoteDesktopManager.Services.Extensions;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {

@@ -7,7 +7,6 @@ using System.Reflection;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.Utils;
-using Daldevel.Crypto;
 using ConnectionStringBuilder = System.Data.SqlClient.SqlConnectionStringBuilder;
 using ProviderType = Daldevel.RemoteDesktopManager.ConnectionStringDataProviderType;
 using SourceType = Daldevel.RemoteDesktopManager.ConnectionStringDataSourceType;
@@ -273,7 +272,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 case ConnectionType.Group:
                     switch (connection.GroupDetails.GroupType)
                     {
-                        case GroupType.SqlServer:
+                        case GroupConnectionType.SqlServer:
                             return true;
                     }
                     break;
@@ -281,7 +280,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 case ConnectionType.Credential:
                     switch (connection.Credentials.CredentialType)
                     {
-                        case CredentialType.CredentialEntry:
+                        case CredentialResolverConnectionType.ConnectionString:
                             return true;
                     }
                     break;

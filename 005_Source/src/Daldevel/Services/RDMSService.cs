@@ -4,7 +4,6 @@ using Daldevel.RemoteDesktopManager.Business.Twilio.Model;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Services;
-using Daldevel.RemoteDesktopManager.Business.Network;
 
 namespace Daldevel.RemoteDesktopManager.Services
 {

@@ -5,7 +5,6 @@ using Daldevel.RemoteDesktopManager.Common;
 using Daldevel.RemoteDesktopManager.Business;
 
 using Daldevel.RemoteDesktopManager.Business.DataSources;
-using Daldevel.RemoteDesktopManager.Data;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Services.Managers;

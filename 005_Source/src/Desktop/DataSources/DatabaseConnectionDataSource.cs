@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Data;
-using Daldevel.RemoteDesktopManager.Business.Properties;
-using Daldevel.RemoteDesktopManager.Business.Security;
 
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
@@ -13,11 +11,8 @@ using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Business.Options;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.Managers.OnePasswordManager;
 using Daldevel.Utils;
 using System.Security.Cryptography;
-using Daldevel.DatabaseUpgrade;
-using Daldevel.DatabaseUpgrade.Interface;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
@@ -121,7 +116,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     }
                     else
                     {
-                        NotifyNoRepositoryAccess(userAccessibleRepo.OrderBy(s => s.ConnectionString).First());
+                        NotifyNoRepositoryAccess(userAccessibleRepo.OrderBy(s => s.Name).First());
                     }
 
                     throw new UserCancelConnectionException();
@@ -201,11 +196,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     System.Data.DataSet ds;
                     System.Data.DataTable dt;
 
+                    PrepareDbCommand(dbCommand);
                     IDbDataAdapter adapter = CreateDbDataAdapter(dbCommand);
                     ds = new System.Data.DataSet();
                     adapter.Fill(ds);
                     dt = ds.Tables[0];
-                    PrepareDbCommand(dbCommand);
 
                     return dt;
                 }
@@ -226,11 +221,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 System.Data.DataSet ds;
                 System.Data.DataTable dt;
 
+                PrepareDbCommand(dbCommand);
                 IDbDataAdapter adapter = CreateDbDataAdapter(dbCommand);
                 ds = new System.Data.DataSet();
                 adapter.Fill(ds);
                 dt = ds.Tables[0];
-                PrepareDbCommand(dbCommand);
 
                 return dt;
             }
@@ -253,11 +248,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     DataSet ds;
                     System.Data.DataTable dt;
 
+                    PrepareDbCommand(cmd);
                     IDbDataAdapter adapter = CreateDbDataAdapter(cmd);
                     ds = new DataSet();
                     adapter.Fill(ds);
                     dt = ds.Tables[0];
-                    PrepareDbCommand(cmd);
 
                     return dt;
                 }

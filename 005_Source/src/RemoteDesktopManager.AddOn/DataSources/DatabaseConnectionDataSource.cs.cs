@@ -233,7 +233,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			{
 				OpenConnection(databaseConnection);
 
-				sqlCommand = @"UPDATE " + SQLTablePrefix + @"[DataSource] SET Content = @DataLicenses";
+				sqlCommand = @"UPDATE " + SQLTablePrefix + @"[DATA_SOURCE_SETTINGS] SET Content = @DataLicenses";
 				dbParameters = new IDbDataParameter[]
 				{
 					CreateParameter("@DataLicenses", dataLicensesText)

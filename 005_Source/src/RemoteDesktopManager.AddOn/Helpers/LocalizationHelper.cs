@@ -1,5 +1,5 @@
 using Client;
-using Daldevel.RemoteDesktopManager.Managers.LocalizationManager;
+using static Daldevel.RemoteDesktopManager.Managers.LocalizationManager;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -4,6 +4,7 @@ using Daldevel.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {

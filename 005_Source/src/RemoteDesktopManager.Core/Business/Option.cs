@@ -9,7 +9,6 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Business.PasswordManagers;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Managers.AddOnManager;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.Utils;
 using Daldevel.Cryptography;

@@ -1,16 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Daldevel.Images;
-using Daldevel.RemoteDesktopManager.Localization;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
-using Daldevel.RemoteDesktopManager.Constants;
-using Daldevel.RemoteDesktopManager.Exceptions;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.RemoteDesktopManager.Shared;
-using Daldevel.RemoteDesktopManager.Types;
 using Daldevel.Utils;
 
 namespace Daldevel.RemoteDesktopManager.Managers

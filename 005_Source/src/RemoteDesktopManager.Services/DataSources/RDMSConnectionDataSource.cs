@@ -3,26 +3,13 @@ using System.Security;
 using System.Runtime.CompilerServices;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.ConnectionIcon;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.Server.ApiWrapper.Models;
 using Daldevel.Server.Models;
 using Daldevel.Drawing;
-using Daldevel.RemoteDesktopManager.Business.ExportedEntities;
-using Daldevel.RemoteDesktopManager.Business.ListSetting;
-using Daldevel.RemoteDesktopManager.Business.Interfaces;
-using Daldevel.RemoteDesktopManager.Extension;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.Services.Helpers;
 using Daldevel.Server.Managers;
-using Daldevel.Server.ApiWrapper.Enums;
-using Daldevel.RemoteDesktopManager.Business.Cryptography;
 using Daldevel.Utils;
-using Daldevel.RemoteDesktopManager.Services.DataSources.Interfaces;
-using Daldevel.RemoteDesktopManager.Business.Security.TwoFactor;
-using Daldevel.RemoteDesktopManager.Business.ExportedEntities.Loki;
-using Attachment = Daldevel.RemoteDesktopManager.Business.Entities.Attachment;
 using AttachmentInfo = Daldevel.Server.ApiWrapper.Models.AttachmentInfo;
 using ConfigurationInfo = Daldevel.Server.ApiWrapper.Models.ConfigurationInfo;
 using CredentialEntryInfo = Daldevel.Server.ApiWrapper.Models.CredentialEntryInfo;
@@ -34,11 +21,10 @@ using HandbookListInfo = Daldevel.Server.ApiWrapper.Models.HandbookInfo;
 using LogInfo = Daldevel.Server.ApiWrapper.Models.LogInfo;
 using ModuleConfigInfo = Daldevel.Server.ApiWrapper.Models.ModuleConfigInfo;
 using MultipleLoginInfo = Daldevel.Server.ApiWrapper.Models.MultipleLoginInfo;
-using Permission = Daldevel.RemoteDesktopManager.Business.Entities.Permission;
 using ActionsConditionalOptions = Daldevel.RemoteDesktopManager.Business.ActionsConditionalOptions;
-using ActionsConfigurationBase = Daldevel.RemoteDesktopManager.Business.ActionsConfigurationBase;
 using StringUtils = Daldevel.Utils.StringUtils;
 using DataSourcePermissionModel = Daldevel.Server.ApiWrapper.Models.DataSourcePermissionModel;
+using SecurityManager = Daldevel.RemoteDesktopManager.Managers.SecurityManager;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
@@ -222,7 +208,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     return null;
                 }
 
-                if (save.Result != ConnectionResult.Ok)
+                if (save.Result != SaveResult.Success)
                 {
                     RDMOManager.ShowSaveResultError(save.Result, save.ErrorMessage);
                 }
@@ -246,12 +232,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         {
             var save = Client.SaveConnections(RDMSBusinessHelper.ToConnectionInfos(this, connections, SecurityProviderManager.Provider));
 
-            if (save.Result != ConnectionResult.Ok) 
+            if (save.Result != SaveResult.Success) 
             { 
                 RDMOManager.ShowSaveResultError(save.Result, save.ErrorMessage);
             }
 
-            return save.Result == ConnectionResult.Ok;
+            return save.Result == SaveResult.Success;
         }
 
         public override void SaveDataSourceSettings(DataSourceSettings dataSourceSettings)
@@ -289,7 +275,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public void SendValidationCode()
         {
-            if (TwoFactorInfo.AuthenticationType == SecurityProviderType.EmailCode)
+            if (TwoFactorInfo.AuthenticationType == TwoFactorAuthenticationType.Email)
             {
                 Client.SendValidationCodeEmail();
             }

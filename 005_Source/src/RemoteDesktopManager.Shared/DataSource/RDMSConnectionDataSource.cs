@@ -25,7 +25,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             Login(UserName, GetPassword(), string.Empty, twoFactorInfo);
             IsLogged = true;
 
-            if (Client.SaveTwoFactorInfo(twoFactorInfo).Result == RemoteDesktopManagerJsonResponseCode.Valid)
+            if (Client.SaveTwoFactorInfo(twoFactorInfo).Result == SaveResult.Success)
             {
                 UIService.ShowMessage(MsgResources.TwoFactorConfigurationSuccessed);
                 return true;

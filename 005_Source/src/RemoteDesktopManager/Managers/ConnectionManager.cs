@@ -219,7 +219,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 if (offLineModeAvailable)
                 {
                     //Check for auto go offline from datasource setttings or if user accepted to go offline
-                    if (ds.AutoGoOffline || Kernel.UIService.ShowYesNoQuestionMessage(Properties.MsgResources.TheDataSourceIsOfflineDoYouWantToConnectInOfflineMode) == DialogResultEx.Yes)
+                    if (ds.AutoGoOffline || Kernel.UIService.ShowYesNoQuestionMessage(Properties.MsgResources.TheDataSourceIsOfflineDoYouWantToConnectInOfflineMode) == DialogMessageResponse.Yes)
                     {
                         //set as verified
                         ds.HasVerifiedPromptForOfflineMode = true;

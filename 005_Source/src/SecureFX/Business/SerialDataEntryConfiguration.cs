@@ -5,7 +5,6 @@ using System.Text;
 using System.Xml.Serialization;
 
 using Daldevel.Utils;
-using Daldevel.RemoteDesktopManager.Business.Enums;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {

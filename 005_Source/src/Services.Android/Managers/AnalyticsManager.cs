@@ -4,7 +4,6 @@ using Daldevel.Analytics.EventInfos;
 using Daldevel.Analytics.EventInfos.DataSource;
 using Daldevel.Analytics.EventInfos.System;
 using Daldevel.Utils.Android;
-using RemoteDesktopManager.Android.Business;
 using System;
 using System.Collections.Generic;
 

@@ -1,7 +1,6 @@
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
-using Daldevel.RemoteDesktopManager.Forms;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;
@@ -110,7 +109,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             if (connection == null || parameter == null)
                 return null;
 
-            connection = connection.Clone(true, onlyData: true);
+            connection = connection.Clone(true, keepParent: false);
 
             if (!BeforeOpenConnection(connection, parameter.Mode))
                 return null;
@@ -241,7 +240,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                 if (result.Process != null || result is CustomConnectionResult)
                 {
-                    if (connection.VPN.CloseMode == VPNCloseMode.WhenSessionClose || connection.VPN.Application == VpnApplication.PulseSecure)
+                    if (connection.VPN.CloseMode == VPNConnectionCloseMode.WhenSessionClose || connection.VPN.Application == VPNApplication.Pulse)
                         vpn = null;
 
                     OpenedConnectionManager.AddOpenedConnection(new ConnectionWatcher(result, vpn));

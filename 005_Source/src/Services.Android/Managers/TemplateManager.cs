@@ -1,6 +1,7 @@
 using Daldevel.RemoteDesktopManager.Business;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
+using Daldevel.Utils;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,9 +21,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				if (!RegistrationManager.IsEnterpriseEdition) return true;
 				switch (DataSourceManager.DataSource.DataSourceType)
 				{
-					case ConnectionDataSourceType.SQLServer:
-					case ConnectionDataSourceType.ODBC:
-					case ConnectionDataSourceType.MySQL:
+					case DataSourceType.SQLServer:
+					case DataSourceType.ODBC:
+					case DataSourceType.MySQL:
 					return true;
 				}
 
@@ -61,9 +62,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				if (!RegistrationManager.IsEnterpriseEdition) return true;
 				switch (DataSourceManager.DataSource.DataSourceType)
 				{
-					case ConnectionDataSourceType.SQLServer:
-					case ConnectionDataSourceType.ODBC:
-					case ConnectionDataSourceType.MySQL:
+					case DataSourceType.SQLServer:
+					case DataSourceType.ODBC:
+					case DataSourceType.MySQL:
 						return true;
 				}
 

@@ -149,7 +149,7 @@ namespace Daldevel.RemoteDesktopManager.Business
             return error;
         }
 
-        public static string GetDatabaseSchema(string connectionString)
+        public static string GetDatabaseSchema(this string connectionString)
         {
             string serverVersion, serverSchema, serverDateTime, serverEngine, serverVariables;
             var columns = new List<Column>();
@@ -472,7 +472,7 @@ namespace Daldevel.RemoteDesktopManager.Business
             return ExecuteNonQuery(sql, null, connectionString);
         }
 
-        public static MySqlConnection NewConnectionSafe(string connectionString, int retryCount = 3)
+        public static MySqlConnection NewConnectionSafe(this string connectionString, int retryCount = 3)
         {
             if (string.IsNullOrEmpty(connectionString))
                 return null;
@@ -493,7 +493,7 @@ namespace Daldevel.RemoteDesktopManager.Business
             return connection;
         }
 
-        public static bool OpenConnectionSafe(IDbConnection dbConnection)
+        public static bool OpenConnectionSafe(this IDbConnection dbConnection)
         {
             if (dbConnection == null)
                 return false;

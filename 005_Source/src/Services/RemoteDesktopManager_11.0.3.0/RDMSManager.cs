@@ -78,7 +78,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             string password, string twoFactorValidationCode, string specificEmail, string fromEmail, bool isPlainText)
         {
             string templateBodyText = "Please enter the two factor validation code X to complete the connection to the RDM server.";
-            templateBodyText = isPlainText ? @"${Username} two factor validation code: ${X}." : @"Please enter the two factor validation code X to complete the connection to the RDM server.";
+            templateBodyText = isPlainText ? @"${{Username}} two factor validation code: {0}." : @"Please enter the two factor validation code {0} to complete the connection to the RDM server.";
 
             string email = string.Format(templateBodyText, twoFactorValidationCode);
             return SendEmail(host, port, emailEnableSSL, userName, password, specificEmail, email, !isPlainText, fromEmail);

@@ -39,7 +39,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 	        }
 	        catch (UriFormatException e)
 	        {
-		        LogService.LogError(e);
+		        Kernel.LogService.LogError(e);
 		        return url;
 	        }
 	        
@@ -113,7 +113,7 @@ namespace Daldevel.RemoteDesktopManager.Services
                         browserArgs = "-a " + Safari + " --args ";
                         break;
                     case WebBrowserApplication.Chrome:
-                        string path = InstallationPathService.GetFullPathForApplication("Google Chrome");
+                        string path = Kernel.InstallationPathService.GetFullPathForApplication("Google Chrome");
 
 				        if (string.IsNullOrEmpty(path) || path.Trim().Length == 0 || path.Contains("No installation path"))
 				        {
@@ -124,7 +124,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 				        browserArgs = "-a \"" + "Google Chrome" + "\" --args ";
                         break;
                     case WebBrowserApplication.Firefox:
-                        path = InstallationPathService.GetFullPathForApplication("Firefox");
+                        path = Kernel.InstallationPathService.GetFullPathForApplication("Firefox");
 
 				        if (string.IsNullOrEmpty(path) || path.Trim().Length == 0 || path.Contains("No installation path"))
 				        {
@@ -135,7 +135,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 				        browserArgs = "-a \"" + "Firefox" + "\" --args ";
                         break;
                     case WebBrowserApplication.Opera:
-                        path = InstallationPathService.GetFullPathForApplication("Opera");
+                        path = Kernel.InstallationPathService.GetFullPathForApplication("Opera");
 
 				        if (string.IsNullOrEmpty(path) || path.Trim().Length == 0 || path.Contains("No installation path"))
 				        {
@@ -161,7 +161,7 @@ namespace Daldevel.RemoteDesktopManager.Services
             }
             catch (Exception ex)
             {
-                LogService.LogInfo(ex.ToString());
+                Kernel.LogService.LogInfo(ex.ToString());
                 UIService.ShowErrorMessage(string.Format(MsgResources.UnableToExecuteTheWebBrowserX, url), false);
             }
 

@@ -16,7 +16,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
     [Serializable]
     [XmlSerializerAssembly("Services.XmlSerializers")]
-    public class SQLiteConnectionDataSource : DatabaseConnectionDataSource
+    public partial class SQLiteConnectionDataSource : DatabaseConnectionDataSource
     {
         private bool initialized;
 
@@ -72,7 +72,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     string validationMessage = string.Format(MsgResources.TheFileXAlreadyExistsInTheDestinationFolderWhatWillYouDoWithIt, Path.GetFileName(Source));
                     var result = UIService.ShowYesNoCancelMessage(null, validationMessage, MsgResources.OverwriteTheFile, MsgResources.SkipTheFile);
 
-                    if (result == MessageFormResult.Yes)
+                    if (result == UIDialogResult.Yes)
                     {
                         overwrite = true;
                     }
@@ -397,7 +397,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     return new Connection[0];
                 }
                 conn.Open();
-                using (var command = CreateDbCommand("select SecurityGroup, ConnectionIDString, SecurityGroup FROM Connection where IsFolder = 0", conn))
+                using (var command = CreateDbCommand("select SecurityGroupID AS SecurityGroup, ID AS ConnectionIDString, SecurityGroupID FROM MainConnectionTable where ConnectionType <> 42", conn))
                 {
                     PrepareDbCommand(command);
                     using (var reader = command.ExecuteReader())

@@ -9,13 +9,7 @@ using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Resources;
 using Daldevel.Utils;
 using System.IO;
-using Daldevel.RemoteDesktopManager.Business.MacroSupport;
-using Daldevel.RemoteDesktopManager.Business.UpdaterFactory;
-using Daldevel.RemoteDesktopManager.Enums.MessageCenter;
-using Daldevel.RemoteDesktopManager.Helpers.Scripting;
-using Daldevel.RemoteDesktopManager.Managers.MessageCenterCloudProperties;
 using Daldevel.RemoteDesktopManager.Services;
-using DaldevelDNS;
 using Newtonsoft.Json;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources

@@ -78,7 +78,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 {
                     if (connection.ConnectionType == ConnectionType.Ssh || connection.ConnectionType == ConnectionType.SFTP || connection.ConnectionType == ConnectionType.Rlogin || connection.ConnectionType == ConnectionType.FTP || connection.ConnectionType == ConnectionType.SecureFTP)
                     {
-                        if (connection.Credentials.CredentialType == CredentialConnectionType.Manual)
+                        if (connection.Credentials.CredentialType == CredentialResolverConnectionType.None)
                             return true;
                         return false;
                     }

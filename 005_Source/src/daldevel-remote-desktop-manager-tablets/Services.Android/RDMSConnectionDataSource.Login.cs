@@ -338,7 +338,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 .Select(w => new RDMSConnectionDatabaseConnectionInformationEntity { d = w.Entity }), result);
         }
 
-        private static DataSourceSettings EntityToDataSourceSettings(DataSourceSettingsEntity entity)
+        private DataSourceSettings EntityToDataSourceSettings(DataSourceSettingsEntity entity)
         {
             return processDataSourceSetting(entity);
         }
@@ -354,7 +354,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// <summary>
         /// Links every node of the credential tree to its parent.
         /// </summary>
-        private static void ProcessTags(EntrySummary summary)
+        private void ProcessTags(EntrySummary summary)
         {
             if (summary == null || summary.Children == null)
             {

@@ -1,4 +1,3 @@
-using Daldevel.RemoteDesktopManager.Business.AzureAD;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
@@ -178,7 +177,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         {
             try
             {
-                if (LoginInfo == null || this.LoginInfo.Result != EnumValidationResult.Successful)
+                if (LoginInfo == null || this.LoginInfo.Result != ServerLoginResult.Success)
                 {
                     return;
                 }
@@ -214,10 +213,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             }
 
             var result2 = this.Client.SaveTwoFactorInfo(twoFactorInfo);
-            if (result2.Result == EnumValidationResult.Successful)
+            if (result2.Result == SaveResult.Success)
             {
                 this.LoginInfo = LogUser(this.LoggedUserName, GetPassword(), "", twoFactorInfo);
-                this.IsLogged = (this.LoginInfo.Result == EnumValidationResult.Successful);
+                this.IsLogged = (this.LoginInfo.Result == ServerLoginResult.Success);
                 return true;
             }
 
@@ -230,14 +229,14 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         {
             return Kernel.UIService.ShowChangePassword(this.Security
                     , this.LoginInfo.User
-                    , this.LoginInfo.User != null && this.LoginInfo.User.UserSecurity.ServerUserType == EnumServerUserType.Administrator
+                    , this.LoginInfo.User != null && this.LoginInfo.User.UserSecurity.ServerUserType == ServerUserType.Administrator
                     , false);
         }
 
         private bool AskChangePassword2()
         {
                 return Kernel.UIService.ShowRDMSChangePassword(this.LoginInfo.NeedToChangePasswordID
-                    , this.Security, this.LoginInfo.User != null && this.LoginInfo.User.UserSecurity.ServerUserType == EnumServerUserType.Administrator, this.Client.GetCustomUserPasswordPolicy());
+                    , this.Security, this.LoginInfo.User != null && this.LoginInfo.User.UserSecurity.ServerUserType == ServerUserType.Administrator, this.Client.GetCustomUserPasswordPolicy());
         }
 
         private bool AskGuide()
@@ -264,7 +263,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             var result2 = this.Client.SaveTwoFactorInfo(twoFactorInfo);
 
-            if (result2.Result == EnumValidationResult.Successful)
+            if (result2.Result == SaveResult.Success)
             {
                 Kernel.UIService.ShowMessage(Properties.MsgResources.TwoFactorConfigurationSuccessed);
                 return true;
@@ -299,10 +298,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             var result2 = this.Client.SaveTwoFactorInfo(twoFactorInfo);
 
-            if (result2.Result == EnumValidationResult.Successful)
+            if (result2.Result == SaveResult.Success)
             {
                 this.LoginInfo = LogUser(this.LoggedUserName, GetPassword(), twoFactorInfo.ValidationCode, null);
-                this.IsLogged = (this.LoginInfo.Result == EnumValidationResult.Successful);
+                this.IsLogged = (this.LoginInfo.Result == ServerLoginResult.Success);
                 return true;
             }
             else

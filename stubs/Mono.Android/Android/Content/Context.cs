@@ -59,6 +59,11 @@ namespace Android.Content
 			Process.Start(new ProcessStartInfo(component.ClassName, "\"" + intent.Data + "\"") { UseShellExecute = false });
 		}
 
+		/// <summary>No broadcast receiver runs in this host: the broadcast reaches no one.</summary>
+		public void SendBroadcast(Intent intent)
+		{
+		}
+
 		private Java.IO.File PrivateDirectory(string name)
 		{
 			var path = Path.Combine(ApplicationInfo.DataDir, name);

@@ -11,6 +11,19 @@ namespace Android.Content
 			Data = uri;
 		}
 
+		public Intent(string action)
+		{
+			Action = action;
+		}
+
+		internal System.Collections.Generic.List<string> Categories { get; } = new System.Collections.Generic.List<string>();
+
+		public Intent AddCategory(string category)
+		{
+			Categories.Add(category);
+			return this;
+		}
+
 		internal string Action { get; private set; }
 
 		internal Android.Net.Uri Data { get; private set; }

@@ -1,6 +1,25 @@
+using System;
+
 namespace Daldevel.RemoteDesktopManager.Business.Connections
 {
     public class ConnectionHandbookPageHistory
     {
+        public string ConnectionHandbookPageID { get; set; }
+
+        public string ConnectionID { get; set; }
+
+        public string Data { get; set; }
+
+        public string HistoryType { get; set; }
+
+        public string ID { get; set; }
+
+        public DateTime ModifiedDate { get; set; }
+
+        public string ModifiedLoggedUsername { get; set; }
+
+        public string ModifiedUsername { get; set; }
+
+        public string Name { get; set; }
     }
 }

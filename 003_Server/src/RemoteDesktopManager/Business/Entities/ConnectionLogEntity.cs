@@ -6,9 +6,11 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
     {
         public int? CloseMode { get; set; }
 
+        public string ClosePrompt { get; set; }
+
         public string Comment { get; set; }
 
-        public Guid ConnectionID { get; set; }
+        public Guid? ConnectionID { get; set; }
 
         public string ConnectionName { get; set; }
 
@@ -26,6 +28,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 
         public bool? IsEmbedded { get; set; }
 
+        /// <summary>The user logged in the application when the session was opened.</summary>
+        public string LoggedUserName { get; set; }
+
         public string MachineName { get; set; }
 
         public string Message { get; set; }
@@ -41,6 +46,8 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
         public string SecurityGroup { get; set; }
 
         public DateTime? StartDateTime { get; set; }
+
+        public string Status { get; set; }
 
         public bool? SupportClose { get; set; }
 

@@ -1,4 +1,5 @@
 using System;
+using Newtonsoft.Json;
 
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
@@ -12,14 +13,22 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 
         public Guid? NeedToChangePasswordID { get; set; }
 
+        public string[] ProfilerLogs { get; set; }
+
         public ServerLoginResult Result { get; set; }
 
         public WebServerInfo ServerInfo { get; set; }
+
+        /// <summary>The session the server opened for the login (its token); null when the login opened none.</summary>
+        [JsonIgnore]
+        public string SessionKey => TokenId == Guid.Empty ? null : TokenId.ToString();
 
         public Guid TokenId { get; set; }
 
         public TwoFactorEntity TwoFactorEntity { get; set; }
 
         public UserEntity UserEntity { get; set; }
+
+        public UserLicenceTypeMode UserLicenceType { get; set; }
     }
 }

@@ -2,7 +2,7 @@ using System;
 
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
-    public class SaveInfoItem
+    public partial class SaveInfoItem
     {
         public Guid ID { get; set; }
 

@@ -2,8 +2,12 @@ using System;
 
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
-    public class SubscriptionEntity
+    public partial class SubscriptionEntity
     {
+        public string Filter { get; set; }
+
+        public Guid? FilterID { get; set; }
+
         public Guid ID { get; set; }
 
         public bool IsActive { get; set; }

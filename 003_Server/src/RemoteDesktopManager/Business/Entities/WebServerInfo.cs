@@ -1,3 +1,6 @@
+using System;
+using Newtonsoft.Json;
+
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
     public class WebServerInfo
@@ -6,11 +9,17 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 
         public bool AuthenticationWithDomain { get; set; }
 
+        public TwoFactorAuthenticationType[] AvailableAlternateTwoFactorTypes { get; set; }
+
         public bool BackupEnabled { get; set; }
 
         public int DatabaseVersion { get; set; }
 
         public string DomainName { get; set; }
+
+        /// <summary>Why the server could not be reached (set here when <see cref="Failed"/>, not sent by the server).</summary>
+        [JsonIgnore]
+        public Exception Exception { get; set; }
 
         public bool Failed { get; set; }
 
@@ -28,11 +37,16 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 
         public bool SupportsChildGroupRename { get; set; }
 
+        public bool SupportsEncryptedDuoFields { get; set; }
+
         public bool SupportsMarkAsClosedRunnings { get; set; }
 
         public bool SupportsRoleAssignment { get; set; }
 
         public bool SupportsSecurityGroupAssignment { get; set; }
+
+        /// <summary>The two factor authentication the server asks for when the user has none configured.</summary>
+        public TwoFactorAuthenticationType TwoFactorDefault { get; set; }
 
         public bool SupportsSeparateDataSourceSettingsSavingAPIs { get; set; }
 
@@ -43,6 +57,8 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
         public bool SupportsUserLicenceTypeMode { get; set; }
 
         public bool SupportsUserListItem { get; set; }
+
+        public TwoFactorUsageType TwoFactorUsageType { get; set; }
 
         public bool WindowsAuthenticationEnabled { get; set; }
     }

@@ -2,7 +2,7 @@ using System;
 
 namespace Daldevel.RemoteDesktopManager.Business.Results
 {
-    public class ConnectionStateInformationDetail
+    public partial class ConnectionStateInformationDetail
     {
         public string Comment { get; set; }
 

@@ -1,7 +1,5 @@
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.Utils;
-using Daldevel.RemoteDesktopManager.Dbos;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Properties;
 

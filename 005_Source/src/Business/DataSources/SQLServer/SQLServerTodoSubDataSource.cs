@@ -1,4 +1,3 @@
-using Daldevel.RemoteDesktopManager.Dbos.Todos;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;
 

@@ -1,11 +1,8 @@
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Utils;
 using System;
 using System.Text;
 using Daldevel.Utils;
-using Daldevel.RemoteDesktopManager.Dbos;
 using System.IO;
-using Daldevel.RemoteDesktopManager.Security;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Properties;
 

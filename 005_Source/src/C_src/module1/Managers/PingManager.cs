@@ -5,7 +5,6 @@ using Android.Net.Wifi;
 using Core;
 using Daldevel.RemoteDesktopManager.Business;
 using static Daldevel.RemoteDesktopManager.Kernel;
-using Daldevel.RemoteDesktopManager.Managers.AddOns.AzureExplorer;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;
 using Java.Net;
@@ -22,7 +21,7 @@ using System.Threading.Tasks;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-    public static class PingManager
+    public static partial class PingManager
     {
         public static int Bandwidth
         {
@@ -455,7 +454,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                 try
                 {
-                    var httpWebRequest = System.Net.HttpWebRequest.Create("http://checkip.dyndns.org/");
+                    var httpWebRequest = System.Net.HttpWebRequest.Create(PublicIPLookupUrl);
 
                     using (var response = httpWebRequest.GetResponse())
                     {

@@ -1,16 +1,12 @@
-using Daldevel.IO;
-using Daldevel.Resources;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Business.Models;
-using Daldevel.RemoteDesktopManager.Interfaces;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Services.Resources;
 using Daldevel.Server.ApiWrapper.Contract.Response;
 using Daldevel.Server.ApiWrapper.Contract.Response.PasswordHub;
 using Daldevel.Utils;
-using Daldevel.Web.Services.Data;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Services;
-using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.Utils;
 using Dropbox.Api;
 using Dropbox.Api.Files;
@@ -106,7 +105,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public void ShowWaitProgress(bool silent)
         {
-            Kernel.UIService.ShowWaitProgress(silent ? MsgResources.InitializingDataSource : MsgResources.UpgradingDatabase, 1311);
+            Kernel.UIService.ShowWaitProgress(silent ? MsgResources.InitializingDataSource : MsgResources.UpgradingDatabase);
         }
 
         public bool UpgradeConfirmationPrompt()

@@ -389,7 +389,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             ti.IsConfigured = true;
 
-            if (this.Client.SaveTwoFactorInfo(ti).Result == SuccessCode.Success)
+            if (this.Client.SaveTwoFactorInfo(ti).Result == SaveResult.Success)
             {
                 //Must login in RDM Core in memory
                 LoginInfo = Login(LoggedUserName, GetPassword(), "", ti);
@@ -422,7 +422,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             Login(LoggedUserName, GetPassword(), "", ti);
 
             IsLogged = true;
-            if (this.Client.SaveTwoFactorInfo(ti).Result == SuccessCode.Success)
+            if (this.Client.SaveTwoFactorInfo(ti).Result == SaveResult.Success)
             {
                 UIService.ShowMessage(MsgResources.TwoFactorConfigurationSuccessed);
                 return true;

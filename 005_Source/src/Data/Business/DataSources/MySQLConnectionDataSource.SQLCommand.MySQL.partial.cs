@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using MySql.Data.MySqlClient;
 using Core;
-using Daldevel.RemoteDesktopManager.Managers.OnePasswordManager;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel;
 using Daldevel.RemoteDesktopManager;
@@ -37,7 +36,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         protected override IDbDataAdapter CreateDbDataAdapter(IDbCommand dbCommand)
         {
-            return new MySqlDataAdapter() { SelectCommand = dbCommand };
+            return new MySqlDataAdapter() { SelectCommand = (MySqlCommand)dbCommand };
         }
 
         protected override HandbookSubDataSource CreateHandbookSubDataSource()
@@ -111,7 +110,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             if (this.IsAdvancedDataSource)
             {
                 command = @"
-                  UPDATE C SET GROUPNAME = @CONNECTION_GROUP, [TYPE]= @CONNECTION_CONNECTION_TYPE, ENCRYPTED_DATA = @CONNECTION_ENCRYPTED_DATA, NAME = @CONNECTION_NAME, ENCRYPTED_USERNAME = @CONNECTION_ENCRYPTED_USERNAME, ENCRYPTED_PASSWORD = @CONNECTION_ENCRYPTED_PASSWORD, CONNECTION_SUB_TYPE = @CONNECTION_CONNECTION_SUB_TYPE, UPDATED_BY = @CONNECTION_UPDATED_BY, SECURITY_HASH = @CONNECTION_SECURITY_HASH, PERMISSION_CHANGED = @CONNECTION_PERMISSION_CHANGED, @CONNECTION_CREATED, @CONNECTION_CREATED_BY WHERE C.ID = @CONNECTION_ID";
+                  UPDATE {PREFIX}MainConnectionTable SET [Group] = @CONNECTION_GROUP, ConnectionType = @CONNECTION_CONNECTION_TYPE, Data = @CONNECTION_ENCRYPTED_DATA, Name = @CONNECTION_NAME, ConnectionSubType = @CONNECTION_CONNECTION_SUB_TYPE, SecurityGroupID = @CONNECTION_SECURITY_GROUP, MetaInformation = @CONNECTION_METADATA, LastModifiedByUser = @CONNECTION_CREATED_BY, LastModifiedByMachine = @CONNECTION_UPDATED_BY, PermissionChanged = COALESCE(@CONNECTION_PERMISSION_CHANGED, PermissionChanged), LastModifiedDate = COALESCE(@CONNECTION_CREATED, UTC_TIMESTAMP()), RepositoryID = COALESCE(@CONNECTION_REPOSITORY_ID, RepositoryID) WHERE ID = @CONNECTION_ID";
 
                 object securityGroup = connection.SecurityGroup;
 
@@ -153,7 +152,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     paramCheckExist.Add(CreateParameter("@CONNECTION_REPOSITORY_ID", GetRepositoryID(connection, repositoryID)));
                     paramCheckExist.Add(CreateParameter("@CONNECTION_ID", GetGuidValue(connection.ID)));
 
-                    if (this.ExecuteScalar<object>(string.Format("SELECT COUNT(*) FROM {{PREFIX}}CONNECTION WITH (NOLOCK) WHERE ID = @CONNECTION_ID AND REPOSITORY_ID = @CONNECTION_REPOSITORY_ID", SQLTablePrefix), dbTransaction, paramCheckExist.ToArray()) == null)
+                    if (this.ExecuteScalar<object>(string.Format("SELECT COUNT(*) FROM {0}MainConnectionTable WHERE ID = @CONNECTION_ID AND RepositoryID = @CONNECTION_REPOSITORY_ID", SQLTablePrefix), dbTransaction, paramCheckExist.ToArray()) == null)
                     {
                         command = @"
                 IF NOT EXISTS (SELECT 1 FROM {PREFIX}CONNECTION WITH (NOLOCK) WHERE ID = @CONNECTION_ID) 

@@ -17,7 +17,6 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources.MySQL;
 using Daldevel.RemoteDesktopManager.Business.Options;
 using Daldevel.RemoteDesktopManager.Business.PasswordManagers;
-using Daldevel.RemoteDesktopManager.Managers.OnePasswordManager;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.Utils;
 
@@ -401,14 +400,14 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public override object ConvertVersionFromBytes(byte[] bytes)
         {
-            return BitConverter.ToUInt64(bytes.Reverse().ToArray(), 0);
+            return BitConverter.ToUInt64(Enumerable.Reverse(bytes).ToArray(), 0);
         }
 
         public override byte[] ConvertVersionToBytes(object value)
         {
             if (value is ulong)
             {
-                return BitConverter.GetBytes((ulong)value).Reverse().ToArray();
+                return Enumerable.Reverse(BitConverter.GetBytes((ulong)value)).ToArray();
             }
 
             return base.ConvertVersionToBytes(value);
@@ -441,7 +440,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
                     PrepareDbCommand(dbCommand);
 
-                    return new MySqlDataReader(dbCommand, dbCommand.ExecuteReader());
+                    return dbCommand.ExecuteReader();
                 }
                 catch
                 {
@@ -470,7 +469,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
                     PrepareDbCommand(dbCommand);
 
-                    return new MySqlDataReader(dbCommand, dbCommand.ExecuteReader());
+                    return dbCommand.ExecuteReader();
                 }
                 catch
                 {

@@ -17,8 +17,7 @@ using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;
-using Daldevel.RemoteDesktopManager.Architecture;
-using Daldevel.Resources;
+using Resources;
 using Amazon;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources

@@ -1,4 +1,5 @@
 using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.RDMOProxy;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {

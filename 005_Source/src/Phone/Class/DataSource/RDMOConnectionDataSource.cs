@@ -23,13 +23,10 @@ using Daldevel.RemoteDesktopManager.Business.WebAuthentication;
 using IdentityModel;
 using SecureString = System.Security.SecureString;
 using RestSharp;
-using SVGParser;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
-using Daldevel.Cloud.ApiWrapper.RestSharpdotNet;
 using Core.Graphics;
 using TimeoutException = System.TimeoutException;
-using Daldevel.Cloud.ApiWrapper.Authentication;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
@@ -358,7 +355,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             return HandleWebException(() =>
             {
                 var result = Client.DeleteConnection(connection?.ID.ToString());
-                return result != null && result.Result == RDMOSaveResult.Success;
+                return result != null && result.Result == SaveResult.Success;
             });
         }
         
@@ -406,10 +403,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 PopulateConnectionInfos(result, infos);
 
                 LogManager.LogDebug(DebugStopwatchManager.IndentMessage("ToConnection", infos.Count), DebugLevel.Debug);
-                LogManager.LogDebug(DebugStopwatchManager.IndentMessage("Intelligent online", infos.Count(connection => connection.IntelligentCacheAction == DSIntelligentCacheAction.None)), DebugLevel.Verbose);
+                LogManager.LogDebug(DebugStopwatchManager.IndentMessage("Intelligent online", infos.Count(connection => connection.IntelligentCacheAction == IntelligentCacheAction.Nothing)), DebugLevel.Verbose);
 
                 if (this.SessionCachingType == SessionCachingType.Intelligent)
-                    LogManager.LogDebug(DebugStopwatchManager.IndentMessage("Intelligent offline", infos.Count(connection => connection.IntelligentCacheAction == DSIntelligentCacheAction.Empty)), DebugLevel.Verbose);
+                    LogManager.LogDebug(DebugStopwatchManager.IndentMessage("Intelligent offline", infos.Count(connection => connection.IntelligentCacheAction == IntelligentCacheAction.Unchanged)), DebugLevel.Verbose);
 
                 result.ForEach(connInfo => connInfo.Clear());
 
@@ -908,7 +905,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 if (saveResult == null)
                     return null;
 
-                if (saveResult.Result != RDMOSaveResult.Success)
+                if (saveResult.Result != SaveResult.Success)
                     RDMOManager.ShowSaveResultError(saveResult.Result, saveResult.ErrorMessage);
 
                 return saveResult.Exists;
@@ -1050,7 +1047,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                         {
                             var entity = connInfo.Entity;
 
-                            if (string.IsNullOrEmpty(entity.Data) && entity.IntelligentCacheAction == DSIntelligentCacheAction.Empty)
+                            if (string.IsNullOrEmpty(entity.Data) && entity.IntelligentCacheAction == IntelligentCacheAction.Unchanged)
                             {
                                 infos.Add(new Connection()
                                 {

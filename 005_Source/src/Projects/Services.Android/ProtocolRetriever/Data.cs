@@ -11,7 +11,7 @@ using System.Threading;
 
 namespace Daldevel.RemoteDesktopManager.Business.Data
 {
-    public class FtpDataSourceSession
+    public partial class FtpDataSourceSession
     {
         private const int cConnectionTimeout = 20000;
         private const int cPeekTimeout = 200;

@@ -1,15 +1,10 @@
 using System;
-using Daldevel.RemoteDesktopManager.Business.AzureAD;
 using Daldevel.RemoteDesktopManager.Business.Connections;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Business.Options;
 using Daldevel.RemoteDesktopManager.Business.PasswordManagers;
-using Daldevel.RemoteDesktopManager.Interfaces;
-using Daldevel.RemoteDesktopManager.Interfaces.Entities;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Managers.PublicKeyAuth;
 using Daldevel.RemoteDesktopManager.Services;
-using Daldevel.RemoteDesktopManager.Static.Utils;
 using Daldevel.Server.ApiWrapper;
 using Daldevel.Server.Pam.Dto;
 

@@ -2,21 +2,11 @@ using System;
 using System.Data;
 using System.IO;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.CredentialEntryManagement;
-using Daldevel.RemoteDesktopManager.Business.DataSources.GlobPatternRuleManagement;
-using Daldevel.RemoteDesktopManager.Business.DataSources.PatternRuleManagement;
-using Daldevel.RemoteDesktopManager.Business.DataSources.SubDataSources;
-using Daldevel.RemoteDesktopManager.Business.DataSources.SubDataSources.Members;
 using Daldevel.RemoteDesktopManager.Business.Options;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Managers.TypeManager;
-using Daldevel.RemoteDesktopManager.Model.TypeManager;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.Utils;
-using Daldevel.Server.ApiWrapper.Managers.ApiKey;
-using Daldevel.Server.ApiWrapper.Managers.Domain;
-using Daldevel.Server.ApiWrapper.Model.Domain;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {

@@ -5,7 +5,6 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Options;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Services;
-using Daldevel.RemoteDesktopManager.DotNet;
 using Daldevel.Utils;
 using RemoteDesktopManager.AddOn;
 

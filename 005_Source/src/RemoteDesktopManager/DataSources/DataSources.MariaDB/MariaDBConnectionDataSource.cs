@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using Core.Enums;
 using Core.Extensions;
 using Daldevel.RemoteDesktopManager.Managers;
 

@@ -2,6 +2,7 @@ using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Services;
+using Daldevel.RemoteDesktopManager.Shared;
 using Daldevel.Utils;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using System.Linq;
 using Android;
 using Android.Content;
 using Android.OS;
-using Android.Provider;
 using Android.Runtime;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Environment = Android.OS.Environment;

@@ -8,10 +8,7 @@ using System.Linq;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.AddOn.Controls;
-using Daldevel.RemoteDesktopManager.Business.AbstractEntity;
-using Daldevel.RemoteDesktopManager.Business.Log;
 using Daldevel.RemoteDesktopManager.Business.PasswordManagers;
-using Daldevel.RemoteDesktopManager.Business.SecondaryDataSource;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.Utils;
@@ -459,7 +456,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			{
 				this.CreateParameter("CONNECTION_ID", base.GetGuidValue(connectionID, null))
 			};
-			return this.ExecuteScalar(string.Format("SELECT COUNT(CONNECTION_ID) FROM {0}CONNECTION WHERE CONNECTION_ID = @CONNECTION_ID", this.SQLTablePrefix), transaction, parameters) > 0;
+			return this.ExecuteScalar(string.Format("SELECT COUNT(ID) FROM {0}MainConnectionTable WHERE ID = @CONNECTION_ID", this.SQLTablePrefix), transaction, parameters) > 0;
 		}
 
 		protected override SecuritySubDataSource CreateSecuritySubDataSource()
@@ -472,7 +469,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			bool isVersionHistorySupported = base.Log.IsVersionHistorySupported;
 			if (isVersionHistorySupported)
 			{
-				string commandText = string.Format("UPDATE {0}CONNECTION SET DELETED_UTC = @DELETED_UTC, DELETED_BY_USER = @DELETED_BY_USER, DELETED_BY_WINDOWS_SID = @DELETED_BY_WINDOWS_SID WHERE CONNECTION_ID = @CONNECTION_ID;", this.SQLTablePrefix);
+				string commandText = string.Format("UPDATE {0}MainConnectionTable SET DELETED_UTC = @DELETED_UTC, DELETED_BY_USER = @DELETED_BY_USER, DELETED_BY_WINDOWS_SID = @DELETED_BY_WINDOWS_SID WHERE ID = @CONNECTION_ID;", this.SQLTablePrefix);
 				List<IDbDataParameter> list = new List<IDbDataParameter>();
 				list.Add(this.CreateParameter("DELETED_UTC", DateTime.UtcNow));
 				list.Add(this.CreateParameter("DELETED_BY_WINDOWS_SID", DatabaseConnectionDataSource.ToDBString(SecurityManager.CurrentWindowsUserName)));
@@ -484,12 +481,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			{
 				this.CreateParameter("CONNECTION_ID", base.GetGuidValue(connection.ID, null))
 			};
-			this.ExecuteNonQuery(string.Format("DELETE FROM {0}CONNECTION WHERE CONNECTION_ID = @CONNECTION_ID", this.SQLTablePrefix), dbTransaction, dbParameters, -1);
+			this.ExecuteNonQuery(string.Format("DELETE FROM {0}MainConnectionTable WHERE ID = @CONNECTION_ID", this.SQLTablePrefix), dbTransaction, dbParameters, -1);
 		}
 
 		protected virtual string GetConnectionCacheID()
 		{
-			return this.ExecuteScalar<string>(string.Format("SELECT {1} FROM {0}CONNECTION WHERE PARENT_ID IS NULL", this.SQLTablePrefix, this.CacheFieldName), null);
+			return this.ExecuteScalar<string>(string.Format("SELECT {1} FROM {0}DATA_SOURCE_SETTINGS", this.SQLTablePrefix, this.CacheFieldName), null);
 		}
 	}
 }

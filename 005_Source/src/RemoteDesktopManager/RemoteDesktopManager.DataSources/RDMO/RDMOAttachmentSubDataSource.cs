@@ -2,9 +2,6 @@
 
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.Clients.RDMO.Entities;
-using Daldevel.RemoteDesktopManager.Clients.RDMO.WebService;
-using Daldevel.RemoteDesktopManager.DataSources.Interfaces;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;

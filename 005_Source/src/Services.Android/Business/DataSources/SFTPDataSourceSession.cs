@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Android.Accounts;
-using Daldevel.Images;
 using Daldevel.Protocols;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
@@ -9,18 +8,15 @@ using Daldevel.RemoteDesktopManager.Business.DataSources;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.Services;
-using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.Utils;
 using Exception = System.Exception;
 
 using Daldevel.RemoteDesktopManager.DaldevelProtocols.ClientBuilders;
 using System.Threading;
-using Daldevel.Protocols.FtpClient;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
-    public class SFTPDataSourceSession
+    public partial class SFTPDataSourceSession
     {
         private const int cSaveFileTimeout = 20000;
         private const int cSaveFilesleepTime = 200;

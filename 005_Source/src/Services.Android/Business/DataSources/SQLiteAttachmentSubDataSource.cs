@@ -1,6 +1,3 @@
-using Android.Database.Sqlite;
-using Daldevel.RemoteDesktopManager.Business.Attachments;
-using Daldevel.RemoteDesktopManager.Tools;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {

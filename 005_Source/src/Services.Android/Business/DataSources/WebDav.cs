@@ -2,14 +2,13 @@ using System;
 using System.Linq;
 using System.Threading;
 using Daldevel.Protocols;
-using Daldevel.Protocols.FtpClient;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
-    public class WebDavHelper
+    public partial class WebDavHelper
     {
         private readonly WebDavClient _web;
         private readonly AutoResetEvent _signal;

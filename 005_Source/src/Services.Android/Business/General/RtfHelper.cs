@@ -1,4 +1,3 @@
-using Daldevel.RemoteDesktopManager.Extensions;
 using Daldevel.RemoteDesktopManager.Managers;
 using Itenso.Rtf;
 using Itenso.Rtf.Parser;

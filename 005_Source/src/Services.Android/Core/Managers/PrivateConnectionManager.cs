@@ -14,14 +14,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
     {
         public const string GroupPrefix = "(PrivateVault)\\";
 
-        private static readonly ConnectionManager.DataSource connectionCache;
+        private static readonly ConnectionManager.ConnectionCacheClass connectionCache;
         private static readonly Hashtable privateDataSources;
 
         private static Image repositoryImage;
 
         static PrivateConnectionManager()
         {
-            connectionCache = new ConnectionManager.DataSource();
+            connectionCache = new ConnectionManager.ConnectionCacheClass();
             privateDataSources = new Hashtable();
 
             OfflineManager.Saving += OnOfflineSaving;

@@ -1,11 +1,8 @@
 using System;
 
 using Core;
-using Core.Interfaces;
-using Daldevel.DatabaseUpgrade;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Results;
-using Daldevel.RemoteDesktopManager.Interfaces;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;

@@ -5,11 +5,6 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.PasswordManagers;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Services;
-using Daldevel.RemoteDesktopManager.Services.PasswordBoxManager;
-using Daldevel.RemoteDesktopManager.Services.TeamPass;
-using Daldevel.RemoteDesktopManager.Services.Template;
-using Daldevel.RemoteDesktopManager.Services.Utils.Compatibility;
-using Daldevel.RemoteDesktopManager.Tools;
 using Daldevel.Utils;
 
 namespace Daldevel.RemoteDesktopManager.Managers
@@ -136,7 +131,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 Connection privateConnection = privateConnections[privateConnectionIndex];
 
                 if (ConnectionOverrideManager.HasCredentialsOverride(privateConnection, OverrideMode.Other) &&
-                    (ConnectionOverrideManager.GetConnectionOverride(privateConnection, OverrideMode.Other).CredentialConnectionID == connection.ID.ToString() ||
+                    (ConnectionOverrideManager.GetConnectionOverride(privateConnection, OverrideMode.Other).CredentialConnectionID == connection.ID ||
                      ConnectionOverrideManager.GetConnectionOverride(privateConnection, OverrideMode.Other).PersonalCredentialConnectionID == connection.ID.ToString()))
                 {
                     linkedConnections.Add(new LinkedConnectionInfo(privateConnection, LinkedConnectionInfoOrigin.OverrideCredentials));
@@ -158,7 +153,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 var containerConnection = connections[connectionIndex];
 
                 if (ConnectionOverrideManager.HasCredentialsOverride(containerConnection, OverrideMode.Other) &&
-                    (ConnectionOverrideManager.GetConnectionOverride(containerConnection, OverrideMode.Other).CredentialConnectionID == connection.ID.ToString() ||
+                    (ConnectionOverrideManager.GetConnectionOverride(containerConnection, OverrideMode.Other).CredentialConnectionID == connection.ID ||
                      ConnectionOverrideManager.GetConnectionOverride(containerConnection, OverrideMode.Other).PersonalCredentialConnectionID == connection.ID.ToString()))
                 {
                     linkedConnections.Add(new LinkedConnectionInfo(containerConnection, LinkedConnectionInfoOrigin.OverrideCredentials));
@@ -286,7 +281,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static int GetEntryCount(Connection[] connectionItems)
         {
-            return ArrayUtils.IsNullOrEmpty(connectionItems) ? 0 : connectionItems.Count(connection => connection.ToolConnection?.Tool.Visible == true);
+            return ArrayUtils.IsNullOrEmpty(connectionItems) ? 0 : connectionItems.Count(connection => connection.Tools?.Visible == true);
         }
         
         public static string GetGroupName(object selectedItem)

@@ -4,8 +4,6 @@ using System.IO;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Business.Options;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Managers.RDMOManager;
-using Daldevel.RemoteDesktopManager.Managers.RDMOManager.Entities;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.Utils;
 using System.Xml.Serialization;

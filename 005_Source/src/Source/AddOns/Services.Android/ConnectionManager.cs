@@ -54,7 +54,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             if (applyAlternate)
             {
-                if (!AlternativeAddressManager.ApplyAlternateAddress(connection))
+                if (!ResolveAlternateHost(connection))
                     return null;
             }
 

@@ -1,11 +1,9 @@
 using System;
-using Daldevel.Crypto;
 using Daldevel.Hub.Interoperability.Entities;
 using Daldevel.Hub.Interoperability.Entities.Entries;
 using Daldevel.Hub.Interoperability.Entities.Instances;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.RDMOProxy;
-using Devolution.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Services
 {

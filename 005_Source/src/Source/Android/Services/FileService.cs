@@ -18,7 +18,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 		{
 			get
 			{
-				return IFileService.SERVICE_NAME;
+				return nameof(FileService);
 			}
 		}
 

@@ -3,7 +3,6 @@ using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 
-using Exception = Daldevel.RemoteDesktopManager.Exception;
 using System.Collections.Generic;
 
 namespace Daldevel.RemoteDesktopManager.Services
@@ -19,7 +18,7 @@ namespace Daldevel.RemoteDesktopManager.Services
         {
 			get
 			{
-				return IGroupConnectionService.SERVICE_NAME;
+				return nameof(GroupConnectionService);
 			}
 		}
 

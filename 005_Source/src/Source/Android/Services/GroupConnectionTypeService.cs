@@ -15,7 +15,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 		{
 			get
 			{
-				return IGroupConnectionTypeService.SERVICE_NAME;
+				return nameof(GroupConnectionTypeService);
 			}
 		}
 

@@ -5,7 +5,6 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Managers;
 
-using Exception = Daldevel.RemoteDesktopManager.Exception;
 
 namespace Daldevel.RemoteDesktopManager.Services
 {
@@ -20,7 +19,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 		{
 			get
 			{
-				return IGroupInfoService.SERVICE_NAME;
+				return nameof(GroupInfoService);
 			}
 		}
 

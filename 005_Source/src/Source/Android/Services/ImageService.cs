@@ -6,7 +6,6 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.RemoteDesktopManager.Managers;
 
-using Exception = Daldevel.RemoteDesktopManager.Exception;
 
 namespace Daldevel.RemoteDesktopManager.Services
 {
@@ -21,7 +20,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 		{
 			get
 			{
-				return IImageService.SERVICE_NAME;
+				return nameof(ImageService);
 			}
 		}
 

@@ -6,7 +6,6 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 
 using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.Exceptions;
 using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Services
@@ -22,7 +21,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 		{
 			get
 			{
-				return IImportExportService.SERVICE_NAME;
+				return nameof(ImportExportService);
 			}
 		}
 

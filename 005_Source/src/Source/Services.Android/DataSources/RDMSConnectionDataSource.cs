@@ -4,7 +4,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
     using System.Collections.Generic;
     using System.Linq;
-    using Daldevel.RemoteDesktopManager.Business.Interfaces;
     using Daldevel.RemoteDesktopManager.Properties;
     using Daldevel.Server.ApiWrapper.Models;
     using Daldevel.Utils;
@@ -38,7 +37,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             configuration.IsConfigured = true;
             configuration.AuthenticationType = TwoFactorAuthenticationType.Daldevel;
 
-            if (Client.SaveTwoFactorInfo(configuration).Result == true)
+            if (Client.SaveTwoFactorInfo(configuration).Result == SaveResult.Success)
             {
                 Kernel.UIService.ShowMessage(MsgResources.TwoFactorConfigurationSuccessed);
                 return true;

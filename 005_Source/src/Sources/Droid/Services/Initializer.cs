@@ -87,6 +87,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 			ServiceContainer.Register(typeof(IConnectionOverrideService), new ConnectionOverrideService());
 			ServiceContainer.Register(typeof(IConnectionService), new ConnectionService());
 			ServiceContainer.Register(typeof(IConnectionStringService), new ConnectionStringService());
+			ServiceContainer.Register(typeof(IProfileService), new ProfileService());
 		}
 	}
 }

@@ -200,7 +200,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                 if (StringUtils.AreCaseInsensitiveEquals(arg, SwitchProfiler))
                 {
-                    ProfileService.ShowViewer();
+                    Kernel.ProfileService.ShowViewer();
                     return null;
                 }
 
@@ -251,7 +251,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             ConsoleMode = true;
 
             PrintMessage(string.Empty);
-            PrintMessage(string.Concat(ApplicationService.ApplicationName, " ", SystemService.AssemblyVersion));
+            PrintMessage(string.Concat(Kernel.ApplicationService.ApplicationName, " ", Kernel.SystemService.AssemblyVersion));
             PrintMessage(string.Format(MsgResources.ConsoleManagerCopyright, DateTime.Now.Year));
 
             if (args.Length != 0 && CommandLineManager.Process(args))

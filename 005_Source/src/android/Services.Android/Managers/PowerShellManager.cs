@@ -1,9 +1,6 @@
-using Daldevel.RemoteDesktopManager.Business.Delegates;
 using Microsoft.Win32;
 using System;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Utils;
-using Daldevel.Resources.Business;
 
 
 namespace Daldevel.RemoteDesktopManager.Managers

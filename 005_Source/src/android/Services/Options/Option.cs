@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Services;
-using Daldevel.RemoteDesktopManager.TwoFactorAuthentications;
 using Daldevel.Utils;
 using Services.Android;
 

@@ -932,6 +932,34 @@ namespace Daldevel.RemoteDesktopManager.Managers
             private bool cfw;
 
             /// <summary>
+            /// The cached entries; setting them replaces the cache.
+            /// </summary>
+            public Connection[] Connections
+            {
+                get { return GetCache(); }
+                set
+                {
+                    Clear();
+                    AddRange(value);
+                }
+            }
+
+            /// <summary>
+            /// The cached entries of the user's private vault.
+            /// </summary>
+            public Connection[] PersonalConnections => GetCache().Where(c => c != null && c.IsPrivate).ToArray();
+
+            /// <summary>
+            /// Set while the cache is used without checking first whether the data source changed.
+            /// </summary>
+            public bool SkipRefreshCheck { get; set; }
+
+            public void AddConnection(Connection connection)
+            {
+                Add(connection);
+            }
+
+            /// <summary>
             /// Makes the cached list ready to show again: sorted, with its counts.
             /// </summary>
             private void GenerateConnectionFromProvider(List<Connection> connections)

@@ -6,5 +6,15 @@ namespace Android.Content.Res
 		internal Resources()
 		{
 		}
+
+		public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics();
+
+		/// <summary>
+		/// The string array resource of the id; this host has none, so it is empty.
+		/// </summary>
+		public string[] GetStringArray(int id)
+		{
+			return new string[0];
+		}
 	}
 }

@@ -27,6 +27,11 @@ namespace Android.Graphics.Drawables
 			}
 		}
 
+		public BitmapDrawable(Resources res, Bitmap bitmap)
+		{
+			this.bitmap = bitmap;
+		}
+
 		public override void Draw(Canvas canvas)
 		{
 			int width = Right - Left, height = Bottom - Top;

@@ -2,5 +2,6 @@ namespace Daldevel.RemoteDesktopManager.Business.Twilio.Model
 {
     public class Message
     {
+        public string ErrorMessage { get; set; }
     }
 }

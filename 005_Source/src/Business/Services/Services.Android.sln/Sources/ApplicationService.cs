@@ -1,14 +1,10 @@
 using System;
 using Android.OS;
 using Android.Runtime;
-using Android.Views;
 using Android.Widget;
 using Daldevel.Mobile.Android;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Business.DatabaseLog;
-using Daldevel.RemoteDesktopManager.Business.Profile;
-using Core.Helpers;
 
 namespace Daldevel.RemoteDesktopManager.Services
 {
@@ -50,7 +46,7 @@ namespace Daldevel.RemoteDesktopManager.Services
         {
             get
             {
-                return ProfileService.IsEnabled;
+                return Kernel.ProfileService.IsEnabled;
             }
         }
 
@@ -113,7 +109,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         public bool IsProfileLevel(ProfilerLevel level)
         {
-            return ProfileService.IsProfilerLevel(level);
+            return Kernel.ProfileService.IsProfilerLevel(level);
         }
     }
 }

@@ -1,10 +1,7 @@
 using RemoteDesktopManager.AddOn.Common;
 using Daldevel.RemoteDesktopManager;
-using Core.Data.Entities;
 using Core.Platform;
 using Daldevel.Drawing;
-using Daldevel.RemoteDesktopManager.Entities;
-using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Services

@@ -1,5 +1,4 @@
 using RemoteDesktopManager.AddOn.Common;
-using Daldevel.RemoteDesktopManager.Business.Templates;
 using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Services

@@ -1,6 +1,5 @@
 using Daldevel.RemoteDesktopManager.Business.PasswordManagers;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Tools;
 using Daldevel.Utils;
 using System.Linq;
 

@@ -4,7 +4,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources {
     using System.Data;
     using System.Linq;
     using Daldevel.RemoteDesktopManager.Business;
-    using Daldevel.RemoteDesktopManager.Business.ExternalConnection;
     using Daldevel.RemoteDesktopManager.Managers;
     using Daldevel.Utils;
 
@@ -49,7 +48,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources {
                 return null;
             }
 
-            IDbCommand cmd = this.CreateDbCommand("SELECT ${SingleSelect} FROM ${tp}Connection cn	WHERE cn.ConnectionID = ${ConnectionID} ${VaultClause}", dbConnection);
+            IDbCommand cmd = this.CreateDbCommand("SELECT ${SingleSelect} FROM ${tp}MainConnectionTable cn	WHERE cn.ID = ${ConnectionID} ${VaultClause}", dbConnection);
             string text = "${VaultClause}";
             this.InjectCommonSql(cmd);
             this.InjectGuidSqlParameter(cmd, ref text, connectionId);
@@ -74,7 +73,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources {
                 return null;
             }
 
-            IDbCommand cmd = this.CreateDbCommand("SELECT ${SingleSelect} FROM ${tp}Connection cn	WHERE cn.ConnectionID = ${ConnectionID} ${VaultClause}", dbConnection);
+            IDbCommand cmd = this.CreateDbCommand("SELECT ${SingleSelect} FROM ${tp}MainConnectionTable cn	WHERE cn.ID = ${ConnectionID} ${VaultClause}", dbConnection);
             string text = "${VaultClause}";
             this.InjectCommonSql(cmd);
             this.InjectRepositorySql(cmd, ref text, retreiveVaultRepository, "${SingleVaultSelect}", false);

@@ -247,7 +247,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 }
                 catch (IOException)
                 {
-                    if (UIService.ShowYesNoQuestionMessage(MsgResources.UnableToSaveLockedByAnotherProcess) == UIDialogResult.Yes)
+                    if (UIService.ShowYesNoQuestionMessage(MsgResources.UnableToSaveLockedByAnotherProcess) == DialogMessageResponse.Yes)
                     {
                         return DoSave(connection);
                     }

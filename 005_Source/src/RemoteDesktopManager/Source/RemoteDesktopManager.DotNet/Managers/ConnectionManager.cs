@@ -3,12 +3,8 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Business.Options;
 using Daldevel.RemoteDesktopManager.Business.PasswordManagers;
-using Daldevel.RemoteDesktopManager.Business.Tickets;
-using Daldevel.RemoteDesktopManager.Business.Tickets.Common;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.ProtocolConnectors;
 using Daldevel.RemoteDesktopManager.Services;
-using Daldevel.RemoteDesktopManager.Utils;
 using RemoteDesktopManager.AddOn;
 using System;
 using System.Collections.Generic;
@@ -161,7 +157,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 {
                     if (!(currentConnection == null))
                     {
-                        if (currentConnection.IntelligentCacheAction != Connection.eIntelligentCacheAction.Remove)
+                        if (currentConnection.IntelligentCacheAction != IntelligentCacheAction.RemoveFromCache)
                         {
                             MigrationConnectionManager.MigrateConnection(dataSource, currentConnection);
 

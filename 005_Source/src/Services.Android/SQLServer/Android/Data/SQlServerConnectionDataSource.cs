@@ -289,7 +289,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         private void ProceedToLoginPage(UserEntity user)
         {
-            bool validateChangePassword = Kernel.UIService.ShowChangePassword(this.Security, null, user.UserSecurity.ServerUserType == UserTypes.RDM, false);
+            bool validateChangePassword = Kernel.UIService.ShowChangePassword(this.Security, null, user.UserSecurity.ServerUserType == ServerUserType.Custom, false);
             if (validateChangePassword)
                 user.UserAccount.UserMustChangePasswordAtNextLogon = false;
             else
@@ -303,7 +303,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             if (string.IsNullOrEmpty(srvToResolve) || SqlAzure)
                 return this.Server;
 
-            string[] serverResolved = srvToResolve.Split(global::k.a(15036), StringSplitOptions.None);
+            string[] serverResolved = srvToResolve.Split(new[] { global::k.a(15036) }, StringSplitOptions.None);
             string connectionIP = ResolveIp(serverResolved[0]);
 
             if (string.IsNullOrEmpty(connectionIP))

@@ -4,11 +4,9 @@ using System.Diagnostics;
 using System.Security;
 using System.Text.RegularExpressions;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Config;
 using Daldevel.RemoteDesktopManager.Business.PasswordManagers;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.Utils;
 using OnePasswordManagement;
 using PasswordManagerAccess.OnePassword;
@@ -16,6 +14,8 @@ using Exception = System.Exception;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
+    using Client = PasswordManagerAccess.OnePassword.Client;
+
     public static class OnePasswordManager
     {
         public class OnePasswordSecureStorage : PasswordManagerAccess.Common.ISecureStorage

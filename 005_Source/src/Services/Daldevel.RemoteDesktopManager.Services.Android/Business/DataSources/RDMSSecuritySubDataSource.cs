@@ -10,7 +10,7 @@ using Daldevel.Utils;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
-    public class RDMSSecuritySubDataSource : SecuritySubDataSource
+    public partial class RDMSSecuritySubDataSource : SecuritySubDataSource
     {
         private const int MaxOfflineLoginAttempts = 3;
 

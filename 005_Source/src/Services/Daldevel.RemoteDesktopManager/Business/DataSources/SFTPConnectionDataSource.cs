@@ -8,7 +8,6 @@ using Android.Accounts;
 using Core;
 using Core.Graphics;
 using Daldevel.Protocols;
-using Daldevel.RemoteDesktopManager.ConnectionProviders;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;

@@ -1,9 +1,6 @@
-using AddOnManager;
-using Devolution.RemoteDesktopManager.Managers;
 using Daldevel.Cloud.ApiWrapper;
 using Daldevel.Cloud.ApiWrapper.Models;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.DataSources.Hub;
 using Daldevel.RemoteDesktopManager.Business.Options;
 using Daldevel.RemoteDesktopManager.Business.PasswordManagers;
 using static Daldevel.RemoteDesktopManager.Kernel;

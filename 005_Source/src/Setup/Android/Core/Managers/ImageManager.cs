@@ -314,7 +314,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// <param name="connectionSubType">Type of the connection sub.</param>
 		public static IImage GetDefaultLargeImage(VPNApplication connectionType, string connectionSubType)
 		{
-			var descriptor = ((IBaseConnectionTypeService<VPNApplication, VPNTypeDescriptors.VPNTypeDescriptor>)Kernel.VPNService).Find(connectionType, connectionSubType);
+			var descriptor = ((IBaseConnectionTypeService<VPNApplication, Business.VPNTypeDescriptors.VPNTypeDescriptor>)Kernel.VPNService).Find(connectionType, connectionSubType);
 			if (descriptor == null)
 			{
 				return ImageResources.VPNCustomLarge;
@@ -329,7 +329,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// <param name="connectionSubType">Type of the connection sub.</param>
 		public static IImage GetDefaultSmallImage(VPNApplication connectionType, string connectionSubType)
 		{
-			var descriptor = ((IBaseConnectionTypeService<VPNApplication, VPNTypeDescriptors.VPNTypeDescriptor>)Kernel.VPNService).Find(connectionType, connectionSubType);
+			var descriptor = ((IBaseConnectionTypeService<VPNApplication, Business.VPNTypeDescriptors.VPNTypeDescriptor>)Kernel.VPNService).Find(connectionType, connectionSubType);
 			if (descriptor == null)
 			{
 				return ImageResources.VPNCustomSmall;
@@ -1010,7 +1010,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				ImageManager.Add(descriptor2.GetSmallImage(null), descriptor2.GetLargeImage(null), imageKey1);
 				ImageManager.AddSubImages(imageKey1, descriptor2, descriptor2.ConnectionSubTypeValues);
 			}
-			foreach (VPNTypeDescriptors.VPNTypeDescriptor descriptor3 in VPNManager.Descriptors)
+			foreach (Business.VPNTypeDescriptors.VPNTypeDescriptor descriptor3 in VPNManager.Descriptors)
 			{
 				string imageKey2 = string.Concat("VPN_", descriptor3.Application.ToString());
 				if (!string.IsNullOrEmpty(descriptor3.ApplicationSubType))

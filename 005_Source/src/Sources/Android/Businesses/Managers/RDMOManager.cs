@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using Daldevel.RemoteDesktopManager.AddOn;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
@@ -18,6 +19,7 @@ using Daldevel.Utils;
 using Core;
 using Daldevel.RemoteDesktopManager.AddOn.Controls;
 using Daldevel.RemoteDesktopManager.Services;
+using Application = System.Windows.Forms.Application;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -34,8 +36,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
       SentErrorInfo emailInfo = new SentErrorInfo();
       emailInfo.CompanyName = OptionManager.Options.ErrorCompany;
       emailInfo.Email = OptionManager.Options.ErrorEmail;
-      string content = ApplicationService.ApplicationName + " "
-                       + RegistrationService.CurrentEditionLabel + Resources.StringFormatTwoSpaces
+      string content = Kernel.ApplicationService.ApplicationName + " "
+                       + Kernel.RegistrationService.CurrentEditionLabel + Resources.StringFormatTwoSpaces
                        + string.Format("Version: {0}", (object) SystemManager.AssemblyVersion);
       RDMOManager.WebProxy.SendErrorMessage(emailInfo.CompanyName, emailInfo.Email, emailInfo.Details, message, content);
       return true;
@@ -104,7 +106,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
     private static string BuildEnvironmentInfo(string architecture, string trialLabel)
     {
-      return ApplicationService.ApplicationName + (ApplicationManager.IsMac ? " (MacOS)" : string.Empty) + Resources.StringFormatTwoSpaces + RDMOManager.EditionPrefix + string.Format("v.{0}", (object) SystemManager.AssemblyVersion) + architecture + trialLabel;
+      return Kernel.ApplicationService.ApplicationName + (ApplicationManager.IsMac ? " (MacOS)" : string.Empty) + Resources.StringFormatTwoSpaces + RDMOManager.EditionPrefix + string.Format("v.{0}", (object) SystemManager.AssemblyVersion) + architecture + trialLabel;
     }
 
     private static bool IsSupportOffline()
@@ -290,7 +292,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         string newLine = Environment.NewLine;
         routingURL = str + str2 + newLine;
       }
-      routingURL = routingURL + (string.IsNullOrEmpty(SystemManager.RunningArchitectureBit) ? string.Empty : Resources.UILabelArchitecture + SystemManager.RunningArchitectureBit + Environment.NewLine) + Resources.UILabelCulture + Application.CurrentCulture.Name + Environment.NewLine + Resources.UIDevice + SystemService.OSInfo;
+      routingURL = routingURL + (string.IsNullOrEmpty(SystemManager.RunningArchitectureBit) ? string.Empty : Resources.UILabelArchitecture + SystemManager.RunningArchitectureBit + Environment.NewLine) + Resources.UILabelCulture + Application.CurrentCulture.Name + Environment.NewLine + Resources.UIDevice + Kernel.SystemService.OSInfo;
       if (!string.IsNullOrEmpty(message))
         routingURL = string.Format(Resources.StringFormatConcatMessage, (object) routingURL, (object) Environment.NewLine, (object) message);
       return routingURL;
@@ -339,7 +341,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         if (generateDiagnostic)
         {
           if (string.IsNullOrEmpty(s))
-            s = DiagnosticService.CreateDiagnosticReport();
+            s = Kernel.DiagnosticService.CreateDiagnosticReport();
           if (!string.IsNullOrEmpty(s))
           {
             byte[] bytes = StringUtils.ToBytes(s);
@@ -658,7 +660,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
           string newLine = Environment.NewLine;
           routingURL = str + str1 + newLine;
         }
-        routingURL += (string.IsNullOrEmpty(SystemManager.RunningArchitectureBit) ? string.Empty : Resources.UILabelArchitecture + SystemManager.RunningArchitectureBit + Environment.NewLine) + Resources.UILabelCulture + Application.CurrentCulture.Name + Environment.NewLine + Resources.UIDevice + SystemService.OSInfo;
+        routingURL += (string.IsNullOrEmpty(SystemManager.RunningArchitectureBit) ? string.Empty : Resources.UILabelArchitecture + SystemManager.RunningArchitectureBit + Environment.NewLine) + Resources.UILabelCulture + Application.CurrentCulture.Name + Environment.NewLine + Resources.UIDevice + Kernel.SystemService.OSInfo;
         if (!string.IsNullOrEmpty(message))
           routingURL = string.Format(Resources.StringFormatConcatMessage, (object) routingURL, (object) Environment.NewLine, (object) message);
         string subject = ApplicationManager.ApplicationName + " - Schema";

@@ -1,8 +1,6 @@
 using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
-using Android.Graphics.Drawables.Shapes;
-using Android.Hardware;
 using Android.OS;
 using Android.Support.V4.Content;
 using Android.Util;
@@ -56,7 +54,7 @@ namespace Daldevel.RemoteDesktopManager
 
         public static IImage GetNonSharedImage(string imageName)
         {
-            IImage image = Core.Graphics.Image.ImageNamed(imageName);
+            IImage image = Daldevel.Drawing.Image.ImageNamed(imageName);
             if(image == null)
                 image = Managers.ImageResources.NoImageBlackSmall;
                 

@@ -1,4 +1,3 @@
-using Android.Gestures;
 using Android.Webkit;
 using Core;
 using Core.Graphics;

@@ -4,11 +4,8 @@ using System.Data;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Managers.ConnectionSessionManager;
 using Daldevel.RemoteDesktopManager.Services;
-using Daldevel.RemoteDesktopManager.UI.TemplateSelector;
 using Daldevel.Utils;
-using Daldevel.RemoteDesktopManager.Managers.NetworkDiscoveryManager;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
@@ -35,7 +32,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public virtual string SQLTablePrefix { get { return string.Empty; } }
 #endif
-        internal virtual string TableConnection { get { return "Connection"; } }
+        internal virtual string TableConnection { get { return "MainConnectionTable"; } }
         internal virtual string TableUserRoaming { get { return "UserRoaming"; } }
 #if DUPLICATE_MEMBERS // also in Daldevel.RemoteDesktopManager.Business/DataSources/DatabaseConnectionDataSource.cs: one copy builds
         protected virtual bool SupportAttachmentCount { get { return true; } }
@@ -276,7 +273,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
                         if (tempSecurityProvider.HasValue)
                         {
-                            connection.SecurityGroup = tempSecurityProvider.Value;
+                            connection.SecurityGroup = tempSecurityProvider.Value.ToString();
                         }
 
                         if (idSecurityAttributeID >= 0)

@@ -53,7 +53,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         public static string GetDateFormat(bool longDateFormat = false)
         {
-            CultureInfo culture = LocalizationManager.OriginalCultureInfo != null ? Managers.LocalizationManager.OriginalCultureInfo : Thread.CurrentThread.CurrentUICulture;
+            CultureInfo culture = LocalizationManager.OriginalCultureInfo != null ? RemoteDesktopManager.Managers.LocalizationManager.OriginalCultureInfo : Thread.CurrentThread.CurrentUICulture;
             var dateTimeFormat = culture.DateTimeFormat;
 
             return longDateFormat ? dateTimeFormat.LongDatePattern : dateTimeFormat.ShortDatePattern;

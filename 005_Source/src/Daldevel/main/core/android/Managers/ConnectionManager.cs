@@ -5,7 +5,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
     using static Daldevel.RemoteDesktopManager.Kernel;
     using Daldevel.RemoteDesktopManager.Services;
     using Daldevel.RemoteDesktopManager.Shared;
-    using Daldevel.RemoteDesktopManager.Tools;
     using Daldevel.Utils;
     using global::RemoteDesktopManager.AddOn;
     using System;

@@ -18,6 +18,8 @@ using Daldevel.Server.Pam.Dto;
 using Daldevel.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
+using SecurityManager = Daldevel.RemoteDesktopManager.Managers.SecurityManager;
+using DialogResult = System.Windows.Forms.DialogResult;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using Daldevel.OnlineDrive.Cloud;
 using Daldevel.RemoteDesktopManager.Business;
 using static Daldevel.RemoteDesktopManager.Kernel;
 

@@ -1,5 +1,3 @@
-using Daldevel.RemoteDesktopManager.SQL.SQLType;
-using Daldevel.SQL.Sync.Rollback;
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources

@@ -1,12 +1,10 @@
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using static Daldevel.RemoteDesktopManager.Kernel;
-using Daldevel.RemoteDesktopManager.SQL.SQLType;
-using Daldevel.SQL.Sync.Security;
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
-    public class SQLiteSecuritySubDataSource : DatabaseSecuritySubDataSource
+    public partial class SQLiteSecuritySubDataSource : DatabaseSecuritySubDataSource
     {
         public override Boolean IsSecurityGroupSupported => false;
         public override Boolean IsSupported => false;

@@ -10,7 +10,6 @@ using Daldevel.RemoteDesktopManager.Business;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.Services;
 using System.Security;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources

@@ -3,23 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Serialization;
-using Daldevel.Hub.Interoperability.Common.Models.Repositories;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Annotations;
-using Daldevel.RemoteDesktopManager.Data.SQLite.Utils;
-using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Helpers;
-using Daldevel.RemoteDesktopManager.Helpers.RestrictionPolicies;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Provider;
-using Daldevel.RemoteDesktopManager.Support;
 using Daldevel.RemoteDesktopManager.Resources;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Business.Models.DPS;
-using Daldevel.RemoteDesktopManager.Entities;
-using Daldevel.RemoteDesktopManager.InterProcessCommunicationLibrary;
-using Daldevel.RemoteDesktopManager.Services.Authentication;
-using Daldevel.RemoteDesktopManager.Support.Cultures;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {

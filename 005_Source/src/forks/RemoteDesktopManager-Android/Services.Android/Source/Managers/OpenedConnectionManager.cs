@@ -55,7 +55,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     return false;
                 }
 
-                return UIService.ViewMode == ApplicationViewMode.tab;
+                return UIService.ViewMode == ViewMode.Tab;
             }
         }
 
@@ -504,7 +504,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                                                     if (openedConnection == null)
                                                         continue;
 
-                                                    if (openedConnection.VPN.Mode != VPNConnectionMode.InheritFromGroup)
+                                                    if (openedConnection.VPN.Mode != VPNMode.Inherit)
                                                     {
                                                         if (openedConnection.VPN.VPNGroupName != vpnConnection.VPNGroupName)
                                                             continue;
@@ -517,7 +517,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                                                     for (int j = inheritedGroups.Length - 1; j > -1; j -= 1)
                                                     {
                                                         Connection connection2 = inheritedGroups[j];
-                                                        if (connection2 != null && connection2.VPN.Mode != VPNConnectionMode.InheritFromGroup && connection2.VPN.VPNGroupName == vpnConnection.VPNGroupName)
+                                                        if (connection2 != null && connection2.VPN.Mode != VPNMode.Inherit && connection2.VPN.VPNGroupName == vpnConnection.VPNGroupName)
                                                         {
                                                             usedByOtherConnection = true;
                                                             break;

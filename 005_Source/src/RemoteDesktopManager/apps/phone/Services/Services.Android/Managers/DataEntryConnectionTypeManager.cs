@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Models;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Services;
 using RemoteDesktopManager.AddOn;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.Business.Interfaces;
 using Daldevel.RemoteDesktopManager.Business.Models.DPS;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
@@ -258,7 +257,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
     public override IPermissionsProvider GetPermissionsProvider()
     {
-      return !this.ServerInfo.SupportsSeparateDataSourceSettingsSavingAPIs ? base.GetPermissionsProvider() : (IPermissionsProvider) new RDMSConnectionDataSource.RestApiDataSourcePermissionsProvider(this.Client.GetDataSourcePermissions());
+      return !this.ServerInfo.SupportsSeparateDataSourceSettingsSavingAPIs ? base.GetPermissionsProvider() : (IPermissionsProvider) new RDMSConnectionDataSource.PermissionsProviderImpl(this.Client.GetDataSourcePermissions());
     }
 
     public override DataSourceSettings GetEditDataSourceSettings()

@@ -247,12 +247,12 @@ namespace Daldevel.RemoteDesktopManager.DaldevelProtocols.ClientBuilders
 				}
 				else if (this.FtpProxyType == FtpProxyType.Socks4A)
 				{
-					ftpClient.ProxyType = ProxyType.Socks5;
+					ftpClient.ProxyType = ProxyType.Socks4A;
 					ftpClient.ProxyPort = ftpClient.ProxyPort == 0 ? 1080 : ftpClient.ProxyPort;
 				}
 				else if (this.FtpProxyType == FtpProxyType.Socks5)
 				{
-					ftpClient.ProxyType = ProxyType.Socks4a;
+					ftpClient.ProxyType = ProxyType.Socks5;
 					ftpClient.ProxyPort = ftpClient.ProxyPort == 0 ? 1080 : ftpClient.ProxyPort;
 				}
 				

@@ -5,12 +5,9 @@ using System.Linq.Expressions;
 using System.Net;
 using Core;
 using Daldevel.LastPassManagement;
-using Daldevel.LastPassManagement.SharedFolderModels;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Business.PasswordManagers;
-using Daldevel.RemoteDesktopManager.Business.Security.Cryptography.Helpers;
-using Daldevel.RemoteDesktopManager.CredentialProviders;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
 

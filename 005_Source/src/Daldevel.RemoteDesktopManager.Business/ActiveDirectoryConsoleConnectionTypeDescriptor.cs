@@ -1,0 +1,18 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// Active Directory Console entries. Opening one needs its session application, which the host has; here it has no connector.
+    /// </summary>
+    public class ActiveDirectoryConsoleConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        public override ConnectionType ConnectionType => ConnectionType.ActiveDirectoryConsole;
+        public override string Name => "Active Directory Console";
+        public override bool SupportEmbedded => true;
+        public override bool SupportCredentialRepository => true;
+
+        public override int GetDefaultPort(Connection connection)
+        {
+            return 389;
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// AWS Console entries. Opening one needs its session application, which the host has; here it has no connector.
+    /// </summary>
+    public class AwsConsoleConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        public override ConnectionType ConnectionType => ConnectionType.AwsConsole;
+        public override string Name => "AWS Console";
+        public override bool SupportEmbedded => true;
+        public override bool SupportCredentialRepository => true;
+        public override bool SupportPing => false;
+
+        public override int GetDefaultPort(Connection connection)
+        {
+            return 443;
+        }
+    }
+}

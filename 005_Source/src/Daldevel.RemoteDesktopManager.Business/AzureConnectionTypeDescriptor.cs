@@ -1,0 +1,19 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// Microsoft Azure Console entries. Opening one needs its session application, which the host has; here it has no connector.
+    /// </summary>
+    public class AzureConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        public override ConnectionType ConnectionType => ConnectionType.Azure;
+        public override string Name => "Microsoft Azure Console";
+        public override bool SupportEmbedded => true;
+        public override bool SupportCredentialRepository => true;
+        public override bool SupportPing => false;
+
+        public override int GetDefaultPort(Connection connection)
+        {
+            return 443;
+        }
+    }
+}

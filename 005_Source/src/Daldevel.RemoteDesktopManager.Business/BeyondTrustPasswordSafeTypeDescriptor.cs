@@ -1,0 +1,29 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// BeyondTrust Password Safe entries. Opening one needs its session application, which the host has; here it has no connector.
+    /// </summary>
+    public class BeyondTrustPasswordSafeTypeDescriptor : ConnectionTypeDescriptor
+    {
+        public override ConnectionType ConnectionType => ConnectionType.BeyondTrustPasswordSafe;
+        public override string Name => "BeyondTrust Password Safe";
+        public override bool SupportEmbedded => true;
+        public override bool SupportExternal => true;
+        public override bool SupportCredentialRepository => true;
+
+        public override int GetDefaultPort(Connection connection)
+        {
+            return 443;
+        }
+
+        public override string GetUrl(Connection connection)
+        {
+            if (connection == null)
+            {
+                return null;
+            }
+
+            return string.IsNullOrEmpty(connection.WebBrowserUrl) ? connection.Host : connection.WebBrowserUrl;
+        }
+    }
+}

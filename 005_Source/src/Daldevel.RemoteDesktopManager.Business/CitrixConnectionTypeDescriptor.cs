@@ -1,0 +1,19 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// Citrix ICA/HDX entries. Opening one needs its session application, which the host has; here it has no connector.
+    /// </summary>
+    public class CitrixConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        public override ConnectionType ConnectionType => ConnectionType.ICA;
+        public override string Name => "Citrix ICA/HDX";
+        public override bool SupportExternal => true;
+        public override bool SupportFullscreen => true;
+        public override bool SupportCredentialRepository => true;
+
+        public override int GetDefaultPort(Connection connection)
+        {
+            return 1494;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// ControlUp entries. Opening one needs its session application, which the host has; here it has no connector.
+    /// </summary>
+    public class ControlUpConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        public override ConnectionType ConnectionType => ConnectionType.ControlUp;
+        public override string Name => "ControlUp";
+        public override bool SupportExternal => true;
+        public override bool SupportCredentialRepository => true;
+
+        public override int GetDefaultPort(Connection connection)
+        {
+            return 40705;
+        }
+    }
+}

@@ -1,0 +1,20 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// Google Cloud Console entries. Opening one needs its session application, which the host has; here it has no connector.
+    /// </summary>
+    public class GoogleCloudConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        public override ConnectionType ConnectionType => ConnectionType.GCP;
+        public override string Name => "Google Cloud Console";
+        public override bool SupportEmbedded => true;
+        public override bool SupportExternal => true;
+        public override bool SupportCredentialRepository => true;
+        public override bool SupportPing => false;
+
+        public override int GetDefaultPort(Connection connection)
+        {
+            return 443;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// HP Remote Graphics Software entries. Opening one needs its session application, which the host has; here it has no connector.
+    /// </summary>
+    public class HpRGSConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        public override ConnectionType ConnectionType => ConnectionType.HP_RGS;
+        public override string Name => "HP Remote Graphics Software";
+        public override bool SupportExternal => true;
+        public override bool SupportCredentialRepository => true;
+
+        public override int GetDefaultPort(Connection connection)
+        {
+            return 42966;
+        }
+    }
+}

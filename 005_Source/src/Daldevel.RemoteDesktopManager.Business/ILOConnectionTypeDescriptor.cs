@@ -1,0 +1,29 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// HP iLO entries. Opening one needs its session application, which the host has; here it has no connector.
+    /// </summary>
+    public class ILOConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        public override ConnectionType ConnectionType => ConnectionType.ILO;
+        public override string Name => "HP iLO";
+        public override bool SupportEmbedded => true;
+        public override bool SupportExternal => true;
+        public override bool SupportCredentialRepository => true;
+
+        public override int GetDefaultPort(Connection connection)
+        {
+            return 443;
+        }
+
+        public override string GetUrl(Connection connection)
+        {
+            if (connection == null)
+            {
+                return null;
+            }
+
+            return string.IsNullOrEmpty(connection.WebBrowserUrl) ? connection.Host : connection.WebBrowserUrl;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// How <see cref="InventoryAttribute"/> formats a value.
+    /// </summary>
+    public enum InventoryAttributeFormat
+    {
+        None,
+        BytesToKBytesHumanReadable
+    }
+}

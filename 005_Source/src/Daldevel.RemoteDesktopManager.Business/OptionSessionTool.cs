@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// A session tool kept in the options.
+    /// </summary>
+    public class OptionSessionTool
+    {
+        public string ID { get; set; }
+    }
+}

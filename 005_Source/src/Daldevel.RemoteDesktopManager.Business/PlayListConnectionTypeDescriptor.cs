@@ -1,0 +1,13 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// Play List entries. Opening one needs its session application, which the host has; here it has no connector.
+    /// </summary>
+    public class PlayListConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        public override ConnectionType ConnectionType => ConnectionType.PlayList;
+        public override string Name => "Play List";
+        public override bool SupportCredentials => false;
+        public override bool SupportPing => false;
+    }
+}

@@ -1,0 +1,19 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// PowerShell entries. Opening one needs its session application, which the host has; here it has no connector.
+    /// </summary>
+    public class PowerShellConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        public override ConnectionType ConnectionType => ConnectionType.PowerShell;
+        public override string Name => "PowerShell";
+        public override bool SupportEmbedded => true;
+        public override bool SupportExternal => true;
+        public override bool SupportCredentialRepository => true;
+
+        public override int GetDefaultPort(Connection connection)
+        {
+            return 5985;
+        }
+    }
+}

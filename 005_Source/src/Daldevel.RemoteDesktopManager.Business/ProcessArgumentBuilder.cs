@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// Builds the command line arguments of an outside application: switches, and switches followed by a value.
+    /// </summary>
+    public class ProcessArgumentBuilder
+    {
+        private readonly List<string> arguments = new List<string>();
+
+        public ProcessArgumentBuilder(string applicationName)
+        {
+            ApplicationName = applicationName;
+        }
+
+        public string ApplicationName { get; private set; }
+
+        /// <summary>Puts the value between double quotes, its own double quotes escaped.</summary>
+        public static string QuoteString(string value)
+        {
+            return "\"" + (value ?? string.Empty).Replace("\"", "\\\"") + "\"";
+        }
+
+        public void AddSwitch(string name)
+        {
+            arguments.Add(name);
+        }
+
+        public void AddSwitchAndValue(string name, string value)
+        {
+            arguments.Add(name);
+            arguments.Add(value);
+        }
+
+        public override string ToString()
+        {
+            return string.Join(" ", arguments);
+        }
+    }
+}

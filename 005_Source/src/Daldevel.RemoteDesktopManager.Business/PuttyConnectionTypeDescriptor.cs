@@ -1,0 +1,20 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// Putty (SSH, Telnet, Rlogin, Raw) entries. Opening one needs its session application, which the host has; here it has no connector.
+    /// </summary>
+    public class PuttyConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        public override ConnectionType ConnectionType => ConnectionType.Putty;
+        public override string Name => "Putty (SSH, Telnet, Rlogin, Raw)";
+        public override bool SupportEmbedded => true;
+        public override bool SupportExternal => true;
+        public override bool SupportCredentialRepository => true;
+        public override bool SupportPrivateKey => true;
+
+        public override int GetDefaultPort(Connection connection)
+        {
+            return 22;
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// SFTP entries. Opening one needs its session application, which the host has; here it has no connector.
+    /// </summary>
+    public class SFTPConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        public override ConnectionType ConnectionType => ConnectionType.SFTP;
+        public override string Name => "SFTP";
+        public override bool SupportEmbedded => true;
+        public override bool SupportCredentialRepository => true;
+        public override bool SupportPrivateKey => true;
+
+        public override int GetDefaultPort(Connection connection)
+        {
+            return 22;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// SNMP Report entries. Opening one needs its session application, which the host has; here it has no connector.
+    /// </summary>
+    public class SNMPReportConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        public override ConnectionType ConnectionType => ConnectionType.SNMPReport;
+        public override string Name => "SNMP Report";
+        public override bool SupportEmbedded => true;
+
+        public override int GetDefaultPort(Connection connection)
+        {
+            return 161;
+        }
+    }
+}

@@ -1,0 +1,22 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// SSH Shell entries. Opening one needs its session application, which the host has; here it has no connector.
+    /// </summary>
+    public class SshTerminalConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        public override ConnectionType ConnectionType => ConnectionType.SSHShell;
+        public override string Name => "SSH Shell";
+        public override bool SupportEmbedded => true;
+        public override bool SupportExternal => true;
+        public override bool SupportFullscreen => true;
+        public override bool SupportCredentialRepository => true;
+        public override bool SupportPrivateKey => true;
+        public override bool SupportSessionRecording => true;
+
+        public override int GetDefaultPort(Connection connection)
+        {
+            return 22;
+        }
+    }
+}

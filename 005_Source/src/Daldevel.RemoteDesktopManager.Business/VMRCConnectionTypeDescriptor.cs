@@ -1,0 +1,19 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// VMware Remote Console (VMRC) entries. Opening one needs its session application, which the host has; here it has no connector.
+    /// </summary>
+    public class VMRCConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        public override ConnectionType ConnectionType => ConnectionType.VMRC;
+        public override string Name => "VMware Remote Console (VMRC)";
+        public override bool SupportExternal => true;
+        public override bool SupportCredentialRepository => true;
+        public override bool SupportParentHypervisorHost => true;
+
+        public override int GetDefaultPort(Connection connection)
+        {
+            return 902;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// VMware entries. Opening one needs its session application, which the host has; here it has no connector.
+    /// </summary>
+    public class VMwareConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        public override ConnectionType ConnectionType => ConnectionType.VMWareRemote;
+        public override string Name => "VMware";
+        public override bool SupportExternal => true;
+        public override bool SupportCredentialRepository => true;
+    }
+}

@@ -1,0 +1,18 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// WebDAV entries. Opening one needs its session application, which the host has; here it has no connector.
+    /// </summary>
+    public class WebDavConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        public override ConnectionType ConnectionType => ConnectionType.WebDav;
+        public override string Name => "WebDAV";
+        public override bool SupportEmbedded => true;
+        public override bool SupportCredentialRepository => true;
+
+        public override int GetDefaultPort(Connection connection)
+        {
+            return 443;
+        }
+    }
+}

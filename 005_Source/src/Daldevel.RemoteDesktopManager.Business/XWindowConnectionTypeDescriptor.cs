@@ -1,0 +1,18 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// X Window entries. Opening one needs its session application, which the host has; here it has no connector.
+    /// </summary>
+    public class XWindowConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        public override ConnectionType ConnectionType => ConnectionType.XWindow;
+        public override string Name => "X Window";
+        public override bool SupportExternal => true;
+        public override bool SupportCredentialRepository => true;
+
+        public override int GetDefaultPort(Connection connection)
+        {
+            return 6000;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Daldevel.RemoteDesktopManager.Business.Entities;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+    /// <summary>
+    /// Reads the custom security kept as XML in the security of a user (a type of the server API client).
+    /// </summary>
+    public static class UserSecurityEntityExtensions
+    {
+        /// <summary>
+        /// The custom security of the user, null when there is none.
+        /// </summary>
+        public static CustomSecurity GetCustomSecurityObject(this UserSecurityEntity userSecurity)
+        {
+            return userSecurity == null ? null : SerializationManager.LoadObjectFromString<CustomSecurity>(userSecurity.CustomSecurity);
+        }
+    }
+}

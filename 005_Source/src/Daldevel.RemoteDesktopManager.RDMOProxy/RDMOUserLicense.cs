@@ -1,0 +1,9 @@
+namespace Daldevel.RemoteDesktopManager.RDMOProxy
+{
+    /// <summary>
+    /// A licence of the online account.
+    /// </summary>
+    public class RDMOUserLicense
+    {
+    }
+}

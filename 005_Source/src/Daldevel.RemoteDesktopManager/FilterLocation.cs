@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    /// <summary>
+    /// Where the entry filter box is shown.
+    /// </summary>
+    public enum FilterLocation
+    {
+        Off = 0
+    }
+}

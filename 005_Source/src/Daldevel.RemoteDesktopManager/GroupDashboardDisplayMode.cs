@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    /// <summary>
+    /// How the dashboard of a folder shows its entries.
+    /// </summary>
+    public enum GroupDashboardDisplayMode
+    {
+        List = 2
+    }
+}

@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    /// <summary>
+    /// What an HTML export of the entries shows.
+    /// </summary>
+    public enum HtmlExportMode
+    {
+        NoSecrets = 1
+    }
+}

@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    /// <summary>
+    /// How the offline files are protected.
+    /// </summary>
+    public enum OfflineSecurity
+    {
+        Weak = 0
+    }
+}

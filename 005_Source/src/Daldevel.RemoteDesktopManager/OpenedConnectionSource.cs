@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    /// <summary>
+    /// Which opened sessions the opened-sessions list shows.
+    /// </summary>
+    public enum OpenedConnectionSource
+    {
+        ExternalCall = 0
+    }
+}

@@ -1,7 +1,0 @@
-namespace Daldevel.RemoteDesktopManager
-{
-    public enum PasswordPwnedUsage
-    {
-        UseUseDefaultForDataSource
-    }
-}

@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    /// <summary>
+    /// When the host of an entry is pinged.
+    /// </summary>
+    public enum PingConnectionMode
+    {
+        Send = 1
+    }
+}

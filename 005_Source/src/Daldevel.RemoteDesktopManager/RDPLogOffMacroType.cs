@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    /// <summary>
+    /// The macro that logs off an RDP session.
+    /// </summary>
+    public enum RDPLogOffMacroType
+    {
+        RDPlus = 3
+    }
+}

@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    /// <summary>
+    /// How an RDP session is ended.
+    /// </summary>
+    public enum RDPLogOffMethod
+    {
+        Closesession = 1
+    }
+}

@@ -1,8 +1,0 @@
-namespace Daldevel.RemoteDesktopManager
-{
-    public enum RtfElementKind
-    {
-        Tag,
-        Text
-    }
-}

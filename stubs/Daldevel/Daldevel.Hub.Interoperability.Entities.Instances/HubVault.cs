@@ -1,0 +1,13 @@
+// Stand-in for the Hub interoperability library (not available).
+using System;
+
+namespace Daldevel.Hub.Interoperability.Entities.Instances
+{
+    /// <summary>
+    /// A vault of a Hub.
+    /// </summary>
+    public class HubVault
+    {
+        public Guid ID { get; set; }
+    }
+}

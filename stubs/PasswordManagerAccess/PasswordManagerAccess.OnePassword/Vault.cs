@@ -1,0 +1,10 @@
+// Stand-in for PasswordManagerAccess's 1Password vault (the library is not on NuGet).
+namespace PasswordManagerAccess.OnePassword
+{
+    /// <summary>
+    /// A 1Password vault opened by Client.OpenAllVaults.
+    /// </summary>
+    public class Vault
+    {
+    }
+}
