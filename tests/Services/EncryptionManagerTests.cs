@@ -1,0 +1,20 @@
+using System;
+using System.Security.Cryptography;
+using Daldevel.RemoteDesktopManager.Managers;
+using Xunit;
+
+namespace Daldevel.Tests.Services
+{
+	public class EncryptionManagerTests
+	{
+		[Fact]
+		public void TextEncryptedWithAPassphraseComesBackOnlyWithIt()
+		{
+			var cipherText = EncryptionManager.EncryptWithSalt("s3cr3t pässword", "master key", "salt");
+
+			Assert.NotEqual("s3cr3t pässword", cipherText);
+			Assert.Equal("s3cr3t pässword", EncryptionManager.DecryptWithSalt(cipherText, "master key", "salt"));
+			Assert.ThrowsAny<CryptographicException>(() => EncryptionManager.DecryptWithSalt(cipherText, "other key", "salt"));
+		}
+	}
+}
