@@ -99,5 +99,25 @@ namespace Daldevel.RemoteDesktopManager.Business
         {
             return string.Empty;
         }
+
+        /// <summary>Connection string held by the entry; null when this kind of entry holds none.</summary>
+        public virtual DataConnectionString GetConnectionString(Connection connection)
+        {
+            return null;
+        }
+
+        public virtual void SetConnectionString(Connection connection, DataConnectionString connectionString)
+        {
+        }
+
+        /// <summary>Private key held by the entry; null when this kind of entry holds none.</summary>
+        public virtual DataPrivateKey GetPrivateKey(Connection connection)
+        {
+            return null;
+        }
+
+        public virtual void SetPrivateKey(Connection connection, DataPrivateKey privateKey)
+        {
+        }
     }
 }

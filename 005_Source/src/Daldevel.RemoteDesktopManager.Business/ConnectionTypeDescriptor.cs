@@ -353,24 +353,6 @@ namespace Daldevel.RemoteDesktopManager.Business
             return string.Empty;
         }
 
-        public virtual DataConnectionString GetConnectionString(Connection connection)
-        {
-            return null;
-        }
-
-        public virtual void SetConnectionString(Connection connection, DataConnectionString connectionString)
-        {
-        }
-
-        public virtual DataPrivateKey GetPrivateKey(Connection connection)
-        {
-            return null;
-        }
-
-        public virtual void SetPrivateKey(Connection connection, DataPrivateKey privateKey)
-        {
-        }
-
         public virtual void PreparePrivateKey(Connection connection)
         {
         }

@@ -11,15 +11,5 @@ namespace Daldevel.RemoteDesktopManager.Business
         {
             get { return ConnectionType; }
         }
-
-        /// <summary>Connection string held by the entry; null when this kind of entry holds none.</summary>
-        public virtual DataConnectionString GetConnectionString(Connection connection)
-        {
-            return null;
-        }
-
-        public virtual void SetConnectionString(Connection connection, DataConnectionString connectionString)
-        {
-        }
     }
 }

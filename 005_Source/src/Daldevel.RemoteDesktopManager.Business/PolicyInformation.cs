@@ -1,7 +1,7 @@
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>
-    /// The group policy settings in force.
+    /// The group policy settings in force (see <see cref="Managers.PolicyManager"/>); each one is off by default.
     /// </summary>
     public class PolicyInformation
     {

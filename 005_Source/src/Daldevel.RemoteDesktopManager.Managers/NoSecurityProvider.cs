@@ -11,7 +11,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     {
         public static string ProviderName => "None";
 
-        public string Name => ProviderName;
+        public virtual string Name => ProviderName;
 
         public bool Initialize(IConnectionDataSource dataSource, string settings)
         {

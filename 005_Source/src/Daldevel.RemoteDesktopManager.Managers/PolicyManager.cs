@@ -1,3 +1,5 @@
+using Daldevel.RemoteDesktopManager.Business;
+
 namespace Daldevel.RemoteDesktopManager.Managers
 {
     /// <summary>
@@ -5,8 +7,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// </summary>
     public static class PolicyManager
     {
-        private static readonly Policy _policy = new Policy();
+        private static readonly PolicyInformation _policy = new PolicyInformation();
 
-        public static Policy Policy => _policy;
+        public static PolicyInformation Policy => _policy;
     }
 }

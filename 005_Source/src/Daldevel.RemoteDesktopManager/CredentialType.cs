@@ -1,7 +1,0 @@
-namespace Daldevel.RemoteDesktopManager
-{
-    public enum CredentialType
-    {
-        CredentialEntry
-    }
-}

@@ -1,8 +1,0 @@
-namespace Daldevel.RemoteDesktopManager
-{
-    public enum GroupType
-    {
-        SqlServer,
-        DataSourceStoredCredential
-    }
-}
