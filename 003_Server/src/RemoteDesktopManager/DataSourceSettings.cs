@@ -4,6 +4,36 @@ namespace Daldevel.RemoteDesktopManager
 {
     public class DataSourceSettings
     {
+        /// <summary>
+        /// A data source without settings of its own lets the client in and allows what its policies can refuse.
+        /// </summary>
+        public DataSourceSettings()
+        {
+            AllowAccessAndroidRDM = true;
+            AllowAttachments = true;
+            AllowClipboardPassword = true;
+            AllowConnectionLogs = true;
+            AllowConnectionStates = true;
+            AllowCredentialRepositoryInPrivateVault = true;
+            AllowDatasourceDomainVariable = true;
+            AllowDatasourcePasswordVariable = true;
+            AllowDatasourceUsernameVariable = true;
+            AllowLocalPasswordTemplates = true;
+            AllowLocalSpecificSettings = true;
+            AllowLocalTemplates = true;
+            AllowLogCommentsEditing = true;
+            AllowOfflineCaching = true;
+            AllowOfflineEdit = true;
+            AllowOfflineMode = true;
+            AllowRevealPassword = true;
+            AllowRightsPropagationByRole = true;
+            AllowSendKeyPassword = true;
+            AllowSharedTemplates = true;
+            AllowShortcuts = true;
+            AllowUserSpecificSettings = true;
+            AllowVirtualGroups = true;
+        }
+
         public bool AllowAccessAndroidRDM { get; set; }
 
         public bool AllowAttachments { get; set; }

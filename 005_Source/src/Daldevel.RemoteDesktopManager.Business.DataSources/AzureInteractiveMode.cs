@@ -5,5 +5,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
     /// </summary>
     public enum AzureInteractiveMode
     {
+        Default = 0
     }
 }

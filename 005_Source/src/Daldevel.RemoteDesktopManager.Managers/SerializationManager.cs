@@ -154,7 +154,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         private static XmlSerializer CreateSerializer(Type type, Type[] extraTypes)
         {
-            return extraTypes == null || extraTypes.Length == 0 ? new XmlSerializer(type) : new XmlSerializer(type, extraTypes);
+            // With extra types the serializer is generated from the type: the pre-generated assemblies that the types name
+            // (XmlSerializerAssembly) are not shipped.
+            return new XmlSerializer(type, extraTypes ?? Type.EmptyTypes);
         }
 
         private static object Deserialize(Stream stream, Type type, Type[] extraTypes)

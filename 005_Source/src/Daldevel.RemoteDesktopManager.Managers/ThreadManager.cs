@@ -31,17 +31,18 @@ namespace Daldevel.RemoteDesktopManager.Managers
         }
 
         /// <summary>
-        /// Runs the action; when <paramref name="wait"/> is false it runs in the background.
+        /// Runs the action for the user interface, on the calling thread: the callers read what it sets right after.
+        /// When <paramref name="throwOnError"/> is false an error is logged, as background work's are, instead of thrown.
         /// </summary>
-        public static void Invoke(Action action, bool wait = true)
+        public static void Invoke(Action action, bool throwOnError = true)
         {
-            if (wait)
+            if (throwOnError)
             {
                 action();
             }
             else
             {
-                ExecuteInBackground(action);
+                Run(action);
             }
         }
 

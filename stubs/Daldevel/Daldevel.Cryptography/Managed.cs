@@ -50,7 +50,7 @@ namespace Daldevel.Cryptography
 
         public static string DecryptWithPasswordAsString(string value, string password)
         {
-            return Encoding.UTF8.GetString(Decrypt(value, null, password, (int)CipherVersion.Latest));
+            return Encoding.UTF8.GetString(Decrypt(value, null, password ?? string.Empty, (int)CipherVersion.Latest));
         }
 
         private static byte[] Encrypt(byte[] data, byte[] key, byte[] salt, int algorithm)

@@ -452,7 +452,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             {
                 if (FileUtils.FileIsValid(FileManager.BackupOptionFileName))
                 {
-                    Options = LoadOptionsFromFile(FileManager.BackupOptionFileName);
+                    Options = LoadOptionsFromFile(FileManager.BackupOptionFileName, true);
                     MigrateOptions(Options);
                 }
                 else

@@ -155,6 +155,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         private static void Initialise()
         {
+            ServiceInitializer.Initialize();
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 // Stand-in for Mono.Android's Android.App.Application: the one running application of this host. Its package is
-// the program that runs (the entry assembly), its private data under the user's local application data folder.
+// the program that runs (the entry assembly), its private data under the user's local application data folder,
+// created with the application as an install does.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,6 +25,8 @@ namespace Android.App
 			Info = new ApplicationInfo(name, Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), name));
 			Packages = new PackageManager(Info.PackageName, VersionOf(entry));
 			AppResources = new Resources();
+			// The package's data folder exists from the install on.
+			Directory.CreateDirectory(Info.DataDir);
 		}
 
 		public static Android.Content.Context Context

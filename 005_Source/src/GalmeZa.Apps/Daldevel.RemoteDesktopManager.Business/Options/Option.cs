@@ -230,6 +230,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
             variables = new List<OptionVariable>();
             passwordConfigurationTemplates = new List<PasswordConfiguration>();
             passwordGenerator = new PasswordConfiguration();
+            InstalledCertificates = new List<global::Services.Android.CertificateItem>();
             g();
 
             IncludeDocumentsInFilter = global::l.c(4) != 0;

@@ -388,7 +388,6 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
         [XmlArrayItemAttribute(typeof (SFTPConnectionDataSource))]
         [XmlArrayItemAttribute(typeof (DropBoxConnectionDataSource))]
         [XmlArrayItemAttribute(typeof (RDMSConnectionDataSource))]
-        [XmlArrayItemAttribute(typeof (DropBoxConnectionDataSource))]
         [XmlArrayItemAttribute(typeof (GoogleDriveConnectionDataSource))]
         [XmlArrayItemAttribute(typeof (WebDavConnectionDataSource))]
         public BaseConnectionDataSource[] DataSources

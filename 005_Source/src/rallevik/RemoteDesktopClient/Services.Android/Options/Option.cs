@@ -343,7 +343,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
         [DefaultValue(false)]
         public bool ServerRemoteManagementWebBrowserEmbedded { get; set; }
 
-        [DefaultValue("1000")]
+        [DefaultValue(1000)]
         public int ServicesSearchTimeout { get; set; }
 
         [DefaultValue(false)]
