@@ -16,7 +16,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
         #region Host and port
 
         /// <summary>
-        /// Adds the port to a host that has none ("host" and 8080 give "host:8080"); a port below 1 is ignored.
+        /// Adds the port to a host that has none ("host" and 8080 give "host:8080", "http://host/path" gives
+        /// "http://host:8080/path"); a port below 1 is ignored.
         /// </summary>
         public static string AddPortToHost(string host, int port)
         {
@@ -25,8 +26,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return host;
             }
 
-            var isIPv6 = host.IndexOf(':') >= 0 && !host.StartsWith("[", StringComparison.Ordinal);
-            return (isIPv6 ? "[" + host + "]" : host) + ":" + port.ToString(CultureInfo.InvariantCulture);
+            var start = host.IndexOf("://", StringComparison.Ordinal);
+            start = start < 0 ? 0 : start + 3;
+            var end = host.IndexOf('/', start);
+            end = end < 0 ? host.Length : end;
+            var authority = host.Substring(start, end - start);
+            var isIPv6 = authority.IndexOf(':') >= 0 && !authority.StartsWith("[", StringComparison.Ordinal);
+            return host.Substring(0, start) + (isIPv6 ? "[" + authority + "]" : authority) + ":" + port.ToString(CultureInfo.InvariantCulture) + host.Substring(end);
         }
 
         /// <summary>

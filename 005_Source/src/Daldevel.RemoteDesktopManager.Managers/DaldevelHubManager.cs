@@ -8,8 +8,8 @@ using Daldevel.RemoteDesktopManager.RDMOProxy;
 namespace Daldevel.RemoteDesktopManager.Managers
 {
     /// <summary>
-    /// Access to the vaults and entries of a Hub. The connection is made by <see cref="DaldevelHubImporterManager"/>;
-    /// the sign-in to the vendor cloud is not part of this code: a client is logged when it already holds a token.
+    /// Access to the vaults and entries of a Hub. The connection is made by <see cref="DaldevelHubImporterManager"/>
+    /// with the sign-in of the online account.
     /// </summary>
     public static class DaldevelHubManager
     {
@@ -45,14 +45,33 @@ namespace Daldevel.RemoteDesktopManager.Managers
             return instance == null ? null : DaldevelHubImporterManager.GetVaults(instance);
         }
 
+        /// <summary>
+        /// Signs the client in to the online account, unless it already holds a token.
+        /// </summary>
         public static bool Login(IRDMOClient client, string userName = null)
         {
-            return !string.IsNullOrEmpty(client?.BearerToken);
+            if (client == null)
+            {
+                return false;
+            }
+
+            if (string.IsNullOrEmpty(client.BearerToken))
+            {
+                var result = client.Login(userName, null, false, "Hub", string.Empty);
+                if (result == null || result.Result != RDMOLoginResult.Success)
+                {
+                    return false;
+                }
+
+                client.PersistHeader(result);
+            }
+
+            return !string.IsNullOrEmpty(client.BearerToken);
         }
 
         public static bool Login(RDMOWebApiClient client)
         {
-            return !string.IsNullOrEmpty(client?.BearerToken);
+            return Login(client, client?.InitialUserName);
         }
     }
 }

@@ -8,6 +8,14 @@ namespace Daldevel.RemoteDesktopManager.Services
     {
         public string ServiceName => "TeamPass Service";
 
+        public List<TeamPassFolder> GetFolders(string host, string apikey, string login)
+        {
+            TeamPassHelper.Uri = host;
+            TeamPassHelper.ApiKey = apikey;
+
+            return System.Threading.Tasks.Task.Run(() => TeamPassHelper.GetFolders(login)).Result;
+        }
+
         public string[,] GetItem(string host, string apikey, string id)
         {
 

@@ -9,5 +9,7 @@ namespace Daldevel.Hub.Interoperability.Entities.Instances
     public class HubVault
     {
         public Guid ID { get; set; }
+
+        public string Name { get; set; }
     }
 }

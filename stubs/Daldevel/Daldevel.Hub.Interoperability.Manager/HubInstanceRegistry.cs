@@ -9,6 +9,15 @@ namespace Daldevel.Hub.Interoperability.Manager
     {
         private static readonly Dictionary<string, HubInstance> Instances = new Dictionary<string, HubInstance>(StringComparer.OrdinalIgnoreCase);
 
+        /// <summary>Keeps a Hub that was just connected (HubManager.Connect).</summary>
+        internal static void Add(string host, string userName, HubInstance instance)
+        {
+            lock (Instances)
+            {
+                Instances[Key(host, userName)] = instance;
+            }
+        }
+
         public static HubInstance Get(string host, string userName)
         {
             lock (Instances)

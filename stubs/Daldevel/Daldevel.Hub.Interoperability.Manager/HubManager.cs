@@ -1,9 +1,12 @@
 // Stand-in for the Hub interoperability library (not available): opens a Hub with its master key and the sign-in of
-// the account. The Hub service itself cannot be reached from this build (see HubInstance).
+// the account (the access token of the context), at {host}/api/connect.
 using System;
+using System.Net;
 using Daldevel.Hub.Interoperability.Entities.Authentication;
 using Daldevel.Hub.Interoperability.Entities.Instances;
 using Daldevel.Hub.Interoperability.Exceptions;
+using Newtonsoft.Json.Linq;
+using PasswordManagerAccess.Common;
 
 namespace Daldevel.Hub.Interoperability.Manager
 {
@@ -16,17 +19,25 @@ namespace Daldevel.Hub.Interoperability.Manager
                 throw new ArgumentNullException(nameof(host));
             }
 
-            if (string.IsNullOrEmpty(masterKey))
+            try
             {
-                throw new InvalidMasterKeyHubException("The master key is empty.");
+                var answer = VaultClient.Send("POST", host.TrimEnd('/') + "/api/connect", context?.Tokens.AccessToken, new JObject { ["masterKey"] = masterKey });
+                var instance = new HubInstance(host, (string)answer["session"]);
+                HubInstanceRegistry.Add(host, (string)answer["email"], instance);
+                return instance;
             }
-
-            if (context == null || string.IsNullOrEmpty(context.Tokens.AccessToken))
+            catch (BadCredentialsException e) when (e.Code == "wrong_master_key")
             {
-                throw new HubException("Not signed in.", "The Hub is opened with the sign-in of the online account.");
+                throw new InvalidMasterKeyHubException(e.Message, e);
             }
-
-            return new HubInstance(host);
+            catch (BadCredentialsException e)
+            {
+                throw new HubException("Not signed in.", e.Message, e);
+            }
+            catch (WebException e)
+            {
+                throw new HubException("The Hub can't be reached.", host + ": " + e.Message, e);
+            }
         }
     }
 }

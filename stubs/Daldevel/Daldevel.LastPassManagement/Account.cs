@@ -6,11 +6,20 @@ namespace Daldevel.LastPassManagement
     /// </summary>
     public class Account
     {
-        public Account(string id)
+        public Account(string id, string name, string username, string password)
         {
             this.Id = id;
+            this.Name = name;
+            this.Username = username;
+            this.Password = password;
         }
 
         public string Id { get; }
+
+        public string Name { get; }
+
+        public string Password { get; }
+
+        public string Username { get; }
     }
 }

@@ -6,11 +6,20 @@ namespace Daldevel.StickyPasswordManagement
     /// </summary>
     public class Account
     {
-        public Account(long id)
+        public Account(long id, string name, string username, string password)
         {
             this.Id = id;
+            this.Name = name;
+            this.Username = username;
+            this.Password = password;
         }
 
         public long Id { get; }
+
+        public string Name { get; }
+
+        public string Password { get; }
+
+        public string Username { get; }
     }
 }

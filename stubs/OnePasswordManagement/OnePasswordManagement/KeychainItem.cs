@@ -6,5 +6,20 @@ namespace OnePasswordManagement
     /// </summary>
     public class KeychainItem
     {
+        public KeychainItem(string uuid, string title, string username, string password)
+        {
+            this.Uuid = uuid;
+            this.Title = title;
+            this.Username = username;
+            this.Password = password;
+        }
+
+        public string Password { get; }
+
+        public string Title { get; }
+
+        public string Username { get; }
+
+        public string Uuid { get; }
     }
 }

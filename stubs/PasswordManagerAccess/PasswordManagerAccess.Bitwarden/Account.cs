@@ -6,11 +6,17 @@ namespace PasswordManagerAccess.Bitwarden
     /// </summary>
     public class Account
     {
-        public Account(string name)
+        public Account(string name, string username, string password)
         {
             this.Name = name;
+            this.Username = username;
+            this.Password = password;
         }
 
         public string Name { get; }
+
+        public string Password { get; }
+
+        public string Username { get; }
     }
 }

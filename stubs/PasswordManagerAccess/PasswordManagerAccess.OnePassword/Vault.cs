@@ -6,5 +6,14 @@ namespace PasswordManagerAccess.OnePassword
     /// </summary>
     public class Vault
     {
+        public Vault(string name, Account[] accounts)
+        {
+            this.Name = name;
+            this.Accounts = accounts;
+        }
+
+        public Account[] Accounts { get; }
+
+        public string Name { get; }
     }
 }

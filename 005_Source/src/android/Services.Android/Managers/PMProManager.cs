@@ -328,7 +328,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             request.Resource = "/api/v1/resources/{ResourceId}/account/{AccountId}/password";
             request.AddParameter("ResourceId", resourceID, ParameterType.UrlSegment);
             request.AddParameter("AccountId", accountID, ParameterType.UrlSegment);
-            request.AddParameter("AuthToken", authToken, ParameterType.UrlSegment);
+            request.AddParameter("AuthToken", authToken, ParameterType.HttpHeader);
             request.AddParameter("ApplicationName", ApplicationService.ApplicationName, ParameterType.UrlSegment);
 
             return request;
@@ -369,7 +369,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             request.AddParameter("ResourceId", resourceID, ParameterType.UrlSegment);
             request.AddParameter("AccountId", accountID, ParameterType.UrlSegment);
-            request.AddParameter("AuthToken", authToken, ParameterType.UrlSegment);
+            request.AddParameter("AuthToken", authToken, ParameterType.HttpHeader);
 
             return request;
         }
@@ -383,7 +383,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             request.Resource = "/api/v1/resources/{ResourceId}/accounts";
 
             request.AddParameter("ResourceId", resourceID, ParameterType.UrlSegment);
-            request.AddParameter("AuthToken", authToken, ParameterType.UrlSegment);
+            request.AddParameter("AuthToken", authToken, ParameterType.HttpHeader);
 
             return request;
         }
@@ -533,7 +533,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             RestRequest request = new RestRequest(Method.GET);
             request.Resource = "/api/v1/resources";
-            request.AddParameter("AuthToken", authToken, ParameterType.UrlSegment);
+            request.AddParameter("AuthToken", authToken, ParameterType.HttpHeader);
 
             return request;
         }

@@ -17,6 +17,7 @@ namespace TeamPassManagement
         /// <summary>
         /// AccessType
         /// </summary>
+        [JsonProperty("access_type")]
         public string AccessType
         {
             get { return accessType; }
@@ -26,6 +27,7 @@ namespace TeamPassManagement
         /// <summary>
         /// ID
         /// </summary>
+        [JsonProperty("id")]
         public string ID
         {
             get { return iD; }
@@ -35,6 +37,7 @@ namespace TeamPassManagement
         /// <summary>
         /// Level
         /// </summary>
+        [JsonProperty("level")]
         public string Level
         {
             get { return level; }
@@ -44,6 +47,7 @@ namespace TeamPassManagement
         /// <summary>
         /// ParentID
         /// </summary>
+        [JsonProperty("parent_id")]
         public string ParentID
         {
             get { return parentID; }
@@ -53,6 +57,7 @@ namespace TeamPassManagement
         /// <summary>
         /// Path
         /// </summary>
+        [JsonProperty("path")]
         public string Path
         {
             get { return path; }
@@ -62,6 +67,7 @@ namespace TeamPassManagement
         /// <summary>
         /// PersonalFolder
         /// </summary>
+        [JsonProperty("personal_folder")]
         public string PersonalFolder
         {
             get { return personalFolder; }
@@ -71,6 +77,7 @@ namespace TeamPassManagement
         /// <summary>
         /// RenewalPeriod
         /// </summary>
+        [JsonProperty("renewal_period")]
         public string RenewalPeriod
         {
             get { return renewalPeriod; }
@@ -80,6 +87,7 @@ namespace TeamPassManagement
         /// <summary>
         /// Title
         /// </summary>
+        [JsonProperty("title")]
         public string Title
         {
             get { return title; }

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
@@ -23,17 +25,36 @@ namespace TeamPassManagement
         public static string Uri { get; set; }
 
         /// <summary>
+        /// Gets the folders that the given TeamPass user can open.
+        /// </summary>
+        public static async Task<List<TeamPassFolder>> GetFolders(string login)
+        {
+            return (await Read("userfolders/" + System.Uri.EscapeDataString(login)).ConfigureAwait(false)).ToObject<List<TeamPassFolder>>();
+        }
+
+        /// <summary>
         /// Gets the items with the given ID (several IDs are separated by ';').
         /// </summary>
         public static async Task<List<TeamPassItem>> GetItemInformation(string id)
         {
-            var url = Uri.TrimEnd('/') + "/api/index.php/read/items/" + System.Uri.EscapeDataString(id) + "?apikey=" + System.Uri.EscapeDataString(ApiKey ?? string.Empty);
+            return ReadItems(await Read("items/" + string.Join(";", id.Split(';').Select(System.Uri.EscapeDataString))).ConfigureAwait(false));
+        }
+
+        // Reads api/index.php/read/...; the API answers a refusal (a wrong key, nothing found) with {"err": message}.
+        private static async Task<JToken> Read(string path)
+        {
+            var url = Uri.TrimEnd('/') + "/api/index.php/read/" + path + "?apikey=" + System.Uri.EscapeDataString(ApiKey ?? string.Empty);
 
             using (var response = await client.GetAsync(url).ConfigureAwait(false))
             {
                 response.EnsureSuccessStatusCode();
-                var content = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                return ReadItems(JToken.Parse(content));
+                var json = JToken.Parse(await response.Content.ReadAsStringAsync().ConfigureAwait(false));
+                if (json is JObject answer && answer["err"] != null)
+                {
+                    throw new InvalidOperationException((string)answer["err"]);
+                }
+
+                return json;
             }
         }
 

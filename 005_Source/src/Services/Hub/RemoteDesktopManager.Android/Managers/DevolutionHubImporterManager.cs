@@ -57,9 +57,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static bool Connect(string host, string masterKey)
         {
-            if (!host.ToLowerInvariant().StartsWith("http:"))
+            if (!host.ToLowerInvariant().StartsWith("http:") && !host.ToLowerInvariant().StartsWith("https:"))
             {
-                host = "https:" + host;
+                host = "https://" + host;
             }
             if (!IsLogged)
             {
