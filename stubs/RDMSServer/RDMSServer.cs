@@ -1,7 +1,9 @@
 // Stand-in for the product's server (RDMS), which cannot be had here: HTTP on loopback, answering the routes that
 // RDMSWebClient calls. It performs the login handshake (RSA public key, RSA-wrapped session key, AES session
 // encryption, e-mail two-factor codes), keeps what the client saves (entries, attachments, logs, users, roles,
-// repositories, backup jobs, PAM checkouts) and computes every answer from it.
+// repositories, backup jobs, PAM checkouts, entry states, to-dos, handbook pages) and computes every answer from it.
+// With Settings naming a mail server, it sends the two-factor codes there through the project's RDMSService (e-mail,
+// or e-mail to an SMS gateway address); Twilio is not used.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,6 +15,9 @@ using System.Text;
 using System.Threading;
 using System.Xml.Linq;
 using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Services;
+using Daldevel.Server.EntryNextAction;
 using Daldevel.Server.Managers.Pam.Enums;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -26,6 +31,7 @@ namespace Daldevel.Stubs.RDMS
 		private readonly List<JObject> checkouts = new List<JObject>();
 		private readonly List<JObject> connections = new List<JObject>();
 		private readonly Dictionary<Guid, byte[]> documents = new Dictionary<Guid, byte[]>();
+		private readonly List<JObject> handbookPages = new List<JObject>();
 		private readonly HttpListener listener = new HttpListener();
 		private readonly List<JObject> logs = new List<JObject>();
 		private readonly Dictionary<Guid, JObject> pamCredentials = new Dictionary<Guid, JObject>();
@@ -35,8 +41,11 @@ namespace Daldevel.Stubs.RDMS
 		private readonly RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(2048);
 		private readonly Dictionary<Guid, JObject> sessions = new Dictionary<Guid, JObject>();
 		private readonly Dictionary<Guid, byte[]> sessionKeys = new Dictionary<Guid, byte[]>();
+		private readonly List<JObject> states = new List<JObject>();
+		private readonly List<JObject> todos = new List<JObject>();
 		private readonly List<JObject> users = new List<JObject>();
 		private JObject backupJob;
+		private long version;
 
 		public RDMSServer(int port = 0)
 		{
@@ -59,6 +68,9 @@ namespace Daldevel.Stubs.RDMS
 		/// <summary>E-mails the server sent (two-factor codes), as "address: text".</summary>
 		public List<string> SentEmails { get; } = new List<string>();
 
+		/// <summary>The server's mail settings: with e-mail enabled, the two-factor codes are sent to that mail server.</summary>
+		public DPSServerInstanceBase Settings { get; set; }
+
 		public Guid AddPamCredential(string label, string password)
 		{
 			var id = Guid.NewGuid();
@@ -67,13 +79,27 @@ namespace Daldevel.Stubs.RDMS
 			return id;
 		}
 
-		/// <summary>Adds a user; with an e-mail address, its logins need a code sent there (two-factor by e-mail).</summary>
-		public Guid AddUser(string name, string password, string twoFactorEmail)
+		/// <summary>
+		/// Adds a user; with an e-mail address, its logins need a code sent there (two-factor by e-mail); with an SMS
+		/// address (a phone number at an e-mail-to-SMS gateway), a code sent by SMS.
+		/// </summary>
+		public Guid AddUser(string name, string password, string twoFactorEmail, string twoFactorSms = null)
 		{
 			var id = Guid.NewGuid();
 			lock (this)
-				users.Add(NewUser(id, name, password, twoFactorEmail));
+			{
+				var user = NewUser(id, name, password, twoFactorEmail);
+				user["twoFactorPhone"] = twoFactorSms;
+				users.Add(user);
+			}
 			return id;
+		}
+
+		/// <summary>The user must change the password at the next login.</summary>
+		public void ExpirePassword(string name)
+		{
+			lock (this)
+				users.First(u => (string)u["userSecurity"]["name"] == name)["changePasswordID"] = Guid.NewGuid();
 		}
 
 		public void Dispose()
@@ -94,9 +120,7 @@ namespace Daldevel.Stubs.RDMS
 
 		private static JObject Public(JObject user)
 		{
-			var copy = (JObject)user.DeepClone();
-			copy.Remove("password");
-			copy.Remove("twoFactorEmail");
+			var copy = new JObject { ["userSecurity"] = user["userSecurity"], ["userAccount"] = user["userAccount"] };
 			return copy;
 		}
 
@@ -241,8 +265,15 @@ namespace Daldevel.Stubs.RDMS
 					["publicKey"] = new JObject { ["modulus"] = Hex(parameters.Modulus), ["exponent"] = Hex(parameters.Exponent) },
 					["pamEnabled"] = true,
 					["backupEnabled"] = true,
-					["supportsServerDiagnostics"] = true
+					["supportsServerDiagnostics"] = true,
+					["twoFactorUsageType"] = (int)(users.Any(u => Text(u, "twoFactorEmail") != null || Text(u, "twoFactorPhone") != null) ? TwoFactorUsageType.Required : TwoFactorUsageType.NotUsed)
 				});
+				return 200;
+			}
+
+			if (path == "/security/forcepublicipvalidation")
+			{
+				answer = Ok(false);
 				return 200;
 			}
 
@@ -283,6 +314,13 @@ namespace Daldevel.Stubs.RDMS
 				case "GET attachment":
 				case "DELETE attachment":
 					return Attachment(verb, parts, json, body, key, out answer);
+				case "POST todo":
+					return Todo(parts, json, out answer);
+				case "GET handbook":
+				case "POST handbook":
+				case "PUT handbook":
+				case "DELETE handbook":
+					return Handbook(verb, parts, json, user, out answer);
 			}
 
 			switch (verb + " " + path)
@@ -316,6 +354,32 @@ namespace Daldevel.Stubs.RDMS
 				case "PUT /security/repositories":
 					repositories.RemoveAll(r => Id(r) == Id(json));
 					repositories.Add(json);
+					answer = Ok();
+					return 200;
+				case "POST /data-source-settings/entity":
+					answer = Ok(DataSourceSettings(json));
+					return 200;
+				case "GET /custom-user-password-policy":
+					answer = Ok(new JObject());
+					return 200;
+				case "POST /cache/invalidate-element":
+					answer = Ok();
+					return 200;
+				case "GET /connection/versions":
+					answer = Ok(connections.Select(c => BitConverter.GetBytes((long)c["rowVersion"])).ToArray());
+					return 200;
+				case "GET /connection/states":
+					answer = Ok(states.ToArray());
+					return 200;
+				case "POST /connection/checkout":
+					var checkedOut = FindState(Id(json, "connectionID"), ConnectionStateType.CheckedOut);
+					if (checkedOut != null && Id(checkedOut, "userID") != Id((JObject)user["userSecurity"]))
+					{
+						answer = Failed(SaveResult.AccessDenied, "The entry is checked out by " + checkedOut["creationUsername"] + ".");
+						return 200;
+					}
+					states.Remove(checkedOut);
+					states.Add(NewState(Id(json, "connectionID"), ConnectionStateType.CheckedOut, user, Text(json, "comment"), json["expirationDate"]));
 					answer = Ok();
 					return 200;
 				case "PUT /connection/save":
@@ -379,6 +443,8 @@ namespace Daldevel.Stubs.RDMS
 					return 200;
 			}
 
+			if (parts.Length == 3 && parts[0] == "connection")
+				return Entry(verb, parts, user, key, out answer);
 			return 404;
 		}
 
@@ -401,22 +467,29 @@ namespace Daldevel.Stubs.RDMS
 				return new JObject { ["result"] = (int)ServerLoginResult.LoginFailed, ["message"] = "Invalid user name or password." };
 
 			var email = Text(user, "twoFactorEmail");
-			if (email != null)
+			var phone = Text(user, "twoFactorPhone");
+			if (email != null || phone != null)
 			{
 				var twoFactor = Text(parameters, "Twofactor");
-				var code = twoFactor == null ? null : XDocument.Parse(twoFactor).Root.Element("ValidationCode")?.Value;
+				var code = twoFactor == null ? Text(parameters, "TwoFactorID") : XDocument.Parse(twoFactor).Root.Element("ValidationCode")?.Value;
 				string expected;
 				pendingCodes.TryGetValue(name, out expected);
 
-				if (code == null)
+				if (string.IsNullOrEmpty(code))
 				{
 					expected = new Random().Next(100000, 1000000).ToString();
 					pendingCodes[name] = expected;
-					SentEmails.Add(email + ": your validation code is " + expected);
+					SendCode(name, email, phone, expected);
 					return new JObject
 					{
 						["result"] = (int)ServerLoginResult.TwoFactor,
-						["twoFactorEntity"] = new JObject { ["twoFactorAuthenticationType"] = (int)TwoFactorAuthenticationType.Email, ["email"] = email }
+						["twoFactorEntity"] = new JObject
+						{
+							["twoFactorAuthenticationType"] = (int)(email != null ? TwoFactorAuthenticationType.Email : TwoFactorAuthenticationType.SMS),
+							["email"] = email,
+							["phone"] = phone,
+							["userName"] = name
+						}
 					};
 				}
 
@@ -428,7 +501,27 @@ namespace Daldevel.Stubs.RDMS
 			var token = Guid.NewGuid();
 			sessions[token] = user;
 			sessionKeys[token] = key;
-			return new JObject { ["result"] = (int)ServerLoginResult.Success, ["tokenId"] = token, ["userEntity"] = Public(user) };
+			return new JObject
+			{
+				["result"] = (int)ServerLoginResult.Success,
+				["tokenId"] = token,
+				["userEntity"] = Public(user),
+				["needToChangePasswordID"] = Id(user, "changePasswordID")
+			};
+		}
+
+		private void SendCode(string name, string email, string phone, string code)
+		{
+			SentEmails.Add((email ?? phone) + ": your validation code is " + code);
+			var mail = Settings;
+			if (mail == null || !mail.EmailEnabled)
+				return;
+
+			var service = new RDMSService();
+			if (email != null)
+				service.SendTwoFactorValidationCode(mail.EmailHost, mail.EmailPort, mail.EmailEnableSSL, mail.EmailUserName, mail.EmailPassword, code, email, mail.EmailSendAs, true);
+			else
+				service.SendTwoFactorSmsCode(mail.EmailHost, mail.EmailPort, mail.EmailEnableSSL, mail.EmailUserName, mail.EmailPassword, code, phone, mail.EmailSendAs);
 		}
 
 		private JObject ChangePassword(JObject user, JObject request, byte[] key)
@@ -437,20 +530,174 @@ namespace Daldevel.Stubs.RDMS
 			var oldPassword = safeOld != null ? DecryptText(safeOld, key) : Text(request, "OldPassword");
 			var safeNew = Text(request, "SafeNewPassword");
 			var newPassword = safeNew != null ? DecryptText(safeNew, key) : Text(request, "NewPassword");
+			var changePasswordId = Id(request, "ChangePasswordID");
 
-			if (Text(user, "password") != oldPassword)
+			if (changePasswordId != Guid.Empty ? changePasswordId != Id(user, "changePasswordID") : Text(user, "password") != oldPassword)
 				return Failed(SaveResult.Invalid, "The current password is wrong.");
 			if (string.IsNullOrEmpty(newPassword))
 				return Failed(SaveResult.InvalidInputData, "The new password is empty.");
 
 			user["password"] = newPassword;
+			user.Remove("changePasswordID");
 			return Ok();
 		}
 
 		private void SaveConnection(JObject connection)
 		{
 			connections.RemoveAll(c => Id(c) == Id(connection));
+			connection["rowVersion"] = ++version;
 			connections.Add(connection);
+		}
+
+		private JObject DataSourceSettings(JObject options)
+		{
+			var repositoryId = Id(options, "repositoryID");
+			var repository = repositories.FirstOrDefault(r => Id(r) == repositoryId) ?? new JObject { ["id"] = repositoryId, ["name"] = "Default" };
+			return new JObject
+			{
+				["includeConnections"] = true,
+				["connections"] = new JArray(connections.Where(c => Id(c, "repositoryID") == repositoryId)),
+				["repository"] = repository,
+				["repositoryID"] = repositoryId,
+				["connectionCacheID"] = version.ToString(),
+				["version"] = BitConverter.GetBytes(version)
+			};
+		}
+
+		private JObject NewState(Guid connectionId, ConnectionStateType type, JObject user, string comment, JToken expirationDate)
+		{
+			return new JObject
+			{
+				["connectionID"] = connectionId,
+				["state"] = (int)type,
+				["userID"] = user["userSecurity"]["id"],
+				["creationUsername"] = user["userSecurity"]["name"],
+				["creationDate"] = DateTime.UtcNow,
+				["comment"] = comment,
+				["expirationDate"] = expirationDate
+			};
+		}
+
+		private JObject FindState(Guid connectionId, ConnectionStateType type)
+		{
+			return states.FirstOrDefault(s => Id(s, "connectionID") == connectionId && (int)s["state"] == (int)type);
+		}
+
+		/// <summary>The routes of one entry: /connection/{action}/{id}, or /connection/{id}/next-action.</summary>
+		private int Entry(string verb, string[] parts, JObject user, byte[] key, out object answer)
+		{
+			answer = Ok();
+			Guid id;
+			Guid.TryParse(parts[2], out id);
+			switch (verb + " " + parts[1])
+			{
+				case "DELETE delete":
+					var deleted = connections.RemoveAll(c => Id(c) == id) > 0;
+					version++;
+					answer = deleted ? Ok() : Failed(SaveResult.NotFound, "The entry does not exist.");
+					return 200;
+				case "PUT checkin":
+					states.Remove(FindState(id, ConnectionStateType.CheckedOut));
+					return 200;
+				case "GET getcheckout":
+					answer = Ok(FindState(id, ConnectionStateType.CheckedOut));
+					return 200;
+				case "POST lockedit":
+					if (FindState(id, ConnectionStateType.LockEdit) == null)
+						states.Add(NewState(id, ConnectionStateType.LockEdit, user, null, null));
+					return 200;
+				case "GET getlockedit":
+					answer = Ok(FindState(id, ConnectionStateType.LockEdit));
+					return 200;
+				case "PUT releaselockedit":
+					states.Remove(FindState(id, ConnectionStateType.LockEdit));
+					return 200;
+				case "GET server-time":
+					var time = Encrypt(id.ToByteArray().Concat(BitConverter.GetBytes(DateTime.UtcNow.Ticks)).ToArray(), key);
+					answer = Ok(Convert.ToBase64String(time));
+					return 200;
+			}
+
+			if (verb == "GET" && parts[2] == "next-action")
+				return NextAction(parts[1], user, out answer);
+			return 404;
+		}
+
+		/// <summary>What a user must do before using a PAM credential: wait for it, check it out, or nothing.</summary>
+		private int NextAction(string credentialId, JObject user, out object answer)
+		{
+			JObject credential;
+			Guid id;
+			answer = null;
+			if (!Guid.TryParse(credentialId, out id) || !pamCredentials.TryGetValue(id, out credential))
+				return 404;
+
+			var active = checkouts.FirstOrDefault(c => Id(c, "credentialID") == id && (int)c["status"] == (int)CheckoutStatus.Active);
+			var action = active == null ? EntryActions.CredentialStartCheckout
+				: Id(active, "userID") == Id((JObject)user["userSecurity"]) ? EntryActions.Ready : EntryActions.CredentialWaitForAvailability;
+			answer = Ok(new JObject { ["nextAction"] = (int)action, ["credentialLabel"] = credential["label"] });
+			return 200;
+		}
+
+		private int Todo(string[] parts, JObject json, out object answer)
+		{
+			answer = Ok();
+			if (parts.Length == 2 && parts[1] == "savetodo")
+			{
+				todos.RemoveAll(t => Id(t) == Id(json));
+				todos.Add(json);
+				return 200;
+			}
+
+			if (parts.Length != 2 || parts[1] != "get-todo-data")
+				return 404;
+			var connectionId = Text(json, "connectionID");
+			var todoId = Text(json, "todoID");
+			answer = Ok(todos.Where(t => (connectionId == null || Text(t, "connectionID") == connectionId) && (todoId == null || Text(t, "id") == todoId)).ToArray());
+			return 200;
+		}
+
+		private int Handbook(string verb, string[] parts, JObject json, JObject user, out object answer)
+		{
+			answer = Ok();
+			if (parts.Length == 2 && parts[1] == "pages" && verb != "GET")
+			{
+				var existing = handbookPages.FirstOrDefault(p => Text(p, "id") == Text(json, "id"));
+				if (verb == "PUT" && existing == null)
+					return 404;
+				if (existing == null)
+				{
+					json["id"] = Text(json, "id") ?? Guid.NewGuid().ToString();
+					json["creationDate"] = DateTime.UtcNow;
+					json["creationUsername"] = user["userSecurity"]["name"];
+				}
+				else
+				{
+					handbookPages.Remove(existing);
+					json["creationDate"] = existing["creationDate"];
+					json["creationUsername"] = existing["creationUsername"];
+				}
+
+				json["modifiedDate"] = DateTime.UtcNow;
+				json["modifiedUsername"] = user["userSecurity"]["name"];
+				handbookPages.Add(json);
+				answer = Ok(json);
+				return 200;
+			}
+
+			if (verb == "DELETE" && parts.Length == 3 && parts[1] == "pages")
+			{
+				answer = handbookPages.RemoveAll(p => Text(p, "id") == parts[2]) > 0 ? Ok() : Failed(SaveResult.NotFound, "The page does not exist.");
+				return 200;
+			}
+
+			if (verb == "GET" && parts.Length == 2)
+			{
+				answer = Ok(handbookPages.Where(p => Text(p, "connectionID") == parts[1]).OrderBy(p => (int?)p["sortPriority"] ?? 0).ToArray());
+				return 200;
+			}
+
+			return 404;
 		}
 
 		private int Attachment(string verb, string[] parts, JObject json, byte[] body, byte[] key, out object answer)

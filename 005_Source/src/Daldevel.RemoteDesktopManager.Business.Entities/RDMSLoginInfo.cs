@@ -30,7 +30,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 
         public string ErrorMessage { get; set; }
 
-        public Guid? NeedToChangePasswordID { get; set; }
+        public Guid NeedToChangePasswordID { get; set; }
 
         public string[] ProfilerLogs { get; set; }
 

@@ -30,6 +30,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             _twoFactorDescriptors.Add(EmailTwoFactorDescriptor);
             _twoFactorDescriptors.Add(DuoTwoFactorDescriptor);
             _twoFactorDescriptors.Add(RadiusTwoFactorDescriptor);
+            _twoFactorDescriptors.Add(new SmsTwoFactorDescriptor());
         }
 
         /// <summary>

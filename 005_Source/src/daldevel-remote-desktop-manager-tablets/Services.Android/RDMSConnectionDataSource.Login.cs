@@ -19,8 +19,19 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         #region Login steps
 
+        /// <summary>
+        /// The first step of a login. While the server waits for the second factor, no session is open yet: the
+        /// credentials are kept for the two-factor steps of <see cref="Login(bool)"/>, which complete the login.
+        /// </summary>
         private void InitLogin(string userName, string password, bool keepPassword, bool completeLogin)
         {
+            if (!completeLogin && LoginInfo?.TwoFactorEntity != null)
+            {
+                LoggedUserName = userName;
+                cachePassword = password.ToSecureString();
+                return;
+            }
+
             OnLoginSuccessful(userName, password, keepPassword, completeLogin);
         }
 

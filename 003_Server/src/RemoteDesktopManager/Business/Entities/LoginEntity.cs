@@ -11,7 +11,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 
         public string Message { get; set; }
 
-        public Guid? NeedToChangePasswordID { get; set; }
+        public Guid NeedToChangePasswordID { get; set; }
 
         public string[] ProfilerLogs { get; set; }
 

@@ -639,7 +639,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public string[] GetUserNames()
         {
-            return GetMultipleData(() => v_.GetUserNames());
+            return GetMultipleData(() => v_.GetLoggedUserNames());
         }
 
         public string GetConnectionLogsBackup(DeleteConnectionLogFilter filter)
