@@ -18,7 +18,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         static ConnectionManager()
         {
             ces = new DelayedLoadDataBinding();
-            cet = new DataSourceSettings();
+            _defaultDataSourceSettings = new DataSourceSettings();
             ceu = new Dictionary<string, WeakReference>();
             cev = new object();
             cew = new System.Timers.Timer();
