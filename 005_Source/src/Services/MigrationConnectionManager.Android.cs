@@ -73,7 +73,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             {
                 foreach(var connectionInfo in connection.DataEntry.ConnectionTypeInfos)
                 {
-                    if(connectionInfo.SubConnectionType.ToLower().Contains("win32API"))
+                    if(connectionInfo.SubConnectionType.ToLower().Contains("win32api"))
                     {
                         connectionInfo.SubConnectionType = "win32";
                         ret = true;

@@ -23,6 +23,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             RegisterDataSource(new SQLServerConnectionDataSource());
             RegisterDataSource(new MySQLConnectionDataSource());
             RegisterDataSource(new SFTPConnectionDataSource());
+            RegisterDataSource(new SQLiteConnectionDataSource());
             RegisterDataSource(new WebDavConnectionDataSource());
             RegisterDataSource(new XmlConnectionDataSource());
         }

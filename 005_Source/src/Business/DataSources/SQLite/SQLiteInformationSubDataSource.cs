@@ -35,9 +35,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources.SQLite
             DataSourceInformationManager.AddHeader(sb, UIResources.mnuMyDataSourceInfo, "datasource_information");
             DataSourceInformationManager.BeginTable(sb, null, "col25p", "col75p", null);
             DataSourceInformationManager.AddRow(sb, UIResources.lblDatabase, Path.GetFileName(databasePath), version, databasePath, null);
-            DataSourceInformationManager.AddRow(sb, UIResources.gbDataSourceType, LocalizationManager.GetEnumText(DataSourceManager.DataSource.DataSourceType), null, null, null);
+            DataSourceInformationManager.AddRow(sb, UIResources.gbDataSourceType, LocalizationManager.GetEnumText(ds.DataSourceType), null, null, null);
             DataSourceInformationManager.AddRow(sb, UIResources.lblRequiresPassword, ds.RequiresPassword, null);
-            DataSourceInformationManager.AddRow(sb, UIResources.lblBackupConfigured, DataSourceManager.DataSource.BackupConnectionType != 0, null);
+            DataSourceInformationManager.AddRow(sb, UIResources.lblBackupConfigured, ds.BackupConnectionType != 0, null);
             DataSourceInformationManager.EndTable(sb);
         }
     }

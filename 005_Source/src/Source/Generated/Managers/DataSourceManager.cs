@@ -248,7 +248,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				{
 					OptionManager.Options.LastDataSourceGuid = dataSourceID;
 					ConnectionManager.DataSource = source;
-					return true;
+					return ConnectionManager.DataSource == source;
 				}
 			}
 

@@ -230,6 +230,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         private static void o(BaseConnectionDataSource dataSource, Connection[] connections)
         {
             ces.c();
+            PopulateDataSource();
             DataSource_FillCallback(dataSource, FilterConnections(connections));
             Sort(ces.e_);
             SetLoaded(dataSource);
