@@ -5,45 +5,56 @@ namespace Daldevel.RemoteDesktopManager.Business
     /// </summary>
     public class InventorySystemInformation
     {
-        public object Bios { get; set; }
+        public RemoteItem Bios { get; set; }
 
-        public object[] CDRoms { get; set; }
+        public RemoteItem[] CDRoms { get; set; }
 
         public RemoteDevice Devices { get; set; }
 
-        public object[] LocalAccounts { get; set; }
+        public RemoteItem[] LocalAccounts { get; set; }
 
-        public object[] LogicalDrives { get; set; }
+        public RemoteItem[] LogicalDrives { get; set; }
 
-        public object[] Memory { get; set; }
+        public RemoteItem[] Memory { get; set; }
 
-        public object[] Monitors { get; set; }
+        public RemoteItem[] Monitors { get; set; }
 
         public RemoteMotherboard[] Motherboards { get; set; }
 
-        public object[] NetworkAdapters { get; set; }
+        public RemoteItem[] NetworkAdapters { get; set; }
 
         public RemoteOperatingSystem OperatingSystem { get; set; }
 
         public RemotePrinter[] Printers { get; set; }
 
-        public object[] Processors { get; set; }
+        public RemoteItem[] Processors { get; set; }
 
         public RemoteProgram[] Products { get; set; }
 
         public RemoteQuickFixEngineering[] QuickFixEngineerings { get; set; }
 
-        public object[] Shares { get; set; }
+        public RemoteItem[] Shares { get; set; }
 
-        public object[] SoundDevice { get; set; }
+        public RemoteItem[] SoundDevice { get; set; }
 
         /// <summary>
         /// The computer system (name, maker, model...).
         /// </summary>
-        public object System { get; set; }
+        public RemoteItem System { get; set; }
 
         public RemoteTimeZone TimeZone { get; set; }
 
-        public object[] Videos { get; set; }
+        public RemoteItem[] Videos { get; set; }
+
+        /// <summary>
+        /// An item of a section (a processor, a drive, a share...): the HTML names it by its name, a network adapter
+        /// by its description.
+        /// </summary>
+        public class RemoteItem
+        {
+            public string Description { get; set; }
+
+            public string Name { get; set; }
+        }
     }
 }

@@ -14,5 +14,10 @@ namespace Daldevel.RemoteDesktopManager.Business
         public long TotalVirtualMemorySize { get; set; }
 
         public long TotalVisibleMemorySize { get; set; }
+
+        public RemoteOperatingSystem Copy()
+        {
+            return (RemoteOperatingSystem)this.MemberwiseClone();
+        }
     }
 }

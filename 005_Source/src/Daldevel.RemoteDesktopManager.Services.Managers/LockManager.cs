@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
 using Daldevel.RemoteDesktopManager.Managers;
@@ -15,7 +16,16 @@ namespace Daldevel.RemoteDesktopManager.Services.Managers
         private const int DefaultIterations = 1000;
         private static readonly byte[] MasterkeySalt = Encoding.UTF8.GetBytes("RemoteDesktopManager.ApplicationLock");
 
-        public static bool IsLocked { get; set; }
+        private static bool isLocked;
+
+        /// <summary>
+        /// Locked by <see cref="Lock"/>, and from the start while the application password was not given again.
+        /// </summary>
+        public static bool IsLocked
+        {
+            get { return isLocked || (OptionManager.Options.ApplicationPasswordEncrypt && OptionManager.Options.ApplicationPassword == null); }
+            set { isLocked = value; }
+        }
 
         public static bool CanLockApplication => CanLockWithApplicationPassword || CanLockWithGoogleAuthenticator || CanLockWithYubikey || ProtectWithFingerprint;
 
@@ -113,13 +123,14 @@ namespace Daldevel.RemoteDesktopManager.Services.Managers
             }
 
             var options = OptionManager.Options;
+            nIterations = nIterations > 0 ? nIterations : DefaultIterations;
             var masterkey = DeriveMasterkey(password, nIterations);
             options.RekeyLucidRefreshTokens(AdvancedEncryptionManager.Masterkey, masterkey);
             options.RekeyDaldevelAccountApplicationPassword(AdvancedEncryptionManager.Masterkey, masterkey);
             options.SetSafeApplicationPassword(password);
             options.ApplicationPassword = password.ToSecureString();
             options.ApplicationPasswordEncrypt = true;
-            options.EncryptionInfo = "SCB2";
+            options.EncryptionInfo = "SCB2;" + nIterations.ToString(CultureInfo.InvariantCulture);
             AdvancedEncryptionManager.Masterkey = masterkey;
             OptionManager.SaveOptions();
         }
@@ -130,7 +141,7 @@ namespace Daldevel.RemoteDesktopManager.Services.Managers
         public static void SetCurrentPassword(string password)
         {
             OptionManager.Options.ApplicationPassword = (password ?? string.Empty).ToSecureString();
-            AdvancedEncryptionManager.Masterkey = string.IsNullOrEmpty(password) ? null : DeriveMasterkey(password, DefaultIterations);
+            AdvancedEncryptionManager.Masterkey = string.IsNullOrEmpty(password) ? null : DeriveMasterkey(password, SavedIterations());
         }
 
         /// <summary>
@@ -156,9 +167,19 @@ namespace Daldevel.RemoteDesktopManager.Services.Managers
             }
         }
 
+        /// <summary>
+        /// The iteration count the master key was derived with when the password was set ("SCB2;count").
+        /// </summary>
+        private static int SavedIterations()
+        {
+            var info = OptionManager.Options.EncryptionInfo ?? string.Empty;
+            int iterations;
+            return int.TryParse(info.Substring(info.IndexOf(';') + 1), NumberStyles.None, CultureInfo.InvariantCulture, out iterations) ? iterations : DefaultIterations;
+        }
+
         private static byte[] DeriveMasterkey(string password, int iterations)
         {
-            using (var derive = new Rfc2898DeriveBytes(password, MasterkeySalt, iterations > 0 ? iterations : DefaultIterations))
+            using (var derive = new Rfc2898DeriveBytes(password, MasterkeySalt, iterations))
             {
                 return derive.GetBytes(32);
             }

@@ -5,5 +5,9 @@ namespace Daldevel.RemoteDesktopManager.Services
         string ApplicationName { get; }
 
         bool IsInternetConnected { get; }
+
+        int? InitializePhaseOne(string[] args);
+
+        void InitializePhaseTwo(string[] args);
     }
 }

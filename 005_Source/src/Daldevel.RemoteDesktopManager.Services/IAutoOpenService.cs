@@ -2,5 +2,6 @@ namespace Daldevel.RemoteDesktopManager.Services
 {
     public interface IAutoOpenService
     {
+        void Process();
     }
 }

@@ -2,5 +2,8 @@ namespace Daldevel.RemoteDesktopManager.Services
 {
     public interface IConsoleService
     {
+        void Reset();
+
+        int? Run(string[] args);
     }
 }

@@ -33,9 +33,13 @@ namespace Daldevel.RemoteDesktopManager
 
         public static IApplicationService ApplicationService => ServiceContainer.Resolve<IApplicationService>();
 
+        public static IAutoOpenService AutoOpenService => ServiceContainer.Resolve<IAutoOpenService>();
+
         public static IConnectionService ConnectionService => ServiceContainer.Resolve<IConnectionService>();
 
         public static IConnectionTypeService ConnectionTypeService => ServiceContainer.Resolve<IConnectionTypeService>();
+
+        public static IConsoleService ConsoleService => ServiceContainer.Resolve<IConsoleService>();
 
         public static IDataSourceService DataSourceService => ServiceContainer.Resolve<IDataSourceService>();
 

@@ -3,8 +3,9 @@ using System;
 namespace Daldevel.Utils.CommandLine
 {
     /// <summary>
-    /// A command line switch, known by one or more names. A name ending with ':' takes a value after the colon
-    /// ("/datasource:ID"); the others stand alone ("/close"). Switches may start with '/', '-' or "--".
+    /// A command line switch, known by one or more names. A name ending with ':', or any name of an option that
+    /// takes a value, takes the value after the colon ("/datasource:ID", "/host:server"); the others stand alone
+    /// ("/close"). Switches may start with '/', '-' or "--".
     /// </summary>
     public abstract class CommandLineOption
     {
@@ -14,6 +15,11 @@ namespace Daldevel.Utils.CommandLine
         }
 
         public string[] Switches { get; }
+
+        /// <summary>
+        /// Whether the option takes a value after its name.
+        /// </summary>
+        protected virtual bool TakesValue => false;
 
         /// <summary>
         /// Takes the argument when it is one of this option's switches.
@@ -34,11 +40,12 @@ namespace Daldevel.Utils.CommandLine
                     continue;
                 }
 
-                if (name.EndsWith(":", StringComparison.Ordinal))
+                if (this.TakesValue || name.EndsWith(":", StringComparison.Ordinal))
                 {
-                    if (text.StartsWith(name, StringComparison.OrdinalIgnoreCase))
+                    string prefix = name.TrimEnd(':') + ":";
+                    if (text.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
                     {
-                        this.OnFound(text.Substring(name.Length).Trim('"'));
+                        this.OnFound(text.Substring(prefix.Length).Trim('"'));
                         return true;
                     }
                 }

@@ -19,6 +19,8 @@ namespace Daldevel.Utils.CommandLine
             get { return this.values.ToArray(); }
         }
 
+        protected override bool TakesValue => true;
+
         protected override void OnFound(string value)
         {
             this.values.Add(value ?? string.Empty);

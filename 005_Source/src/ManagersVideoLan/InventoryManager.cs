@@ -303,20 +303,21 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return;
 
             // TotalVirtualMemory + FreePhysicalMemory + FreeVirtualMemory + SizeStored are in kilobytes.
-            // To have the real value we multiple by 1024 for each property.
-            systemInformation.OperatingSystem.FreePhysicalMemory *= 1024;
-            systemInformation.OperatingSystem.FreeVirtualMemory *= 1024;
-            systemInformation.OperatingSystem.SizeStoredInPagingFiles *= 1024;
-            systemInformation.OperatingSystem.TotalVirtualMemorySize *= 1024;
-            systemInformation.OperatingSystem.TotalVisibleMemorySize *= 1024;
+            // To have the real value we multiple by 1024 for each property (of a copy: the caller's stay in kilobytes).
+            RemoteOperatingSystem operatingSystem = systemInformation.OperatingSystem.Copy();
+            operatingSystem.FreePhysicalMemory *= 1024;
+            operatingSystem.FreeVirtualMemory *= 1024;
+            operatingSystem.SizeStoredInPagingFiles *= 1024;
+            operatingSystem.TotalVirtualMemorySize *= 1024;
+            operatingSystem.TotalVisibleMemorySize *= 1024;
 
             sbHtml.AppendLine(String.Format("<h2 class=\"exportHtmlSection\">{0}</h2>", UIResources.gbOS));
-            PropertyInfo[] property = systemInformation.OperatingSystem.GetType().GetProperties();
+            PropertyInfo[] property = operatingSystem.GetType().GetProperties();
             for (int idx = 0; idx < property.Length; idx += 1)
             {
                 PropertyInfo p = property[idx];
                 string detailsTitle = GetPopertyFriendlyName(p);
-                string detailsValue = GetPropertyValue(p, systemInformation.OperatingSystem);
+                string detailsValue = GetPropertyValue(p, operatingSystem);
                 if (p.Name == "Name")
                     continue;
                 if (!string.IsNullOrWhiteSpace(detailsValue))

@@ -58,7 +58,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
             
             string protocol = subdomains != null ? subdomains[0] : url;
-            string bare = subdomains != null ? "://" + subdomains[1] : string.Empty;
+            string bare = subdomains != null ? "/" + subdomains[1] : string.Empty;
             
             return string.Format("{0}://rdm.{2}{3}?campaign={1}", protocol, campaign, ApplicationManager.Descriptor.TrackingCode, bare);
         }

@@ -8,16 +8,19 @@ namespace Itenso.Rtf.Parser
     {
         public RtfTag(string name, string value)
         {
-            this.ValueAsText = name + value;
+            this.Name = name;
+            this.ValueAsText = value ?? string.Empty;
         }
 
         public RtfElementKind Kind => RtfElementKind.Tag;
+
+        public string Name { get; }
 
         public string ValueAsText { get; }
 
         public override string ToString()
         {
-            return this.ValueAsText;
+            return "\\" + this.Name + this.ValueAsText;
         }
     }
 }

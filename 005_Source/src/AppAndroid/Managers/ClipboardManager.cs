@@ -77,9 +77,37 @@ namespace Daldevel.RemoteDesktopManager.Managers
             });
         }
 
+        /// <summary>
+        /// Copies like <see cref="Copy"/>, then clears the clipboard after the delay of the options (in seconds) if it
+        /// still holds the value.
+        /// </summary>
         public static bool CopySecure(string value)
         {
-            return false;
+            if (!Copy(value))
+            {
+                return false;
+            }
+
+            CurrentClearClipboardDelay = DefaultClearClipboardDelay;
+            if (CurrentClearClipboardDelay > 0)
+            {
+                Timer timer = null;
+                timer = new Timer(state =>
+                {
+                    timer.Dispose();
+                    CurrentClearClipboardDelay = -1;
+                    if (GetText() == value)
+                    {
+                        ApplicationUtils.RunOnUIThreadNoActivity(() =>
+                        {
+                            var clipboard = (Android.Content.ClipboardManager)Application.Context.ApplicationContext.GetSystemService(Context.ClipboardService);
+                            clipboard.PrimaryClip = ClipData.NewPlainText("Text", string.Empty);
+                        });
+                    }
+                }, null, CurrentClearClipboardDelay * 1000, Timeout.Infinite);
+            }
+
+            return true;
         }
 
 
@@ -116,7 +144,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static bool SetText(string text)
         {
-            return false;
+            return Copy(text);
         }
     }
 }

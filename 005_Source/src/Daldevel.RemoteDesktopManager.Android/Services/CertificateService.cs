@@ -1,3 +1,4 @@
+using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Business;
@@ -8,9 +9,15 @@ namespace Daldevel.RemoteDesktopManager.Services
     {
         public string ServiceName => nameof(CertificateService);
 
+        /// <summary>
+        /// Decrypts what was encrypted with the certificate's public key (RSA, PKCS#1), with its private key.
+        /// </summary>
         public byte[] DecryptData(byte[] data, X509Certificate2 certificate)
         {
-            return null;
+            using (var rsa = certificate.GetRSAPrivateKey())
+            {
+                return rsa.Decrypt(data, RSAEncryptionPadding.Pkcs1);
+            }
         }
 
         public X509Certificate2 FindCertificate(CertificateSecurityProviderConfiguration configuration)

@@ -122,12 +122,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
                             switch (Action)
                             {
 
+                                case ProtocolHandlerAction.Open:
                                 case ProtocolHandlerAction.OpenDefault:
                                 case ProtocolHandlerAction.OpenConnection:
                                     {
                                         Kernel.ActionService.OpenConnection(connection);
                                     }
                                     break;
+                                case ProtocolHandlerAction.Edit:
                                 case ProtocolHandlerAction.EditConnection:
                                     {
                                         Kernel.ActionService.EditConnection(connection);

@@ -7,7 +7,7 @@ using System.Reflection;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.Utils;
-using ConnectionStringBuilder = System.Data.SqlClient.SqlConnectionStringBuilder;
+using ConnectionStringBuilder = System.Data.Common.DbConnectionStringBuilder;
 using ProviderType = Daldevel.RemoteDesktopManager.ConnectionStringDataProviderType;
 using SourceType = Daldevel.RemoteDesktopManager.ConnectionStringDataSourceType;
 
@@ -153,15 +153,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
             switch (sourceType)
             {
                 case SourceType.Access:
-                    return new[] { ProviderType.Sql };
+                    return new[] { ProviderType.OleDB };
                 case SourceType.Odbc:
-                    return new[] { ProviderType.Odbc, ProviderType.Oracle };
-                case SourceType.SqlAzure:
-                    return new[] { ProviderType.Oracle };
-                case SourceType.Oracle:
                     return new[] { ProviderType.Odbc };
+                case SourceType.SqlAzure:
+                    return new[] { ProviderType.Sql, ProviderType.OleDB };
+                case SourceType.Oracle:
+                    return new[] { ProviderType.Oracle, ProviderType.OleDB };
                 case SourceType.SqlFile:
-                    return new[] { ProviderType.OleDB, ProviderType.Oracle };
+                    return new[] { ProviderType.Sql };
                 default:
                     return new ProviderType[0];
             }
@@ -238,7 +238,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             try
             {
-                var connectionStringBuilder = new ConnectionStringBuilder(connectionString);
+                var connectionStringBuilder = new ConnectionStringBuilder { ConnectionString = connectionString };
                 foreach (var paramName in paramNames)
                 {
                     object value;
@@ -372,7 +372,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             try
             {
-                var connectionStringBuilder = new ConnectionStringBuilder(connectionString);
+                var connectionStringBuilder = new ConnectionStringBuilder { ConnectionString = connectionString };
                 foreach (var paramName in paramNames)
                 {
                     if (connectionStringBuilder.ContainsKey(paramName))
@@ -399,7 +399,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             try
             {
-                var connectionStringBuilder = new ConnectionStringBuilder(connectionString);
+                var connectionStringBuilder = new ConnectionStringBuilder { ConnectionString = connectionString };
                 if (connectionStringBuilder.ContainsKey(paramName))
                 {
                     connectionStringBuilder.Remove(paramName);

@@ -40,7 +40,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         /// <summary>
         /// Check if an instance is already running.
-        /// No check is done here, false is returned instead
+        /// No check is done here: the system runs the application once, so this process is the instance that
+        /// takes the command line (true)
         /// </summary>
         public static bool CheckInstance()
         {
@@ -50,7 +51,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static bool CheckInstance(bool bringToFront)
         {
-            return false;
+            if (bringToFront)
+            {
+                BringToFront();
+            }
+
+            return true;
         }
         #endregion
     }

@@ -18,14 +18,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
         private const string TABTITLE = "TABTITLE";
         private const string TITLE = "TITLE";
         private const string HOSTNAME = "HOSTNAME";
-        private const string DATASOURCE = "DS";
+        private const string DATASOURCE = "PID";
         private const string TAB = "TAB";
         private const string USERNAME = "UNAME";
         private const string PASSWORD = "PWD";
         private const string PORT = "PORT";
         private const string DOMAIN = "DOM";
-        private const string CONNECTION_ID = "ID";
+        private const string CONNECTION_ID = "CID";
         private const string DEPARTMENT = "DEPT";
+        private const string ACTION = "ACTION";
 
         public class ProtocolHandlerResult
         {            
@@ -55,7 +56,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return string.Empty;
 
             string[] param = url.ToString().Split('&');
-            string[] p = param[1].Split('=');
+            string[] p = param.Length > 1 ? param[1].Split('=') : null;
 
             if (ArrayUtils.IsNullOrEmpty(p) || p.Length < 2)
                 return string.Empty;
@@ -212,7 +213,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             var kvps = GetKeyValuePairs(a.Query);
 
             var action = ProtocolHandlerAction.Unknow;
-            string host = a.Host.ToUpperInvariant();
+            string host = (kvps.ContainsKey(ACTION) ? kvps[ACTION] : a.Host).ToUpperInvariant();
             switch (host)
             {
                 case OPEN:

@@ -209,7 +209,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     tcp.Close();
                 }
             }
-            catch (Java.Net.SocketException)
+            catch (Exception ex) when (ex is Java.Net.SocketException || ex is System.Net.Sockets.SocketException || ex is TimeoutException)
             {
                 return false;
             }
@@ -229,14 +229,30 @@ namespace Daldevel.RemoteDesktopManager.Managers
             IsOnlineParameter parameters = connection.ToIsOnlineParameter();
             parameters.Method = parameters.Port <= 0 ? PingConnectionMethod.Ping : PingConnectionMethod.PortScan;
 
-            return IsOnline(parameters);
+            bool online = IsOnline(parameters);
+            lock (isOnlineCache)
+            {
+                isOnlineCache[connection.ID] = online ? ConnectionIsAvailable.Online : ConnectionIsAvailable.Offline;
+            }
+
+            return online;
         }
 
 
         public static bool IsPingReachable(string host, int msTimeout = 1000)
         {
             var ip = PingService.ResolveHostIP(host)?.ToString() ?? host;
-            var p = global::Java.Lang.Runtime.GetRuntime().Exec(new[] { "ping", "-c", "1", ip });
+            global::Java.Lang.Process p;
+            try
+            {
+                p = global::Java.Lang.Runtime.GetRuntime().Exec(new[] { "ping", "-c", "1", ip });
+            }
+            catch (Exception e)
+            {
+                LogManager.LogDebug(e);
+                return false;
+            }
+
             var task = p.WaitForAsync();
             task.Wait(msTimeout);
             var success = !task.IsCompleted ? false : task.Result == 0;

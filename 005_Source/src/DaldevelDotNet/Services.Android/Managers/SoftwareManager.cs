@@ -19,9 +19,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             var catchSoftwareLanguages = new List<string>();
 
-            foreach (var connection in connections.Where(acl => acl.ConnectionType == ConnectionType.Credential && acl.ConnectionTypeName != string.Empty))
+            foreach (var connection in connections.Where(acl => acl.ConnectionType == ConnectionType.DataEntry && acl.ConnectionTypeName != string.Empty))
             {
-                if (connection.DataEntry.SoftwareLanguage != string.Empty)
+                if (!string.IsNullOrEmpty(connection.DataEntry.SoftwareLanguage))
                 {
                     catchSoftwareLanguages.Add(connection.DataEntry.SoftwareLanguage);
                 }
@@ -39,9 +39,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             var catchSoftwareNames = new List<string>();
 
-            foreach (var connection in connections.Where(acm => acm.ConnectionType == ConnectionType.Credential && acm.ConnectionTypeName != string.Empty))
+            foreach (var connection in connections.Where(acm => acm.ConnectionType == ConnectionType.DataEntry && acm.ConnectionTypeName != string.Empty))
             {
-                if (connection.DataEntry.Software != string.Empty)
+                if (!string.IsNullOrEmpty(connection.DataEntry.Software))
                 {
                     catchSoftwareNames.Add(connection.DataEntry.Software);
                 }

@@ -3,12 +3,21 @@ using Itenso.Rtf;
 using Itenso.Rtf.Parser;
 using Itenso.Rtf.Support;
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
     public static class RtfHelper
     {
+        private static readonly string[] Destinations = { "*", "colortbl", "fonttbl", "info", "pict", "stylesheet" };
+
+        private static readonly Dictionary<string, string> HtmlElements = new Dictionary<string, string>
+        {
+            { "b", "b" }, { "i", "i" }, { "strike", "strike" }, { "sub", "sub" }, { "super", "sup" }, { "ul", "u" }
+        };
+
         public static string ToHtml(string rtf)
         {
             if (string.IsNullOrEmpty(rtf))
@@ -55,62 +64,7 @@ namespace Daldevel.RemoteDesktopManager.Business
             try
             {
                 StringBuilder finalResult = new StringBuilder();
-                foreach (IRtfElement element in mainGroup.Contents)
-                {
-                    switch (element.Kind)
-                    {
-                        case RtfElementKind.Tag:
-                            var tag = (IRtfTag)element;
-
-                            if (tag.ToString() == "par")
-                            {
-                                finalResult.Append(Environment.NewLine);
-                            }
-                            else if (tag.ToString() == "ltrpar")
-                            {
-                                finalResult.Append("<br/>");
-                            }
-                            else if (tag.ToString() == "i")
-                            {
-                                finalResult.Append("<i>");
-                            }
-                            else if (tag.ToString() == "b")
-                            {
-                                finalResult.Append("<b>");
-                            }
-                            else if (tag.ToString() == "ul")
-                            {
-                                finalResult.Append("<u>");
-                            }
-                            else if (tag.ToString() == "strike")
-                            {
-                                finalResult.Append("<strike>");
-                            }
-                            else if (tag.ToString() == "super")
-                            {
-                                finalResult.Append("<sup>");
-                            }
-                            else if (tag.ToString() == "sub")
-                            {
-                                finalResult.Append("<sub>");
-                            }
-                            else if (tag.ValueAsText == "i0")
-                            {
-                                finalResult.Append(Environment.NewLine);
-                            }
-                            else if (tag.ValueAsText == "ul0")
-                            {
-                                finalResult.Append("</u>");
-                            }
-
-                            break;
-                        case RtfElementKind.Text:
-                            var txt = (IRtfText)element;
-                            finalResult.Append(txt.Text);
-                            break;
-                    };
-                }
-
+                AppendGroup(mainGroup, finalResult, true);
                 return finalResult.ToString();
             }
             catch (Exception ex)
@@ -125,40 +79,77 @@ namespace Daldevel.RemoteDesktopManager.Business
             try
             {
                 StringBuilder finalResult = new StringBuilder();
-                foreach (IRtfElement element in mainGroup.Contents)
-                {
-                    switch (element.Kind)
-                    {
-                        case RtfElementKind.Tag:
-                            var tag = (IRtfTag)element;
-
-                            if (tag.ToString() == "par")
-                            {
-                                finalResult.Append(Environment.NewLine);
-                            }
-                            else if (tag.ValueAsText == "i0")
-                            {
-                                finalResult.Append(Environment.NewLine);
-                            }
-                            else if (tag.ValueAsText == "ul0")
-                            {
-                                finalResult.Append("</u>");
-                            }
-
-                            break;
-                        case RtfElementKind.Text:
-                            var txt = (IRtfText)element;
-                            finalResult.Append(txt.Text);
-                            break;
-                    };
-                }
-
+                AppendGroup(mainGroup, finalResult, false);
                 return finalResult.ToString();
             }
             catch (Exception ex)
             {
                 LogManager.LogDebug(ex);
                 return null;
+            }
+        }
+
+        /// <summary>
+        /// Appends the text of the group and of the groups it holds (but not of the destinations: font and color
+        /// tables, style sheet, document information, pictures, "\*" groups). In HTML, a formatting word opens its
+        /// element, the same word with the value 0 closes it, and what is still open is closed at the group's end.
+        /// </summary>
+        private static void AppendGroup(IRtfGroup group, StringBuilder finalResult, bool html)
+        {
+            var openedElements = new List<string>();
+            foreach (IRtfElement element in group.Contents)
+            {
+                switch (element.Kind)
+                {
+                    case RtfElementKind.Group:
+                        var nestedGroup = (IRtfGroup)element;
+                        var firstTag = nestedGroup.Contents.FirstOrDefault() as IRtfTag;
+                        if (firstTag == null || !Destinations.Contains(firstTag.Name))
+                        {
+                            AppendGroup(nestedGroup, finalResult, html);
+                        }
+
+                        break;
+                    case RtfElementKind.Tag:
+                        var tag = (IRtfTag)element;
+                        string htmlElement;
+
+                        if (tag.Name == "par")
+                        {
+                            finalResult.Append(Environment.NewLine);
+                        }
+                        else if (!html)
+                        {
+                        }
+                        else if (tag.Name == "ltrpar")
+                        {
+                            finalResult.Append("<br/>");
+                        }
+                        else if (HtmlElements.TryGetValue(tag.Name == "ulnone" ? "ul" : tag.Name, out htmlElement))
+                        {
+                            bool on = tag.Name != "ulnone" && tag.ValueAsText != "0";
+                            if (on && !openedElements.Contains(htmlElement))
+                            {
+                                finalResult.Append("<" + htmlElement + ">");
+                                openedElements.Add(htmlElement);
+                            }
+                            else if (!on && openedElements.Remove(htmlElement))
+                            {
+                                finalResult.Append("</" + htmlElement + ">");
+                            }
+                        }
+
+                        break;
+                    case RtfElementKind.Text:
+                        var txt = (IRtfText)element;
+                        finalResult.Append(txt.Text);
+                        break;
+                };
+            }
+
+            for (int i = openedElements.Count - 1; i >= 0; i--)
+            {
+                finalResult.Append("</" + openedElements[i] + ">");
             }
         }
 

@@ -8,11 +8,12 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         public void Reset()
         {
+            ConsoleManager.Reset();
         }
 
         public int? Run(string[] args)
         {
-            return null;
+            return ConsoleManager.ProcessArguments(args);
         }
     }
 }

@@ -242,7 +242,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     return ProcessFile(arg);
                 }
 
-                if (arg.StartsWith("shell:", true, CultureInfo.InvariantCulture))
+                if (arg.StartsWith("shell:", true, CultureInfo.InvariantCulture) || arg.StartsWith(ProtocolHandlerConstant.URL_PROTOCOL_NAME, true, CultureInfo.InvariantCulture))
                 {
                     return ProtocolHandlerManager.Process(arg);
                 }
@@ -259,7 +259,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return ExecuteAction();
             }
 
-            return Success;
+            return args.Length == 0 ? Success : Failure;
         }
 
         private static int? ExecuteAction()

@@ -98,13 +98,20 @@ namespace Daldevel.RemoteDesktopManager.Services
             get { return ApplicationManager.IsDVLSConsole; }
         }
 
+        /// <summary>
+        /// Reads the command line (or the link) the application was started with; a result means that it is done.
+        /// </summary>
         public int? InitializePhaseOne(string[] args)
         {
-            return null;
+            return Kernel.ConsoleService.Run(args);
         }
 
+        /// <summary>
+        /// Once the data source is open, opens what the command line or the link asked for.
+        /// </summary>
         public void InitializePhaseTwo(string[] args)
         {
+            Kernel.AutoOpenService.Process();
         }
 
         public bool IsProfileLevel(ProfilerLevel level)

@@ -387,7 +387,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				new X500DistinguishedName(distinguishedName);
 				result = true;
 			}
-			catch (CryptographicException ex)
+			catch (Exception ex) when (ex is CryptographicException || ex is ArgumentException)
 			{
 				Kernel.UIService.ShowValidationMessage(ex.Message);
 				result = false;

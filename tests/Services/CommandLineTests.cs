@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Host;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Services;
+using Xunit;
+
+namespace Daldevel.Tests.Services
+{
+	public class CommandLineTests
+	{
+		private readonly List<string> actions = new List<string>();
+
+		private object Answer(MethodInfo method, object[] args)
+		{
+			if (method.DeclaringType == typeof(IActionService) && method.Name.EndsWith("Connection") && args[0] is Connection connection)
+			{
+				actions.Add(method.Name + " " + connection.Name);
+			}
+
+			return HostPrompt.DefaultAnswer(method, args);
+		}
+
+		private static Connection StartWithEntry(Func<MethodInfo, object[], object> answer)
+		{
+			Program.Start(answer);
+			DataSourceManager.SelectDataSource(DataSourceManager.GetDefaultDataSource().ID);
+			ConnectionManager.LoadConnections(ConnectionManager.DataSource);
+			var entry = new Connection { Name = "Web server", ConnectionType = ConnectionType.RDPConfigured, Host = "10.0.0.5" };
+			ConnectionManager.SaveConnection(ConnectionManager.DataSource, entry);
+			ConnectionManager.LoadConnections(ConnectionManager.DataSource);
+			return entry;
+		}
+
+		private static int? Run(params string[] args)
+		{
+			Kernel.ConsoleService.Reset();
+			return Kernel.ApplicationService.InitializePhaseOne(args);
+		}
+
+		[Fact]
+		public void ALinkTheProgramWritesOpensItsEntryAtTheStart()
+		{
+			var entry = StartWithEntry(Answer);
+
+			// The link as the program writes it, its parameter names typed in lower case.
+			var link = ProtocolHandlerManager.GenerateUri(entry, ProtocolHandlerAction.Edit).Replace("CID=", "cid=");
+			Assert.Null(Run(link));
+			Kernel.ApplicationService.InitializePhaseTwo(new[] { link });
+			Assert.Null(Run(ProtocolHandlerManager.GenerateOpenUri(entry)));
+			Kernel.ApplicationService.InitializePhaseTwo(null);
+
+			Assert.Equal(new[] { "EditConnection Web server", "OpenConnection Web server" }, actions);
+			Assert.Equal(string.Empty, ProtocolHandlerManager.ExtractSessionUrlOpenParameter(new Uri("rdm://open?PID=x")));
+			ConnectionManager.DeleteConnection(ConnectionManager.DataSource, entry);
+			Application.Shutdown();
+		}
+
+		[Fact]
+		public void SwitchesTakeTheirValueAndAMisspelledOneFails()
+		{
+			StartWithEntry(null);
+			var rdp = Path.Combine(Path.GetTempPath(), "Office PC.rdp");
+			File.WriteAllText(rdp, "screen mode id:i:2\nfull address:s:pc7.example.lan:3390\nusername:s:CORP\\ann\n");
+
+			Assert.Null(Run("/filter:\"web\"", "/tabpage:Dashboard"));
+			Assert.Equal("web", AutoOpenManager.Filter);
+			Assert.Equal(-1, Run("/template:Admin RDP"));
+			Assert.Equal(-1, Run("/hots:pc7"));
+			Assert.Null(Run(rdp));
+			Assert.Equal(new object[] { "pc7.example.lan", 3390, "ann", "CORP" },
+				new object[] { AutoOpenManager.Connection.Host, AutoOpenManager.Connection.HostPort, AutoOpenManager.Connection.HostUserName, AutoOpenManager.Connection.HostDomain });
+
+			AutoOpenManager.Connection = null;
+			Kernel.ConsoleService.Reset();
+			Application.Shutdown();
+		}
+
+		[Fact]
+		public void LicenceChecksRefuseTheSerialAndTheEnterpriseSwitches()
+		{
+			var entry = StartWithEntry(null);
+			var dataSourceID = ConnectionManager.DataSource.ID;
+
+			Assert.Equal(-1, Run("/RegisterUser:\"Ann Smith\"", "/RegisterSerial:\"AAAAA-BBBBB-CCCCC-DDDDD\""));
+			Assert.False(RegistrationManager.IsEnterpriseEdition);
+			Assert.Equal(-1, Run("/datasource:" + dataSourceID, "/session:" + entry.ID));
+			Assert.False(Kernel.RegistrationService.IsEnterpriseEdition);
+
+			ConnectionManager.DeleteConnection(ConnectionManager.DataSource, entry);
+			Kernel.ConsoleService.Reset();
+			Application.Shutdown();
+		}
+	}
+}
