@@ -140,8 +140,14 @@ namespace Daldevel.RemoteDesktopManager.Services.Managers
         /// </summary>
         public static void SetCurrentPassword(string password)
         {
-            OptionManager.Options.ApplicationPassword = (password ?? string.Empty).ToSecureString();
+            var options = OptionManager.Options;
+            options.ApplicationPassword = (password ?? string.Empty).ToSecureString();
             AdvancedEncryptionManager.Masterkey = string.IsNullOrEmpty(password) ? null : DeriveMasterkey(password, SavedIterations());
+
+            // The second factors read while the application was locked can be decrypted now.
+            options.EncryptedTwoFactorDuo = options.EncryptedTwoFactorDuoPlain;
+            options.EncryptedTwoFactorGoogleAuthenticator = options.EncryptedTwoFactorGoogleAuthenticatorPlain;
+            options.EncryptedTwoFactorYubiKey = options.EncryptedTwoFactorYubiKeyPlain;
         }
 
         /// <summary>

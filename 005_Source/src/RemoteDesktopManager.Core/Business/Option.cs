@@ -204,7 +204,10 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
 				}
 				catch (DaldevelCryptoException ex)
 				{
-					LogManager.LogError(ex);
+					// Read before the application password is given: kept until the application is unlocked.
+					LogManager.LogDebug(ex);
+					this.EncryptedTwoFactorDuoPlain = value;
+					return;
 				}
 
 				this.TwoFactorDuo = input;
@@ -266,7 +269,10 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
 				}
 				catch (DaldevelCryptoException ex)
 				{
-					LogManager.LogError(ex);
+					// Read before the application password is given: kept until the application is unlocked.
+					LogManager.LogDebug(ex);
+					this.EncryptedTwoFactorGoogleAuthenticatorPlain = value;
+					return;
 				}
 
 				this.TwoFactorGoogleAuthenticator = input;
@@ -328,7 +334,10 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
 				}
 				catch (DaldevelCryptoException ex)
 				{
-					LogManager.LogError(ex);
+					// Read before the application password is given: kept until the application is unlocked.
+					LogManager.LogDebug(ex);
+					this.EncryptedTwoFactorYubiKeyPlain = value;
+					return;
 				}
 
 				this.TwoFactorYubiKey = input;

@@ -387,7 +387,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				new X500DistinguishedName(distinguishedName);
 				result = true;
 			}
-			catch (Exception ex) when (ex is CryptographicException || ex is ArgumentException)
+			catch (Exception ex)
 			{
 				Kernel.UIService.ShowValidationMessage(ex.Message);
 				result = false;
