@@ -63,7 +63,7 @@ namespace Daldevel.Tests.Services
 		[Fact]
 		public void SwitchesTakeTheirValueAndAMisspelledOneFails()
 		{
-			StartWithEntry(null);
+			Program.Start(null);
 			var rdp = Path.Combine(Path.GetTempPath(), "Office PC.rdp");
 			File.WriteAllText(rdp, "screen mode id:i:2\nfull address:s:pc7.example.lan:3390\nusername:s:CORP\\ann\n");
 
@@ -81,15 +81,27 @@ namespace Daldevel.Tests.Services
 		}
 
 		[Fact]
-		public void LicenceChecksRefuseTheSerialAndTheEnterpriseSwitches()
+		public void RegisteringASerialFromTheCommandLineIsRefused()
 		{
-			var entry = StartWithEntry(null);
-			var dataSourceID = ConnectionManager.DataSource.ID;
+			Program.Start(null);
 
+			// Quotes around the values, as a shell leaves them.
 			Assert.Equal(-1, Run("/RegisterUser:\"Ann Smith\"", "/RegisterSerial:\"AAAAA-BBBBB-CCCCC-DDDDD\""));
 			Assert.False(RegistrationManager.IsEnterpriseEdition);
-			Assert.Equal(-1, Run("/datasource:" + dataSourceID, "/session:" + entry.ID));
+			Assert.Equal(-1, Run("/registeruser:Ann"));
+
+			Kernel.ConsoleService.Reset();
+			Application.Shutdown();
+		}
+
+		[Fact]
+		public void OpeningEntriesFromTheCommandLineStaysAnEnterpriseFeature()
+		{
+			var entry = StartWithEntry(null);
+
+			Assert.Equal(-1, Run("/datasource:" + ConnectionManager.DataSource.ID, "/session:" + entry.ID + ","));
 			Assert.False(Kernel.RegistrationService.IsEnterpriseEdition);
+			Assert.Null(DataSourceManager.ProcessDataSourceSettingSerial());
 
 			ConnectionManager.DeleteConnection(ConnectionManager.DataSource, entry);
 			Kernel.ConsoleService.Reset();
