@@ -35,7 +35,8 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 
         BaseResultEntity SaveUserLicense(RDMOUserLicense userLicense);
 
-        void SendErrorMessage(string companyName, string email, string details, string message, string content);
+        /// <summary>Sends an error report; false when it was not sent.</summary>
+        bool SendErrorMessage(string companyName, string email, string details, string message, string content);
 
         void SendSupportMessage(string companyName, string email, string subject, string message, string sendMessage, string information, List<RDMOEmailAttachment> attachments);
 

@@ -5,5 +5,7 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
     /// </summary>
     public class RDMOBackupHistory
     {
+        /// <summary>The number of the backup, by which it is restored.</summary>
+        public int ID { get; set; }
     }
 }

@@ -1,19 +1,26 @@
 using System.Collections.Generic;
+using System.Net;
 using Daldevel.Cloud.ApiWrapper;
 using Daldevel.Hub.Interoperability.Entities.Authentication;
+using Daldevel.IdentityModel;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;
+using Daldevel.RemoteDesktopManager.Business.WebAuthentication;
+using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.RDMOProxy
 {
     /// <summary>
-    /// Client of the vendor cloud account (Remote Desktop Manager Online) over the cloud web client of its server
-    /// (<see cref="ICloudDataSource.Server"/>). Plain stand-in: the vendor's account service cannot be reached from
-    /// this build, so the login is refused and the account requests (licences, backups, installers, drive, support
-    /// messages) fail cleanly; the tokens handed to it are kept and sent with the requests of its web client.
+    /// Client of the vendor cloud account (Remote Desktop Manager Online) through the cloud web client of its server
+    /// (<see cref="ICloudDataSource.Server"/>, API under /api/). The login gets its tokens from the sign-in service
+    /// (<see cref="WebAuthentication"/>: application password, saved refresh token, else the browser sign-in), then
+    /// opens the session on the cloud; a refused token is refreshed once.
     /// </summary>
     public class RDMOWebApiClient : IRDMOClient
     {
+        private const string API_ROUTE = "/api/";
+
+        private DaldevelAuthenticationContext authenticationContext;
         private CloudWebClient webClient;
 
         public RDMOWebApiClient(ICloudDataSource dataSource)
@@ -41,13 +48,13 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
             {
                 if (webClient == null && !string.IsNullOrEmpty(DataSource?.Server))
                 {
-                    webClient = new CloudWebClient(DataSource.Server, null);
-                    webClient.OnRefreshToken += () => RefreshToken;
+                    webClient = new CloudWebClient(DataSource.Server.TrimEnd('/') + API_ROUTE, authenticationContext);
+                    webClient.OnRefreshToken += RefreshBearerToken;
                 }
 
-                if (webClient != null && !string.IsNullOrEmpty(BearerToken))
+                if (webClient != null)
                 {
-                    webClient.DaldevelLoginCredentials = new DaldevelLoginCredentials(Email ?? InitialUserName, BearerToken, RefreshToken, null, null);
+                    webClient.DaldevelLoginCredentials = new DaldevelLoginCredentials(Email ?? InitialUserName, BearerToken, RefreshToken, null, authenticationContext);
                 }
 
                 return webClient;
@@ -68,17 +75,76 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 
         public RDMOLoginEntity Login(string userName, string password, bool forcePrompt, string source, string twoFactorCode)
         {
+            ResetWebClient();
             InitialUserName = userName ?? InitialUserName;
-            return new RDMOLoginEntity { Result = RDMOLoginResult.Error, Messages = new RDMOMessage[0] };
+            UserCanceled = false;
+
+            authenticationContext = CloudManager.CreateAuthenticationContext();
+            authenticationContext.ForcePrompt = forcePrompt;
+            var authentication = new WebAuthentication(authenticationContext);
+
+            if (!string.IsNullOrEmpty(password))
+            {
+                BearerToken = authentication.ApplicationPasswordToken(InitialUserName, password);
+                Email = InitialUserName;
+            }
+            else
+            {
+                string savedRefreshToken = forcePrompt ? null : LucidManager.GetRefreshToken(InitialUserName);
+                if (!string.IsNullOrEmpty(savedRefreshToken))
+                {
+                    var tokens = authentication.RefreshToken(savedRefreshToken);
+                    RefreshToken = tokens.Item1;
+                    BearerToken = tokens.Item2;
+                    Email = InitialUserName;
+                }
+
+                if (string.IsNullOrEmpty(BearerToken))
+                {
+                    DaldevelLoginCredentials credentials = authentication.Authenticate(InitialUserName);
+                    if (credentials != null)
+                    {
+                        Email = credentials.UserName;
+                        BearerToken = credentials.BearerToken;
+                        RefreshToken = credentials.RefreshToken;
+                    }
+                    else
+                    {
+                        UserCanceled = true;
+                    }
+                }
+            }
+
+            if (string.IsNullOrEmpty(BearerToken))
+            {
+                return new RDMOLoginEntity { Result = UserCanceled ? RDMOLoginResult.Cancel : RDMOLoginResult.Error, UserCanceled = UserCanceled, Messages = new RDMOMessage[0] };
+            }
+
+            InfoDataEntity<RDMOLoginEntity> result = WebClient.Login(new RDMOLoginParameters());
+            return result?.Data ?? new RDMOLoginEntity { Result = RDMOLoginResult.Error, Messages = new RDMOMessage[0] };
         }
 
+        /// <summary>Keeps the session of a successful login: its refresh token signs the user in at the next login.</summary>
         public void PersistHeader(RDMOLoginEntity loginEntity)
         {
             UserCanceled = loginEntity != null && loginEntity.UserCanceled;
+            LucidManager.AddRefreshToken(Email, RefreshToken);
         }
 
         public void Logout()
         {
+            try
+            {
+                if (webClient != null && !string.IsNullOrEmpty(BearerToken))
+                {
+                    WebClient.Logout();
+                }
+            }
+            catch (WebException ex)
+            {
+                LogManager.LogDebug(ex, false);
+            }
+
             BearerToken = null;
             RefreshToken = null;
             Email = null;
@@ -92,65 +158,77 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 
         public AccountInfoEntity GetAccountInfo()
         {
-            return null;
+            return WebClient?.GetAccountInfo()?.Data;
         }
 
         public RDMOUserLicense[] GetUserLicenses()
         {
-            return new RDMOUserLicense[0];
+            return WebClient?.GetUserLicenses()?.Data ?? new RDMOUserLicense[0];
         }
 
         public BaseResultEntity SaveUserLicense(RDMOUserLicense userLicense)
         {
-            return Failure();
+            return WebClient.SaveUserLicense(userLicense);
         }
 
-        public void SendErrorMessage(string companyName, string email, string details, string message, string content)
+        /// <summary>Sends an error report; false when the service did not take it.</summary>
+        public bool SendErrorMessage(string companyName, string email, string details, string message, string content)
         {
+            try
+            {
+                var result = WebClient?.SendErrorMessage(new { companyName, email, details, message, content });
+                return result != null && result.Result == SaveResult.Success;
+            }
+            catch (WebException ex)
+            {
+                LogManager.LogDebug(ex, false);
+                return false;
+            }
         }
 
         public void SendSupportMessage(string companyName, string email, string subject, string message, string sendMessage, string information, List<RDMOEmailAttachment> attachments)
         {
+            WebClient.SendSupportMessage(new { companyName, email, subject, message, sendMessage, information, attachments });
         }
 
         public string[] GetBackupDataSources()
         {
-            return new string[0];
+            return WebClient?.GetBackupDataSources()?.Data ?? new string[0];
         }
 
         public RDMOBackupHistory[] GetBackupHistory(string dataSourceName)
         {
-            return new RDMOBackupHistory[0];
+            return WebClient?.GetBackupHistory(dataSourceName)?.Data ?? new RDMOBackupHistory[0];
         }
 
         public RDMOSaveBackupResult SaveBackupHistory(RDMOSaveBackupInfo info, byte[] data)
         {
-            return RDMOSaveBackupResult.Error;
+            return ToBackupResult(WebClient.SaveBackupHistory(info, data));
         }
 
         public RDMOSaveBackupResult SaveBackupHistoryNote(string dataSourceName, int historyId, string note)
         {
-            return RDMOSaveBackupResult.Error;
+            return ToBackupResult(WebClient.UpdateBackupHistory(dataSourceName, historyId, new { note }));
         }
 
         public RDMOSaveBackupResult StarBackupHistory(string dataSourceName, int historyId, bool star)
         {
-            return RDMOSaveBackupResult.Error;
+            return ToBackupResult(WebClient.UpdateBackupHistory(dataSourceName, historyId, new { star }));
         }
 
         public byte[] RestoreBackupHistory(string dataSourceName, int historyId)
         {
-            return null;
+            return WebClient?.GetBackupHistoryData(dataSourceName, historyId)?.Data;
         }
 
         public BaseResultEntity DeleteBackup(string dataSourceName)
         {
-            return Failure();
+            return WebClient.DeleteBackup(dataSourceName);
         }
 
         public BaseResultEntity DeleteBackupHistory(string dataSourceName, int historyId)
         {
-            return Failure();
+            return WebClient.DeleteBackupHistory(dataSourceName, historyId);
         }
 
         public RDMOCustomInstaller[] GetCustomInstallers()
@@ -175,17 +253,53 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 
         public RDMODriveDataSourceInfo[] GetDriveDataSources()
         {
-            return new RDMODriveDataSourceInfo[0];
+            return WebClient?.GetDriveDataSources()?.Data ?? new RDMODriveDataSourceInfo[0];
         }
 
         public string GetDriveConnectionsFileUrl(string fileName)
         {
-            return null;
+            return WebClient?.GetDriveConnectionsFileUrl(fileName)?.Data;
         }
 
         private static BaseResultEntity Failure()
         {
-            return new BaseResultEntity { Result = SaveResult.Error, ErrorMessage = "The online account service is not available." };
+            return new BaseResultEntity { Result = SaveResult.Error, ErrorMessage = "The online account service keeps no custom installer." };
+        }
+
+        private static RDMOSaveBackupResult ToBackupResult(BaseResultEntity result)
+        {
+            switch (result?.Result)
+            {
+                case SaveResult.Success:
+                    return RDMOSaveBackupResult.Success;
+                case SaveResult.LicenseExpired:
+                    return RDMOSaveBackupResult.Expired;
+                case SaveResult.Forbidden:
+                case SaveResult.AccessDenied:
+                    return RDMOSaveBackupResult.AccessDenied;
+                default:
+                    return RDMOSaveBackupResult.Error;
+            }
+        }
+
+        /// <summary>Asked by the web client when the cloud refuses the access token: a new one from the refresh token.</summary>
+        private string RefreshBearerToken()
+        {
+            if (string.IsNullOrEmpty(RefreshToken) || authenticationContext == null)
+            {
+                return null;
+            }
+
+            var tokens = new WebAuthentication(authenticationContext).RefreshToken(RefreshToken);
+            if (string.IsNullOrEmpty(tokens.Item2))
+            {
+                return null;
+            }
+
+            RefreshToken = tokens.Item1;
+            BearerToken = tokens.Item2;
+            LucidManager.AddRefreshToken(Email, RefreshToken);
+            return BearerToken;
         }
     }
 }

@@ -293,7 +293,7 @@ namespace Daldevel.RemoteDesktopManager.Business
             data = Encoding.UTF8.GetBytes(content);
             request.Method = "POST";
             request.ContentLength = data.Length;
-            request.Headers.Add("Content-Type", "text/csv; charset=utf-8");
+            request.ContentType = "text/csv; charset=utf-8";
 
             using (Stream stream = request.GetRequestStream())
             {

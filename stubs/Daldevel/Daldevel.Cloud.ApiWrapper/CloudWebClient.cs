@@ -9,6 +9,7 @@ using Daldevel.IdentityModel;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;
+using Daldevel.RemoteDesktopManager.RDMOProxy;
 using Newtonsoft.Json;
 
 namespace Daldevel.Cloud.ApiWrapper
@@ -30,6 +31,7 @@ namespace Daldevel.Cloud.ApiWrapper
 
             this.baseAddress = baseAddress.EndsWith("/") ? baseAddress : baseAddress + "/";
             AuthenticationContext = authenticationContext;
+            DaldevelLoginCredentials = new DaldevelLoginCredentials(null, null, null, null, authenticationContext);
             Timeout = 100000;
         }
 
@@ -59,6 +61,76 @@ namespace Daldevel.Cloud.ApiWrapper
         public InfoDataEntity<RDMOApplyLicenseResult> ApplyLicense(string key)
         {
             return Send<InfoDataEntity<RDMOApplyLicenseResult>>("POST", "account/license", new { key });
+        }
+
+        public InfoDataEntity<AccountInfoEntity> GetAccountInfo()
+        {
+            return Send<InfoDataEntity<AccountInfoEntity>>("GET", "account/info", null);
+        }
+
+        public InfoMultipleDataEntity<RDMOUserLicense> GetUserLicenses()
+        {
+            return Send<InfoMultipleDataEntity<RDMOUserLicense>>("GET", "account/licenses", null);
+        }
+
+        public SaveInfoEntity SaveUserLicense(RDMOUserLicense userLicense)
+        {
+            return Send<SaveInfoEntity>("POST", "account/licenses", userLicense);
+        }
+
+        public SaveInfoEntity SendErrorMessage(object message)
+        {
+            return Send<SaveInfoEntity>("POST", "support/error", message);
+        }
+
+        public SaveInfoEntity SendSupportMessage(object message)
+        {
+            return Send<SaveInfoEntity>("POST", "support/message", message);
+        }
+
+        public InfoMultipleDataEntity<string> GetBackupDataSources()
+        {
+            return Send<InfoMultipleDataEntity<string>>("GET", "backups", null);
+        }
+
+        public InfoMultipleDataEntity<RDMOBackupHistory> GetBackupHistory(string dataSourceName)
+        {
+            return Send<InfoMultipleDataEntity<RDMOBackupHistory>>("GET", Route("backups/{0}", dataSourceName), null);
+        }
+
+        public SaveInfoEntity SaveBackupHistory(RDMOSaveBackupInfo info, byte[] data)
+        {
+            return Send<SaveInfoEntity>("POST", Route("backups/{0}", info.DataSourceName), new { info, data });
+        }
+
+        public SaveInfoEntity UpdateBackupHistory(string dataSourceName, int historyId, object changes)
+        {
+            return Send<SaveInfoEntity>("PUT", Route("backups/{0}/{1}", dataSourceName, historyId), changes);
+        }
+
+        public InfoDataEntity<byte[]> GetBackupHistoryData(string dataSourceName, int historyId)
+        {
+            return Send<InfoDataEntity<byte[]>>("GET", Route("backups/{0}/{1}", dataSourceName, historyId), null);
+        }
+
+        public SaveInfoEntity DeleteBackup(string dataSourceName)
+        {
+            return Send<SaveInfoEntity>("DELETE", Route("backups/{0}", dataSourceName), null);
+        }
+
+        public SaveInfoEntity DeleteBackupHistory(string dataSourceName, int historyId)
+        {
+            return Send<SaveInfoEntity>("DELETE", Route("backups/{0}/{1}", dataSourceName, historyId), null);
+        }
+
+        public InfoMultipleDataEntity<RDMODriveDataSourceInfo> GetDriveDataSources()
+        {
+            return Send<InfoMultipleDataEntity<RDMODriveDataSourceInfo>>("GET", "drive/datasources", null);
+        }
+
+        public InfoDataEntity<string> GetDriveConnectionsFileUrl(string fileName)
+        {
+            return Send<InfoDataEntity<string>>("GET", Route("drive/url?fileName={0}", fileName), null);
         }
 
         public InfoMultipleDataEntity<RDMODataSourceInfo> GetDataSources(string userName, string filter)

@@ -39,8 +39,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
       string content = Kernel.ApplicationService.ApplicationName + " "
                        + Kernel.RegistrationService.CurrentEditionLabel + Resources.StringFormatTwoSpaces
                        + string.Format("Version: {0}", (object) SystemManager.AssemblyVersion);
-      RDMOManager.WebProxy.SendErrorMessage(emailInfo.CompanyName, emailInfo.Email, emailInfo.Details, message, content);
-      return true;
+      return RDMOManager.WebProxy.SendErrorMessage(emailInfo.CompanyName, emailInfo.Email, emailInfo.Details, message, content);
     }
 
     public static bool SendErrorRepportSupportMessage(string subject, string message, string errorRepport, bool includeInfo = true, List<RDMOEmailAttachment> attachments = null)
@@ -521,8 +520,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         if (RegistrationManager.IsTrial)
           trialLabel = " (Trial)";
         string environmentInfo = RDMOManager.BuildEnvironmentInfo(architecture, trialLabel);
-        RDMOManager.WebProxy.SendErrorMessage(emailInfo.CompanyName, emailInfo.Email, emailInfo.Message, errorReportContent, environmentInfo);
-        return true;
+        return RDMOManager.WebProxy.SendErrorMessage(emailInfo.CompanyName, emailInfo.Email, emailInfo.Message, errorReportContent, environmentInfo);
       }
       return false;
     }
@@ -577,7 +575,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
         string edition = "Standard";
         if (!RDMOManager.SendRegistrationRequest(string.Format("https://registration.example/register.php?edition={0}&date={1}&email={2}&sdkid={3}&sdkver={4}&source={5}&os={6}&culture={7}&version={8}&type={9}&sn={10}&uuid={11}", (object) edition, (object) validationDate, (object) string.Empty, (object) string.Empty, (object) string.Empty, (object) string.Empty, (object) string.Empty, (object) string.Empty, (object) string.Empty, (object) string.Empty, (object) string.Empty, (object) OptionManager.OptionExtension.UUID)))
           LogManager.LogSilentError(MsgResources.UnableToRegisterStandardEdition);
-        OptionManager.OptionExtension.UUIDRegistered = true;
+        else
+          OptionManager.OptionExtension.UUIDRegistered = true;
       }
       catch (Exception ex)
       {
@@ -608,7 +607,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
       }
       catch (Exception ex)
       {
-        OptionManager.OptionExtension.UUIDRegistered = true;
         LogManager.LogDebug(ex, false);
       }
     }
