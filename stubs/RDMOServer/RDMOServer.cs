@@ -15,7 +15,9 @@ using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
+using System.Xml.Serialization;
 using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business.Entities;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -167,7 +169,7 @@ namespace Daldevel.Stubs.RDMO
 
 		private JObject FindUser(string email)
 		{
-			return users.FirstOrDefault(u => string.Equals(Text((JObject)u["UserAccount"], "Email"), email, StringComparison.OrdinalIgnoreCase));
+			return users.FirstOrDefault(u => string.Equals(Text((JObject)u["UserSecurity"], "Name"), email, StringComparison.OrdinalIgnoreCase));
 		}
 
 		private JObject FindUser(Guid id)
@@ -449,7 +451,7 @@ namespace Daldevel.Stubs.RDMO
 
 		private object Account(string route, string[] parts, JObject json, JObject user, string token, HttpListenerRequest request)
 		{
-			var email = Text((JObject)user["UserAccount"], "Email");
+			var email = Text((JObject)user["UserSecurity"], "Name");
 			switch (route)
 			{
 				case "POST account/login":
@@ -652,7 +654,9 @@ namespace Daldevel.Stubs.RDMO
 					var names = user == null ? null : user["Groups"].Values<string>().ToList();
 					return Ok(groups.Where(g => names == null || names.Contains(Id(g).ToString()) || names.Contains(Text(g, "Name"))));
 				case "POST groupinfo":
-					var group = (JObject)json["groupInfo"];
+					// The group comes as its XML (GroupInfoEntity.ToXml).
+					var serializer = new XmlSerializer(typeof(GroupInfoEntity));
+					var group = JObject.FromObject(serializer.Deserialize(new StringReader((string)json["groupInfo"])));
 					if (Id(group) == Guid.Empty)
 						group["ID"] = Guid.NewGuid();
 
