@@ -1011,6 +1011,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public virtual BaseConnectionDataSource CreatePrivateVaultDataSource()
         {
+            if (PrivateVaultConnectionType == PrivateVaultConnectionType.DaldevelOnlineDrive)
+            {
+                return Kernel.DataSourceService.CreatePrivateVaultXmlDataSource(this);
+            }
+
             return new PrivateVaultXmlConnectionDataSource
             {
                 Name = Name,

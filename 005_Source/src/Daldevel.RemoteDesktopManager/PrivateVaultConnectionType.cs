@@ -6,6 +6,7 @@ namespace Daldevel.RemoteDesktopManager
         None,
         Master,
         Advanced,
-        DaldevelOnlineDrive
+        // The private vault kept on the Online Drive of the master (RDM Online) account.
+        DaldevelOnlineDrive = Master
     }
 }

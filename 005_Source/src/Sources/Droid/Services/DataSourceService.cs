@@ -147,7 +147,12 @@ namespace Daldevel.RemoteDesktopManager.Services
 
 		public BaseConnectionDataSource CreatePrivateVaultXmlDataSource()
 		{
-			PrivateVaultConnectionType privateVaultConnectionType = DataSourceManager.DataSource.PrivateVaultConnectionType;
+			return CreatePrivateVaultXmlDataSource(DataSourceManager.DataSource);
+		}
+
+		public BaseConnectionDataSource CreatePrivateVaultXmlDataSource(BaseConnectionDataSource dataSource)
+		{
+			PrivateVaultConnectionType privateVaultConnectionType = dataSource.PrivateVaultConnectionType;
 			if (privateVaultConnectionType == PrivateVaultConnectionType.None)
 			{
 				return null;
@@ -155,31 +160,33 @@ namespace Daldevel.RemoteDesktopManager.Services
 			if (privateVaultConnectionType == PrivateVaultConnectionType.DaldevelOnlineDrive)
 			{
 				PrivateVaultDaldevelOnlineDriveConnectionDataSource privateVaultDaldevelOnlineDriveConnectionDataSource = new PrivateVaultDaldevelOnlineDriveConnectionDataSource();
-				privateVaultDaldevelOnlineDriveConnectionDataSource.ID = DataSourceManager.DataSource.ID;
-				privateVaultDaldevelOnlineDriveConnectionDataSource.PromptForMasterKeyPassword = DataSourceManager.DataSource.PrivateVaultPromptForMasterKeyPassword;
+				privateVaultDaldevelOnlineDriveConnectionDataSource.ID = dataSource.ID;
+				privateVaultDaldevelOnlineDriveConnectionDataSource.PromptForMasterKeyPassword = dataSource.PrivateVaultPromptForMasterKeyPassword;
 				privateVaultDaldevelOnlineDriveConnectionDataSource.PrivateVaultMode = true;
-				privateVaultDaldevelOnlineDriveConnectionDataSource.MasterKeyPassword = DataSourceManager.DataSource.PrivateVaultMasterKeyPassword;
-				RDMOConnectionDataSource rdmoConnectionDataSource = DataSourceManager.DataSource as RDMOConnectionDataSource;
+				privateVaultDaldevelOnlineDriveConnectionDataSource.MasterKeyPassword = dataSource.PrivateVaultMasterKeyPassword;
+				RDMOConnectionDataSource rdmoConnectionDataSource = dataSource as RDMOConnectionDataSource;
 				if (rdmoConnectionDataSource != null)
 				{
-					privateVaultDaldevelOnlineDriveConnectionDataSource.FileName = DataSourceManager.DataSource.PrivateVaultFileName;
+					privateVaultDaldevelOnlineDriveConnectionDataSource.FileName = dataSource.PrivateVaultFileName;
 					if (string.IsNullOrEmpty(privateVaultDaldevelOnlineDriveConnectionDataSource.FileName))
 					{
 						privateVaultDaldevelOnlineDriveConnectionDataSource.FileName = rdmoConnectionDataSource.FileName;
 					}
 					privateVaultDaldevelOnlineDriveConnectionDataSource.UseDefaultDaldevelOnlineCredentials = true;
 					privateVaultDaldevelOnlineDriveConnectionDataSource.UserName = rdmoConnectionDataSource.UserName;
+					privateVaultDaldevelOnlineDriveConnectionDataSource.Server = rdmoConnectionDataSource.Server;
 				}
 				else
 				{
-					privateVaultDaldevelOnlineDriveConnectionDataSource.FileName = DataSourceManager.DataSource.PrivateVaultFileName;
+					privateVaultDaldevelOnlineDriveConnectionDataSource.FileName = dataSource.PrivateVaultFileName;
 					privateVaultDaldevelOnlineDriveConnectionDataSource.UserName = OptionManager.Options.RDMOUserName;
+					privateVaultDaldevelOnlineDriveConnectionDataSource.Server = RDMOManager.Server;
 				}
 				return privateVaultDaldevelOnlineDriveConnectionDataSource;
 			}
 			return new PrivateVaultXmlConnectionDataSource
 			{
-				ID = DataSourceManager.DataSource.PersonalDataSourceID
+				ID = dataSource.PersonalDataSourceID
 			};
 		}
 
