@@ -536,10 +536,10 @@ namespace Daldevel.Stubs.RDMO
 				case "GET list":
 					return Ok(list.Select(Public));
 				case "POST list":
-					var info = (JObject)json["Info"];
+					var info = (JObject)Get(json, "Info");
 					info["ID"] = list.Count == 0 ? 1 : list.Max(b => (int)b["ID"]) + 1;
 					info["Date"] = DateTime.UtcNow;
-					info["Data"] = json["Data"];
+					info["Data"] = Get(json, "Data");
 					list.Add(info);
 					return Ok();
 				case "DELETE list":

@@ -1,5 +1,7 @@
+using System.Linq;
 using Daldevel.IdentityModel;
 using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.WebAuthentication;
 using Daldevel.RemoteDesktopManager.Host;
 using Daldevel.RemoteDesktopManager.Managers;
@@ -73,6 +75,41 @@ namespace Daldevel.Tests.Services
 				Assert.False(RDMOManager.IsLogged);
 				Assert.False(RDMOManager.SendErrorMessage("Not signed in"));
 				Assert.Equal(2, browser.Shown);
+				Application.Shutdown();
+			}
+		}
+
+		[Fact]
+		public void EntriesBackedUpOnlineAreRestoredFromTheirBackup()
+		{
+			using (var server = new RDMOServer())
+			{
+				server.AddUser(Email, Password);
+				Program.Start(new SignInBrowser(Email, Password).Answer);
+				ManagerAuthenticationHelper.Authority = server.BaseAddress;
+				OptionManager.Options.RDMOUrl = server.BaseAddress;
+				var dataSource = DataSourceManager.GetDefaultDataSource();
+				DataSourceManager.SelectDataSource(dataSource.ID);
+				dataSource.BackupConnectionType = BackupConnectionType.OnlineBackup;
+				dataSource.OnlineBackupDataSourceName = "Office";
+				var entries = new[]
+				{
+					new Connection { Name = "Backed up 1", ConnectionType = ConnectionType.RDPConfigured, Host = "10.0.1.1" },
+					new Connection { Name = "Backed up 2", ConnectionType = ConnectionType.RDPConfigured, Host = "10.0.1.2" }
+				};
+
+				BackupManager.BackupForce(dataSource, entries, 2);
+				var backup = Assert.Single(RDMOManager.GetBackupHistory("Office"));
+				Assert.Equal(new[] { "Office" }, RDMOManager.GetBackupDataSources());
+				Assert.True(BackupManager.Restore(backup.ID.ToString()));
+				ConnectionManager.LoadConnections(ConnectionManager.DataSource);
+				Assert.Equal(new[] { "10.0.1.1", "10.0.1.2" }, ConnectionManager.Connections.Where(c => c.Name.StartsWith("Backed up")).Select(c => c.Host).OrderBy(h => h));
+
+				Assert.Equal(RDMODeleteResult.Success, RDMOManager.DeleteBackupHistory("Office", backup.ID));
+				Assert.Null(RDMOManager.Restore("Office", backup.ID));
+				dataSource.BackupConnectionType = BackupConnectionType.Undefined;
+				dataSource.OnlineBackupDataSourceName = null;
+				RDMOManager.Logout(true);
 				Application.Shutdown();
 			}
 		}

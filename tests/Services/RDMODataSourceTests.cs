@@ -116,5 +116,27 @@ namespace Daldevel.Tests.Services
 				Application.Shutdown();
 			}
 		}
+
+		[Fact]
+		public void TheOfflineCopyWrittenOnlineIsReadWhenTheCloudIsDown()
+		{
+			RDMOConnectionDataSource dataSource;
+			using (var server = new RDMOServer())
+			{
+				dataSource = Start(server, new SignInBrowser(Email, Password));
+				dataSource.OfflineMode = OfflineMode.ReadOnly;
+				dataSource.Login();
+				dataSource.SaveConnection(new Connection { Name = "Intranet", ConnectionType = ConnectionType.RDPConfigured, Host = "10.0.0.5" });
+				foreach (var connection in dataSource.GetConnections())
+					OfflineManager.Merge(connection, dataSource);
+				OfflineManager.Save(dataSource);
+			}
+
+			var copy = new RDMOConnectionDataSource { ID = dataSource.ID, Name = "Cloud", Server = dataSource.Server, UserName = Email, OfflineMode = OfflineMode.ReadOnly };
+			Assert.Throws<TryGoOfflineException>(() => copy.GetConnections());
+			Assert.True(OfflineManager.OfflineModeAvailable(copy));
+			Assert.Equal("Intranet", Assert.Single(OfflineManager.PreloadConnections(copy)).Name);
+			Application.Shutdown();
+		}
 	}
 }

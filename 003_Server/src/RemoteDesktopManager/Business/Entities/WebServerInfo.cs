@@ -1,4 +1,5 @@
 using System;
+using System.Xml.Serialization;
 using Newtonsoft.Json;
 
 namespace Daldevel.RemoteDesktopManager.Business.Entities
@@ -19,6 +20,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 
         /// <summary>Why the server could not be reached (set here when <see cref="Failed"/>, not sent by the server).</summary>
         [JsonIgnore]
+        [XmlIgnore]
         public Exception Exception { get; set; }
 
         public bool Failed { get; set; }
