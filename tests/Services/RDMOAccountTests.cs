@@ -103,7 +103,10 @@ namespace Daldevel.Tests.Services
 				Assert.Equal(new[] { "Office" }, RDMOManager.GetBackupDataSources());
 				Assert.True(BackupManager.Restore(backup.ID.ToString()));
 				ConnectionManager.LoadConnections(ConnectionManager.DataSource);
-				Assert.Equal(new[] { "10.0.1.1", "10.0.1.2" }, ConnectionManager.Connections.Where(c => c.Name.StartsWith("Backed up")).Select(c => c.Host).OrderBy(h => h));
+				var restored = ConnectionManager.Connections.Where(c => c.Name.StartsWith("Backed up")).ToArray();
+				Assert.Equal(new[] { "10.0.1.1", "10.0.1.2" }, restored.Select(c => c.Host).OrderBy(h => h));
+				foreach (var connection in restored)
+					dataSource.DeleteConnection(connection);
 
 				Assert.Equal(RDMODeleteResult.Success, RDMOManager.DeleteBackupHistory("Office", backup.ID));
 				Assert.Null(RDMOManager.Restore("Office", backup.ID));
