@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Common;
 using System.Text;
 using Daldevel.RemoteDesktopManager.Managers;
 
@@ -68,6 +69,15 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     script.AppendFormat("INSERT INTO Version (UserPartID) VALUES ('{0}');\n", Guid.NewGuid());
                 }
 
+                if (_dataSource.DatabaseType == DatabaseType.MYSQL)
+                {
+                    // The procedures that MySQLSecuritySubDataSource.DeleteUser calls: they delete what refers to the user.
+                    script.AppendFormat("\nGO\nCREATE PROCEDURE {0}DeleteUserInfoIDEntryIDFkFromEntryPermission(IN UserInfoID CHAR(36), IN EntryID CHAR(36)) BEGIN"
+                        + " DELETE FROM {0}UserGroupInfo WHERE {0}UserGroupInfo.UserInfoID = EntryID; DELETE FROM {0}GroupRole WHERE {0}GroupRole.UserID = EntryID; END"
+                        + "\nGO\nCREATE PROCEDURE {0}DeleteUserUserAccountDetail(IN EntryID CHAR(36), IN DateTime DATETIME, IN ComputerName VARCHAR(255), IN UserName VARCHAR(255)) BEGIN"
+                        + " DELETE FROM {0}UserProfile WHERE {0}UserProfile.UserID = EntryID; END\n", _dataSource.SQLTablePrefix);
+                }
+
                 return script.ToString();
             }
         }
@@ -127,7 +137,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 object version = _dataSource.ExecuteScalar<object>(string.Format("SELECT MAX(DatabaseVersion) FROM {0}DatabaseInfo", _dataSource.SQLTablePrefix));
                 return version == null || version is DBNull ? 0 : Convert.ToInt32(version);
             }
-            catch (Exception ex)
+            catch (DbException ex)
             {
                 _dataSource.LogDebug(ex);
                 return 0;
@@ -192,6 +202,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                         + " Application {name}, Version {name}, IsEmbedded {bool}, RepositoryID {guid}, CreationDate {date}, ActiveTime {int}, Status {name})",
                     "ConnectionHistory (ID {autoid}, ConnectionID {guid}, ModifyDate {date}, ChangeDate {date}, FieldName {name}, OldValue {text}, CurrentValue {text},"
                         + " UserName {name}, MachineName {name}, RepositoryID {guid})",
+                    "ConnectionLogHistory (ID {autoid}, ConnectionID {guid}, DateModified {date}, HostName {name}, UserName {name}, DatabaseID {guid}, Comment {text},"
+                        + " Data {text}, DeleteHistory {bool})",
                     "ServerLog (ID {autoid}, Message {text}, Username {name}, Title {name}, Category {int}, MessageType {int}, MachineName {name}, ConnectionID {guid},"
                         + " Context {text}, CreationDate {date}, RepositoryID {guid})",
                     "UserAccount (ID {guid} NOT NULL PRIMARY KEY, FullName {name}, IsTemplate {bool}, Email {name}, MetaData {text}, Data {text}, CreationDate {date},"
@@ -208,7 +220,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                         + " CellPhone {name}, JobTitle {name}, Department {name}, ServerUserType {int})",
                     "GroupInfo (ID {guid} NOT NULL PRIMARY KEY, Name {name}, Description {text}, MetaData {text}, CreationDate {date}, CreationLoggedUserName {name},"
                         + " CreationUserName {name}, ModifiedDate {date}, ModifiedUserName {name}, ModifiedLoggedUserName {name})",
-                    "UserGroupInfo (ID {guid} NOT NULL PRIMARY KEY, UserInfoID {guid}, GroupInfoID {guid}, CreationDate {date})",
+                    "UserGroupInfo (ID {guid} NOT NULL PRIMARY KEY, UserInfoID {guid}, GroupInfoID {guid}, CreationDate {date}, ModifiedDate {date}, ModifiedUserName {name},"
+                        + " ModifiedLoggedUserName {name})",
+                    "Security (ID {guid} NOT NULL PRIMARY KEY, RepositoryID {guid})",
                     "GroupRole (UserID {guid} NOT NULL, RoleID {guid} NOT NULL, IsDeleted {bool}, PRIMARY KEY (UserID, RoleID))",
                     "ConnectionRepository (ID {guid} NOT NULL PRIMARY KEY, Name {name}, Description {text}, Image {blob}, ImageName {name}, IsAllowedOffline {bool},"
                         + " RepositorySettings {text}, CreationDate {date}, ModifiedDate {date}, ModifiedLoggedUserName {name}, ModifiedUserName {name})",

@@ -214,7 +214,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
             public const string SQLFilterOutPmUserAccount = " and s.ID = @UserSecurityId";
 
-            public const string SQLGetConnectionIndexInRepository = "select ID from {0}Connections where RepositoryID = @RepositoryId";
+            public const string SQLGetConnectionIndexInRepository = "select ID from {0}MainConnectionTable where RepositoryID = @RepositoryId";
 
             public const string SQLGetLockedUser = "select Name from {0}UserSecurity where IsLocked = 1 order by Name";
 

@@ -99,9 +99,20 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     return true;
                 }
 
-                var user = OfflineManager.IsOffline ? OfflineManager.GetOfflineUser(dataSource) : security.GetUser();
+                var user = OfflineManager.IsOffline ? OfflineManager.GetOfflineUser(dataSource) : security.GetUser() ?? GetUserWithoutInfo(security);
                 return SetCurrentUser(user);
             }
+        }
+
+        /// <summary>
+        /// A user who logs in to the database without a row in its user table, such as the owner of a new database:
+        /// it has no ID (<see cref="UserInfoID"/> is null, the row is created when its settings are first saved) and is
+        /// an administrator, with access, only when the database says it administers it.
+        /// </summary>
+        private static UserEntity GetUserWithoutInfo(SecuritySubDataSource security)
+        {
+            var isAdministrator = security.IsDatabaseAdministrator;
+            return new UserEntity(new UserAccountEntity(), new UserSecurityEntity { Name = security.CurrentLoggedUserName, IsAdministrator = isAdministrator, IsEnabled = isAdministrator }, new UserProfileEntity());
         }
 
         /// <summary>

@@ -8,11 +8,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
     public static class UserSecurityEntityExtensions
     {
         /// <summary>
-        /// The custom security of the user, null when there is none.
+        /// The custom security of the user, the default one when none is kept; null without a user.
         /// </summary>
         public static CustomSecurity GetCustomSecurityObject(this UserSecurityEntity userSecurity)
         {
-            return userSecurity == null ? null : SerializationManager.LoadObjectFromString<CustomSecurity>(userSecurity.CustomSecurity);
+            return userSecurity == null ? null : SerializationManager.LoadObjectFromString<CustomSecurity>(userSecurity.CustomSecurity, true);
         }
     }
 }

@@ -502,6 +502,18 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 				IDbTransaction dbTransaction = dbConnection.BeginTransaction();
 				try
 				{
+					if (user.UserSecurity.ServerUserType == ServerUserType.Custom)
+					{
+						this.SavePassword(user, newPassword, dbTransaction);
+					}
+					else
+					{
+						string sql = string.Format("SET PASSWORD FOR '{0}' = PASSWORD('{1}')",
+							MySQLHelper.ProtectSingleQuote(user.UserSecurity.Name),
+							MySQLHelper.ProtectSingleQuote(newPassword));
+						this.MySQLConnectionDataSource.ExecuteNonQuery(sql, dbTransaction, null, -1);
+						this.ExecuteSqlAndLimitException(dbTransaction, "FLUSH PRIVILEGES");
+					}
 					dbTransaction.Commit();
 					return true;
 				}
@@ -676,13 +688,13 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 						{
 							this.MySQLConnectionDataSource.CreateParameter("User", userName)
 						};
-						int count = this.MySQLConnectionDataSource.ExecuteScalar("SELECT count(*) FROM mysql.user where User = @User and Super_Priv = true", dbConnection, parameters);
+						int count = this.MySQLConnectionDataSource.ExecuteScalar("SELECT count(*) FROM mysql.user where User = @User and Super_Priv = 'Y'", dbConnection, parameters);
 						this.mIsSystemAdministrator = new bool?(count > 0);
 					}
 				}
 				catch (Exception ex)
 				{
-					if (!ex.Message.Contains("Access"))
+					if (!ex.Message.Contains("denied"))
 					{
 						throw;
 					}

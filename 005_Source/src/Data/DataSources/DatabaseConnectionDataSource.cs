@@ -102,7 +102,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             var cmdText = dbCommand.CommandText;
             foreach (IDbDataParameter param in dbCommand.Parameters)
             {
-                cmdText = StringUtils.ReplaceFirst(cmdText, "?", param.ParameterName);
+                cmdText = StringUtils.ReplaceFirst(cmdText, "?", param.ParameterName.StartsWith("@") ? param.ParameterName : "@" + param.ParameterName);
             }
 
             dbCommand.CommandText = cmdText;

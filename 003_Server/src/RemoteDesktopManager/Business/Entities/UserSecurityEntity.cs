@@ -28,7 +28,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 
         public string Repositories { get; set; }
 
-        public string UPN { get; set; }
+        public string UPN { get; set; } = string.Empty;
 
         public int UserLicenceType { get; set; }
 

@@ -505,9 +505,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 	  ,[TicketNumber]
       ,CASE WHEN CloseTime IS NULL
       THEN NULL
-	  WHEN (DATEDIFF('ss',StartDateTime,CloseTime) < 0)
+	  WHEN (TIMESTAMPDIFF(SECOND,StartDateTime,CloseTime) < 0)
       THEN NULL
-      ELSE (DATEDIFF('ss',StartDateTime,CloseTime)) END AS ClosedTime
+      ELSE (TIMESTAMPDIFF(SECOND,StartDateTime,CloseTime)) END AS ClosedTime
   FROM (
  SELECT [ID]
       ,[Username]
@@ -598,9 +598,9 @@ FROM {0}ConnectionLog L0
 	  ,[TicketNumber]
       ,CASE WHEN CloseTime IS NULL
       THEN NULL
-	  WHEN (DATEDIFF('ss',StartDateTime,CloseTime) < 0)
+	  WHEN (TIMESTAMPDIFF(SECOND,StartDateTime,CloseTime) < 0)
       THEN NULL
-      ELSE (DATEDIFF('ss',StartDateTime,CloseTime)) END AS ClosedTime
+      ELSE (TIMESTAMPDIFF(SECOND,StartDateTime,CloseTime)) END AS ClosedTime
   FROM (
  SELECT [ID]
       ,[Username]
@@ -1439,7 +1439,8 @@ FROM {0}ConnectionLog L0
 
         private string GetDeleteLogCommandText(DeleteConnectionLogFilter filter, DatabaseConnectionDataSource ds, bool isBackup, out List<IDbDataParameter> getParameters)
         {
-            string query = string.Format("{0} FROM {1}ConnectionLog L WHERE L.StartDateTime <= ?", isBackup ? "SELECT *" : "DELETE", ds.SQLTablePrefix);
+            bool sqlite = ds.DatabaseType == DatabaseType.SQLITE;
+            string query = string.Format("{0} FROM {1}ConnectionLog {2}L WHERE L.StartDateTime <= ?", isBackup ? "SELECT *" : sqlite ? "DELETE" : "DELETE L", ds.SQLTablePrefix, sqlite ? "AS " : string.Empty);
 
             getParameters = new List<IDbDataParameter> { ds.CreateParameter("@p1", filter.Date) };
 

@@ -26,11 +26,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
         private static DelayedLoadDataBinding ces;
 
         /// <summary>
-        /// The data source settings used when the data source has none.
-        /// </summary>
-        private static DataSourceSettings cet;
-
-        /// <summary>
         /// Group entries found by name (weak references).
         /// </summary>
         private static Dictionary<string, WeakReference> ceu;

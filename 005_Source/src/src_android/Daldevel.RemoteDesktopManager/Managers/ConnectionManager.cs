@@ -18,7 +18,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         static ConnectionManager()
         {
             ces = new DelayedLoadDataBinding();
-            cet = new DataSourceSettings();
+            _defaultDataSourceSettings = new DataSourceSettings();
             ceu = new Dictionary<string, WeakReference>();
             cev = new object();
             cew = new System.Timers.Timer();
@@ -36,6 +36,32 @@ namespace Daldevel.RemoteDesktopManager.Managers
             {
                 IsReady = false;
                 if (!bd())
+                {
+                    return;
+                }
+
+                if (dataSource.IsTwoFactorLocked && !f.d())
+                {
+                    return;
+                }
+
+                if (dataSource.IsAdvancedDataSource && RegistrationManager.IsTrialExpired)
+                {
+                    UIService.ShowValidationMessage(string.Format(MsgResources.TheDataSourceXCantBeLoadedWithAnExpiredTrial, dataSource.Name));
+                    return;
+                }
+
+                if (dataSource.DataSourceType == DataSourceType.DaldevelHub && !be(dataSource))
+                {
+                    return;
+                }
+
+                if (!dataSource.Initialize())
+                {
+                    return;
+                }
+
+                if (!DataSourceManager.UpgradeDatabase())
                 {
                     return;
                 }
@@ -71,32 +97,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     {
                         throw new UserCancelConnectionException();
                     }
-                }
-
-                if (dataSource.IsTwoFactorLocked && !f.d())
-                {
-                    return;
-                }
-
-                if (dataSource.IsAdvancedDataSource && RegistrationManager.IsTrialExpired)
-                {
-                    UIService.ShowValidationMessage(string.Format(MsgResources.TheDataSourceXCantBeLoadedWithAnExpiredTrial, dataSource.Name));
-                    return;
-                }
-
-                if (dataSource.DataSourceType == DataSourceType.DaldevelHub && !be(dataSource))
-                {
-                    return;
-                }
-
-                if (!dataSource.Initialize())
-                {
-                    return;
-                }
-
-                if (!DataSourceManager.UpgradeDatabase())
-                {
-                    return;
                 }
 
                 if (!SecurityManager.LoadSecurity(dataSource))

@@ -271,7 +271,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
                     this.Database.ExecuteNonQuery(sql, dbTransaction, args);
 
-                    sql = $"delete from {{0}}GroupRole where UserID = @UserAccountId";
+                    sql = $"delete from {{0}}GroupRole where UserID = @UserAccountId; delete from {{0}}UserSecurity where ID = @UserAccountId; delete from {{0}}UserAccount where ID = @UserAccountId";
 
                     args = new IDbDataParameter[]
                     {
