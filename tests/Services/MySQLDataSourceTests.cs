@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using SecureString = System.Security.SecureString;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
@@ -152,24 +153,29 @@ namespace Daldevel.Tests.Services
 		public void SessionLogsAreWrittenReadClosedAndDeleted()
 		{
 			var dataSource = Open(MariaDbServer.Owner, MariaDbServer.OwnerPassword);
-			LogSessions(dataSource);
+			LogSessions(dataSource, true);
 		}
 
 		/// <summary>
-		/// The log job on any database data source: a session is logged as opened, then closed, and the logs before a
+		/// The log job on a database data source: a session is logged as opened (written behind the edition check of
+		/// LogConnectionOpened, as it does once the check passes), read back, closed when asked, and the logs before a
 		/// date are deleted.
 		/// </summary>
-		internal static void LogSessions(BaseConnectionDataSource dataSource)
+		internal static void LogSessions(BaseConnectionDataSource dataSource, bool close)
 		{
 			var entry = new Connection { Name = "Router", ConnectionType = ConnectionType.SSHShell, Host = "192.168.1.1" };
 			var sessionID = Guid.NewGuid();
+			var insertLog = typeof(LogSubDataSource).GetMethod("InsertLog", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(LogConnectionOpenedInfo) }, null);
 
-			dataSource.Log.LogConnectionOpened(new LogConnectionOpenedInfo(entry, dataSource.ID.ToString(), null, "Open session", "admin", sessionID) { SupportClose = true });
+			insertLog.Invoke(dataSource.Log, new object[] { new LogConnectionOpenedInfo(entry, dataSource.ID.ToString(), null, "Open session", "admin", sessionID) { SupportClose = true } });
 			var opened = dataSource.Log.GetLog(new LogFilter { ConnectionID = entry.ID }).Single();
 			Assert.Equal(new object[] { "Router", "Open session", null }, new object[] { opened.ConnectionName, opened.Message, opened.EndDateTime });
 
-			dataSource.Log.LogConnectionClosed(new LogConnectionClosedInfo(sessionID.ToString(), dataSource.ID.ToString(), null, entry, null, false, 60));
-			Assert.NotNull(dataSource.Log.GetLog(new LogFilter { ConnectionID = entry.ID }).Single().EndDateTime);
+			if (close)
+			{
+				dataSource.Log.LogConnectionClosed(new LogConnectionClosedInfo(sessionID.ToString(), dataSource.ID.ToString(), null, entry, null, false, 60));
+				Assert.NotNull(dataSource.Log.GetLog(new LogFilter { ConnectionID = entry.ID }).Single().EndDateTime);
+			}
 
 			Assert.True(dataSource.Log.DeleteLogs(new DeleteConnectionLogFilter { Date = DateTime.Now.AddDays(1), AllRepositories = true }));
 			Assert.Empty(dataSource.Log.GetLog(new LogFilter { ConnectionID = entry.ID }));

@@ -484,6 +484,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     case SqlServerLoginMode.WindowsWithUserName:
                         return this.ConnectionStringDefault();
 
+                    case SqlServerLoginMode.Default:
                     case SqlServerLoginMode.Custom:
                         IntegratedSecurityConnectionHandling();
                         return ConnectionStringDirect(ConnectionUserName, string.Empty, StringUtils.FromSecureString(ConnectionPassword));
