@@ -40,6 +40,32 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     return;
                 }
 
+                if (dataSource.IsTwoFactorLocked && !f.d())
+                {
+                    return;
+                }
+
+                if (dataSource.IsAdvancedDataSource && RegistrationManager.IsTrialExpired)
+                {
+                    UIService.ShowValidationMessage(string.Format(MsgResources.TheDataSourceXCantBeLoadedWithAnExpiredTrial, dataSource.Name));
+                    return;
+                }
+
+                if (dataSource.DataSourceType == DataSourceType.DaldevelHub && !be(dataSource))
+                {
+                    return;
+                }
+
+                if (!dataSource.Initialize())
+                {
+                    return;
+                }
+
+                if (!DataSourceManager.UpgradeDatabase())
+                {
+                    return;
+                }
+
                 if (loadConnections)
                 {
                     using (DebugStopwatchManager.Create("ConnectionManager.LoadDataSourceSettings", true, ProfilerLevel.Normal))
@@ -71,32 +97,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     {
                         throw new UserCancelConnectionException();
                     }
-                }
-
-                if (dataSource.IsTwoFactorLocked && !f.d())
-                {
-                    return;
-                }
-
-                if (dataSource.IsAdvancedDataSource && RegistrationManager.IsTrialExpired)
-                {
-                    UIService.ShowValidationMessage(string.Format(MsgResources.TheDataSourceXCantBeLoadedWithAnExpiredTrial, dataSource.Name));
-                    return;
-                }
-
-                if (dataSource.DataSourceType == DataSourceType.DaldevelHub && !be(dataSource))
-                {
-                    return;
-                }
-
-                if (!dataSource.Initialize())
-                {
-                    return;
-                }
-
-                if (!DataSourceManager.UpgradeDatabase())
-                {
-                    return;
                 }
 
                 if (!SecurityManager.LoadSecurity(dataSource))
