@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading;
 using Daldevel.Protocols;
 
@@ -19,6 +20,27 @@ namespace Daldevel.RemoteDesktopManager.Business.Data
             client.PassphraseRequested += OnPassphraseRequested;
             client.ProxyPasswordRequested += OnProxyPasswordRequested;
             mFtpClient = client;
+        }
+
+        /// <summary>
+        /// Downloads the data source file into DownloadedItem (null when the file doesn't exist yet); throws when the
+        /// folder or the file can't be read.
+        /// </summary>
+        public void GetConnections()
+        {
+            var listing = WaitTransferToComplete(((FtpClient)mFtpClient).List(FilePathDirectory));
+            AnalyseTransfer(listing, true);
+
+            var file = listing.GetList().FirstOrDefault(i => i.Name == FileName);
+            DownloadedItem = null;
+            if (file != null)
+            {
+                var buffer = new byte[file.Size];
+                AnalyseTransfer(WaitTransferToComplete(((FtpClient)mFtpClient).Download(RelativeFilePath, buffer)), true);
+                DownloadedItem = buffer;
+            }
+
+            FileModifiedDate = file?.LastModified;
         }
     }
 }

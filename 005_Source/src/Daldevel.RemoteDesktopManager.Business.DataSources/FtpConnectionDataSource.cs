@@ -67,10 +67,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         }
 
         /// <summary>
-        /// The entries of the file last read from the server.
+        /// The entries of the file on the server.
         /// </summary>
         public override Connection[] GetConnections()
         {
+            ftpDataSourceSession.GetConnections();
             var content = ftpDataSourceSession.DownloadedItem;
             return content == null ? new Connection[0] : ReadXml(Encoding.UTF8.GetString(content));
         }

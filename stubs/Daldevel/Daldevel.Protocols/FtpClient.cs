@@ -1,5 +1,6 @@
 // Stand-in for the maker's native protocols library (not available): an FTP/FTPS client handing on to FluentFTP.
 using System;
+using System.Linq;
 using System.Net;
 using System.Security.Authentication;
 using FluentFTP;
@@ -37,6 +38,34 @@ namespace Daldevel.Protocols
         public SecretString SshKeyPassword { get; set; }
 
         public string SshKeyPath { get; set; }
+
+        /// <summary>
+        /// Downloads the file into the buffer (as much of it as the buffer holds).
+        /// </summary>
+        public IntPtr Download(string remotePath, byte[] buffer)
+        {
+            return this.StartTransfer(ResultType.FtpDownload, () =>
+            {
+                if (!this.client.DownloadBytes(out var data, remotePath))
+                {
+                    throw new InvalidOperationException("Download failed: " + remotePath);
+                }
+
+                Array.Copy(data, buffer, Math.Min(buffer.Length, data.Length));
+                return null;
+            });
+        }
+
+        /// <summary>
+        /// Lists the files of a folder.
+        /// </summary>
+        public IntPtr List(string remotePath)
+        {
+            return this.StartTransfer(ResultType.FtpList, () => this.client.GetListing(remotePath)
+                .Where(f => f.Type == FtpObjectType.File)
+                .Select(f => (IDaldevelProtocolsResultListItem)new DaldevelProtocolsResultListItem(f.Name, f.Size, f.Modified))
+                .ToArray());
+        }
 
         public IntPtr Upload(byte[] data, string remotePath)
         {
