@@ -115,7 +115,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
                     amazonS3Client = new AmazonS3Client(AccessKeyId, SecretAccessKey, config);
 
-                    amazonS3Client.ListBucketsAsync(new ListBucketsRequest()).Wait();
+                    amazonS3Client.ListBucketsAsync(new ListBucketsRequest()).GetAwaiter().GetResult();
                     tmpAmazonS3Client = amazonS3Client;
                     return tmpAmazonS3Client;
                 }
@@ -200,7 +200,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                         LogManager.LogDebug(string.Format(Convertor.IntPtrToString(new IntPtr(82960)), this.KeyName, this.BucketName), DebugLevel.Information);
 
 
-                    using (GetObjectResponse response = amazonS3Client.GetObjectAsync(getObjectRequest).Result)
+                    using (GetObjectResponse response = amazonS3Client.GetObjectAsync(getObjectRequest).GetAwaiter().GetResult())
                     using (Stream responseStream = response.ResponseStream)
                     using (MemoryStream responseMemoryStreams = new MemoryStream())
                     {
@@ -240,7 +240,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     request.ContentBody = fileContent;
                     request.AutoCloseStream = true;
                     //Put the object in S3
-                    PutObjectRequestAsync(request).Wait();
+                    PutObjectRequestAsync(request).GetAwaiter().GetResult();
                 }
                 catch (AmazonS3Exception awsExc)
                 {
@@ -431,7 +431,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         public S3ConnectionDataSource()
             : base()
         {
-
+            this.AmazonRegionEndpoint = AmazonRegionEndpoint.USWest1;
         }
     }
 }
