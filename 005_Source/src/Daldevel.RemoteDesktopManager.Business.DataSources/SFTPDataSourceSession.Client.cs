@@ -26,15 +26,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// <summary>
         /// Downloads the data source file into DownloadedItem (null when the file doesn't exist yet).
         /// </summary>
-        /// <returns>false when the folder or the file can't be read.</returns>
+        /// <returns>true; throws when the folder or the file can't be read.</returns>
         public bool GetConnections()
         {
-            var file = FindFile();
-            if (file == null)
-            {
-                return false;
-            }
-
+            var file = FindFile(true);
             if (file.Name == null)
             {
                 DownloadedItem = null;
@@ -43,11 +38,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             }
 
             var buffer = new byte[file.Size];
-            var download = WaitForTransferCompletion(((SftpClient)session).Download(m_DestinationFile, buffer), cSaveFileTimeout);
-            if (!IsTransferCompleted(download))
-            {
-                return false;
-            }
+            IsTransferCompleted(WaitForTransferCompletion(((SftpClient)session).Download(m_DestinationFile, buffer), cSaveFileTimeout), true);
 
             DownloadedItem = buffer;
             FileModifiedDate = file.LastModified;
@@ -70,12 +61,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         /// <summary>
         /// The data source file in its folder's listing; an item without name when it isn't there, null when the
-        /// folder can't be listed.
+        /// folder can't be listed (or throws, when asked to).
         /// </summary>
-        private IDaldevelProtocolsResultListItem FindFile()
+        private IDaldevelProtocolsResultListItem FindFile(bool throwException = false)
         {
             var listing = WaitForTransferCompletion(((SftpClient)session).List(m_DestinationDirectory));
-            if (!IsTransferCompleted(listing))
+            if (!IsTransferCompleted(listing, throwException))
             {
                 return null;
             }

@@ -75,8 +75,17 @@ namespace Daldevel.Protocols
             AuthenticationMethod authentication;
             if (!string.IsNullOrEmpty(this.SshKeyPath))
             {
-                var passphrase = this.GetSecret(this.SshKeyPassword, true, false);
-                var key = string.IsNullOrEmpty(passphrase) ? new PrivateKeyFile(this.SshKeyPath) : new PrivateKeyFile(this.SshKeyPath, passphrase);
+                PrivateKeyFile key;
+                try
+                {
+                    key = new PrivateKeyFile(this.SshKeyPath, this.SshKeyPassword?.Reveal());
+                }
+                catch (SshPassPhraseNullOrEmptyException)
+                {
+                    // An encrypted key with no passphrase set: the user gives it.
+                    key = new PrivateKeyFile(this.SshKeyPath, this.GetSecret(null, true, false));
+                }
+
                 authentication = new PrivateKeyAuthenticationMethod(user, key);
             }
             else

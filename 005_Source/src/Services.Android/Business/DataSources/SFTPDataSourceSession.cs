@@ -215,7 +215,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         private SshServerAuthenticationResponse OnSshServerAuthenticationRequest(object sender, SshServerAuthenticationCode Code, string fingerPrint)
         {
-            Android.App.Result result = UIService.ShowGenericModalMessageDialog(UIResources.gbNewFingerprint, string.Format(MsgResources.SSHCheckFingerPrintWarning, ((SftpClient)session).ProxyHost, fingerPrint), DialogType.Question, new string[] { UIResources.butCancel, UIResources.butNo, UIResources.butYes });
+            Android.App.Result result = UIService.ShowGenericModalMessageDialog(UIResources.gbNewFingerprint, string.Format(MsgResources.SSHCheckFingerPrintWarning, ((SftpClient)session).Host, fingerPrint), DialogType.Question, new string[] { UIResources.butCancel, UIResources.butNo, UIResources.butYes });
             if (result == Android.App.Result.Canceled)
                 return SshServerAuthenticationResponse.DoNotConnect;
 
