@@ -196,7 +196,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// <param name="dataSource">An instance of the datasource being migrated</param>
 		public static bool MigrateDataSourcePlatformSpecific(BaseConnectionDataSource dataSource)
 		{
-			if (dataSource is WebDavConnectionDataSource webDataSource)
+			if (dataSource is WebDavConnectionDataSource webDataSource && !string.IsNullOrEmpty(webDataSource.Host))
 			{
 				if (!string.IsNullOrEmpty(webDataSource.FileName))
 				{

@@ -77,7 +77,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 this.webDavConnectionDataSource.WebDavConnection.Host = WebDavConnection.Host;
                 this.webDavConnectionDataSource.WebDavConnection.UseSsl = WebDavConnection.UseSsl;
                 this.webDavConnectionDataSource.WebDavConnection.UserName = WebDavConnection.UserName;
-                this.webDavConnectionDataSource.WebDavConnection.Port = WebDavConnection.Port == 0 ? 23 : WebDavConnection.Port;
+                this.webDavConnectionDataSource.WebDavConnection.Port = WebDavConnection.Port == 0 ? (WebDavConnection.UseSsl ? 443 : 80) : WebDavConnection.Port;
                 this.webDavConnectionDataSource.WebDavConnection.Password = WebDavConnection.Password;
                 this.webDavConnectionDataSource.AlwaysAskForPassword = AlwaysAskForPassword;
                 this.webDavConnectionDataSource.WebDavConnection.Directory = WebDavConnection.Directory;
@@ -201,6 +201,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             if (webDavSession.SaveConnection(b))
             {
+                this.connections = list.ToArray();
                 return true;
             }
             else
