@@ -1,16 +1,24 @@
-// Stand-in for the Dropbox .NET SDK's user routes (Dropbox.Api is not served here; no Dropbox server can be reached).
+// Stand-in for the Dropbox .NET SDK's user routes (Dropbox.Api is not served here).
 using System.Threading.Tasks;
 
 namespace Dropbox.Api.Users
 {
     /// <summary>
-    /// The user calls: each fails, Dropbox can't be reached.
+    /// The user calls.
     /// </summary>
     public class UsersUserRoutes
     {
-        public Task<FullAccount> GetCurrentAccountAsync()
+        private readonly DropboxTransport transport;
+
+        internal UsersUserRoutes(DropboxTransport transport)
         {
-            return DropboxUnreachable.Fail<FullAccount>();
+            this.transport = transport;
+        }
+
+        public async Task<FullAccount> GetCurrentAccountAsync()
+        {
+            await this.transport.Call<object>("users/get_current_account", null, false);
+            return new FullAccount();
         }
     }
 }

@@ -1,19 +1,27 @@
-// Stand-in for the Dropbox .NET SDK's client (Dropbox.Api is not served here; no Dropbox server can be reached).
+// Stand-in for the Dropbox .NET SDK's client (Dropbox.Api is not served here).
+using System;
 using Dropbox.Api.Files;
 using Dropbox.Api.Users;
 
 namespace Dropbox.Api
 {
     /// <summary>
-    /// A Dropbox client for a user's access token. Every call of the stand-in fails: Dropbox can't be reached.
+    /// A Dropbox client for a user's access token.
     /// </summary>
     public class DropboxClient
     {
         public DropboxClient(string oauth2AccessToken)
         {
-            this.Files = new FilesUserRoutes();
-            this.Users = new UsersUserRoutes();
+            var transport = new DropboxTransport(oauth2AccessToken);
+            this.Files = new FilesUserRoutes(transport);
+            this.Users = new UsersUserRoutes(transport);
         }
+
+        /// <summary>
+        /// The address that serves Dropbox's API v2 (its routes under "2/"); unset, every call fails as when Dropbox
+        /// can't be reached.
+        /// </summary>
+        public static Uri BaseAddress { get; set; }
 
         public FilesUserRoutes Files { get; }
 
