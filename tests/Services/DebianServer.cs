@@ -83,7 +83,17 @@ namespace Daldevel.Tests.Services
 				"webdav.activate = \"enable\"", "webdav.is-readonly = \"disable\"",
 				"auth.backend = \"plain\"", $"auth.backend.plain.userfile = \"{folder}/users\"",
 				"auth.require = (\"\" => (\"method\" => \"basic\", \"realm\" => \"webdav\", \"require\" => \"valid-user\"))", string.Empty));
-			return new DebianServer(folder, port, "/usr/sbin/lighttpd", $"-D -f {folder}/lighttpd.conf");
+			var server = new DebianServer(folder, port, "/usr/sbin/lighttpd", $"-D -f {folder}/lighttpd.conf");
+			try
+			{
+				// Ready when it answers HTTP (here 401: no credentials).
+				WebRequest.Create($"http://127.0.0.1:{port}/").GetResponse().Dispose();
+			}
+			catch (WebException)
+			{
+			}
+
+			return server;
 		}
 
 		/// <summary>Makes a key pair with ssh-keygen: the private key (OpenSSH format) and the public key line.</summary>
