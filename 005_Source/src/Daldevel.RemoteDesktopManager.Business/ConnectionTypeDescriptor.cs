@@ -184,10 +184,10 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         #region Opening
 
-        /// <summary>Creates what opens the entry; null when this kind of session cannot be opened here.</summary>
+        /// <summary>Creates what opens the entry: the host's session screen, which is handed the entry.</summary>
         public virtual IConnector CreateConnector(Connection connection, OpenConnectionMode mode)
         {
-            return null;
+            return new HostConnector();
         }
 
         public virtual bool CanOpen(Connection connection)

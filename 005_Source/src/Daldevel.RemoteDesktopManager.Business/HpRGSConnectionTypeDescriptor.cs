@@ -1,7 +1,7 @@
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>
-    /// HP Remote Graphics Software entries. Opening one needs its session application, which the host has; here it has no connector.
+    /// HP Remote Graphics Software entries. Opening one hands it to its session application, which the host has.
     /// </summary>
     public class HpRGSConnectionTypeDescriptor : ConnectionTypeDescriptor
     {

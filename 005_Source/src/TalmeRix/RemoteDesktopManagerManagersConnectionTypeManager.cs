@@ -198,6 +198,29 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			descriptors.Add(new SmartFolderConnectionTypeDescriptor());
 			descriptors.Add(new GoogleCloudConnectionTypeDescriptor());
 			descriptors.Add(new BoxNetConnectionTypeDescriptor());
+			descriptors.Add(new RDPConfiguredConnectionTypeDescriptor());
+			descriptors.Add(new RemoteDesktopConnectionTypeDescriptor());
+			descriptors.Add(new TelnetRawConnectionTypeDescriptor());
+			descriptors.Add(new ARDConnectionTypeDescriptor());
+			descriptors.Add(new SSHConnectionTypeDescriptor());
+			descriptors.Add(new MoshConnectionTypeDescriptor());
+			descriptors.Add(new SuperPuttyConnectionTypeDescriptor());
+			descriptors.Add(new InternetConnectionTypeDescriptor());
+			descriptors.Add(new ChromeConnectionTypeDescriptor());
+			descriptors.Add(new FirefoxConnectionTypeDescriptor());
+			descriptors.Add(new EdgeConnectionTypeDescriptor());
+			descriptors.Add(new VMWareHorizonConnectionTypeDescriptor());
+			descriptors.Add(new AppliDisConnectionTypeDescriptor());
+			descriptors.Add(new AzureBastionConnectionTypeDescriptor());
+			descriptors.Add(new CertificateManagerConnectionTypeDescriptor());
+			descriptors.Add(new AWSInstanceConnectConnectionTypeDescriptor());
+			descriptors.Add(new AWSSessionManagerConnectionTypeDescriptor());
+			descriptors.Add(new AWSWorkspacesConnectionTypeDescriptor());
+			descriptors.Add(new AWSSystemsManagerConnectionTypeDescriptor());
+			descriptors.Add(new AWSSystemsManagerRDPConnectionTypeDescriptor());
+			descriptors.Add(new RufusConnectionTypeDescriptor());
+			descriptors.Add(new SplashtopConnectionTypeDescriptor());
+			descriptors.Add(new ProxmoxConnectionTypeDescriptor());
 
 			AddOnManager.Load();
 		}

@@ -18,6 +18,8 @@ namespace Android.App
 
 		private readonly Dictionary<string, Java.Lang.Object> services = new Dictionary<string, Java.Lang.Object>();
 
+		private readonly List<Android.Content.Intent> startedActivities = new List<Android.Content.Intent>();
+
 		public Application()
 		{
 			var entry = Assembly.GetEntryAssembly();
@@ -44,6 +46,26 @@ namespace Android.App
 		internal PackageManager Packages { get; private set; }
 
 		internal Resources AppResources { get; private set; }
+
+		/// <summary>The intents that started the application's own screens (which are the host's), the last one last.</summary>
+		public static Android.Content.Intent[] StartedActivities
+		{
+			get
+			{
+				lock (current.startedActivities)
+				{
+					return current.startedActivities.ToArray();
+				}
+			}
+		}
+
+		internal void Hand(Android.Content.Intent intent)
+		{
+			lock (startedActivities)
+			{
+				startedActivities.Add(intent);
+			}
+		}
 
 		internal Java.Lang.Object Service(string name)
 		{

@@ -56,6 +56,13 @@ namespace Android.Content
 			if (component == null)
 				throw new InvalidOperationException("No activity found to handle " + intent);
 
+			// A screen of the application itself is the host's: it is handed the intent.
+			if (component == intent.Component)
+			{
+				Application.Current.Hand(intent);
+				return;
+			}
+
 			Process.Start(new ProcessStartInfo(component.ClassName, "\"" + intent.Data + "\"") { UseShellExecute = false });
 		}
 

@@ -1,9 +1,18 @@
-// Stand-in for Mono.Android's Android.Content.Intent: an action on a URI.
+// Stand-in for Mono.Android's Android.Content.Intent: an action on a URI, or a screen of an application, with
+// its string extras.
+using System.Collections.Generic;
+
 namespace Android.Content
 {
 	public class Intent
 	{
 		public const string ActionView = "android.intent.action.VIEW";
+
+		private readonly Dictionary<string, string> extras = new Dictionary<string, string>();
+
+		public Intent()
+		{
+		}
 
 		public Intent(string action, Android.Net.Uri uri)
 		{
@@ -28,6 +37,25 @@ namespace Android.Content
 
 		internal Android.Net.Uri Data { get; private set; }
 
+		public ComponentName Component { get; set; }
+
+		public Intent SetClassName(Context packageContext, string className)
+		{
+			Component = new ComponentName(packageContext.ApplicationInfo.PackageName, className);
+			return this;
+		}
+
+		public Intent PutExtra(string name, string value)
+		{
+			extras[name] = value;
+			return this;
+		}
+
+		public string GetStringExtra(string name)
+		{
+			return extras.TryGetValue(name, out var value) ? value : null;
+		}
+
 		public ComponentName ResolveActivity(Android.Content.PM.PackageManager pm)
 		{
 			return pm.ResolveActivity(this);
@@ -35,7 +63,7 @@ namespace Android.Content
 
 		public override string ToString()
 		{
-			return "Intent { act=" + Action + " dat=" + Data + " }";
+			return "Intent { act=" + Action + " dat=" + Data + " cmp=" + (Component == null ? null : Component.PackageName + "/" + Component.ClassName) + " }";
 		}
 	}
 }

@@ -106,6 +106,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			s_descriptors.Add(new ContactTypeEmployeeDescriptor());
 			s_descriptors.Add(new ContactTypeSupplierDescriptor());
 			s_descriptors.Add(new ContactTypeFamillyDescriptor());
+			s_descriptors.Add(new ContactTypePersonDescriptor());
+			s_descriptors.Add(new ContactTypeContactDescriptor());
+			s_descriptors.Add(new ContactTypePartnerDescriptor());
 		}
 		#endregion
 	}

@@ -1,5 +1,6 @@
 // Stand-in for Mono.Android's Android.Content.PM.PackageManager. The one installed package is the running
-// application; a VIEW intent on a web address is handled by the machine's URL opener (xdg-open or open on the PATH).
+// application, whose screens (named by the intent's component) are the host's; a VIEW intent on a web address is
+// handled by the machine's URL opener (xdg-open or open on the PATH).
 using System;
 using System.IO;
 using System.Linq;
@@ -24,6 +25,9 @@ namespace Android.Content.PM
 
 		internal ComponentName ResolveActivity(Intent intent)
 		{
+			if (intent.Component != null)
+				return intent.Component.PackageName == packageName ? intent.Component : null;
+
 			var uri = intent.Data == null ? null : intent.Data.ToString();
 			if (intent.Action != Intent.ActionView || uri == null
 				|| !(uri.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || uri.StartsWith("https://", StringComparison.OrdinalIgnoreCase)))
