@@ -1,7 +1,7 @@
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>
-    /// AutoHotkey session tools. Running one needs its runner, which the host has; here it has none.
+    /// AutoHotkey session tools, not supported on this platform.
     /// </summary>
     public class AutoHotKeySessionToolConnectionTypeDescriptor : SessionToolConnectionTypeDescriptor
     {

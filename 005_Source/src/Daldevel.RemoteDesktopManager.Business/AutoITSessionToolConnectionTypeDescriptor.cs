@@ -1,7 +1,7 @@
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>
-    /// AutoIt session tools. Running one needs its runner, which the host has; here it has none.
+    /// AutoIt session tools, not supported on this platform.
     /// </summary>
     public class AutoITSessionToolConnectionTypeDescriptor : SessionToolConnectionTypeDescriptor
     {

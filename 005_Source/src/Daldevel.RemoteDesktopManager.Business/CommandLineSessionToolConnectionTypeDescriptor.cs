@@ -1,11 +1,12 @@
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>
-    /// Command Line session tools. Running one needs its runner, which the host has; here it has none.
+    /// Command Line session tools, run as a process of the device.
     /// </summary>
     public class CommandLineSessionToolConnectionTypeDescriptor : SessionToolConnectionTypeDescriptor
     {
         public override SessionToolConnectionType ConnectionType => SessionToolConnectionType.CommandLine;
         public override string Name => "Command Line";
+        public override ISessionToolRunner CreateRunner() => new CommandLineSessionToolRunner();
     }
 }

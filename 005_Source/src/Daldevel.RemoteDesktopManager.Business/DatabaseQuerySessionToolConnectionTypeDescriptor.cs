@@ -1,7 +1,7 @@
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>
-    /// Database Query session tools. Running one needs its runner, which the host has; here it has none.
+    /// Database Query session tools, not supported on this platform.
     /// </summary>
     public class DatabaseQuerySessionToolConnectionTypeDescriptor : SessionToolConnectionTypeDescriptor
     {

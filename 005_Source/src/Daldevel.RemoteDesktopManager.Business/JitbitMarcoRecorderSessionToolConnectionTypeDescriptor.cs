@@ -1,7 +1,7 @@
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>
-    /// Jitbit Macro Recorder session tools. Running one needs its runner, which the host has; here it has none.
+    /// Jitbit Macro Recorder session tools, not supported on this platform.
     /// </summary>
     public class JitbitMarcoRecorderSessionToolConnectionTypeDescriptor : SessionToolConnectionTypeDescriptor
     {

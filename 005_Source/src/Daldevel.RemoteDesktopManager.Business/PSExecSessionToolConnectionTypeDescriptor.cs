@@ -1,7 +1,7 @@
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>
-    /// PsExec session tools. Running one needs its runner, which the host has; here it has none.
+    /// PsExec session tools, not supported on this platform.
     /// </summary>
     public class PSExecSessionToolConnectionTypeDescriptor : SessionToolConnectionTypeDescriptor
     {

@@ -1,7 +1,7 @@
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>
-    /// PowerShell (Local) session tools. Running one needs its runner, which the host has; here it has none.
+    /// PowerShell (Local) session tools, not supported on this platform.
     /// </summary>
     public class PowerShellLocalSessionToolConnectionTypeDescriptor : SessionToolConnectionTypeDescriptor
     {

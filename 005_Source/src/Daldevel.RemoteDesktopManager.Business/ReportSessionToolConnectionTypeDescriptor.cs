@@ -1,7 +1,7 @@
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>
-    /// Report session tools. Running one needs its runner, which the host has; here it has none.
+    /// Report session tools, not supported on this platform.
     /// </summary>
     public class ReportSessionToolConnectionTypeDescriptor : SessionToolConnectionTypeDescriptor
     {

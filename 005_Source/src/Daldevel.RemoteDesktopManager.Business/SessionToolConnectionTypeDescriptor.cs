@@ -22,10 +22,10 @@ namespace Daldevel.RemoteDesktopManager.Business
             get { return false; }
         }
 
-        /// <summary>Creates what runs the tool; null when the tool cannot run here.</summary>
+        /// <summary>Creates what runs the tool; by default, what says that the tool is not supported on this platform.</summary>
         public virtual ISessionToolRunner CreateRunner()
         {
-            return null;
+            return new UnsupportedSessionToolRunner(Name);
         }
 
         public virtual QuickScriptMessage GetQuickScriptMessage(Connection connection)

@@ -14,6 +14,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         public ApplicationToolConnectionType ApplicationToolConnectionType { get; set; }
 
+        /// <summary>The command the tool runs (a command line, or a command sent over SSH).</summary>
+        public string CommandLine { get; set; }
+
         public string UserName { get; set; }
 
         public string Domain { get; set; }

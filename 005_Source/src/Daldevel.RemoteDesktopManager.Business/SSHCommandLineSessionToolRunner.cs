@@ -1,0 +1,57 @@
+using System;
+using System.IO;
+using System.Text;
+using Daldevel.RemoteDesktopManager.Managers;
+using Renci.SshNet;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// Runs the command of the tool on the host of the session over SSH (SSH.NET), with the credentials of the session.
+    /// </summary>
+    public class SSHCommandLineSessionToolRunner : ISessionToolRunner
+    {
+        public ToolExecuteResult Execute(Connection sessionTool, Connection currentConnection)
+        {
+            try
+            {
+                using (var client = new SshClient(CreateConnectionInfo(currentConnection)))
+                {
+                    client.Connect();
+                    var command = client.RunCommand(sessionTool.Tools.CommandLine);
+                    return new ToolExecuteResult { Success = command.ExitStatus == 0, Output = command.Result + command.Error };
+                }
+            }
+            catch (Exception ex)
+            {
+                LogManager.LogDebug(ex);
+                return new ToolExecuteResult { Output = ex.Message };
+            }
+        }
+
+        /// <summary>
+        /// The SSH server of the entry: its host and port, its user, and its private key (in the terminal settings) or password.
+        /// </summary>
+        public static ConnectionInfo CreateConnectionInfo(Connection connection)
+        {
+            var userName = ConnectionTypeManager.GetHostUserName(connection, false) ?? string.Empty;
+            var port = ConnectionTypeManager.GetHostPort(connection);
+            var key = connection.Terminal.ToPrivateKey();
+            AuthenticationMethod authentication;
+            if (key.PrivateKeyType == PrivateKeyType.Text || key.PrivateKeyType == PrivateKeyType.File)
+            {
+                var stream = key.PrivateKeyType == PrivateKeyType.Text ? (Stream)new MemoryStream(Encoding.UTF8.GetBytes(key.PrivateKeyData)) : File.OpenRead(key.PrivateKeyFileName);
+                using (stream)
+                {
+                    authentication = new PrivateKeyAuthenticationMethod(userName, string.IsNullOrEmpty(key.PrivateKeyPassPhrase) ? new PrivateKeyFile(stream) : new PrivateKeyFile(stream, key.PrivateKeyPassPhrase));
+                }
+            }
+            else
+            {
+                authentication = new PasswordAuthenticationMethod(userName, ConnectionTypeManager.GetHostPassword(connection, false) ?? string.Empty);
+            }
+
+            return new ConnectionInfo(ConnectionTypeManager.GetHost(connection), port > 0 ? port : 22, userName, authentication);
+        }
+    }
+}
