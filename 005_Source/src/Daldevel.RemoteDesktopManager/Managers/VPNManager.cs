@@ -21,6 +21,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         static VPNManager()
         {
             vpnTypeDescriptors = new System.Collections.Generic.List<Daldevel.RemoteDesktopManager.Business.VPNTypeDescriptors.VPNTypeDescriptor>();
+            vpnOpeners = new System.Collections.Generic.List<Daldevel.RemoteDesktopManager.Business.VPNOpeners.VPNOpener>();
             Register(new Daldevel.RemoteDesktopManager.Business.VPNTypeDescriptors.VPNClientVPNTypeDescriptor());
             Register(new Daldevel.RemoteDesktopManager.Business.VPNTypeDescriptors.RDM_GatewayVPNTypeDescriptor());
             Register(new Daldevel.RemoteDesktopManager.Business.VPNTypeDescriptors.InShellVPNTypeDescriptor());
@@ -39,7 +40,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
             Register(new Daldevel.RemoteDesktopManager.Business.VPNTypeDescriptors.MicrosoftVPNTypeDescriptor());
             Register(new Daldevel.RemoteDesktopManager.Business.VPNTypeDescriptors.AppleVPNTypeDescriptor());
             Register(new Daldevel.RemoteDesktopManager.Business.VPNTypeDescriptors.JumpHostVPNTypeDescriptor());
-            vpnOpeners = new System.Collections.Generic.List<Daldevel.RemoteDesktopManager.Business.VPNOpeners.VPNOpener>();
             autoCloseTimers = new System.Collections.Generic.List<VPNAutoCloseTimer>();
             groupInfos = new System.Collections.Generic.List<VPNGroupInfo>();
         }
