@@ -7,7 +7,8 @@ namespace Daldevel.RemoteDesktopManager
         LocalOverride,
         Local,
         Other,
-        AllItems,
-        CredentialAndTicket
+        CredentialAndTicket,
+        // Every override that applies to the entry: the best matching one.
+        AllItems = BestMatchingOverride
     }
 }
