@@ -4,6 +4,12 @@ namespace Daldevel.RemoteDesktopManager.Business
 {
     public class AttachmentItem
     {
+        public AttachmentItem()
+        {
+            ID = Guid.NewGuid();
+            Document = new DocumentConnection();
+        }
+
         public Guid ConnectionID { get; set; }
 
         public string CreatedBy { get; set; }

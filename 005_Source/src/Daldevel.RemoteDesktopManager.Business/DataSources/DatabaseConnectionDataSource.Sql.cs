@@ -125,7 +125,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// <summary>
         /// The column that holds the content of an attachment.
         /// </summary>
-        internal virtual string SQLDataStreamID => "Data";
+        internal virtual string SQLDataStreamID => "xData";
 
         internal virtual string SQLSchema => string.Empty;
 

@@ -25,7 +25,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 if (string.IsNullOrEmpty(attachmentFileName)) return null;
 
                 var retval = new AttachmentItem();
-                ConnectionManager.DataSource.Attachment.SaveAttachment(retval, attachmentFileName);
 
                 retval.ConnectionID = currentConnection.ID;
                 var documentTypeDescriptor = DocumentTypeManager.GetDocumentType(attachmentFileName);
@@ -33,6 +32,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 retval.Document.DocumentType = documentTypeDescriptor.ConnectionType;
                 retval.Title = FileUtils.GetFileName(attachmentFileName);
                 retval.DisplayMode = ConnectionDisplayMode.EmbeddedTab;
+                ConnectionManager.DataSource.Attachment.SaveAttachment(retval, attachmentFileName);
 
                 GroupConnectionTypeManager.EnsureNonVirtualGroup(currentConnection);
 
