@@ -1,5 +1,8 @@
 using System;
+using System.Text;
 using Core.Graphics;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
@@ -95,9 +98,14 @@ namespace Daldevel.RemoteDesktopManager.Business
             return Name;
         }
 
+        /// <summary>The rows of the HTML export that show the host, the user name and the password of the entry.</summary>
         public virtual string ExportToHtml(Connection connection, HtmlExportParameters parameters)
         {
-            return string.Empty;
+            var rows = new StringBuilder();
+            HtmlExportManager.WriteRow("ccn-ho", UIResources.lblHost, ConnectionTypeManager.GetHost(connection), rows);
+            HtmlExportManager.WriteRow("ccn-un", UIResources.lblUserName, ConnectionTypeManager.GetHostUserName(connection, false), rows);
+            HtmlExportManager.WriteRowPassword("ccn-pw", UIResources.lblPassword, ConnectionTypeManager.GetHostPassword(connection, false), parameters, rows, true);
+            return rows.ToString();
         }
 
         /// <summary>Connection string held by the entry; null when this kind of entry holds none.</summary>

@@ -8,8 +8,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
     /// <summary>
     /// Images and SVG texts of the application. The original artwork is not part of these sources: every named image
-    /// is a blank placeholder drawn from <see cref="BlankSvg"/> by <see cref="SvgConverterService"/>, and the built-in
-    /// SVG names (<see cref="SvgNames"/>) give that same blank SVG. Custom SVGs added at run time are kept as given.
+    /// is a blank placeholder drawn from <see cref="BlankSvg"/> by <see cref="SvgConverterService"/>, and every SVG
+    /// name (those of <see cref="SvgNames"/>, the entry types') gives that same blank SVG. Custom SVGs added at run
+    /// time are kept as given.
     /// </summary>
     public static class ImageResources
     {
@@ -21,23 +22,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         private const string BlankSvg = "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"16\" height=\"16\" viewBox=\"0 0 16 16\">"
             + "<rect width=\"16\" height=\"16\" fill=\"" + NeutralColor + "\" fill-opacity=\"0\"/></svg>";
-
-        private static readonly HashSet<string> BuiltInSvgNames = new HashSet<string>
-        {
-            SvgNames.Cloud,
-            SvgNames.DOD,
-            SvgNames.DPS,
-            SvgNames.DropBox,
-            SvgNames.MySQL,
-            SvgNames.OpenWeb,
-            SvgNames.S3,
-            SvgNames.SFtp,
-            SvgNames.SQLServer,
-            SvgNames.SQLite,
-            SvgNames.Skype,
-            SvgNames.WebDav,
-            SvgNames.XML
-        };
 
         private static readonly Dictionary<string, string> CustomSvgs = new Dictionary<string, string>();
         private static readonly Dictionary<string, Image> Images = new Dictionary<string, Image>();
@@ -87,7 +71,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static string GetSvgRaw(string name, ImagePaletteType palette)
         {
-            if (name == null || !BuiltInSvgNames.Contains(name))
+            if (string.IsNullOrEmpty(name))
             {
                 return null;
             }
