@@ -5,5 +5,7 @@ namespace Daldevel.RemoteDesktopManager.Business
     /// </summary>
     public class ImportResult
     {
+        /// <summary>The entries imported.</summary>
+        public Connection[] Connections { get; set; }
     }
 }

@@ -5,10 +5,12 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Security;
+using System.Security.Cryptography;
 using System.Text;
 using System.Xml.Serialization;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Properties;
 using RemoteDesktopManager.AddOn;
 
 namespace Daldevel.RemoteDesktopManager.Managers
@@ -84,17 +86,62 @@ namespace Daldevel.RemoteDesktopManager.Managers
         }
 
         /// <summary>
-        /// Reads the entries of a .rdm file written without master key.
+        /// Reads the entries of a .rdm file; the user is asked for the master key of a file written with one.
         /// </summary>
+        /// <returns>Null when the user gives no master key or a wrong one.</returns>
         public static Connection[] ReadConnectionsFromRDMFile(string fileName)
         {
             var content = File.ReadAllText(fileName);
             if (!SerializationManager.IsXml(content))
             {
-                throw new InvalidDataException("The file " + Path.GetFileName(fileName) + " is encrypted with a master key.");
+                var masterKey = Kernel.UIService.ShowLoginPassword(UIResources.lblEnterPassword + ": " + Path.GetFileName(fileName), null);
+                if (masterKey == null)
+                {
+                    return null;
+                }
+
+                content = Decrypt(content, masterKey);
+                if (!SerializationManager.IsXml(content))
+                {
+                    Kernel.UIService.ShowErrorMessage(UIResources.lblInvalidPassword);
+                    return null;
+                }
             }
 
             return SerializationManager.LoadObjectFromString<Connection[]>(content) ?? new Connection[0];
+        }
+
+        /// <summary>
+        /// Adds the entries of a .rdm file to the current data source, in the folder.
+        /// </summary>
+        public static ImportResult ImportFromRDMFile(string currentGroup, string fileName, ImportParameter parameters)
+        {
+            var connections = ReadConnectionsFromRDMFile(fileName);
+            return connections == null ? null : ImportFromRDMFile(currentGroup, connections, true, parameters);
+        }
+
+        /// <summary>
+        /// Adds the entries to the current data source, in the folder; the data source may first prepare them.
+        /// </summary>
+        public static ImportResult ImportFromRDMFile(string currentGroup, Connection[] connections, bool callBeforeImportFromFile, ImportParameter parameters)
+        {
+            var dataSource = ConnectionManager.DataSource;
+            if (callBeforeImportFromFile)
+            {
+                connections = dataSource.BeforeImportFromFile(connections);
+            }
+
+            foreach (var connection in connections)
+            {
+                if (!string.IsNullOrEmpty(currentGroup))
+                {
+                    connection.Group = string.IsNullOrEmpty(connection.Group) ? currentGroup : currentGroup + "\\" + connection.Group;
+                }
+
+                ConnectionManager.AddConnection(dataSource, connection, false);
+            }
+
+            return new ImportResult { Connections = connections };
         }
 
         #endregion
@@ -339,6 +386,18 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             var text = value ?? string.Empty;
             return text.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0 ? text : "\"" + text.Replace("\"", "\"\"") + "\"";
+        }
+
+        private static string Decrypt(string content, string key)
+        {
+            try
+            {
+                return EncryptionManager.DecryptBasic(content, key);
+            }
+            catch (Exception ex) when (ex is CryptographicException || ex is FormatException)
+            {
+                return null;
+            }
         }
 
         private static string ToString(SecureString value)

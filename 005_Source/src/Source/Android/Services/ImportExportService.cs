@@ -87,12 +87,12 @@ namespace Daldevel.RemoteDesktopManager.Services
 
 		public ImportResult ImportFromRDMFile(string currentGroup, string fileName, ImportParameter parameters = null)
 		{
-            return null;
+            return ImportExportManager.ImportFromRDMFile(currentGroup, fileName, parameters);
         }
 
 		public ImportResult ImportFromRDMFile(string currentGroup, Connection[] connections, bool callBeforeImportFromFile = true, ImportParameter parameters = null)
 		{
-            return null;
+            return ImportExportManager.ImportFromRDMFile(currentGroup, connections, callBeforeImportFromFile, parameters);
         }
 
 		public void ImportOrLinkFiles(IEnumerable<string> fileNames, bool silent, string currentGroup)
