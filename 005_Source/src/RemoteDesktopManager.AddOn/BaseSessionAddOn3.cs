@@ -58,9 +58,10 @@ namespace RemoteDesktopManager.AddOn
             get { return false; }
         }
 
+        /// <summary>A session add-on opens its sessions outside the application unless it says otherwise.</summary>
         public virtual bool SupportExternal
         {
-            get { return false; }
+            get { return true; }
         }
 
         public virtual bool SupportPreConnect

@@ -205,6 +205,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             List<string> result = new List<string>();
 
+            foreach (var connection in connectionList)
+            {
+                result.AddRange((GetMissingAddOnID(connection) ?? ArrayUtils.Empty).Where(id => !result.Contains(id)));
+            }
+
             return result.ToArray();
         }
 
