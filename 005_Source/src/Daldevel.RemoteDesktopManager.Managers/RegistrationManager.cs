@@ -180,7 +180,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static void ShowFeatureNotSupported(string message)
         {
-            LogManager.LogInfo(message);
+            Kernel.UIService.ShowFeatureNotSupported(message);
         }
 
         public static void ShowFreeUpgradePeriodOver()

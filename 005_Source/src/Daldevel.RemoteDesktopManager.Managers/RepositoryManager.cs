@@ -137,7 +137,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return DefaultRepositoryName;
             }
 
-            return Repositories.FirstOrDefault(r => IsCurrentRepository(r.ID.ToString(), repositoryID))?.Name ?? string.Empty;
+            return Repositories.FirstOrDefault(r => IsSameRepository(r.ID.ToString(), repositoryID))?.Name ?? string.Empty;
         }
 
         /// <summary>
@@ -150,13 +150,21 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return true;
             }
 
-            return Repositories.Any(r => IsCurrentRepository(r.ID.ToString(), repositoryID));
+            return Repositories.Any(r => IsSameRepository(r.ID.ToString(), repositoryID));
+        }
+
+        /// <summary>
+        /// Whether the repository of the data source is the current one: the current data source and its repository.
+        /// </summary>
+        public static bool IsCurrentRepository(string dataSourceID, string repositoryID)
+        {
+            return string.Equals(dataSourceID, DataSourceManager.DataSourceID, StringComparison.OrdinalIgnoreCase) && IsSameRepository(RepositoryID, repositoryID);
         }
 
         /// <summary>
         /// Whether both IDs name the same repository (an empty ID is the default repository).
         /// </summary>
-        public static bool IsCurrentRepository(string repositoryID1, string repositoryID2)
+        private static bool IsSameRepository(string repositoryID1, string repositoryID2)
         {
             return Normalize(repositoryID1) == Normalize(repositoryID2);
         }
@@ -188,7 +196,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         public static bool RepositoryExists(string repositoryID, ISecurityManager manager)
         {
             var repositories = manager != null ? manager.GetAllRepositories() : GetAllRepositories();
-            return repositories != null && repositories.Any(r => IsCurrentRepository(r.ID.ToString(), repositoryID));
+            return repositories != null && repositories.Any(r => IsSameRepository(r.ID.ToString(), repositoryID));
         }
 
         /// <summary>
@@ -197,7 +205,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         public static bool RepositoryNameExists(string name, string repositoryID, ISecurityManager manager)
         {
             var repositories = manager != null ? manager.GetAllRepositories() : GetAllRepositories();
-            return repositories != null && repositories.Any(r => string.Equals(r.Name, name, StringComparison.OrdinalIgnoreCase) && !IsCurrentRepository(r.ID.ToString(), repositoryID));
+            return repositories != null && repositories.Any(r => string.Equals(r.Name, name, StringComparison.OrdinalIgnoreCase) && !IsSameRepository(r.ID.ToString(), repositoryID));
         }
 
         public static void ResetCache()
