@@ -1,12 +1,16 @@
+using System;
 using System.Collections.Generic;
+using System.Net.Sockets;
 using Daldevel.RemoteDesktopManager.Managers;
 using Renci.SshNet;
+using Renci.SshNet.Common;
 
 namespace Daldevel.RemoteDesktopManager.Business.VPNOpeners
 {
     /// <summary>
     /// Opens an SSH tunnel through the SSH entry named by the VPN settings (SSH.NET): a port of this device is
-    /// forwarded to the host and port of the entry, which is then opened on that port.
+    /// forwarded to the host and port of the entry, which is then opened on that port. When the SSH server cannot be
+    /// reached, the VPN is not opened.
     /// </summary>
     public class SSHTunnelVPNOpener : VPNOpener
     {
@@ -41,10 +45,19 @@ namespace Daldevel.RemoteDesktopManager.Business.VPNOpeners
             }
 
             var client = new SshClient(SSHCommandLineSessionToolRunner.CreateConnectionInfo(sshEntry));
-            client.Connect();
             var port = new ForwardedPortLocal("127.0.0.1", 0, ConnectionTypeManager.GetHost(connection), (uint)ConnectionTypeManager.GetHostPort(connection));
-            client.AddForwardedPort(port);
-            port.Start();
+            try
+            {
+                client.Connect();
+                client.AddForwardedPort(port);
+                port.Start();
+            }
+            catch (Exception ex) when (ex is SshException || ex is SocketException)
+            {
+                LogManager.LogDebug(ex);
+                client.Dispose();
+                return new VpnResult { Application = Application, Name = connection.VPN.VPNName, Owner = connection, VPNConnection = connection };
+            }
 
             ConnectionTypeManager.SetHost(connection, "127.0.0.1");
             ConnectionTypeManager.SetHostPort(connection, (int)port.BoundPort);
