@@ -50,7 +50,7 @@ namespace Daldevel.Tests.Services
 			return new DebianServer(folder, port, "/usr/bin/python3", $"-m pyftpdlib -i 127.0.0.1 -p {port} -d {folder} -w -u {user} -P {password}");
 		}
 
-		/// <summary>openssh-server: SFTP for the user running the tests, who logs in with the key whose public half is given.</summary>
+		/// <summary>openssh-server: SSH and SFTP for the user running the tests, who logs in with the key whose public half is given.</summary>
 		public static DebianServer Sftp(string authorizedKey)
 		{
 			var folder = NewFolder();

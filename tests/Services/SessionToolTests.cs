@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
@@ -13,18 +14,19 @@ namespace Daldevel.Tests.Services
 		public void SessionToolsRunOnTheSessionOrSayTheyAreNotSupported()
 		{
 			var prompts = EntryHost.Start();
-			using (var sshd = new SshServer())
+			var key = DebianServer.NewSshKey();
+			using (var sshd = DebianServer.Sftp(key.PublicKey))
 			{
-				var session = new Connection { Name = "web01", ConnectionType = ConnectionType.SSHShell, Host = "127.0.0.1", HostPort = sshd.Port, HostUserName = sshd.UserName };
+				var session = new Connection { Name = "web01", ConnectionType = ConnectionType.SSHShell, Host = "127.0.0.1", HostPort = sshd.Port, HostUserName = Environment.UserName };
 				session.Terminal.PrivateKeyType = PrivateKeyType.Text;
-				session.Terminal.PrivateKeyData = sshd.PrivateKey;
+				session.Terminal.PrivateKeyData = key.PrivateKey;
 				var local = Tool(SessionToolConnectionType.CommandLine, "echo local $HOST$");
 				var remote = Tool(SessionToolConnectionType.SSHCommandLine, "echo remote $(whoami)");
 
 				var localResult = SessionToolTypeManager.Run(SessionToolTypeManager.Prepare(local, session), session);
 				var remoteResult = SessionToolTypeManager.Run(SessionToolTypeManager.Prepare(remote, session), session);
 
-				Assert.Equal(new object[] { true, "local 127.0.0.1", true, "remote " + sshd.UserName },
+				Assert.Equal(new object[] { true, "local 127.0.0.1", true, "remote " + Environment.UserName },
 					new object[] { localResult.Success, localResult.Output.Trim(), remoteResult.Success, remoteResult.Output.Trim() });
 
 				// PsExec is a Windows tool: the user is told it is not supported here.

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -18,11 +19,12 @@ namespace Daldevel.Tests.Services
 			var prompts = EntryHost.Start();
 			var service = new TcpListener(IPAddress.Loopback, 0);
 			service.Start();
-			using (var sshd = new SshServer())
+			var key = DebianServer.NewSshKey();
+			using (var sshd = DebianServer.Sftp(key.PublicKey))
 			{
-				var tunnel = EntryHost.Add(new Connection { Name = "bastion", ConnectionType = ConnectionType.SSHShell, Host = "127.0.0.1", HostPort = sshd.Port, HostUserName = sshd.UserName });
+				var tunnel = EntryHost.Add(new Connection { Name = "bastion", ConnectionType = ConnectionType.SSHShell, Host = "127.0.0.1", HostPort = sshd.Port, HostUserName = Environment.UserName });
 				tunnel.Terminal.PrivateKeyType = PrivateKeyType.Text;
-				tunnel.Terminal.PrivateKeyData = sshd.PrivateKey;
+				tunnel.Terminal.PrivateKeyData = key.PrivateKey;
 				var rdp = Entry(ConnectionType.RDPConfigured, ((IPEndPoint)service.LocalEndpoint).Port, VPNApplication.ExistingSSH);
 				rdp.VPN.ExistingSessionID = tunnel.ID.ToString();
 				var vnc = Entry(ConnectionType.VNC, 5900, VPNApplication.Cisco);
