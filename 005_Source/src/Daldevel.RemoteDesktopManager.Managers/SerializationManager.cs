@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Text;
 using System.Xml;
@@ -12,6 +13,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
     public static class SerializationManager
     {
         private static readonly Encoding Utf8 = new UTF8Encoding(false);
+
+        private static readonly ConcurrentDictionary<Type, XmlSerializer> Serializers = new ConcurrentDictionary<Type, XmlSerializer>();
 
         /// <summary>
         /// Whether the options ask to load the connections through the connection loader.
@@ -155,8 +158,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
         private static XmlSerializer CreateSerializer(Type type, Type[] extraTypes)
         {
             // With extra types the serializer is generated from the type: the pre-generated assemblies that the types name
-            // (XmlSerializerAssembly) are not shipped.
-            return new XmlSerializer(type, extraTypes ?? Type.EmptyTypes);
+            // (XmlSerializerAssembly) are not shipped. The framework keeps no such serializer, so one serializer per type is kept here.
+            if (extraTypes == null || extraTypes.Length == 0)
+            {
+                return Serializers.GetOrAdd(type, t => new XmlSerializer(t, Type.EmptyTypes));
+            }
+
+            return new XmlSerializer(type, extraTypes);
         }
 
         private static object Deserialize(Stream stream, Type type, Type[] extraTypes)
