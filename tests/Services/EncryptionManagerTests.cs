@@ -14,7 +14,17 @@ namespace Daldevel.Tests.Services
 
 			Assert.NotEqual("s3cr3t pässword", cipherText);
 			Assert.Equal("s3cr3t pässword", EncryptionManager.DecryptWithSalt(cipherText, "master key", "salt"));
-			Assert.ThrowsAny<CryptographicException>(() => EncryptionManager.DecryptWithSalt(cipherText, "other key", "salt"));
+			// Another key fails the padding check, or (with about one random IV in 256) gives other bytes.
+			string decrypted = null;
+			try
+			{
+				decrypted = EncryptionManager.DecryptWithSalt(cipherText, "other key", "salt");
+			}
+			catch (CryptographicException)
+			{
+			}
+
+			Assert.NotEqual("s3cr3t pässword", decrypted);
 		}
 	}
 }
