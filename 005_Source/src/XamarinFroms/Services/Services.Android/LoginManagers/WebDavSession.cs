@@ -174,6 +174,8 @@ namespace Daldevel.RemoteDesktopManager
 
         public bool SaveConnection(byte[] byteArray)
         {
+            // The upload of a new file (in the list callback) also sets it: wait for this upload, not that one.
+            _waitSaveConnections.Reset();
             _webDavClient.Upload(byteArray, FileUtils.Combine(CompletePath, _fileName));
 
             _waitSaveConnections.WaitOne(1293);
