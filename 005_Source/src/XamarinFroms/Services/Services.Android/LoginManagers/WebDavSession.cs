@@ -25,6 +25,7 @@ namespace Daldevel.RemoteDesktopManager
         private byte[] _downloadedItem;
         private string _logPath;
         private int _verboseLevel;
+        private IntPtr _saveTransfer;
 
 
         #region Properties
@@ -174,9 +175,7 @@ namespace Daldevel.RemoteDesktopManager
 
         public bool SaveConnection(byte[] byteArray)
         {
-            // The upload of a new file (in the list callback) also sets it: wait for this upload, not that one.
-            _waitSaveConnections.Reset();
-            _webDavClient.Upload(byteArray, FileUtils.Combine(CompletePath, _fileName));
+            _saveTransfer = _webDavClient.Upload(byteArray, FileUtils.Combine(CompletePath, _fileName));
 
             _waitSaveConnections.WaitOne(1293);
 
@@ -230,7 +229,8 @@ namespace Daldevel.RemoteDesktopManager
                 _waitGetExportedData.Set();
                 return;
             }
-            if (completedTransfer.DaldevelProtocolsCommandType == ResultType.WebDavUpload)
+            // The upload of a new file (see the list) is not a save: a save waits for its own upload.
+            if (completedTransfer.DaldevelProtocolsCommandType == ResultType.WebDavUpload && completedTransfer.Id == _saveTransfer)
             {
                 _waitSaveConnections.Set();
                 return;
