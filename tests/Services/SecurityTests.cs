@@ -32,10 +32,33 @@ namespace Daldevel.Tests.Services
 		}
 
 		// A certificate with its private key in a .pfx file protected by "p@ss", made by openssl (installed by .ci/run).
+		// Always the same key: Mono's PKCS#12 export, which keeps an installed certificate, loses the private key of about
+		// one random key in seventy.
+		private static readonly string[] PrivateKey =
+		{
+			"-----BEGIN PRIVATE KEY-----",
+			"MIICeAIBADANBgkqhkiG9w0BAQEFAASCAmIwggJeAgEAAoGBALEUodRWefSApPnm",
+			"Yo/2PbHfOZWgCWtNjcel15Oq3LVyU+w2a2Ieg7taNdlATR9EWJA5a6tN4KvQtPNd",
+			"Z/4XZ2GD2D53Hao2DUo6NaNnprpVEmGstgZjHz0J2zVcVImM/X/AoU8hDj0OjAZb",
+			"bWbUm0JNVgFNYSh9rv34hNRp4bsDAgMBAAECgYA7ee6Q3yq/EKZYuSTJra8zGwLA",
+			"WqxPOhEwyWcK1gyjdO7zG6QdpJoiRz5m5c4BfncwmdisBNA9ZTAhvXG8SigSbVVz",
+			"qb5Ux/H2SFsdoBdvLz52hjrFY4UmSbVoAzhytGJad/Y1edJ2ROyXt27clUux5iSc",
+			"RAvqD9sGxvwk+UkkoQJBAOQFNUhQfX2Xx5Hr4x7uxo6ZAHz3O4l+l7F8F2F8ol5c",
+			"Am1Z4z2L60DF/i5QE8NbsBb5GuDuagNeHKI5xKfFXSUCQQDGz0GTE1gY6OaaITWG",
+			"HNzbM/N77huVEuy4ZH5Qzp+IE53cyNLWWDfCe3/TWOqgwnEFrHfKjmYjixe9/777",
+			"lcMHAkEAi8zZpzWaSwdk14WNoah52nHaR8P5H8qazLmtSBr3He1Bm7PRzCleGj+K",
+			"IPD9vPgZFWyzWxcxrlDkM15BwS8TdQJBAL/JdGLjiFsPYlZRrwaflVdJOJvXSXh3",
+			"9zCykUB282McOW+hs/Ley3usE9XYsw8+RDXK+QzIbjPfnJnHu3+MK8UCQQCmEp/E",
+			"kHtm0qPn+Y9yfJJA8UK9UF6Hx0TLT0r5NWNnGOHJJX1lWqcpDMWv+ljtVBjFN7mX",
+			"zzKbkVjnAAawQpv7",
+			"-----END PRIVATE KEY-----"
+		};
+
 		private static string CreatePfx(string folder)
 		{
 			Directory.CreateDirectory(folder);
-			Openssl(folder, "req -x509 -newkey rsa:2048 -keyout key.pem -out cert.pem -days 30 -nodes -subj /CN=web01");
+			File.WriteAllLines(Path.Combine(folder, "key.pem"), PrivateKey);
+			Openssl(folder, "req -x509 -key key.pem -out cert.pem -days 30 -subj /CN=web01");
 			Openssl(folder, "pkcs12 -export -in cert.pem -inkey key.pem -out web01.pfx -passout pass:p@ss -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1");
 			return Path.Combine(folder, "web01.pfx");
 		}
