@@ -12,12 +12,16 @@ namespace Daldevel.Stubs.FileHosts
 	{
 		private readonly HttpListener listener = new HttpListener();
 
-		protected LoopbackHttpServer()
+		/// <param name="port">The port to listen on; a free one when 0.</param>
+		protected LoopbackHttpServer(int port = 0)
 		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
+			if (port == 0)
+			{
+				var probe = new TcpListener(IPAddress.Loopback, 0);
+				probe.Start();
+				port = ((IPEndPoint)probe.LocalEndpoint).Port;
+				probe.Stop();
+			}
 
 			Address = string.Format("http://127.0.0.1:{0}/", port);
 			listener.Prefixes.Add(Address);

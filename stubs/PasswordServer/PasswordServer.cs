@@ -14,42 +14,28 @@
 //   key); GET /api/vaults, /api/vaults/{id}/entries, /api/entries/{id}; POST /api/vaults/{id}/entries adds an entry.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
-using System.Threading;
+using Daldevel.Stubs.FileHosts;
 using Newtonsoft.Json.Linq;
 
 namespace Daldevel.Stubs.Passwords
 {
-	public sealed class PasswordServer : IDisposable
+	public sealed class PasswordServer : LoopbackHttpServer
 	{
 		private const int Iterations = 5000;
 
 		private readonly List<Account> accounts = new List<Account>();
-		private readonly HttpListener listener = new HttpListener();
 		private readonly Dictionary<string, Account> sessions = new Dictionary<string, Account>();
 
 		public PasswordServer(int port = 0)
+			: base(port)
 		{
-			if (port == 0)
-			{
-				var probe = new TcpListener(IPAddress.Loopback, 0);
-				probe.Start();
-				port = ((IPEndPoint)probe.LocalEndpoint).Port;
-				probe.Stop();
-			}
-
-			BaseAddress = string.Format("http://127.0.0.1:{0}/", port);
-			listener.Prefixes.Add(BaseAddress);
-			listener.Start();
-			new Thread(Serve) { IsBackground = true }.Start();
 		}
 
-		public string BaseAddress { get; private set; }
+		public string BaseAddress => Address;
 
 		/// <summary>
 		/// Adds an account of a service ("lastpass", "pmpro", "teampass", "hub", ...; a vault service is reached at
@@ -76,9 +62,13 @@ namespace Daldevel.Stubs.Passwords
 				accounts.Add(account);
 		}
 
-		public void Dispose()
+		protected override byte[] Answer(HttpListenerRequest request, byte[] body, HttpListenerResponse response)
 		{
-			listener.Close();
+			var text = Encoding.UTF8.GetString(body);
+			JToken answer;
+			response.StatusCode = Answer(request, text.Length > 0 ? JObject.Parse(text) : new JObject(), out answer);
+			response.ContentType = "application/json";
+			return Encoding.UTF8.GetBytes(answer.ToString());
 		}
 
 		private int Answer(HttpListenerRequest request, JObject body, out JToken answer)
@@ -298,48 +288,6 @@ namespace Daldevel.Stubs.Passwords
 			sessions[session] = account;
 			answer = new JObject { ["token"] = session };
 			return 200;
-		}
-
-		private void Serve()
-		{
-			while (listener.IsListening)
-			{
-				HttpListenerContext context;
-				try
-				{
-					context = listener.GetContext();
-				}
-				catch (Exception)
-				{
-					return;
-				}
-
-				ThreadPool.QueueUserWorkItem(_ =>
-				{
-					var response = context.Response;
-					try
-					{
-						string text;
-						using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-							text = reader.ReadToEnd();
-
-						JToken answer;
-						lock (this)
-							response.StatusCode = Answer(context.Request, text.Length > 0 ? JObject.Parse(text) : new JObject(), out answer);
-						var bytes = Encoding.UTF8.GetBytes(answer.ToString());
-						response.ContentType = "application/json";
-						response.OutputStream.Write(bytes, 0, bytes.Length);
-					}
-					catch (Exception e)
-					{
-						response.StatusCode = 500;
-						var bytes = Encoding.UTF8.GetBytes(e.Message);
-						response.OutputStream.Write(bytes, 0, bytes.Length);
-					}
-
-					response.Close();
-				});
-			}
 		}
 
 		private sealed class Account
