@@ -116,6 +116,8 @@ namespace Daldevel.Protocols
             var uri = this.GetUri(path);
             var request = (HttpWebRequest)WebRequest.Create(uri);
             request.Method = method;
+            // A new connection each time: a kept-alive one sometimes left the next request waiting past the session's 1.3 s.
+            request.KeepAlive = false;
             request.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => this.IsCertificateAccepted(certificate, errors);
             if (!string.IsNullOrEmpty(this.User))
             {
