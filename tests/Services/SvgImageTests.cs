@@ -1,4 +1,6 @@
 using Daldevel.Drawing;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Host;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Services;
@@ -20,6 +22,12 @@ namespace Daldevel.Tests.Services
 			Assert.Equal(unchecked((int)0xFFFF0000), image.Bitmap.GetPixel(16, 16));
 			Assert.Same(image, Image.ImageNamed("RedSquare"));
 			Assert.Equal(32, ImageResources.ContactDefaultLarge.Width);
+			Assert.NotNull(ImageManager.GetDefaultLargeImage(ConnectionType.RDP, null));
+			Assert.NotNull(ImageManager.GetDefaultSmallImage(ConnectionType.SSHShell, null));
+			var entry = new Connection { ConnectionType = ConnectionType.RDP };
+			ImageManager.LoadConnectionImages(new[] { entry });
+			Assert.NotNull(ImageManager.GetSmallImage(ImageManager.GetImageIndex(entry)));
+			Assert.NotNull(ImageManager.GetSmallImage(entry));
 			Application.Shutdown();
 		}
 	}

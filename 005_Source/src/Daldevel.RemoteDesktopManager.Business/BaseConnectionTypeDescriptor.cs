@@ -37,12 +37,12 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         public virtual IImage LargeImage
         {
-            get { return null; }
+            get { return ImageResources.SessionLarge; }
         }
 
         public virtual IImage SmallImage
         {
-            get { return null; }
+            get { return ImageResources.SessionSmall; }
         }
 
         public IImage DefaultLargeImage
