@@ -23,8 +23,10 @@ namespace Android.Runtime
 			if (items == null)
 				return null;
 
+			// An element that is a handle (a reference to a Java object) comes back as its peer.
 			var array = Array.CreateInstance(elementType, items.Count);
-			items.CopyTo(array, 0);
+			for (int i = 0; i < items.Count; i++)
+				array.SetValue(items[i] is IntPtr element ? Java.Lang.Object.GetObject(element, transfer, elementType) : items[i], i);
 			return array;
 		}
 

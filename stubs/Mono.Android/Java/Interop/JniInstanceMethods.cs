@@ -1,5 +1,6 @@
 // Stand-in for Java.Interop's JniInstanceMethods. No Java code runs here: a created instance is a new
-// handle for its managed peer, and a Java method hands back a null reference.
+// handle for its managed peer, and a Java method hands back a null reference, except one of an object of a Java class
+// that the stand-in writes itself (JavaClass).
 using System;
 using Android.Runtime;
 
@@ -14,7 +15,8 @@ namespace Java.Interop
 
 		public unsafe JniObjectReference InvokeVirtualObjectMethod(string encodedMember, Java.Lang.Object self, JniArgumentValue* parameters)
 		{
-			return new JniObjectReference(IntPtr.Zero);
+			var target = JavaClass.GetObject(self.Handle);
+			return new JniObjectReference(target == null ? IntPtr.Zero : JavaClass.InvokeVirtual(target, encodedMember, parameters));
 		}
 
 		public unsafe JniObjectReference StartCreateInstance(string constructorSignature, Type declaringType, JniArgumentValue* parameters)

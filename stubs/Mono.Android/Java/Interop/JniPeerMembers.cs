@@ -9,9 +9,10 @@ namespace Java.Interop
 		{
 			JniPeerType = new JniType(jniPeerTypeName);
 			ManagedPeerType = managedPeerType;
+			var javaClass = JavaClass.Find(jniPeerTypeName);
 			InstanceMethods = new JniInstanceMethods();
-			StaticFields = new JniStaticFields();
-			StaticMethods = new JniStaticMethods();
+			StaticFields = new JniStaticFields(javaClass);
+			StaticMethods = new JniStaticMethods(javaClass);
 		}
 
 		public JniInstanceMethods InstanceMethods { get; private set; }

@@ -39,15 +39,21 @@ namespace Java.Lang
 		public static T GetObject<T>(IntPtr handle, JniHandleOwnership transfer)
 			where T : class
 		{
+			return (T)GetObject(handle, transfer, typeof(T));
+		}
+
+		internal static object GetObject(IntPtr handle, JniHandleOwnership transfer, Type type)
+		{
 			if (handle == IntPtr.Zero)
 				return null;
 
 			lock (typeof(Object))
 			{
-				if (JNIEnv.GetValue(handle) is T peer)
+				var peer = JNIEnv.GetValue(handle);
+				if (type.IsInstanceOfType(peer))
 					return peer;
 
-				return (T)Activator.CreateInstance(typeof(T), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { handle, transfer }, null);
+				return Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { handle, transfer }, null);
 			}
 		}
 
