@@ -47,6 +47,26 @@ namespace Daldevel.Tests.Services
 
 				// A VPN opened by custom commands has no opener on this platform.
 				Assert.Null(VPNManager.OpenVPN(Entry(ConnectionType.SSHShell, 22, VPNApplication.Custom)));
+
+				// Set to connect, an entry opens its tunnel before the host receives its session; with a key that
+				// cannot be read, the tunnel is not opened and neither is the entry.
+				var behind = EntryHost.Add(new Connection { Name = "behind", ConnectionType = ConnectionType.RDPConfigured, Host = "127.0.0.1", HostPort = ((IPEndPoint)service.LocalEndpoint).Port });
+				behind.VPN.Application = VPNApplication.ExistingSSH;
+				behind.VPN.ExistingSessionID = tunnel.ID.ToString();
+				behind.VPN.Mode = VPNMode.AlwaysConnect;
+				count = Android.App.Application.StartedActivities.Length;
+				Assert.NotNull(ConnectionManager.OpenConnection(behind, OpenConnectionMode.Default));
+				var handed = EntryHost.Handed(count).Single();
+				Assert.NotEqual(behind.HostPort, handed.HostPort);
+				using (var client = new TcpClient("127.0.0.1", handed.HostPort))
+				using (service.AcceptTcpClient())
+				{
+					Assert.True(VPNManager.CloseVPN(behind));
+				}
+
+				tunnel.Terminal.PrivateKeyData = "not a key";
+				Assert.Null(ConnectionManager.OpenConnection(behind, OpenConnectionMode.Default));
+				Assert.Equal(count + 1, Android.App.Application.StartedActivities.Length);
 			}
 
 			service.Stop();

@@ -84,6 +84,11 @@ namespace Daldevel.Tests.Wayk
 			Free();
 			Open();
 			Assert.Single(certificates);
+
+			// Closed, the viewer's session ends: a command no longer runs on the peer.
+			sharee.Close();
+			Assert.Equal(IntPtr.Zero, sharee.SendCommand("touch closed"));
+			Assert.False(File.Exists(Path.Combine(folder, "closed")));
 		}
 
 		[Fact]
@@ -115,6 +120,10 @@ namespace Daldevel.Tests.Wayk
 			Assert.Equal((5, 3, 1), (NowPeer.Get("mouse.x"), NowPeer.Get("mouse.y"), NowPeer.Get("mouse.buttons")));
 			Assert.Equal((5, 3), position);
 			Assert.Equal((0x41, 1), (NowPeer.Get("key.code"), NowPeer.Get("key.flags")));
+
+			Assert.False(sharee.GetViewOnlyMode());
+			sharee.ToggleViewOnlyMode();
+			Assert.True(sharee.GetViewOnlyMode());
 		}
 
 		[Fact]

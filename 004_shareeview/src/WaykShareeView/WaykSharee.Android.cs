@@ -1224,6 +1224,7 @@ namespace WaykSharee
 
         protected override Result Disconnect()
         {
+            nowSharee.Close(0);
             return base.Disconnect();
         }
 

@@ -44,10 +44,11 @@ namespace Daldevel.RemoteDesktopManager.Business.VPNOpeners
                 return null;
             }
 
-            var client = new SshClient(SSHCommandLineSessionToolRunner.CreateConnectionInfo(sshEntry));
+            SshClient client = null;
             var port = new ForwardedPortLocal("127.0.0.1", 0, ConnectionTypeManager.GetHost(connection), (uint)ConnectionTypeManager.GetHostPort(connection));
             try
             {
+                client = new SshClient(SSHCommandLineSessionToolRunner.CreateConnectionInfo(sshEntry));
                 client.Connect();
                 client.AddForwardedPort(port);
                 port.Start();
@@ -55,7 +56,7 @@ namespace Daldevel.RemoteDesktopManager.Business.VPNOpeners
             catch (Exception ex) when (ex is SshException || ex is SocketException)
             {
                 LogManager.LogDebug(ex);
-                client.Dispose();
+                client?.Dispose();
                 return new VpnResult { Application = Application, Name = connection.VPN.VPNName, Owner = connection, VPNConnection = connection };
             }
 

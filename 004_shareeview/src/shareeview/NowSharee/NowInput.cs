@@ -24,7 +24,7 @@ namespace WaykSharee
 
         public bool GetViewOnlyMode()
         {
-            return NativeNow.NowInput_IsEnabled(NowPointer);
+            return !NativeNow.NowInput_IsEnabled(NowPointer);
         }
 
         public void RegisterCallback(string name, Delegate function)

@@ -207,6 +207,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
             if (!EventManager.ExecuteOnBeforeConnect(connection))
                 return null;
 
+            if (ExecPreConnectionMacAndVpn(connection))
+                return null;
+
             if (PingManager.CanCheckIsOnline(connection))
             {
                 if (!PingManager.IsOnline(connection))
