@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -114,20 +115,32 @@ namespace Daldevel.Tests.Services
 		public void TheLockHoldsAfterARestartAndOnlyItsPasswordUnlocksIt()
 		{
 			Program.Start(null);
+			var dataSources = ConnectionManager.DataSources.Select(d => d.ID).ToArray();
+			DataSourceManager.SelectDataSource(DataSourceManager.GetDefaultDataSource().ID);
+			var entry = new Connection { Name = "Vault server", ConnectionType = ConnectionType.RDPConfigured, Host = "10.0.0.7" };
+			ConnectionManager.SaveConnection(ConnectionManager.DataSource, entry);
 			var lockService = (LockService)Kernel.LockService;
 			lockService.SaveApplicationLogon("Lock-2024!", 5000);
 			OptionManager.Options.DaldevelAccountApplicationPassword = "account secret";
 			OptionManager.SaveOptions();
 			Application.Shutdown();
 
-			Program.Start(null);
+			// The next run is a new process: the master key is gone, the start asks the password. A trailing space is
+			// another password: refused, and no file changes.
+			AdvancedEncryptionManager.Masterkey = null;
+			var options = File.ReadAllBytes(FileManager.CurrentOptionFileName);
+			Program.Start((method, args) => method.Name == "ShowLoginPassword" ? "Lock-2024! " : HostPrompt.DefaultAnswer(method, args));
+			Assert.True(Kernel.LockService.IsLocked);
+			Application.Shutdown();
+			Assert.Equal(options, File.ReadAllBytes(FileManager.CurrentOptionFileName));
+
+			Program.Start((method, args) => method.Name == "ShowLoginPassword" ? "Lock-2024!" : HostPrompt.DefaultAnswer(method, args));
 			lockService = (LockService)Kernel.LockService;
-			Assert.True(lockService.IsLocked);
-			// A trailing space is another password.
-			Assert.False(lockService.EnsureApplicationUnlocked("Lock-2024! "));
-			Assert.True(lockService.IsLocked);
-			Assert.True(lockService.EnsureApplicationUnlocked("Lock-2024!"));
 			Assert.False(lockService.IsLocked);
+			Assert.Equal(dataSources, ConnectionManager.DataSources.Select(d => d.ID).ToArray());
+			DataSourceManager.SelectDataSource(DataSourceManager.GetDefaultDataSource().ID);
+			ConnectionManager.LoadConnections(ConnectionManager.DataSource);
+			Assert.Contains(ConnectionManager.Connections, c => c.ID == entry.ID);
 			Assert.Equal("account secret", OptionManager.Options.DaldevelAccountApplicationPassword);
 
 			lockService.Lock(false);
@@ -136,6 +149,7 @@ namespace Daldevel.Tests.Services
 			lockService.ClearApplicationLogon();
 			OptionManager.Options.DaldevelAccountApplicationPassword = null;
 			Assert.False(lockService.IsLocked);
+			ConnectionManager.DeleteConnection(ConnectionManager.DataSource, entry);
 			Application.Shutdown();
 		}
 

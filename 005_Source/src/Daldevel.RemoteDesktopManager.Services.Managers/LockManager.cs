@@ -144,7 +144,9 @@ namespace Daldevel.RemoteDesktopManager.Services.Managers
             options.ApplicationPassword = (password ?? string.Empty).ToSecureString();
             AdvancedEncryptionManager.Masterkey = string.IsNullOrEmpty(password) ? null : DeriveMasterkey(password, SavedIterations());
 
-            // The second factors read while the application was locked can be decrypted now.
+            // The data sources and second factors read while the application was locked can be decrypted now.
+            options.EncryptedDataSources = options.EncryptedDataSourcesPlain;
+            options.EncryptedDataSourcesPlain = null;
             options.EncryptedTwoFactorDuo = options.EncryptedTwoFactorDuoPlain;
             options.EncryptedTwoFactorGoogleAuthenticator = options.EncryptedTwoFactorGoogleAuthenticatorPlain;
             options.EncryptedTwoFactorYubiKey = options.EncryptedTwoFactorYubiKeyPlain;

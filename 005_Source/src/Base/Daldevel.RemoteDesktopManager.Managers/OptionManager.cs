@@ -301,6 +301,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 {
                     Options = LoadOptionsFromFile(FileManager.CurrentOptionFileName, true);
 
+                    // Options protected by the application password: nothing more is read or saved until it unlocks them.
+                    if (LockService.IsLocked && !LockService.EnsureApplicationUnlocked(UIService.ShowLoginPassword(UIResources.lblEnterPassword, null)))
+                    {
+                        UIService.ShowErrorMessage(UIResources.lblInvalidPassword);
+                        return;
+                    }
+
                     MigrateOptions(Options);
                 }
                 catch (Exception ex)

@@ -145,12 +145,17 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
 					}
 					catch (Exception ex)
 					{
+						// Read before the application password is given: kept until the application is unlocked.
 						LogManager.LogDebug(ex);
+						this.EncryptedDataSourcesPlain = value;
 					}
 				}
 				this.dataSourceList.Sort((dss1, dss2) => dss1.Name.CompareTo(dss2.Name));
 			}
 		}
+
+		[XmlIgnore]
+		public string[] EncryptedDataSourcesPlain { get; set; }
 
 		[DefaultValue("")]
 		public string EncryptedTwoFactorDuo
