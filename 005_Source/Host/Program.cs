@@ -7,14 +7,20 @@ namespace Daldevel.RemoteDesktopManager.Host
 {
     /// <summary>
     /// The host program: does the Android app's part and no more. It pushes its client, registers the host services
-    /// (prompts on the console, answered with their default), starts the application, opens the current data source,
-    /// prints it and its entries, and shuts down.
+    /// (prompts on the console, answered with their default), starts the application, hands it its command line (or
+    /// link), opens the current data source, prints it and its entries, opens what the command line named, and shuts down.
     /// </summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
             Start(null);
+            var result = Kernel.LockService.IsLocked ? 1 : Kernel.ApplicationService.InitializePhaseOne(args);
+            if (result != null)
+            {
+                Application.Shutdown();
+                return result.Value;
+            }
 
             var dataSource = DataSourceManager.GetDefaultDataSource();
             DataSourceManager.SelectDataSource(dataSource.ID);
@@ -26,6 +32,7 @@ namespace Daldevel.RemoteDesktopManager.Host
                 Console.WriteLine("  {0} [{1}] {2}", connection.Name, connection.ConnectionType, connection.Group);
             }
 
+            Kernel.ApplicationService.InitializePhaseTwo(args);
             Application.Shutdown();
             return 0;
         }
@@ -36,7 +43,7 @@ namespace Daldevel.RemoteDesktopManager.Host
         public static void Start(Func<MethodInfo, object[], object> answer)
         {
             Application.PushClient(new HostClient());
-            foreach (var serviceType in new[] { typeof(IUIService), typeof(IActionService), typeof(IEmbeddedViewService), typeof(IIPCServerService) })
+            foreach (var serviceType in new[] { typeof(IUIService), typeof(IActionService), typeof(IEmbeddedViewService), typeof(IIPCServerService), typeof(IImageUtilsService) })
             {
                 ServiceContainer.Register(serviceType, HostPrompt.Create(serviceType, answer));
             }

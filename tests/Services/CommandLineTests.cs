@@ -46,15 +46,25 @@ namespace Daldevel.Tests.Services
 		public void ALinkTheProgramWritesOpensItsEntryAtTheStart()
 		{
 			var entry = StartWithEntry(Answer);
+			Application.Shutdown();
 
+			// The program started with the link: its entry is opened once the data source is.
+			var console = Console.Out;
+			var output = new StringWriter();
+			Console.SetOut(output);
+			Assert.Equal(0, Program.Main(new[] { ProtocolHandlerManager.GenerateOpenUri(entry) }));
+			Console.SetOut(console);
+			Assert.Contains("[IActionService] OpenConnection(" + typeof(Connection).FullName + ")", output.ToString());
+
+			Program.Start(Answer);
+			DataSourceManager.SelectDataSource(DataSourceManager.GetDefaultDataSource().ID);
+			ConnectionManager.LoadConnections(ConnectionManager.DataSource);
 			// The link as the program writes it, its parameter names typed in lower case.
 			var link = ProtocolHandlerManager.GenerateUri(entry, ProtocolHandlerAction.Edit).Replace("CID=", "cid=");
 			Assert.Null(Run(link));
 			Kernel.ApplicationService.InitializePhaseTwo(new[] { link });
-			Assert.Null(Run(ProtocolHandlerManager.GenerateOpenUri(entry)));
-			Kernel.ApplicationService.InitializePhaseTwo(null);
 
-			Assert.Equal(new[] { "EditConnection Web server", "OpenConnection Web server" }, actions);
+			Assert.Equal(new[] { "EditConnection Web server" }, actions);
 			Assert.Equal(string.Empty, ProtocolHandlerManager.ExtractSessionUrlOpenParameter(new Uri("rdm://open?PID=x")));
 			ConnectionManager.DeleteConnection(ConnectionManager.DataSource, entry);
 			Application.Shutdown();

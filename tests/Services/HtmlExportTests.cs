@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Host;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.Utils;
@@ -13,16 +14,18 @@ namespace Daldevel.Tests.Services
 		[Fact]
 		public void TheHtmlExportShowsEachEntryWithItsPasswordEncrypted()
 		{
-			EntryHost.Start();
+			EntryHost.Start((method, args) => method.Name == "ImageToBase64" ? "data:image/png;base64,iVBORw0KGgo=" : HostPrompt.DefaultAnswer(method, args));
+			// The host's bitmaps (the host program makes none): the entry's own image is a 64x64 bitmap.
+			ServiceContainer.Register(typeof(IBitmapWrapperFactory), HostPrompt.Create(typeof(IBitmapWrapperFactory), (method, args) => new Daldevel.Drawing.Image(Android.Graphics.Bitmap.CreateBitmap(64, 64, Android.Graphics.Bitmap.Config.Argb8888))));
 			var entries = new List<Connection>
 			{
-				new Connection { Name = "ssh06", ConnectionType = ConnectionType.SSHShell, Host = "10.0.0.6", HostUserName = "root", HostPassword = "Pa55-ssh" },
+				new Connection { Name = "ssh06", ConnectionType = ConnectionType.SSHShell, Host = "10.0.0.6", HostUserName = "root", HostPassword = "Pa55-ssh", Image = new byte[] { 0x89, 0x50, 0x4E, 0x47 } },
 				new Connection { Name = "rdp06", ConnectionType = ConnectionType.RDPConfigured, Host = "10.0.0.16", HostUserName = "administrator", HostPassword = "Pa55-rdp" }
 			};
 
 			var html = HtmlExportManager.Export(entries, "Servers", new HtmlExportParameters { IncludeConnectionPassword = true, Password = StringUtils.ToSecureString("export key") });
 
-			foreach (var expected in new[] { "<style>body", "DecryptBlocks", "ssh06", "SSH Shell", "10.0.0.6", "root", "rdp06", "Microsoft Remote Desktop (RDP)", "10.0.0.16", "administrator", "encrypted-block" })
+			foreach (var expected in new[] { "<style>body", "src=\"data:image/png;base64,iVBORw0KGgo=\"", "DecryptBlocks", "ssh06", "SSH Shell", "10.0.0.6", "root", "rdp06", "Microsoft Remote Desktop (RDP)", "10.0.0.16", "administrator", "encrypted-block" })
 			{
 				Assert.Contains(expected, html);
 			}

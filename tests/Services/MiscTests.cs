@@ -48,7 +48,6 @@ namespace Daldevel.Tests.Services
 		public void AnInventoryIsSavedAndItsHtmlNamesItsItemsWithoutChangingIt()
 		{
 			Program.Start(null);
-			ServiceContainer.Register(typeof(IImageUtilsService), HostPrompt.Create(typeof(IImageUtilsService), null));
 			DataSourceManager.SelectDataSource(DataSourceManager.GetDefaultDataSource().ID);
 			var inventory = new InventorySystemInformation
 			{
