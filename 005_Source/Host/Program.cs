@@ -48,6 +48,7 @@ namespace Daldevel.RemoteDesktopManager.Host
                 ServiceContainer.Register(serviceType, HostPrompt.Create(serviceType, answer));
             }
 
+            ServiceContainer.Register(typeof(IBitmapWrapperFactory), new HostBitmapFactory());
             ServicesManager.RegisterLucidService((ServicesManager.ILucidService)HostPrompt.Create(typeof(ServicesManager.ILucidService), answer));
 
             Application.Initialise();

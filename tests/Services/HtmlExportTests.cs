@@ -14,12 +14,11 @@ namespace Daldevel.Tests.Services
 		[Fact]
 		public void TheHtmlExportShowsEachEntryWithItsPasswordEncrypted()
 		{
-			EntryHost.Start((method, args) => method.Name == "ImageToBase64" ? "data:image/png;base64,iVBORw0KGgo=" : HostPrompt.DefaultAnswer(method, args));
-			// The host's bitmaps (the host program makes none): the entry's own image is a 64x64 bitmap.
-			ServiceContainer.Register(typeof(IBitmapWrapperFactory), HostPrompt.Create(typeof(IBitmapWrapperFactory), (method, args) => new Daldevel.Drawing.Image(Android.Graphics.Bitmap.CreateBitmap(64, 64, Android.Graphics.Bitmap.Config.Argb8888))));
+			// The host encodes the bitmap that the host program decoded from the entry's own image, a 1x1 PNG.
+			EntryHost.Start((method, args) => method.Name == "ImageToBase64" && ((IBitmapWrapper)args[0]).Width == 1 ? "data:image/png;base64,iVBORw0KGgo=" : HostPrompt.DefaultAnswer(method, args));
 			var entries = new List<Connection>
 			{
-				new Connection { Name = "ssh06", ConnectionType = ConnectionType.SSHShell, Host = "10.0.0.6", HostUserName = "root", HostPassword = "Pa55-ssh", Image = new byte[] { 0x89, 0x50, 0x4E, 0x47 } },
+				new Connection { Name = "ssh06", ConnectionType = ConnectionType.SSHShell, Host = "10.0.0.6", HostUserName = "root", HostPassword = "Pa55-ssh", Image = System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==") },
 				new Connection { Name = "rdp06", ConnectionType = ConnectionType.RDPConfigured, Host = "10.0.0.16", HostUserName = "administrator", HostPassword = "Pa55-rdp" }
 			};
 

@@ -1,6 +1,7 @@
 // Stand-in for Mono.Android's Android.Graphics.Drawables.BitmapDrawable: an image file decoded by System.Drawing,
 // drawn scaled into its bounds. A file that cannot be decoded gives no bitmap and draws nothing, as on Android.
 using System;
+using System.IO;
 using Android.Content.Res;
 
 namespace Android.Graphics.Drawables
@@ -13,13 +14,8 @@ namespace Android.Graphics.Drawables
 		{
 			try
 			{
-				using (var image = new System.Drawing.Bitmap(filepath))
-				{
-					bitmap = new Bitmap(image.Width, image.Height);
-					for (int y = 0; y < image.Height; y++)
-						for (int x = 0; x < image.Width; x++)
-							bitmap.SetPixel(x, y, image.GetPixel(x, y).ToArgb());
-				}
+				using (var stream = File.OpenRead(filepath))
+					bitmap = BitmapFactory.DecodeStream(stream);
 			}
 			catch (Exception)
 			{
