@@ -3,7 +3,8 @@
 // encryption, e-mail two-factor codes), keeps what the client saves (entries, attachments, logs, users, roles,
 // repositories, backup jobs, PAM checkouts, entry states, to-dos, handbook pages) and computes every answer from it.
 // With Settings naming a mail server, it sends the two-factor codes there through the project's RDMSService (e-mail,
-// or e-mail to an SMS gateway address); Twilio is not used.
+// or e-mail to an SMS gateway address); with a Twilio account set, the SMS codes go through RDMSService to Twilio's
+// Messages resource at SmsManager.TwilioApiUrl (TwilioServer stands in for it).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -71,6 +72,14 @@ namespace Daldevel.Stubs.RDMS
 		/// <summary>The server's mail settings: with e-mail enabled, the two-factor codes are sent to that mail server.</summary>
 		public DPSServerInstanceBase Settings { get; set; }
 
+		/// <summary>The server's Twilio account: when set, the two-factor codes of users with a phone are sent by SMS through Twilio.</summary>
+		public string TwilioAccountSid { get; set; }
+
+		public string TwilioAuthToken { get; set; }
+
+		/// <summary>The phone number that Twilio sends the SMS from.</summary>
+		public string TwilioFrom { get; set; }
+
 		public Guid AddPamCredential(string label, string password)
 		{
 			var id = Guid.NewGuid();
@@ -81,7 +90,7 @@ namespace Daldevel.Stubs.RDMS
 
 		/// <summary>
 		/// Adds a user; with an e-mail address, its logins need a code sent there (two-factor by e-mail); with an SMS
-		/// address (a phone number at an e-mail-to-SMS gateway), a code sent by SMS.
+		/// address (a phone number for Twilio, or one at an e-mail-to-SMS gateway), a code sent by SMS.
 		/// </summary>
 		public Guid AddUser(string name, string password, string twoFactorEmail, string twoFactorSms = null)
 		{
@@ -404,8 +413,25 @@ namespace Daldevel.Stubs.RDMS
 					logs.Add(json);
 					answer = Ok();
 					return 200;
+				case "POST /logentry/update":
+					var ended = logs.FirstOrDefault(l => Id(l) == Id(json));
+					if (ended == null)
+					{
+						answer = Failed(SaveResult.NotFound, "The log entry does not exist.");
+						return 200;
+					}
+					foreach (var name in new[] { "endDateTime", "closePrompt", "closeMode" })
+						ended[name] = json.GetValue(name, StringComparison.OrdinalIgnoreCase) ?? JValue.CreateNull();
+					answer = Ok();
+					return 200;
 				case "POST /log-entries":
-					answer = Ok(logs.ToArray());
+					answer = Ok(logs.Where(l => Matches(l, json)).ToArray());
+					return 200;
+				case "GET /connection/machinenames":
+					answer = Ok(logs.Select(l => Text(l, "machineName")).Where(n => n != null).Distinct().ToArray());
+					return 200;
+				case "GET /connection/openedconnections":
+					answer = Ok(logs.Where(l => (int?)l["messageType"] == (int)ConnectionLogMessage.Opened && Text(l, "endDateTime") == null).ToArray());
 					return 200;
 				case "GET /loggedusernames":
 					answer = Ok(logs.Select(l => Text(l, "username")).Where(n => n != null).Distinct().ToArray());
@@ -513,11 +539,17 @@ namespace Daldevel.Stubs.RDMS
 		private void SendCode(string name, string email, string phone, string code)
 		{
 			SentEmails.Add((email ?? phone) + ": your validation code is " + code);
+			var service = new RDMSService();
+			if (email == null && TwilioAccountSid != null)
+			{
+				service.SendTwoFactorSmsTwilio(TwilioAccountSid, TwilioAuthToken, TwilioFrom, new TwoFactorInfo { AccountName = phone, ValidationCode = code });
+				return;
+			}
+
 			var mail = Settings;
 			if (mail == null || !mail.EmailEnabled)
 				return;
 
-			var service = new RDMSService();
 			if (email != null)
 				service.SendTwoFactorValidationCode(mail.EmailHost, mail.EmailPort, mail.EmailEnableSSL, mail.EmailUserName, mail.EmailPassword, code, email, mail.EmailSendAs, true);
 			else
@@ -562,6 +594,26 @@ namespace Daldevel.Stubs.RDMS
 				["connectionCacheID"] = version.ToString(),
 				["version"] = BitConverter.GetBytes(version)
 			};
+		}
+
+		/// <summary>Whether the log entry passes the filter: the same entry and vault, started in the dates, each text found in its field.</summary>
+		private static bool Matches(JObject log, JObject filter)
+		{
+			if (filter == null)
+				return true;
+			var connectionId = Text(filter, "connectionId");
+			var repositoryId = Text(filter, "repositoryID");
+			if ((connectionId != null && connectionId != Text(log, "connectionID")) || (repositoryId != null && repositoryId != Text(log, "repositoryID")))
+				return false;
+
+			var started = (DateTime?)log["startDateTime"];
+			var from = (DateTime?)filter["startDate"] ?? (DateTime?)filter["startDateUTC"];
+			var to = (DateTime?)filter["endDate"] ?? (DateTime?)filter["endDateUTC"];
+			if ((from != null && !(started >= from)) || (to != null && !(started <= to)))
+				return false;
+
+			var fields = new[] { "closePrompt", "comment", "connectionName", "groupName", "loggedUserName", "machineName", "message", "prompt", "ticketNumber", "userName" };
+			return fields.All(f => Text(filter, f) == null || (Text(log, f) ?? string.Empty).IndexOf(Text(filter, f), StringComparison.OrdinalIgnoreCase) >= 0);
 		}
 
 		private JObject NewState(Guid connectionId, ConnectionStateType type, JObject user, string comment, JToken expirationDate)
@@ -611,6 +663,9 @@ namespace Daldevel.Stubs.RDMS
 					return 200;
 				case "PUT releaselockedit":
 					states.Remove(FindState(id, ConnectionStateType.LockEdit));
+					return 200;
+				case "GET cacheidandversion":
+					answer = Ok(new JObject { ["connectionCacheID"] = version.ToString(), ["intelligentCacheID"] = version.ToString(), ["version"] = BitConverter.GetBytes(version) });
 					return 200;
 				case "GET server-time":
 					var time = Encrypt(id.ToByteArray().Concat(BitConverter.GetBytes(DateTime.UtcNow.Ticks)).ToArray(), key);

@@ -113,22 +113,38 @@ namespace Daldevel.Tests.Server
 			return new DPSServerInstanceBase { EmailEnabled = true, EmailHost = "127.0.0.1", EmailPort = mail.Port, EmailSendAs = "rdms@localhost" };
 		}
 
+		/// <summary>
+		/// The data source is made as the program makes a new one and kept in the saved options (selecting it is refused
+		/// by the edition check); it sees the entries saved on the server change, and the options are read back at the
+		/// next start.
+		/// </summary>
 		[Fact]
 		public void EntriesSavedOnTheServerAreListedWhenTheDataSourceOpensAndDeletedThere()
 		{
 			using (var server = new RDMSServer())
 			{
 				server.AddUser("alice", "pa55word", null);
-				var dataSource = Open(server, User("alice", "pa55word"));
+				RemoteDesktopManager.Host.Program.Start(User("alice", "pa55word"));
+				var dataSource = (RDMSConnectionDataSource)Activator.CreateInstance(DataSourceTypeManager.FindType("RDMSConnectionDataSource"));
+				DataSourceTypeManager.SetDefaultSettings(dataSource);
+				dataSource.Name = "RDM Server";
+				dataSource.Server = server.BaseAddress.Replace("/api/", string.Empty);
+				OptionManager.Options.DataSourceList.Add(dataSource);
+				OptionManager.SaveOptions();
+				DataSourceManager.SelectDataSource(dataSource.ID);
+				Assert.NotSame(dataSource, DataSourceManager.DataSource);
+				dataSource.Login();
 				Assert.True(SecurityManager.LoadSecurity(dataSource));
 				Assert.Equal("alice", SecurityManager.GetCurrentLoggedInUser().UserSecurity.Name);
 				dataSource.GetDataSourceSettings();
 				Assert.Empty(dataSource.GetConnections());
+				Assert.False(dataSource.HasSecurityChanged());
 
 				var web = new Connection { Name = "Web", ConnectionType = ConnectionType.RDPConfigured, Host = "10.0.0.7" };
 				var share = new Connection { Name = "Share", ConnectionType = ConnectionType.RDPConfigured, Host = "10.0.0.8", Group = "Files" };
 				dataSource.SaveConnection(web);
 				dataSource.SaveConnection(share);
+				Assert.True(dataSource.HasSecurityChanged());
 				dataSource.GetDataSourceSettings();
 				var listed = dataSource.GetConnections().OrderBy(c => c.Name).ToArray();
 				Assert.Equal(new[] { "Share|10.0.0.8|Files", "Web|10.0.0.7|" }, listed.Select(c => c.Name + "|" + c.Host + "|" + c.Group));
@@ -136,6 +152,11 @@ namespace Daldevel.Tests.Server
 				Assert.True(dataSource.DeleteConnection(web));
 				dataSource.GetDataSourceSettings();
 				Assert.Equal(share.ID, dataSource.GetConnections().Single().ID);
+				Application.Shutdown();
+
+				RemoteDesktopManager.Host.Program.Start(null);
+				Assert.Equal(dataSource.Server, ((RDMSConnectionDataSource)DataSourceManager.FindDataSource(dataSource.ID)).Server);
+				DataSourceManager.DeleteConnectionDataSource(dataSource.ID.ToString());
 				Application.Shutdown();
 			}
 		}
@@ -198,6 +219,24 @@ namespace Daldevel.Tests.Server
 		}
 
 		[Fact]
+		public void TheCodeSentByTwilioCompletesTheLoginAndAWrongTokenIsRefused()
+		{
+			using (var twilio = new TwilioServer("AC5550100", "t0ken"))
+			using (var server = new RDMSServer { TwilioAccountSid = twilio.AccountSid, TwilioAuthToken = "t0ken", TwilioFrom = "+15550199" })
+			{
+				SmsManager.TwilioApiUrl = twilio.BaseAddress;
+				server.AddUser("bob", "pw", null, "+15550100");
+				var dataSource = Open(server, User("bob", "pw", () => Regex.Match(twilio.Messages.Single(), @"^\+15550100: .*\b(\d{6})\b").Groups[1].Value));
+
+				Assert.True(dataSource.IsLogged);
+				var info = new TwoFactorInfo { AccountName = "+15550100", ValidationCode = "123456" };
+				Assert.Equal("Authenticate", new RDMSService().SendTwoFactorSmsTwilio(twilio.AccountSid, "wrong", "+15550199", info).ErrorMessage);
+				Assert.Single(twilio.Messages);
+				Application.Shutdown();
+			}
+		}
+
+		[Fact]
 		public void EveryTwoFactorKindHasADescriptorThatAcceptsOnlyAConfiguredSetUp()
 		{
 			RemoteDesktopManager.Host.Program.Start(null);
@@ -227,6 +266,8 @@ namespace Daldevel.Tests.Server
 				var user = dataSource.Security.GetUser();
 				string message;
 
+				Assert.True(SecurityManager.LoadSecurity(dataSource));
+				Assert.True(dataSource.Security.IsChangePasswordAllowed);
 				Assert.False(dataSource.Security.ChangePassword(user, Secure("wrong"), Secure("n3w-pass"), out message));
 				Assert.True(dataSource.Security.ChangePassword(user, Secure("pa55word"), Secure("n3w-pass"), out message));
 				Assert.Equal(ServerLoginResult.LoginFailed, new RDMSWebClient(server.BaseAddress).LoginWithPartial("alice", new LoginParameters { Password = "pa55word" }).Data.Result);
@@ -322,17 +363,26 @@ namespace Daldevel.Tests.Server
 		}
 
 		[Fact]
-		public void OpeningsLoggedOnTheServerAreReadBackWithTheirUser()
+		public void SessionsLoggedOnTheServerAreReadBackWithTheirUserAndEndedWhenClosed()
 		{
 			using (var server = new RDMSServer())
 			{
 				RDMSConnectionDataSource dataSource;
 				var entry = OpenWithEntry(server, out dataSource);
+				var other = new Connection { Name = "Share", ConnectionType = ConnectionType.RDPConfigured, Host = "10.0.0.8" };
+				dataSource.SaveConnection(other);
+				var session = Guid.NewGuid();
 
-				dataSource.Log.LogConnectionOpened(new LogConnectionOpenedInfo(entry, dataSource.ID.ToString(), null, "opened", null, null) { Comment = "patching" });
+				dataSource.Log.LogConnectionOpened(new LogConnectionOpenedInfo(entry, dataSource.ID.ToString(), null, "opened", null, session) { Comment = "patching" });
+				dataSource.Log.LogConnectionOpened(new LogConnectionOpenedInfo(other, dataSource.ID.ToString(), null, "opened", null, null));
+				Assert.Equal(2, dataSource.Log.GetOpenedConnections().Length);
+				dataSource.Log.LogConnectionClosed(new LogConnectionClosedInfo(session.ToString(), dataSource.ID.ToString(), null, entry, "done", false, 60));
 				var logged = dataSource.Log.GetLog(new LogFilter { ConnectionID = entry.ID }).Single();
 
-				Assert.Equal(new object[] { entry.ID, "patching", (int)ConnectionLogMessage.Opened }, new object[] { logged.ConnectionID, logged.Comment, logged.MessageType });
+				Assert.Equal(new object[] { entry.ID, "Web", "patching", (int)ConnectionLogMessage.Opened, "done" }, new object[] { logged.ConnectionID, logged.ConnectionName, logged.Comment, logged.MessageType, logged.ClosePrompt });
+				Assert.True(logged.StartDateTime <= logged.EndDateTime);
+				Assert.Equal(other.ID, dataSource.Log.GetOpenedConnections().Single().ConnectionID);
+				Assert.Equal(new[] { EnvironmentUtils.MachineName }, dataSource.Log.GetMachineNames());
 				Assert.Equal(new[] { SecurityManager.CurrentWindowsUserName }, dataSource.Log.GetUserNames());
 				Application.Shutdown();
 			}

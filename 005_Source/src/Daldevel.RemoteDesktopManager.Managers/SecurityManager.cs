@@ -456,7 +456,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static bool IsActiveDirectoryRoleSupported => SecurityDataSource?.IsActiveDirectoryRoleSupported == true;
 
-        public static bool IsChangePasswordAllowed => SecurityDataSource?.IsChangePasswordAllowed == true;
+        /// <summary>
+        /// Whether the current user has a password of the data source to change: not one who logs in with integrated
+        /// security (as the data sources mark their users). The data sources ask this before their own conditions.
+        /// </summary>
+        public static bool IsChangePasswordAllowed => _customSecurity != null && !_customSecurity.IntegratedSecurity;
 
         public static bool IsCreateDatabaseLoginSupported => SecurityDataSource?.IsCreateDatabaseLoginSupported == true;
 

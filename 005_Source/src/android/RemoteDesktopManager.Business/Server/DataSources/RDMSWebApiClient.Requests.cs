@@ -662,16 +662,15 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// </summary>
         public BaseResultEntity UpdateLogEntryEnd(LogConnectionClosedInfo logEntryId, DateTime endDateTime, string closePrompt)
         {
-            var logEntry = new ConnectionLogEntity
+            var logEntry = new UpdateLogEntryEntity
             {
                 ID = Guid.Parse(logEntryId.ResultID),
-                ConnectionID = logEntryId.Connection != null ? logEntryId.Connection.ID : Guid.Empty,
                 EndDateTime = endDateTime,
-                Prompt = closePrompt,
+                ClosePrompt = closePrompt,
                 CloseMode = (int)logEntryId.CloseMode
             };
 
-            return Save(() => v_.UpdateLogEntry(logEntry));
+            return Save(() => v_.UpdateLogEntryEnd(logEntry));
         }
 
         #endregion
