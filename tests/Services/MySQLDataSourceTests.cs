@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.Reflection;
 using SecureString = System.Security.SecureString;
@@ -44,6 +45,7 @@ namespace Daldevel.Tests.Services
 			Assert.True(SecurityManager.GetCurrentLoggedInUser().UserSecurity.IsAdministrator);
 			Assert.Null(SecurityManager.UserInfoID);
 			Assert.DoesNotContain(dataSource.GetConnections(), c => c.ConnectionType != ConnectionType.RootConnection);
+			Assert.Equal(dataSource.GetDataSourceSettings().DBID, dataSource.GetDataSourceSettings().DBID);
 		}
 
 		[Fact]
@@ -53,6 +55,11 @@ namespace Daldevel.Tests.Services
 
 			Assert.Throws<UserCancelConnectionException>(() => dataSource.Upgrader.IsUpgradeRequired);
 			Assert.Equal(3, _prompts.Count(p => p == "ShowUnableToConnectToDataSource"));
+
+			// A stored wrong password is refused by the server, not read as a database without a schema.
+			dataSource.AlwaysAskForPassword = false;
+			dataSource.Password = "wrong";
+			Assert.Contains("Access denied", Assert.Throws<MySqlException>(() => dataSource.Upgrader.IsUpgradeRequired).Message);
 		}
 
 		[Fact]
@@ -108,6 +115,7 @@ namespace Daldevel.Tests.Services
 			Assert.Equal(new[] { "Operators" }, security.GetRoles().Select(r => r.UserSecurity.Name));
 			Assert.Equal(new[] { "carol" }, security.GetUsers().Select(u => u.UserSecurity.Name));
 			Assert.Equal(new[] { "Ops" }, security.GetGroupInfos().Select(g => g.Name));
+			Assert.Equal(new object[] { group.ID.ToString(), "Ops" }, security.GetAllUserGroupInfos().Rows.Cast<DataRow>().Single().ItemArray.Select(v => v.ToString()));
 			Assert.Equal(new[] { group.ID }, security.GetUserGroupInfos(user.UserSecurity.ID));
 			Assert.Contains(security.GetRepositories(), r => r.Name == "Servers");
 			Assert.False(security.IsRepositoryEmpty(vault.ID));
@@ -150,18 +158,36 @@ namespace Daldevel.Tests.Services
 		}
 
 		[Fact]
+		public void AnEntryCheckedOutAndLockedIsFreedByCheckInAndRelease()
+		{
+			var state = Open(MariaDbServer.Owner, MariaDbServer.OwnerPassword).State;
+			var entry = new Connection { Name = "Web server", ConnectionType = ConnectionType.RDPConfigured, Host = "10.0.0.5" };
+
+			Assert.True(state.CheckOut(entry, "patching", null));
+			Assert.True(state.LockEdit(entry));
+			Assert.Equal("patching", state.GetCheckOut(entry.ID.ToString()).Comment);
+			Assert.Equal(ConnectionStateType.LockEdit, state.GetLockEdit(entry.ID.ToString()).State);
+			Assert.Equal(new[] { "CheckedOut", "LockEdit" }, state.GetAllConnectionStates().Select(s => s.State.ToString()).OrderBy(s => s));
+
+			Assert.True(state.CheckIn(entry.ID));
+			Assert.True(state.ReleaseLockEdit(entry.ID));
+			Assert.Null(state.GetCheckOut(entry.ID.ToString()));
+			Assert.Null(state.GetLockEdit(entry.ID.ToString()));
+		}
+
+		[Fact]
 		public void SessionLogsAreWrittenReadClosedAndDeleted()
 		{
 			var dataSource = Open(MariaDbServer.Owner, MariaDbServer.OwnerPassword);
-			LogSessions(dataSource, true);
+			LogSessions(dataSource);
 		}
 
 		/// <summary>
 		/// The log job on a database data source: a session is logged as opened (written behind the edition check of
-		/// LogConnectionOpened, as it does once the check passes), read back, closed when asked, and the logs before a
-		/// date are deleted.
+		/// LogConnectionOpened, as it does once the check passes), read back, closed, and the logs of the vault before a
+		/// date are deleted. On MariaDB the session, of the default vault (stored without one), is read as that vault's.
 		/// </summary>
-		internal static void LogSessions(BaseConnectionDataSource dataSource, bool close)
+		internal static void LogSessions(BaseConnectionDataSource dataSource)
 		{
 			var entry = new Connection { Name = "Router", ConnectionType = ConnectionType.SSHShell, Host = "192.168.1.1" };
 			var sessionID = Guid.NewGuid();
@@ -171,13 +197,19 @@ namespace Daldevel.Tests.Services
 			var opened = dataSource.Log.GetLog(new LogFilter { ConnectionID = entry.ID }).Single();
 			Assert.Equal(new object[] { "Router", "Open session", null }, new object[] { opened.ConnectionName, opened.Message, opened.EndDateTime });
 
-			if (close)
+			if (dataSource is MySQLConnectionDataSource)
 			{
-				dataSource.Log.LogConnectionClosed(new LogConnectionClosedInfo(sessionID.ToString(), dataSource.ID.ToString(), null, entry, null, false, 60));
-				Assert.NotNull(dataSource.Log.GetLog(new LogFilter { ConnectionID = entry.ID }).Single().EndDateTime);
+				Assert.Equal("Router", dataSource.Log.GetAdministrationLog(new LogAdministrationFilter()).Single().ConnectionName);
+				Assert.Single(dataSource.Log.GetLog(new LogFilter { ConnectionID = entry.ID, RepositoryID = ConnectionDefinitionManager.DefaultRepositoryID.ToString() }));
+				Assert.Equal(entry.ID, dataSource.Log.GetOpenedConnections().Single().ConnectionID);
+				Assert.Equal(opened.ID, dataSource.Log.GetOpenedConnectionInfo(entry.ID).Single().ID);
+				Assert.Empty(dataSource.Log.GetHistoryDeleted());
 			}
 
-			Assert.True(dataSource.Log.DeleteLogs(new DeleteConnectionLogFilter { Date = DateTime.Now.AddDays(1), AllRepositories = true }));
+			dataSource.Log.LogConnectionClosed(new LogConnectionClosedInfo(sessionID.ToString(), dataSource.ID.ToString(), null, entry, null, false, 60));
+			Assert.NotNull(dataSource.Log.GetLog(new LogFilter { ConnectionID = entry.ID }).Single().EndDateTime);
+
+			Assert.True(dataSource.Log.DeleteLogs(new DeleteConnectionLogFilter { Date = DateTime.Now.AddDays(1) }));
 			Assert.Empty(dataSource.Log.GetLog(new LogFilter { ConnectionID = entry.ID }));
 		}
 

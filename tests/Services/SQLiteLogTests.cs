@@ -20,7 +20,7 @@ namespace Daldevel.Tests.Services
 			try
 			{
 				Assert.True(dataSource.Initialize());
-				MySQLDataSourceTests.LogSessions(dataSource, false);
+				MySQLDataSourceTests.LogSessions(dataSource);
 			}
 			finally
 			{

@@ -62,6 +62,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 }
 
                 script.AppendFormat("INSERT INTO {0}DatabaseInfo (ID, DatabaseVersion) VALUES (1, {1});\n", _dataSource.SQLTablePrefix, CurrentVersion);
+                script.AppendFormat("INSERT INTO {0}DATA_SOURCE_SETTINGS (SettingsState) VALUES ('');\n", _dataSource.SQLTablePrefix);
                 script.AppendFormat("INSERT INTO {0}ConnectionRepository (ID, Name, Description, IsAllowedOffline) VALUES ('{1}', 'Default', '', 1);\n",
                     _dataSource.SQLTablePrefix, ConnectionDefinitionManager.DefaultRepositoryID);
                 if (_dataSource.DatabaseType == DatabaseType.SQLITE)
@@ -139,6 +140,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             }
             catch (DbException ex)
             {
+                // The schema is missing only if a connection opens: a login the server refuses surfaces as that error.
+                using (var connection = _dataSource.CreateDbConnection())
+                {
+                    _dataSource.OpenConnection(connection);
+                }
+
                 _dataSource.LogDebug(ex);
                 return 0;
             }

@@ -137,10 +137,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         internal virtual string DeleteKeyWord => "UPDATE";
 
         /// <summary>
-        /// The condition that keeps the log rows of the current repository.
+        /// The condition that keeps the log rows of the current repository (the rows of the default repository have none).
         /// </summary>
         internal virtual string UseRepositoryFragment =>
-            string.Format("L.RepositoryID = '{0}'", string.IsNullOrEmpty(RepositoryID) ? ConnectionDefinitionManager.DefaultRepositoryID.ToString() : RepositoryID);
+            string.Format("COALESCE(L.RepositoryID, '{1}') = '{0}'", string.IsNullOrEmpty(RepositoryID) ? ConnectionDefinitionManager.DefaultRepositoryID.ToString() : RepositoryID, ConnectionDefinitionManager.DefaultRepositoryID);
 
         protected virtual string LikeEscapeCharacter => "!";
 

@@ -21,7 +21,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public override bool CheckIn(Guid connectionID)
         {
-            return UpdateConnectionState(connectionID, ConnectionStateType.CheckedOut);
+            return UpdateConnectionState(connectionID, ConnectionStateType.Closed);
         }
 
         public override bool CheckOut(Connection connection, string comment, DateTime? expirationDate)
@@ -92,7 +92,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     {
                         DatabaseParent.OpenConnection(conn);
                         {
-                            string sql = String.Format("select ConnectionID,UserID,State,ExpirationDate,MachineName from {0}connectionstate where RepositoryID = @RepositoryID and(expirationDate>{1} or expirationDate is null)", DatabaseParent.SQLTablePrefix, DatabaseParent.x, DatabaseParent.SQLGetDateAdd("dd", 60 * 24 * 31, DatabaseParent.x));
+                            string sql = String.Format("select ConnectionID,UserID,State,ExpirationDate,MachineName from {0}ConnectionState where RepositoryID = @RepositoryID and(expirationDate>{1} or expirationDate is null)", DatabaseParent.SQLTablePrefix, DatabaseParent.x, DatabaseParent.SQLGetDateAdd("dd", 60 * 24 * 31, DatabaseParent.x));
                             using (IDataReader r = DatabaseParent.ExecuteReader(sql, conn, param))
                             {
                                 while (r.Read())
@@ -132,9 +132,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 string sql = "SELECT ConnectionID, RepositoryID, UserID, State, Comment, ExpirationDate, MachineName, CreationDate, CreationUsername, CreationLoggedUserName "
                     + "FROM {0}ConnectionState";
 
-                sql = sql.Replace("ConnectionID", DatabaseParent.ac(1)).Replace("RepositoryID", DatabaseParent.ae(1));
+                sql = sql.Replace("SELECT ", "SELECT " + DatabaseParent.ac(1) + " ");
 
-                sql += " WHERE ConnectionID = @ConnectionID AND (State = @State OR ExpirationDate > @ExpirationDate) ORDER BY CreationDate DESC";
+                sql += " WHERE ConnectionID = @ConnectionID AND State = @State AND (ExpirationDate IS NULL OR ExpirationDate > @ExpirationDate) ORDER BY CreationDate DESC " + DatabaseParent.ae(1);
 
                 IDbDataParameter[] param = new IDbDataParameter[]
                     {
@@ -204,9 +204,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 string sql = "SELECT ConnectionID, RepositoryID, UserID, State, MachineName, CreationDate, CreationUsername, CreationLoggedUserName "
                     + "FROM {0}ConnectionState";
 
-                sql = sql.Replace("ConnectionID", DatabaseParent.ac(1)).Replace("RepositoryID", DatabaseParent.ae(1));
+                sql = sql.Replace("SELECT ", "SELECT " + DatabaseParent.ac(1) + " ");
 
-                sql += " WHERE ConnectionID = @ConnectionID AND (State = @State) ORDER BY CreationDate DESC";
+                sql += " WHERE ConnectionID = @ConnectionID AND (State = @State) ORDER BY CreationDate DESC " + DatabaseParent.ae(1);
 
                 IDbDataParameter[] param = new IDbDataParameter[]
                     {
@@ -325,7 +325,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public override bool ReleaseLockEdit(Guid connectionID)
         {
-            return UpdateConnectionState(connectionID, ConnectionStateType.LockEdit);
+            return UpdateConnectionState(connectionID, ConnectionStateType.Closed);
         }
 
         protected virtual bool CheckOutExists(Guid connectionID)

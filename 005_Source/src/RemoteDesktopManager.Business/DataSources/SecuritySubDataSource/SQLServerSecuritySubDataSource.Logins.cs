@@ -159,6 +159,13 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                         }
                     }
 
+                    if (errors.Count > 0)
+                    {
+                        // The user is saved, but not the login or the rights the failed commands were to give it.
+                        ShowFailedCommandsWarning(errors);
+                        return SaveDataRowResult.OK;
+                    }
+
                     return result;
                 }
                 catch (Exception ex)

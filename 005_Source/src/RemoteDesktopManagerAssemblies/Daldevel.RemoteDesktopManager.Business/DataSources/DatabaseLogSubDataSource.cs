@@ -311,7 +311,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                                                  this.Parent.CreateParameter("@p3",string.IsNullOrWhiteSpace(Parent.RepositoryID) ? ConnectionDefinitionManager.DefaultRepositoryID.ToString() : this.Parent.RepositoryID) };
             try
             {
-                return LogConverterHelper.ToConnectionHistoryEntities(Parent.GetData(string.Format("SELECT * FROM {0}ConnectionHistory  WHERE FieldName=? AND ({1})", this.Parent.SQLTablePrefix, this.Parent.UseRepositoryFragment), dbDataParameters));
+                return LogConverterHelper.ToConnectionHistoryEntities(Parent.GetData(string.Format("SELECT * FROM {0}ConnectionHistory L WHERE FieldName=? AND ({1})", this.Parent.SQLTablePrefix, this.Parent.UseRepositoryFragment), dbDataParameters));
             }
             catch (Exception e)
             {
@@ -431,9 +431,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             if (!string.IsNullOrEmpty(filter.RepositoryID))
             {
-                conditions.Add(string.Format("L.RepositoryID = ?{0}", this.Parent.UseRepositoryFragment));
-                dbDataParameters.Add(this.Parent.CreateParameter("@repoId", ConnectionDefinitionManager.DefaultRepositoryID));
-                dbDataParameters.Add(this.Parent.CreateParameter("@repoId", SubDataSource.ToDBGuid(string.IsNullOrWhiteSpace(filter.RepositoryID)
+                conditions.Add("COALESCE(L.RepositoryID, ?) = ?");
+                dbDataParameters.Add(this.Parent.CreateParameter("@defaultRepoId", ConnectionDefinitionManager.DefaultRepositoryID));
+                dbDataParameters.Add(this.Parent.CreateParameter("@repoId", new Guid(string.IsNullOrWhiteSpace(filter.RepositoryID)
                     ? ConnectionDefinitionManager.DefaultRepositoryID.ToString()
                     : filter.RepositoryID)));
             }
@@ -461,14 +461,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 return null;
             }
 
-            var useRepositoryFragmentParameter = this.Parent.CreateParameter("@repoId",
-                SubDataSource.ToDBGuid((string.IsNullOrWhiteSpace(Parent.RepositoryID) ? ConnectionDefinitionManager.DefaultRepositoryID.ToString() : Parent.RepositoryID)));
             var dbDataParameters = new[] {
                 this.Parent.CreateParameter("@p1",4),
-                this.Parent.CreateParameter("@p2",connectionID),
                 this.Parent.CreateParameter("@p3",DateUtils.GetStartOfDay(DateTime.Now.AddDays(-6))),
-                this.Parent.CreateParameter("@p4",ConnectionDefinitionManager.DefaultRepositoryID.ToString()),
-                useRepositoryFragmentParameter };
+                this.Parent.CreateParameter("@p2",connectionID),
+                this.Parent.CreateParameter("@p4",DateUtils.GetStartOfDay(DateTime.Now.AddDays(-6))) };
 
             string query = @"SELECT [ID]
       ,[Username]
@@ -542,9 +539,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 	  , COALESCE((SELECT [EndDateTime] FROM {0}ConnectionLog L WHERE (L.MessageType = ? AND L.ConnectionID = L0.ConnectionID AND L.StartDateTime > L0.StartDateTime and L.StartDateTime > ? AND ({1}))
          ORDER BY L.ConnectionID, L.StartDateTime LIMIT 1),NOW()) AS CloseTime
 FROM {0}ConnectionLog L0
-    WHERE ConnectionID = ? AND StartDateTime > ?  AND ({1}) ) as L1";
+    WHERE ConnectionID = ? AND StartDateTime > ?  AND ({2}) ) as L1";
 
-            return LogConverterHelper.ToConnectionLogEntities(this.Parent.GetData(string.Format(query, this.Parent.SQLTablePrefix, this.Parent.UseRepositoryFragment), dbDataParameters));
+            return LogConverterHelper.ToConnectionLogEntities(this.Parent.GetData(string.Format(query, this.Parent.SQLTablePrefix, this.Parent.UseRepositoryFragment, this.Parent.UseRepositoryFragment.Replace("L.", "L0.")), dbDataParameters));
         }
 
         public override ConnectionLogEntity[] GetOpenedConnections()
@@ -554,13 +551,11 @@ FROM {0}ConnectionLog L0
                 return new ConnectionLogEntity[0];
             }
 
-            var useRepositoryFragmentParameter = this.Parent.CreateParameter("@repoId",
-                SubDataSource.ToDBGuid((string.IsNullOrWhiteSpace(Parent.RepositoryID) ? ConnectionDefinitionManager.DefaultRepositoryID.ToString() : Parent.RepositoryID)));
             var dbDataParameters = new[] {
                 this.Parent.CreateParameter("@p1",4),
                 this.Parent.CreateParameter("@p3",DateUtils.GetStartOfDay(DateTime.Now.AddDays(-6))),
-                this.Parent.CreateParameter("@p4",SubDataSource.ToDBGuid(ConnectionDefinitionManager.DefaultRepositoryID.ToString())),
-                useRepositoryFragmentParameter
+                this.Parent.CreateParameter("@p4",ConnectionLogMessage.ConnectionOpened),
+                this.Parent.CreateParameter("@p5",DateUtils.GetStartOfDay(DateTime.Now.AddDays(-6)))
             };
 
             string query = @"SELECT [ID]
@@ -635,9 +630,9 @@ FROM {0}ConnectionLog L0
 	  , COALESCE((SELECT [EndDateTime] FROM {0}ConnectionLog L WHERE (L.MessageType = ? AND L.ConnectionID = L0.ConnectionID AND L.StartDateTime > L0.StartDateTime and L.StartDateTime > ? AND ({1}))
           ORDER BY L.ConnectionID, L.StartDateTime LIMIT 1),NOW()) AS CloseTime
 FROM {0}ConnectionLog L0
-    WHERE Message='connection open' AND StartDateTime > ?  AND ({1}) ) as L1";
+    WHERE MessageType = ? AND StartDateTime > ?  AND ({2}) ) as L1";
 
-            return LogConverterHelper.ToConnectionLogEntities(this.Parent.GetData(string.Format(query, this.Parent.SQLTablePrefix, this.Parent.UseRepositoryFragment), dbDataParameters));
+            return LogConverterHelper.ToConnectionLogEntities(this.Parent.GetData(string.Format(query, this.Parent.SQLTablePrefix, this.Parent.UseRepositoryFragment, this.Parent.UseRepositoryFragment.Replace("L.", "L0.")), dbDataParameters));
         }
 
         public override SessionRecordingEpisodeEntity[] GetRecordingEpisodes(SessionRecordingFilter filter)
@@ -929,9 +924,9 @@ FROM {0}ConnectionLog L0
         {
             if (!string.IsNullOrEmpty(filter.RepositoryID))
             {
-                conditions.Add(string.Format("L.RepositoryID = ?{0}", this.Parent.UseRepositoryFragment));
-                dbDataParameters.Add(this.Parent.CreateParameter("@repoId", ConnectionDefinitionManager.DefaultRepositoryID));
-                dbDataParameters.Add(this.Parent.CreateParameter("@repoId", SubDataSource.ToDBGuid(string.IsNullOrWhiteSpace(filter.RepositoryID)
+                conditions.Add("COALESCE(L.RepositoryID, ?) = ?");
+                dbDataParameters.Add(this.Parent.CreateParameter("@defaultRepoId", ConnectionDefinitionManager.DefaultRepositoryID));
+                dbDataParameters.Add(this.Parent.CreateParameter("@repoId", new Guid(string.IsNullOrWhiteSpace(filter.RepositoryID)
                         ? ConnectionDefinitionManager.DefaultRepositoryID.ToString()
                         : filter.RepositoryID)));
             }
@@ -1453,7 +1448,7 @@ FROM {0}ConnectionLog L0
             {
                 query += " AND ({0}{1})";
                 query = string.Format(query, this.Parent.UseRepositoryFragment, filter.IncludeAdministrationLogs ? " OR L.ConnectionID IS NULL" : string.Empty);
-                getParameters.Add(ds.CreateParameter("@repoId",
+                getParameters.Add(ds.CreateParameter("@defaultRepoId",
                     ConnectionDefinitionManager.DefaultRepositoryID.ToString()));
                 getParameters.Add(ds.CreateParameter("@repoId",
                     SubDataSource.ToDBGuid(string.IsNullOrWhiteSpace(this.Parent.RepositoryID) ? ConnectionDefinitionManager.DefaultRepositoryID.ToString() : this.Parent.RepositoryID)));

@@ -406,7 +406,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             };
             try
             {
-                DataSource.ExecuteNonQuery("UPDATE ConnectionLog SET EndDateTime = ?, EndDateTimeUTC = ?, CloseMode = ?, ClosePrompt = ?, ActiveTime = ? WHERE ID = ? AND StartDateTime = ? AND ((Username = ?) OR (Username IS NULL AND ? IS NULL))", parameters);
+                DataSource.ExecuteNonQuery("UPDATE ConnectionLog SET EndDateTime = ?, EndDateTimeUTC = ?, StartDateTime = COALESCE(StartDateTime, ?), Username = COALESCE(?, Username), CloseMode = ?, ClosePrompt = ?, ActiveTime = ? WHERE ID = ?", parameters);
             }
             catch (Exception ex)
             {

@@ -311,8 +311,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             if (this.IsSupported == false)
                 return null;
 
-            var sql = $"select Id, Name from {{0}}UserInfo";
-            return Database.GetData(sql, (IDbDataParameter[])null);
+            var sql = $"select Id, Name from {{0}}GroupInfo";
+            return Database.GetData(string.Format(sql, this.Database.SQLTablePrefix), (IDbDataParameter[])null);
         }
 
         public override string GetConnectionOverrides() 
