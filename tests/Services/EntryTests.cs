@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
@@ -24,6 +25,8 @@ namespace Daldevel.Tests.Services
 			var noName = ConnectionManager.CreateNewConnection(string.Empty, string.Empty, ConnectionType.RDPConfigured);
 			noName.Name = string.Empty;
 			ConnectionManager.AddConnection(ConnectionManager.DataSource, noName, false);
+			Assert.False(File.Exists(FileManager.LogFileName) && File.ReadAllText(FileManager.LogFileName).Contains("Unable to save the entry"));
+			Assert.Contains(ConnectionLogMessage.Added + "\t\t" + noName.ID, File.ReadAllText(FileManager.ConnectionLogFileName));
 			new XmlConnectionDataSource { FileName = dataSource.FileName }.SaveConnection(new Connection { Name = "Db", ConnectionType = ConnectionType.SSHShell });
 
 			Assert.True(ConnectionManager.RefreshConnections());

@@ -123,6 +123,7 @@ namespace Daldevel.Tests.Services
 		public void DropboxKeepsTheEntriesInItsFileAsksForAnotherTokenAndGoesOfflineWhenUnreachable()
 		{
 			dropboxToken = "stand-in token";
+			DropBoxConnectionDataSource copy;
 			using (var server = new DropboxServer(dropboxToken))
 			{
 				DropboxClient.BaseAddress = new Uri(server.Address);
@@ -130,8 +131,8 @@ namespace Daldevel.Tests.Services
 				OptionManager.Options.DisableInternetCheck = true;
 				OptionManager.SaveOptions();
 				Application.Shutdown();
-				var dataSource = new DropBoxConnectionDataSource { Name = "Dropbox", FileName = "Connections.xml" };
-				var copy = (DropBoxConnectionDataSource)SaveReadBackAndDelete(dataSource);
+				var dataSource = new DropBoxConnectionDataSource { Name = "Dropbox", FileName = "Connections.xml", OfflineMode = OfflineMode.ReadOnly };
+				copy = (DropBoxConnectionDataSource)SaveReadBackAndDelete(dataSource);
 				Assert.True(Prompted("GetDropboxAccessToken", string.Empty));
 
 				prompts.Clear();
@@ -140,11 +141,28 @@ namespace Daldevel.Tests.Services
 				Assert.True(Prompted("GetDropboxAccessToken", string.Empty));
 				Assert.Equal(dropboxToken, copy.UserToken);
 
-				DropboxClient.BaseAddress = null;
-				Assert.Throws<TryGoOfflineException>(() => copy.GetConnections());
-				OptionManager.Options.DisableInternetCheck = false;
-				Forget(copy);
+				// Loaded online as the host does, the three entries reach the offline copy.
+				copy.SaveConnection(new Connection { Name = "web02", ConnectionType = ConnectionType.RDPConfigured, Host = "10.0.0.7" });
+				copy.SaveConnection(new Connection { Name = "web03", ConnectionType = ConnectionType.RDPConfigured, Host = "10.0.0.8" });
+				ConnectionManager.LoadConnections(copy);
+				Application.Shutdown();
 			}
+
+			// The server is stopped: after a restart the data source cannot be reached, and the error handler the host
+			// hands the error to goes offline once the user chooses to.
+			Program.Start(Answer);
+			var offline = DataSourceManager.FindDataSource(copy.ID);
+			Assert.True(DataSourceManager.SelectDataSource(offline.ID));
+			var error = Assert.Throws<TryGoOfflineException>(() => ConnectionManager.LoadConnections(offline));
+			Assert.True(((ErrorService)ServiceContainer.Resolve<IErrorService>()).HandleError(error));
+			Assert.True(OfflineManager.IsOffline);
+			var names = new[] { "db01", "web02", "web03" };
+			Assert.Equal(names, OfflineManager.PreloadConnections(offline).Select(c => c.Name).OrderBy(n => n));
+			ConnectionManager.LoadConnections(offline);
+			Assert.Equal(names, ConnectionManager.Connections.Select(c => c.Name).OrderBy(n => n));
+			DropboxClient.BaseAddress = null;
+			OptionManager.Options.DisableInternetCheck = false;
+			Forget(offline);
 		}
 
 		private object Answer(MethodInfo method, object[] args)
@@ -158,6 +176,8 @@ namespace Daldevel.Tests.Services
 					return true;
 				case "GetDropboxAccessToken":
 					return dropboxToken;
+				case "ShowUnableToConnectToDataSource":
+					return System.Windows.Forms.DialogResult.Yes; // go offline
 				default:
 					return HostPrompt.DefaultAnswer(method, args);
 			}

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Security;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
@@ -16,12 +17,17 @@ namespace Daldevel.Tests.Services
 	/// </summary>
 	public class LocalDataSourceTests
 	{
+		private string masterKey;
+		private int masterKeyPrompts;
+
 		[Fact]
-		public void XmlDataSourceKeepsAFolderAndEntriesAcrossStarts()
+		public void XmlDataSourceKeepsAFolderAndEntriesAcrossStartsBehindAMasterKeyItAsksFor()
 		{
-			Program.Start(null);
+			masterKey = "Secret-1";
+			Program.Start(AnswerMasterKey);
 			var dataSource = (XmlConnectionDataSource)CreateDataSource("XmlConnectionDataSource", "Team XML");
 			dataSource.FileName = Guid.NewGuid() + ".xml";
+			dataSource.PromptForMasterKeyPassword = true;
 			OptionManager.SaveOptions();
 			Open(dataSource.ID);
 			var folder = ConnectionManager.CreateGroupConnection("Servers");
@@ -36,7 +42,13 @@ namespace Daldevel.Tests.Services
 			ConnectionManager.AddConnection(ConnectionManager.DataSource, admin, false);
 			Application.Shutdown();
 
-			Program.Start(null);
+			masterKey = "wrong";
+			Program.Start(AnswerMasterKey);
+			Assert.Equal("Invalid master key.", Assert.Throws<SecurityException>(() => Open(dataSource.ID)).Message);
+			Application.Shutdown();
+
+			masterKey = "Secret-1";
+			Program.Start(AnswerMasterKey);
 			Open(dataSource.ID);
 			Assert.Equal(new[] { "Admin Credential Servers", "Servers Group Servers", "Web RDPConfigured Servers" }, Describe());
 			web = ConnectionManager.FindConnection(web.ID);
@@ -45,10 +57,11 @@ namespace Daldevel.Tests.Services
 			Assert.True(ConnectionManager.DeleteConnection(ConnectionManager.DataSource, ConnectionManager.FindConnection(admin.ID)));
 			Application.Shutdown();
 
-			Program.Start(null);
+			Program.Start(AnswerMasterKey);
 			Open(dataSource.ID);
 			Assert.Equal(new[] { "Servers Group Servers", "Web RDPConfigured Servers" }, Describe());
 			Assert.Equal("10.0.0.6", ConnectionManager.FindConnection(web.ID).Host);
+			Assert.Equal(4, masterKeyPrompts);
 			DataSourceManager.DeleteConnectionDataSource(dataSource.ID.ToString());
 			Application.Shutdown();
 		}
@@ -141,6 +154,19 @@ namespace Daldevel.Tests.Services
 			Assert.Contains("<td>Data source type</td><td>SQLite</td>", page);
 			DataSourceManager.DeleteConnectionDataSource(dataSource.ID.ToString());
 			Application.Shutdown();
+		}
+
+		/// <summary>The user gives the master key the host asks for.</summary>
+		private object AnswerMasterKey(System.Reflection.MethodInfo method, object[] args)
+		{
+			if (method.Name != "ChangeMasterKey")
+			{
+				return HostPrompt.DefaultAnswer(method, args);
+			}
+
+			masterKeyPrompts++;
+			((BaseXmlConnectionDataSource)DataSourceManager.DataSource).MasterKey = new System.Net.NetworkCredential(string.Empty, masterKey).SecurePassword;
+			return true;
 		}
 
 		internal static BaseConnectionDataSource CreateDataSource(string typeName, string name)

@@ -140,6 +140,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             if (xml.StartsWith(EncryptedPrefix, StringComparison.Ordinal))
             {
                 string key = FromSecureString(MasterKey);
+                if (string.IsNullOrEmpty(key) && PromptForMasterKeyPassword && string.IsNullOrWhiteSpace(MasterKeyPassword))
+                    return new Connection[0]; // the key is asked once the data source is read (ConnectionManager.OpenDataSource)
+
                 if (string.IsNullOrEmpty(key))
                     throw new SecurityException("The data source is protected by a master key.");
 

@@ -246,6 +246,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
 
             ces.a(connection);
+            OfflineManager.Merge(connection, null);
 
             if (isMainGroup && ConnectionDefinitionManager.IsGroupType(connection, false))
             {
@@ -558,6 +559,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 case SaveConnectionLogResult.FailureGeneric:
                     LogManager.LogSilentError(string.Format("Unable to save the entry {0}", connection.Name));
                     return;
+                case SaveConnectionLogResult.Added:
+                    LogManager.LogConnectionAdded(connection);
+                    break;
                 case SaveConnectionLogResult.SuccessDirectorySecurity:
                     LogManager.LogConnectionEdited(connection);
                     LogManager.LogConnectionPermissionsChanged(connection);

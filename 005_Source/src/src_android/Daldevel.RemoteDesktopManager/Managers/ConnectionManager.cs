@@ -169,6 +169,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                                     if (DataSourceManager.DataSource.HasPromptedForMasterKey)
                                     {
                                         OptionManager.SaveOptions(false);
+                                        connections = dataSource.GetConnections();
                                     }
                                 }
                                 else

@@ -19,12 +19,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return true;
             }
 
-            if (exception.IsException<UserCancelConnectionException>())
+            if (exception.IsException<UserCancelConnectionException>() && !exception.IsException<TryGoOfflineException>())
             {
                 return true;
             }
 
-            if (exception.IsException<AdalUserMismatchConnectionException>() || exception.IsException<DisconnectConnectionException>())
+            if (exception.IsException<AdalUserMismatchConnectionException>() || exception.IsException<DisconnectConnectionException>() || exception.IsException<TryGoOfflineException>())
             {
                 ProcessConnectionException(ConnectionManager.DataSource, exception);
                 return true;

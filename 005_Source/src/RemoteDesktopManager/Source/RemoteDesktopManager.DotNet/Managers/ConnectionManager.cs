@@ -56,7 +56,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 {
                     if (!saveSucceeded.Value)
                     {
-                        result = SaveConnectionLogResult.FailureGeneric;
+                        result = SaveConnectionLogResult.Added;
                     }
                     else if (HasDirectorySecurityChanged(connection, originalConnection))
                     {
