@@ -49,13 +49,14 @@ namespace Daldevel.Tests.Services
 				Assert.Null(VPNManager.OpenVPN(Entry(ConnectionType.SSHShell, 22, VPNApplication.Custom)));
 
 				// Set to connect, an entry opens its tunnel before the host receives its session; with a key that
-				// cannot be read, the tunnel is not opened and neither is the entry.
-				var behind = EntryHost.Add(new Connection { Name = "behind", ConnectionType = ConnectionType.RDPConfigured, Host = "127.0.0.1", HostPort = ((IPEndPoint)service.LocalEndpoint).Port });
+				// cannot be read, the tunnel is not opened and neither is the entry. It is not pinged: the check of the
+				// host before an open depends on the machine's network and its time limit, not on the VPN.
+				var behind = EntryHost.Add(new Connection { Name = "behind", ConnectionType = ConnectionType.RDPConfigured, Host = "127.0.0.1", HostPort = ((IPEndPoint)service.LocalEndpoint).Port, PingConnectionMode = PingConnectionMethod.NoPing });
 				behind.VPN.Application = VPNApplication.ExistingSSH;
 				behind.VPN.ExistingSessionID = tunnel.ID.ToString();
 				behind.VPN.Mode = VPNMode.AlwaysConnect;
 				count = Android.App.Application.StartedActivities.Length;
-				Assert.NotNull(ConnectionManager.OpenConnection(behind, OpenConnectionMode.Default));
+				Assert.True(ConnectionManager.OpenConnection(behind, OpenConnectionMode.Default) != null, string.Join(", ", prompts));
 				var handed = EntryHost.Handed(count).Single();
 				Assert.NotEqual(behind.HostPort, handed.HostPort);
 				using (var client = new TcpClient("127.0.0.1", handed.HostPort))
