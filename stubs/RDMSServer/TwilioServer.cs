@@ -5,9 +5,9 @@
 // sent: each message's To and Body are kept in Messages.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Net;
 using System.Text;
+using System.Web;
 using Daldevel.Stubs.FileHosts;
 using Newtonsoft.Json.Linq;
 
@@ -41,12 +41,8 @@ namespace Daldevel.Stubs.RDMS
 			if (authorization != "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(AccountSid + ":" + AuthToken)))
 				return Text(response, 401, "application/json", new JObject { ["code"] = 20003, ["message"] = "Authenticate", ["more_info"] = "https://www.twilio.com/docs/errors/20003", ["status"] = 401 }.ToString());
 
-			var form = Encoding.UTF8.GetString(body).Split('&').Select(p => p.Split(new[] { '=' }, 2))
-				.ToDictionary(p => Uri.UnescapeDataString(p[0]), p => Uri.UnescapeDataString(p.Length > 1 ? p[1].Replace('+', ' ') : string.Empty));
-			string to, from, text;
-			form.TryGetValue("To", out to);
-			form.TryGetValue("From", out from);
-			form.TryGetValue("Body", out text);
+			var form = HttpUtility.ParseQueryString(Encoding.UTF8.GetString(body));
+			string to = form["To"], from = form["From"], text = form["Body"];
 			Messages.Add(to + ": " + text);
 
 			var sid = "SM" + Guid.NewGuid().ToString("N");
