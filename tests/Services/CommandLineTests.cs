@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Host;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Services;
@@ -36,6 +37,17 @@ namespace Daldevel.Tests.Services
 			return entry;
 		}
 
+		/// <summary>What the host program prints when started with the arguments.</summary>
+		private static string Main(params string[] args)
+		{
+			var console = Console.Out;
+			var output = new StringWriter();
+			Console.SetOut(output);
+			Assert.Equal(0, Program.Main(args));
+			Console.SetOut(console);
+			return output.ToString();
+		}
+
 		private static int? Run(params string[] args)
 		{
 			Kernel.ConsoleService.Reset();
@@ -49,14 +61,24 @@ namespace Daldevel.Tests.Services
 			Application.Shutdown();
 
 			// The program started with the link: its entry is opened once the data source is.
-			var console = Console.Out;
-			var output = new StringWriter();
-			Console.SetOut(output);
-			Assert.Equal(0, Program.Main(new[] { ProtocolHandlerManager.GenerateOpenUri(entry) }));
-			Console.SetOut(console);
-			Assert.Contains("[IActionService] OpenConnection(" + typeof(Connection).FullName + ")", output.ToString());
+			var opened = "[IActionService] OpenConnection(" + typeof(Connection).FullName + ")";
+			Assert.Contains(opened, Main(ProtocolHandlerManager.GenerateOpenUri(entry)));
+
+			// A link to an entry of a second data source selects that data source and opens the entry; a link to an
+			// entry that is not there hands the host no entry; the switch makes it the data source the program lists.
+			Program.Start(null);
+			var second = (XmlConnectionDataSource)LocalDataSourceTests.CreateDataSource("XmlConnectionDataSource", "Second");
+			second.FileName = Guid.NewGuid() + ".xml";
+			OptionManager.SaveOptions();
+			var other = new Connection { Name = "second-rdp", ConnectionType = ConnectionType.RDPConfigured, Host = "10.0.0.7" };
+			second.SaveConnection(other);
+			Application.Shutdown();
+			Assert.Contains(opened, Main("rdm://open?PID=" + second.ID + "&CID=" + other.ID));
+			Assert.Contains("[IActionService] OpenConnection()", Main("rdm://open?PID=" + second.ID + "&CID=" + Guid.NewGuid()));
+			Assert.Contains("Data source: Second (XML)\n  second-rdp", Main("/datasource:" + second.ID));
 
 			Program.Start(Answer);
+			DataSourceManager.DeleteConnectionDataSource(second.ID.ToString());
 			DataSourceManager.SelectDataSource(DataSourceManager.GetDefaultDataSource().ID);
 			ConnectionManager.LoadConnections(ConnectionManager.DataSource);
 			// The link as the program writes it, its parameter names typed in lower case.

@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Daldevel.Analytics;
@@ -67,6 +68,12 @@ namespace Daldevel.Tests.Services
 			Assert.Contains("Xeon E-2224", html);
 			Assert.Contains("Intel I219-LM", html);
 			Assert.Contains("8192", html);
+			// Each section has its icon, scaled and encoded by the program.
+			var icon = Regex.Match(html, "__exportHtmlSection-Hardware[^<]*</style>data:image/png;base64,([^\\s<]+)").Groups[1].Value;
+			using (var image = new System.Drawing.Bitmap(new MemoryStream(Convert.FromBase64String(icon))))
+			{
+				Assert.Equal(ValueHelper.IntDefaultCopyImageSize, image.Width);
+			}
 			Assert.Equal(8, inventory.OperatingSystem.TotalVisibleMemorySize);
 			Application.Shutdown();
 		}
