@@ -149,7 +149,8 @@ namespace Daldevel.Tests.Services
 			}
 
 			// The server is stopped: after a restart the data source cannot be reached, and the error handler the host
-			// hands the error to goes offline once the user chooses to.
+			// hands the error to goes offline once the user chooses to. A new process has no data source loaded.
+			ConnectionManager.ClearLoadedDataSource();
 			Program.Start(Answer);
 			var offline = DataSourceManager.FindDataSource(copy.ID);
 			Assert.True(DataSourceManager.SelectDataSource(offline.ID));

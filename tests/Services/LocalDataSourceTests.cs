@@ -47,6 +47,16 @@ namespace Daldevel.Tests.Services
 			Assert.Equal("Invalid master key.", Assert.Throws<SecurityException>(() => Open(dataSource.ID)).Message);
 			Application.Shutdown();
 
+			// The user cancels the key: the data source opens empty and refuses an add, leaving its file as it was.
+			masterKey = null;
+			Program.Start(AnswerMasterKey);
+			Open(dataSource.ID);
+			Assert.Empty(ConnectionManager.Connections);
+			var db = ConnectionManager.CreateNewConnection("Servers", string.Empty, ConnectionType.RDPConfigured);
+			db.Name = "Db";
+			Assert.Throws<SecurityException>(() => ConnectionManager.AddConnection(ConnectionManager.DataSource, db, false));
+			Application.Shutdown();
+
 			masterKey = "Secret-1";
 			Program.Start(AnswerMasterKey);
 			Open(dataSource.ID);
@@ -61,7 +71,7 @@ namespace Daldevel.Tests.Services
 			Open(dataSource.ID);
 			Assert.Equal(new[] { "Servers Group Servers", "Web RDPConfigured Servers" }, Describe());
 			Assert.Equal("10.0.0.6", ConnectionManager.FindConnection(web.ID).Host);
-			Assert.Equal(4, masterKeyPrompts);
+			Assert.Equal(5, masterKeyPrompts);
 			DataSourceManager.DeleteConnectionDataSource(dataSource.ID.ToString());
 			Application.Shutdown();
 		}
@@ -165,6 +175,11 @@ namespace Daldevel.Tests.Services
 			}
 
 			masterKeyPrompts++;
+			if (masterKey == null)
+			{
+				return false;
+			}
+
 			((BaseXmlConnectionDataSource)DataSourceManager.DataSource).MasterKey = new System.Net.NetworkCredential(string.Empty, masterKey).SecurePassword;
 			return true;
 		}

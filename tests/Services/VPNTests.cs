@@ -68,6 +68,10 @@ namespace Daldevel.Tests.Services
 				tunnel.Terminal.PrivateKeyData = "not a key";
 				Assert.Null(ConnectionManager.OpenConnection(behind, OpenConnectionMode.Default));
 				Assert.Equal(count + 1, Android.App.Application.StartedActivities.Length);
+
+				tunnel.Terminal.PrivateKeyData = "-----BEGIN RSA PRIVATE KEY-----\nbm90IGEga2V5\n-----END RSA PRIVATE KEY-----";
+				Assert.Null(ConnectionManager.OpenConnection(behind, OpenConnectionMode.Default));
+				Assert.Equal(count + 1, Android.App.Application.StartedActivities.Length);
 			}
 
 			service.Stop();

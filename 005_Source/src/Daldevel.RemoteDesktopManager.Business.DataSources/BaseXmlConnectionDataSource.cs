@@ -115,6 +115,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 return xml;
 
             string key = FromSecureString(MasterKey);
+            if (string.IsNullOrEmpty(key) && PromptForMasterKeyPassword && string.IsNullOrWhiteSpace(MasterKeyPassword))
+                throw new SecurityException("The data source is protected by a master key."); // the key asked was not given
+
             if (!string.IsNullOrEmpty(key))
                 xml = EncryptedPrefix + EncryptionManager.EncryptWithSalt(MasterKeyCheck + xml, key, ID.ToString());
 

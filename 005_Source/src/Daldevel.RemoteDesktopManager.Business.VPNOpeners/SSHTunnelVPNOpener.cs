@@ -53,7 +53,7 @@ namespace Daldevel.RemoteDesktopManager.Business.VPNOpeners
                 client.AddForwardedPort(port);
                 port.Start();
             }
-            catch (Exception ex) when (ex is SshException || ex is SocketException)
+            catch (Exception ex) when (ex is SshException || ex is SocketException || ex is InvalidOperationException)
             {
                 LogManager.LogDebug(ex);
                 client?.Dispose();

@@ -163,7 +163,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     {
                         // The user is saved, but not the login or the rights the failed commands were to give it.
                         ShowFailedCommandsWarning(errors);
-                        return SaveDataRowResult.OK;
+                        return result == SaveDataRowResult.Error ? result : SaveDataRowResult.OK;
                     }
 
                     return result;

@@ -93,7 +93,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             if (OfflineManager.IsOffline)
             {
-                LoadOfflineConnections(dataSource);
+                LoadOfflineConnections(dataSource, true);
                 return;
             }
 
