@@ -115,7 +115,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 return xml;
 
             string key = FromSecureString(MasterKey);
-            if (string.IsNullOrEmpty(key) && PromptForMasterKeyPassword && string.IsNullOrWhiteSpace(MasterKeyPassword))
+            if (IsMasterKeyToBeAsked(key))
                 throw new SecurityException("The data source is protected by a master key."); // the key asked was not given
 
             if (!string.IsNullOrEmpty(key))
@@ -143,7 +143,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             if (xml.StartsWith(EncryptedPrefix, StringComparison.Ordinal))
             {
                 string key = FromSecureString(MasterKey);
-                if (string.IsNullOrEmpty(key) && PromptForMasterKeyPassword && string.IsNullOrWhiteSpace(MasterKeyPassword))
+                if (IsMasterKeyToBeAsked(key))
                     return new Connection[0]; // the key is asked once the data source is read (ConnectionManager.OpenDataSource)
 
                 if (string.IsNullOrEmpty(key))
@@ -168,6 +168,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             var connections = (Connection[])SerializationManager.LoadObjectFromString(xml, typeof(Connection[]));
             Loaded = true;
             return connections ?? new Connection[0];
+        }
+
+        /// <summary>Whether the master key is still to be asked: the user is prompted for it, and it was neither given nor saved.</summary>
+        private bool IsMasterKeyToBeAsked(string key)
+        {
+            return string.IsNullOrEmpty(key) && PromptForMasterKeyPassword && string.IsNullOrWhiteSpace(MasterKeyPassword);
         }
 
         protected virtual string SecondPassEncrypt(string value)
