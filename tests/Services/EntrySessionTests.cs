@@ -35,6 +35,9 @@ namespace Daldevel.Tests.Services
 			Assert.Equal(count + 2, Android.App.Application.StartedActivities.Length);
 			Assert.Equal("ShowWarningMessage", prompts.Last());
 			Application.Shutdown();
+
+			// Shutting down ends the tracking of the sessions still open: the watch stops.
+			Assert.False(OpenedConnectionManager.HasTrackedConnections);
 		}
 
 		[Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Services
 {
@@ -147,6 +148,7 @@ namespace Daldevel.RemoteDesktopManager.Services
         /// </summary>
         public static void Shutdown()
         {
+            OpenedConnectionManager.Terminate();
         }
 
         private static void OnConnectionServiceChanged()

@@ -398,6 +398,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                 LogDisconnection(connectionWatcher, outComment);
             }
+
+            lock (connectionWatchersLock)
+            {
+                connectionWatchers.Clear();
+            }
         }
 
         public static void UpdateConnectionInfo(Connection connection)
