@@ -152,6 +152,7 @@ namespace Daldevel.Tests.Server
 				Assert.True(dataSource.DeleteConnection(web));
 				dataSource.GetDataSourceSettings();
 				Assert.Equal(share.ID, dataSource.GetConnections().Single().ID);
+				dataSource.Logoff();
 				Application.Shutdown();
 
 				RemoteDesktopManager.Host.Program.Start(null);
@@ -197,6 +198,7 @@ namespace Daldevel.Tests.Server
 				Assert.Empty(typed);
 				Assert.Contains("two factor validation code", mail.Messages.Single());
 				Assert.Equal(TwoFactorAuthenticationType.Email, dataSource.TwoFactorInfo.AuthenticationType);
+				dataSource.Logoff();
 				Application.Shutdown();
 			}
 		}
@@ -214,6 +216,7 @@ namespace Daldevel.Tests.Server
 				Assert.Contains("Your validation code is", mail.Messages.Single());
 				Assert.Equal(new object[] { TwoFactorAuthenticationType.SMS, "5550100@sms.localhost" }, new object[] { dataSource.TwoFactorInfo.AuthenticationType, dataSource.TwoFactorInfo.AccountName });
 				Assert.Contains("not fully configured", new RDMSService().SendTwoFactorSmsTwilio(null, null, null, dataSource.TwoFactorInfo).ErrorMessage);
+				dataSource.Logoff();
 				Application.Shutdown();
 			}
 		}
@@ -232,6 +235,7 @@ namespace Daldevel.Tests.Server
 				var info = new TwoFactorInfo { AccountName = "+15550100", ValidationCode = "123456" };
 				Assert.Equal("Authenticate", new RDMSService().SendTwoFactorSmsTwilio(twilio.AccountSid, "wrong", "+15550199", info).ErrorMessage);
 				Assert.Single(twilio.Messages);
+				dataSource.Logoff();
 				Application.Shutdown();
 			}
 		}
@@ -272,6 +276,7 @@ namespace Daldevel.Tests.Server
 				Assert.True(dataSource.Security.ChangePassword(user, Secure("pa55word"), Secure("n3w-pass"), out message));
 				Assert.Equal(ServerLoginResult.LoginFailed, new RDMSWebClient(server.BaseAddress).LoginWithPartial("alice", new LoginParameters { Password = "pa55word" }).Data.Result);
 				Assert.Equal(ServerLoginResult.Success, new RDMSWebClient(server.BaseAddress).LoginWithPartial("alice", new LoginParameters { Password = "n3w-pass" }).Data.Result);
+				dataSource.Logoff();
 				Application.Shutdown();
 			}
 		}
@@ -295,6 +300,7 @@ namespace Daldevel.Tests.Server
 				Assert.True(dataSource.IsLogged);
 				Assert.NotNull(policy);
 				Assert.Equal(ServerLoginResult.Success, new RDMSWebClient(server.BaseAddress).LoginWithPartial("alice", new LoginParameters { Password = "n3w-pass" }).Data.Result);
+				dataSource.Logoff();
 				Application.Shutdown();
 			}
 		}
@@ -314,6 +320,7 @@ namespace Daldevel.Tests.Server
 				Assert.Equal("S3cret!", new NetworkCredential(string.Empty, dataSource.GetPamPassword(credentialId.ToString())).Password);
 				Assert.True(dataSource.CheckInPamCredential(credentialId));
 				Assert.Equal(EntryActions.CredentialStartCheckout, dataSource.GetPamNextAction(credentialId).NextAction);
+				dataSource.Logoff();
 				Application.Shutdown();
 			}
 		}
@@ -334,6 +341,7 @@ namespace Daldevel.Tests.Server
 				Assert.Single(dataSource.GetServerVersions());
 				Assert.Contains("RDMS stand-in", dataSource.CreateDataSourceAnalysis());
 				dataSource.Security.ResetServerCache(default(ServerCacheElement));
+				dataSource.Logoff();
 				Application.Shutdown();
 			}
 		}
@@ -358,6 +366,7 @@ namespace Daldevel.Tests.Server
 				Assert.Equal("Operators", dataSource.Security.GetRoles().Single().UserSecurity.Name);
 				Assert.Contains(dataSource.Security.GetRepositories(), r => r.Name == "Servers");
 				Assert.Equal(ServerLoginResult.Success, new RDMSWebClient(server.BaseAddress).LoginWithPartial("carol", new LoginParameters { Password = "c4rol" }).Data.Result);
+				dataSource.Logoff();
 				Application.Shutdown();
 			}
 		}
@@ -384,6 +393,7 @@ namespace Daldevel.Tests.Server
 				Assert.Equal(other.ID, dataSource.Log.GetOpenedConnections().Single().ConnectionID);
 				Assert.Equal(new[] { EnvironmentUtils.MachineName }, dataSource.Log.GetMachineNames());
 				Assert.Equal(new[] { SecurityManager.CurrentWindowsUserName }, dataSource.Log.GetUserNames());
+				dataSource.Logoff();
 				Application.Shutdown();
 			}
 		}
@@ -406,6 +416,7 @@ namespace Daldevel.Tests.Server
 				Assert.True(dataSource.State.ReleaseLockEdit(entry.ID));
 				Assert.Null(dataSource.State.GetCheckOut(entry.ID.ToString()));
 				Assert.Empty(dataSource.State.GetAllConnectionStates());
+				dataSource.Logoff();
 				Application.Shutdown();
 			}
 		}
@@ -426,6 +437,7 @@ namespace Daldevel.Tests.Server
 
 				dataSource.Attachment.DeleteAttachment(listed);
 				Assert.Empty(dataSource.Attachment.GetAttachments(entry));
+				dataSource.Logoff();
 				Application.Shutdown();
 			}
 		}
@@ -444,6 +456,7 @@ namespace Daldevel.Tests.Server
 				var read = dataSource.Todo.GetTodo(new TodoFilter { ConnectionID = entry.ID }).Single();
 
 				Assert.Equal(new object[] { "Renew the certificate", SecurityManager.UserInfoID }, new object[] { read.Name, read.UserInfoID });
+				dataSource.Logoff();
 				Application.Shutdown();
 			}
 		}
@@ -466,6 +479,7 @@ namespace Daldevel.Tests.Server
 
 				dataSource.Handbook.DeleteHandbookPage(page);
 				Assert.Empty(dataSource.Handbook.GetHandbookPages(entry));
+				dataSource.Logoff();
 				Application.Shutdown();
 			}
 		}

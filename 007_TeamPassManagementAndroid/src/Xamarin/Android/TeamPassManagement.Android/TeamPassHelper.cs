@@ -12,8 +12,6 @@ namespace TeamPassManagement
     /// </summary>
     public static class TeamPassHelper
     {
-        private static readonly HttpClient client = new HttpClient();
-
         /// <summary>
         /// ApiKey
         /// </summary>
@@ -45,6 +43,7 @@ namespace TeamPassManagement
         {
             var url = Uri.TrimEnd('/') + "/api/index.php/read/" + path + "?apikey=" + System.Uri.EscapeDataString(ApiKey ?? string.Empty);
 
+            using (var client = new HttpClient())
             using (var response = await client.GetAsync(url).ConfigureAwait(false))
             {
                 response.EnsureSuccessStatusCode();

@@ -48,7 +48,7 @@ namespace Daldevel.RemoteDesktopManager.Business.WebAuthentication
 
             url = CreateAuthorizeUrl(endpoints, pkce, defaultUser);
 
-            var client = GetHttpClient(cookies);
+            using var client = GetHttpClient(cookies);
             var response = client.GetAsync(new Uri(url)).Result;
             url2 = response.RequestMessage.RequestUri.ToString();
 
@@ -158,7 +158,7 @@ namespace Daldevel.RemoteDesktopManager.Business.WebAuthentication
         private Endpoints GetEndpoints()
         {
             DiscoveryDocumentResponse disco = null;
-            var client = GetHttpClient();
+            using var client = GetHttpClient();
             var parent = this;
 
             Task authorize = Task.Run(() =>
@@ -189,7 +189,7 @@ namespace Daldevel.RemoteDesktopManager.Business.WebAuthentication
 
             DaldevelIdToken idToken;
             TokenResponse newToken;
-            var client = GetHttpClient();
+            using var client = GetHttpClient();
 
             var tokenRequest = new AuthorizationCodeTokenRequest
             {
