@@ -170,10 +170,7 @@ namespace Daldevel.RemoteDesktopManager.Business.WebAuthentication
                 }).Result;
             });
 
-            var sleep = new Action(() => { Thread.Sleep(30000); });
-            var task = Task.Run(sleep);
-
-            Task.WaitAny(authorize, task);
+            Task.WaitAny(new[] { authorize }, 30000);
 
             if (disco == null || disco.IsError)
             {
