@@ -259,7 +259,15 @@ namespace Daldevel.Stubs.RDMS
 			var verb = request.HttpMethod;
 			var parts = path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
 			var text = Encoding.UTF8.GetString(body);
-			var json = text.TrimStart().StartsWith("{") ? JObject.Parse(text) : null;
+			// A raw body (an encrypted document, random bytes) is not JSON, even when its first byte happens to be '{'.
+			JObject json = null;
+			try
+			{
+				json = text.TrimStart().StartsWith("{") ? JObject.Parse(text) : null;
+			}
+			catch (JsonReaderException)
+			{
+			}
 			answer = null;
 
 			var accepted = (request.Headers["Accept"] ?? "*/*").Split(',').Select(a => a.Split(';')[0].Trim());
