@@ -47,8 +47,8 @@ namespace Daldevel.SpiceworksManagement
 										 .Replace("<record", "<SpiceworksDevice")
 										 .Replace("</records>", "</SpiceworksDevices>")
 										 .Replace("</record>", "</SpiceworksDevice>")
-										 .Replace("records", "<SpiceworksDevices")
-										 .Replace("record", "<SpiceworksDevice")
+										 .Replace("<Records", "<SpiceworksDevices")
+										 .Replace("<Record", "<SpiceworksDevice")
 										 .Replace("</Records>", "</SpiceworksDevices>")
 										 .Replace("</Record>", "</SpiceworksDevice>");
 						return new SpiceworksDevicesResult(new XmlSerializer(typeof(Business.SpiceworksDevices)).Deserialize(new StringReader(xmlData)) as Business.SpiceworksDevices);
