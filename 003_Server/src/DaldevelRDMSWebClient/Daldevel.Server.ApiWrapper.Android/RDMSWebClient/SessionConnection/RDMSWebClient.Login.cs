@@ -20,7 +20,7 @@ namespace Daldevel.Server.ApiWrapper
 					return ChangePassword(request);
 				}
 				catch
-				{ }
+				{ throw; }
 			}
 
 			{
@@ -45,7 +45,7 @@ namespace Daldevel.Server.ApiWrapper
 					return ChangePassword(request);
 				}
 				catch
-				{ }
+				{ throw; }
 			}
 
 			{
@@ -120,7 +120,7 @@ namespace Daldevel.Server.ApiWrapper
 					return ResetPassword(request);
 				}
 				catch
-				{ }
+				{ throw; }
 			}
 
 			{
