@@ -44,6 +44,7 @@ namespace Daldevel.Server.NetworkDiscovery.Dto
             Domains = source.Domains ?? Domains;
             Container = source.Container ?? Container;
             ScanCredentialIDs = source.ScanCredentialIDs ?? ScanCredentialIDs;
+            PamCredentialIDs = source.PamCredentialIDs ?? PamCredentialIDs;
             Label = source.Label ?? Label;
             ScanType = source.ScanType ?? ScanType;
             IPRange = source.IPRange ?? IPRange;
