@@ -11,7 +11,7 @@ namespace Daldevel.RemoteDesktopManager
         SMS,
         SecurityQuestion,
         Sms = SMS,
-        AuthAnvil,
+        AuthAnvil = SecurityQuestion + 1,
         Daldevel,
         Duo,
         DuoMobilePush,
