@@ -62,7 +62,7 @@ namespace Daldevel.Server.Pam.Dto
                 this.ScanConfigurations = new ScanConfigurationDto[] { s };
                 return;
             }
-            if (this.ID.HasValue == false || this.ScanConfigurations.Any(p => p.ScanCredentialIDs.ToList().Contains(ID.Value)))
+            if (this.ScanConfigurations.Contains(s))
             {
                 return;
             }
