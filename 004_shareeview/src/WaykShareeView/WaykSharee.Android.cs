@@ -918,7 +918,7 @@ namespace WaykSharee
 
             var vkcode = (code & 0xFF);
             // Mapping for extended keys
-            if ((vkcode >= 0x21 && vkcode <= 0x28) || (vkcode >= 0x5B && vkcode <= 0x5D)) {
+            if ((vkcode >= 0x21 && vkcode <= 0x28) || vkcode == 0x2D || vkcode == 0x2E || (vkcode >= 0x5B && vkcode <= 0x5D)) {
                 extend = true;
             }
 
