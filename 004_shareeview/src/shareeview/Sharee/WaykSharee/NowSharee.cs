@@ -78,16 +78,18 @@ namespace WaykSharee
                 Marshal.Copy(events, 0, pUnmanagedEvents, events.Length);
                 count += NativeNow.NowSharee_GetEventHandles(NowPointer, pInputUnmanagedEvents);
                 Marshal.Copy(pUnmanagedEvents, events, 0, events.Length);
+                Marshal.FreeHGlobal(pUnmanagedEvents);
 
                 var waitAction = new Action(() =>
                 {
-                    wait = NativeNow.NowTie_WaitForMultipleObjects(count, events, false, uint.MaxValue);
+                    wait = NativeNow.NowTie_WaitForMultipleObjects(count, events, false, (uint)(authTimeout * 1000));
                 });
 
                 IAsyncResult waitTask = waitAction.BeginInvoke(null, null);
 
-                if (!waitTask.AsyncWaitHandle.WaitOne((authTimeout * 1000)))
+                if (!waitTask.AsyncWaitHandle.WaitOne((authTimeout * 1000)) || wait == 0x102) // WAIT_TIMEOUT
                 {
+                    waitAction.EndInvoke(waitTask);
                     Free();
                     ret = -1;
                     break;
