@@ -1,5 +1,6 @@
 using System;
 using System.Drawing.Imaging;
+using ImageFormat = System.Drawing.Imaging.ImageFormat;
 using System.IO;
 using Android.Graphics;
 using Core.Graphics;
