@@ -76,7 +76,21 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static bool AllowMultiInstance =>
             File.Exists(FileManager.CurrentOptionFileName) &&
-            FileUtils.ReadAllText(FileManager.CurrentOptionFileName).IndexOf(@"AllowMultiInstance", StringComparison.Ordinal) > 0;
+            readOptionsFileText().IndexOf(@">true</AllowMultiInstance>", StringComparison.Ordinal) > 0;
+
+        private static string readOptionsFileText()
+        {
+            string contents = File.ReadAllText(FileManager.CurrentOptionFileName);
+            try
+            {
+                return EncryptionManager.DecryptBasic(contents, defaultOptionsKey);
+            }
+            catch (Exception ex)
+            {
+                LogManager.LogDebug(ex);
+                return contents;
+            }
+        }
 
         public static bool IsDpiAwareEnabled
         {
@@ -86,7 +100,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 if (!(File.Exists(FileManager.CurrentOptionFileName))) return true;
                 else
                 {
-                    st = File.ReadAllText(FileManager.CurrentOptionFileName);
+                    st = readOptionsFileText();
                 }
                 if (st.IndexOf(@">true</IsDpiAware>") > 0)
                     return true;
