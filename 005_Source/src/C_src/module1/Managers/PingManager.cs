@@ -91,7 +91,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             get
             {
-                return OptionManager.Options.DisableInternetCheck || IsUrlOnline("www.google.com");
+                return OptionManager.Options.DisableInternetCheck || IsUrlOnline("https://www.google.com");
             }
         }
 
