@@ -40,7 +40,7 @@ namespace Daldevel.RemoteDesktopManager.Business.WebAuthentication
             var cookies = GetCookies(endpoints.AuthorizeEndpoint);
             if (cookies.Count == 0 || AuthenticationContext.ForcePrompt)
             {
-                return Login(endpoints, defaultUser, true);
+                return Login(endpoints, defaultUser, persistToken);
             }
 
             string pkce = CreateCodeVerifier();
@@ -53,7 +53,7 @@ namespace Daldevel.RemoteDesktopManager.Business.WebAuthentication
 
             if (!response.IsSuccessStatusCode || !url2.Contains(AuthenticationContext.RedirectUri))
             {
-                return Login(endpoints, defaultUser, true);
+                return Login(endpoints, defaultUser, persistToken);
             }
 
             return ProcessResponse(url2, endpoints, pkce, persistToken);
@@ -242,7 +242,7 @@ namespace Daldevel.RemoteDesktopManager.Business.WebAuthentication
 
             if (AuthenticationContext.ForcePrompt)
             {
-                parameters.Add(Resources.Prompt, Resources.None);
+                parameters.Add(Resources.Prompt, OidcConstants.PromptModes.Login);
             }
 
             string computerName;
