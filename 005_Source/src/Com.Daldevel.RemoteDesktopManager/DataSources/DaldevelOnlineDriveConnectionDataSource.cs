@@ -993,7 +993,15 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 if (scEx.ErrorCode == StorageErrorCode.Timeout)
                 {
                     daldevelDriveFileUrl = null;
-                    return WriteFileTo(fileContent);
+                    try
+                    {
+                        SaveToDrive(fileContent);
+                        return true;
+                    }
+                    catch (Exception retryEx)
+                    {
+                        LogManager.LogSilentError(retryEx);
+                    }
                 }
 
                 OfflineManager.GoOffline(this, true);
