@@ -1088,10 +1088,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
                                                          true);
 
             string subject = $"{MailMessageConstant.EmailSubject} - " +
-                             $"{BusinessResources.ResourceManager.GetString("MailSubject_ResetUserPasswordConfirmation", new CultureInfo(cultureCode))}";
+                             $"{BusinessResources.ResourceManager.GetString("MailSubject_ResetUserPasswordConfirmation", GetCultureOrInvariant(cultureCode))}";
 
-            string siteName = BusinessResources.ResourceManager.GetString("MailMessage_WebSite", new CultureInfo(cultureCode));
-            string urlMessage = MsgResources.ResourceManager.GetString("EmailMessageVisitDPS", new CultureInfo(cultureCode));
+            string siteName = BusinessResources.ResourceManager.GetString("MailMessage_WebSite", GetCultureOrInvariant(cultureCode));
+            string urlMessage = MsgResources.ResourceManager.GetString("EmailMessageVisitDPS", GetCultureOrInvariant(cultureCode));
             var strBody = String.Format(TemplateTxtToParse, id, siteName, urlMessage);
 
             if (!string.IsNullOrEmpty(recipient))
@@ -1109,9 +1109,21 @@ namespace Daldevel.RemoteDesktopManager.Managers
             string id = user.UserProfile.FirstName ?? user.UserAccount.FullName;
             var emailMessage = string.Format(TemplateHTMLToParse, id, user.UserSecurity.Name, this.Instance.Url);
 
-            MailMessage message = new MailMessage(Instance.EmailSendAs, user.UserAccount.Email, BusinessResources.ResourceManager.GetString(WelcomeGeneric, new CultureInfo(user.UserProfile.Culture)), emailMessage);
+            MailMessage message = new MailMessage(Instance.EmailSendAs, user.UserAccount.Email, BusinessResources.ResourceManager.GetString(WelcomeGeneric, GetCultureOrInvariant(user.UserProfile.Culture)), emailMessage);
             message.IsBodyHtml = true;
             SendEmail(message);
+        }
+
+        private static CultureInfo GetCultureOrInvariant(string cultureCode)
+        {
+            try
+            {
+                return new CultureInfo(cultureCode);
+            }
+            catch
+            {
+                return new CultureInfo(string.Empty);
+            }
         }
 
         private void SendEmail(MailMessage message)
