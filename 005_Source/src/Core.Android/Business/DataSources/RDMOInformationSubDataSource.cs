@@ -74,6 +74,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 return dataSourceInfoData.Data;
             });
 
+            if (dataSourceInfoEntity == null)
+                return;
+
             dataSourceDetailInfoEntity = ds.HandleWebException(() =>
             {
                 InfoDataEntity<RDMODataSourceDetailInfo> dataSourceDetailInfoData = ds.Client.GetDataSourceDetailInfo();
@@ -122,8 +125,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             DataSourceInformationManager.AddRow(sb, 3);
 
             DataSourceInformationManager.AddRow(sb, UIResources.lblIsEnabled, dataSourceInfoEntity.IsEnabled);
-            DataSourceInformationManager.AddRow(sb, UIResources.lblIsOwner, dataSourceDetailInfoEntity.IsOwner);
-            DataSourceInformationManager.AddRow(sb, UIResources.lblIsAdministrator, dataSourceDetailInfoEntity.IsAdministrator);
+            if (dataSourceDetailInfoEntity != null)
+            {
+                DataSourceInformationManager.AddRow(sb, UIResources.lblIsOwner, dataSourceDetailInfoEntity.IsOwner);
+                DataSourceInformationManager.AddRow(sb, UIResources.lblIsAdministrator, dataSourceDetailInfoEntity.IsAdministrator);
+            }
             DataSourceInformationManager.AddRow(sb, UIResources.lblAllowSharing, dataSourceInfoEntity.AllowSharing);
             DataSourceInformationManager.AddRow(sb, UIResources.lblAllowAttachments, dataSourceInfoEntity.AllowAttachments);
             DataSourceInformationManager.AddRow(sb, UIResources.lblAllowConnectionsLogs, dataSourceInfoEntity.AllowConnectionLogs);
