@@ -206,7 +206,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
                 sql = sql.Replace("SELECT ", "SELECT " + DatabaseParent.ac(1) + " ");
 
-                sql += " WHERE ConnectionID = @ConnectionID AND (State = @State) ORDER BY CreationDate DESC " + DatabaseParent.ae(1);
+                sql += " WHERE ConnectionID = @ConnectionID AND (State = @State) AND (ExpirationDate IS NULL OR ExpirationDate > @ExpirationDate) ORDER BY CreationDate DESC " + DatabaseParent.ae(1);
 
                 IDbDataParameter[] param = new IDbDataParameter[]
                     {
@@ -325,7 +325,22 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public override bool ReleaseLockEdit(Guid connectionID)
         {
-            return UpdateConnectionState(connectionID, ConnectionStateType.Closed);
+            if (IsSupported &&
+                DataSourceManager.DataSourceSettings.AllowConnectionStates &&
+                OfflineManager.IsOffline == false &&
+                connectionID != Guid.Empty &&
+                DatabaseParent != null)
+            {
+                IDbDataParameter[] param = new IDbDataParameter[]
+                    {
+                        DatabaseParent.CreateParameter("ConnectionID", connectionID),
+                        DatabaseParent.CreateParameter("State", ConnectionStateType.Closed),
+                        DatabaseParent.CreateParameter("LockState", ConnectionStateType.LockEdit)
+                    };
+                DatabaseParent.ExecuteNonQuery(string.Format("UPDATE [{0}ConnectionState] SET State = @State WHERE ConnectionID = @ConnectionID AND State = @LockState", DatabaseParent.SQLTablePrefix), param);
+                return true;
+            }
+            return false;
         }
 
         protected virtual bool CheckOutExists(Guid connectionID)
