@@ -64,9 +64,9 @@ namespace Daldevel.RemoteDesktopManager.Services.Managers
             else if (qcType == QuickConnectType.HttpHttps)
             {
                 connection = ConnectionManager.CreateConnectionDynamicInstance(ConnectionType.WebBrowser, true);
-                if (!parameter.HostName.ToUpper().StartsWith("SSH:"))
+                if (!parameter.HostName.ToUpper().StartsWith("HTTP:") && !parameter.HostName.ToUpper().StartsWith("HTTPS:"))
                 {
-                    parameter.HostName = "ssh:" + parameter.HostName;
+                    parameter.HostName = "http://" + parameter.HostName;
                 }
             }
             else if (qcType == QuickConnectType.ARD)
