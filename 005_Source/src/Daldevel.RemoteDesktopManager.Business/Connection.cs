@@ -299,6 +299,9 @@ namespace Daldevel.RemoteDesktopManager.Business
             get { return VariableManager.ReplaceVariables(HostFull, this); }
         }
 
+        // The port came from a value given to HostWithPort, not from a template or the editor.
+        private bool portFromHostWithPort;
+
         [XmlIgnore]
         public string HostWithPort
         {
@@ -327,10 +330,16 @@ namespace Daldevel.RemoteDesktopManager.Business
                 {
                     Host = host.Substring(0, separator);
                     HostPort = port;
+                    portFromHostWithPort = true;
                 }
                 else
                 {
                     Host = host;
+                    if (portFromHostWithPort)
+                    {
+                        HostPort = 0;
+                        portFromHostWithPort = false;
+                    }
                 }
             }
         }
