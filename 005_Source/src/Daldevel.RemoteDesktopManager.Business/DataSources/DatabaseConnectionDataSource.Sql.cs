@@ -461,8 +461,14 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             foreach (string folder in folders)
             {
-                var parameters = new[] { CreateParameter("@GroupName", folder), CreateParameter("@ConnectionType", (int)ConnectionType.Group) };
-                int count = ExecuteScalar(string.Format("SELECT COUNT(*) FROM {0}{1} WHERE [Group] = @GroupName AND ConnectionType = @ConnectionType",
+                var parameters = new[]
+                {
+                    CreateParameter("@GroupName", folder),
+                    CreateParameter("@ConnectionType", (int)ConnectionType.Group),
+                    CreateParameter("@DefaultRepositoryID", ConnectionDefinitionManager.DefaultRepositoryID),
+                    CreateParameter("@RepositoryID", GetGuidValue(RepositoryID, ConnectionDefinitionManager.DefaultRepositoryID))
+                };
+                int count = ExecuteScalar(string.Format("SELECT COUNT(*) FROM {0}{1} WHERE [Group] = @GroupName AND ConnectionType = @ConnectionType AND COALESCE(RepositoryID, @DefaultRepositoryID) = @RepositoryID",
                     SQLTablePrefix, TableConnection), transaction, parameters);
 
                 if (count == 0)
