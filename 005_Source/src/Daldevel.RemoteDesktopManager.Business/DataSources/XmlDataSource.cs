@@ -240,7 +240,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		private Daldevel.RemoteDesktopManager.ServerLoginResult TwoFactorLogin()
 		{
-			if (this.TwoFactorInfo.IsConfigured && this.TwoFactorInfo.AuthenticationType != Daldevel.RemoteDesktopManager.TwoFactorAuthenticationType.None)
+			if (this.TwoFactorInfo.IsConfigured && this.TwoFactorInfo.AuthenticationType != Daldevel.RemoteDesktopManager.TwoFactorAuthenticationType.None
+				&& (this.LoginInfo == null || this.LoginInfo.Result != ServerLoginResult.TwoFactorMissingButConfigurable))
 			{
 				return Daldevel.RemoteDesktopManager.ServerLoginResult.Success;
 			}
