@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
@@ -19,7 +20,9 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// <summary>Puts the value between double quotes, its own double quotes escaped.</summary>
         public static string QuoteString(string value)
         {
-            return "\"" + (value ?? string.Empty).Replace("\"", "\\\"") + "\"";
+            string escaped = Regex.Replace(value ?? string.Empty, @"(\\*)""", @"$1$1\""");
+            escaped = Regex.Replace(escaped, @"(\\+)$", @"$1$1");
+            return "\"" + escaped + "\"";
         }
 
         public void AddSwitch(string name)
