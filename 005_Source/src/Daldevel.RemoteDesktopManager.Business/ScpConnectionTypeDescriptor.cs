@@ -7,7 +7,7 @@ namespace Daldevel.RemoteDesktopManager.Business
     {
         public override ConnectionType ConnectionType => ConnectionType.SCP;
         public override string Name => "SCP";
-        public override bool SupportEmbedded => true;
+        public override bool SupportExternal => true;
         public override bool SupportCredentialRepository => true;
         public override bool SupportPrivateKey => true;
 
