@@ -112,7 +112,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 foreach (var group in GroupConnectionTypeManager.GetInheritedGroups(childConnection, false, true))
                 {
                     var groupCredentialID = group.CredentialConnectionID;
-                    if (string.IsNullOrEmpty(groupCredentialID) || groupCredentialID == InheritedCredentialID)
+                    if (string.IsNullOrEmpty(groupCredentialID) || groupCredentialID == InheritedCredentialID || groupCredentialID == ParentCredentialID)
                     {
                         continue;
                     }
