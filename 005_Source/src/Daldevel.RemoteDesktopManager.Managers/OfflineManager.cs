@@ -193,9 +193,51 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static void ChangeOfflineSecurity(OfflineSecurity offlineSecurity, string offlinePassword, bool promptForPassword)
         {
+            // Read the offline files with the current key before it changes.
+            var extensions = new[] { null, SettingsExtension, UserExtension, PrivateConnectionsExtension, PrivateConnectionsCacheIDExtension, UserOverridesExtension, EngineExtension };
+            var contents = new List<Tuple<BaseConnectionDataSource, string, string>>();
+            foreach (var offlineDataSource in OptionManager.Options.DataSourceList)
+            {
+                foreach (var extension in extensions)
+                {
+                    try
+                    {
+                        var content = ReadText(offlineDataSource, extension);
+                        if (content != null)
+                        {
+                            contents.Add(Tuple.Create(offlineDataSource, extension, content));
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        LogManager.LogSilentError(e);
+                    }
+                }
+            }
+
+            RepositoryEntity[] repositories = null;
+            try
+            {
+                repositories = File.Exists(FileManager.RepositoriesFileName) ? GetOfflineRepositories() : null;
+            }
+            catch (Exception e)
+            {
+                LogManager.LogSilentError(e);
+            }
+
             OptionManager.Options.OfflineSecurity = offlineSecurity;
             OptionManager.Options.OfflinePassword = ToSecureString(promptForPassword ? string.Empty : offlinePassword);
             OptionManager.SaveOptions(false);
+
+            foreach (var content in contents)
+            {
+                WriteText(content.Item1, content.Item2, content.Item3);
+            }
+
+            if (repositories != null)
+            {
+                SaveOfflineRepositories(repositories);
+            }
 
             // Encrypt the offline copy with the new key.
             var dataSource = DataSourceManager.DataSource;
