@@ -430,6 +430,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
 
             // The data source cannot be asked while offline: the groups read before are all there is.
+            if (OfflineManager.IsOffline)
+            {
+                lock (_lock)
+                {
+                    return _userGroupInfos.TryGetValue(userInfoID, out var offlineCached) ? offlineCached : new Guid[0];
+                }
+            }
+
             var security = SecurityDataSource;
             var result = security == null || !security.IsSupported || OfflineManager.IsOffline ? new Guid[0] : security.GetUserGroupInfos(userInfoID) ?? new Guid[0];
 
