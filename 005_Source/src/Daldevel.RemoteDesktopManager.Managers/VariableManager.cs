@@ -111,7 +111,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         public static Connection ApplyVariables(bool applyMacro, bool creds, Connection connection, int level)
         {
-            return ApplyVariables(applyMacro, creds, connection, level < MaxDepth);
+            return ApplyVariables(applyMacro, creds, connection, true);
         }
 
         /// <summary>
@@ -155,12 +155,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         public static string FormatAddhoc(string value, bool isUri, Connection connection, bool applyGlobaux = true)
         {
-            return Replace(value, connection, isUri, true, applyGlobaux, true, 0);
+            return Replace(value, connection, isUri, true, applyGlobaux, false, 0);
         }
 
         public static string FormatAddhoc(string value, bool isUri, Connection connection, int level)
         {
-            return Replace(value, connection, isUri, true, true, true, level);
+            return Replace(value, connection, isUri, true, true, false, level);
         }
 
         /// <summary>
