@@ -394,7 +394,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             if (string.IsNullOrEmpty(connectionString))
             {
-                return string.Empty;
+                connectionString = string.Empty;
             }
 
             try
