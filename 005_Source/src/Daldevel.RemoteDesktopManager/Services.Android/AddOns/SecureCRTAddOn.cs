@@ -226,7 +226,7 @@ namespace RemoteDesktopManager.AddOn
                 }
                 foreach (string currentLine in File.ReadAllLines(fileName))
                 {
-                    if ((currentLine.ToUpper().Contains("HOSTNAME")) && (currentLine.ToUpper().Contains("SERIAL HOSTNAME")))
+                    if ((currentLine.ToUpper().Contains("HOSTNAME")) && (!currentLine.ToUpper().Contains("SERIAL HOSTNAME")))
                     {
                         str = currentLine.Substring(currentLine.IndexOf("D:") + 2).Trim();
                         break;
