@@ -71,7 +71,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         [DefaultValue("")]
         public string LocalPath { get; set; }
 
-        [DefaultValue(true)]
+        [DefaultValue(false)]
         public bool ManualAuthentication { get; set; }
 
         [DefaultValue(DropboxMode.ManualSync)]
