@@ -116,7 +116,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             if (count < 1)
                 count = 1;
 
-            return string.Format("(UPPER(colm_name) = 'DatabaseVersion'.ToUpper() OR colm_name = 'NoSyncActions' OR colm_name = 'NoSyncConnections' OR {0})", count);
+            return string.Format("(UPPER(colm_name) = 'DATABASEVERSION' OR colm_name = 'NoSyncActions' OR colm_name = 'NoSyncConnections')", count);
         }
     }
 }
