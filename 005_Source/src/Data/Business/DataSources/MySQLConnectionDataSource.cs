@@ -614,7 +614,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public override string SQLGetDateAdd(string datepart, int number, string dateString)
         {
-            return string.Format(" CONCAT_WS('{0}', {2} , {1} ) ", datepart, number, dateString);
+            return string.Format(" DATE_ADD({2}, INTERVAL {1} {0}) ", datepart == "dd" || datepart == "d" ? "DAY" : datepart, number, dateString);
         }
     }
 }
