@@ -444,12 +444,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 					this.MySQLConnectionDataSource.ExecuteNonQuery(sql, dbTransaction, array, -1);
 
 					string arg = user.UserSecurity.Name;
+					if (flag)
+					{
+						arg = MySQLConnectionDataSource.GetMySqlUserNameFromDomainName(arg);
+					}
 					if (this.CheckIfUserExists(arg))
 					{
-						if (flag)
-						{
-							arg = MySQLConnectionDataSource.GetMySqlUserNameFromDomainName(arg);
-						}
 						try
 						{
 							string text = string.Format("DROP USER {0}", MySQLHelper.ProtectBacktick(arg));
@@ -607,7 +607,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			if (integratedSecurity)
 			{
 				string mySqlUserName = MySQLConnectionDataSource.GetMySqlUserNameFromDomainName(userName);
-				sql = string.Format("CREATE USER {0} IDENTIFIED WITH authentication_windows AS {1}", MySQLHelper.ProtectBacktick(mySqlUserName), MySQLHelper.ProtectBacktick(userName));
+				sql = string.Format("CREATE USER {0} IDENTIFIED WITH authentication_windows AS '{1}'", MySQLHelper.ProtectBacktick(mySqlUserName), MySQLHelper.ProtectSingleQuote(userName));
 			}
 			else
 			{
