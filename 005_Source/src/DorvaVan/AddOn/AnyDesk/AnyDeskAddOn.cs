@@ -110,6 +110,11 @@ namespace RemoteDesktopManager.AddOn
         public override string SetPassword(string parameters, string password)
         {
             AnyDeskConfiguration c = AnyDeskConfiguration.FromXml(parameters);
+            if (c == null)
+            {
+                return parameters;
+            }
+
             c.Password = password;
             
             return c.ToXml();
