@@ -244,11 +244,13 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 }
                 catch (AmazonS3Exception awsExc)
                 {
-                    UnhandledAmazonS3Exception(awsExc, Convertor.IntPtrToString(new IntPtr(83162), Convertor.SystemType.Xamarin));
+                    if (UnhandledAmazonS3Exception(awsExc, Convertor.IntPtrToString(new IntPtr(83162), Convertor.SystemType.Xamarin)))
+                        throw;
                 }
                 catch (Exception exc)
                 {
                     LogManager.LogSilentError(exc);
+                    throw;
                 }
             }
         }
@@ -371,7 +373,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         public override bool DeleteConnection(Connection connection)
         {
             List<Connection> listConnection = new List<Connection>();
-            Connection[] arrConnection = this.GetConnections();
+            string connectionData = this.LoadConnectionData();
+            if (connectionData == null)
+                return false;
+            Connection[] arrConnection = string.IsNullOrEmpty(connectionData) ? new Connection[0] : (Connection[])SerializationManager.LoadObjectFromString(connectionData, typeof(Connection[]));
             if (!ArrayUtils.IsNullOrEmpty(arrConnection))
                 listConnection.AddRange(arrConnection);
 
@@ -400,7 +405,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         public override bool? SaveConnection(Connection connection)
         {
             List<Connection> listConnection = new List<Connection>();
-            Connection[] arrConnection = this.GetConnections();
+            string connectionData = this.LoadConnectionData();
+            if (connectionData == null)
+                return false;
+            Connection[] arrConnection = string.IsNullOrEmpty(connectionData) ? new Connection[0] : (Connection[])SerializationManager.LoadObjectFromString(connectionData, typeof(Connection[]));
             if (!ArrayUtils.IsNullOrEmpty(arrConnection))
                 listConnection.AddRange(arrConnection);
 
