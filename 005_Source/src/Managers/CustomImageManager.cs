@@ -277,7 +277,7 @@ namespace Services.Android.Managers
             if (string.IsNullOrEmpty(customImage))
                 return null;
 
-            customImage = customImage.Replace(newColorString, $@"#{newColor}").Replace(@"#7F7F7F", $@"#{newColor}");
+            customImage = customImage.Replace(@"#7F7F7F", newColorString).Replace(newColorString, $@"#{newColor}");
 
             return ImageResources.SvgConverterService.Convert(customImage, imageName, DpiManager.ScaleSize(scaleSize));
         }
