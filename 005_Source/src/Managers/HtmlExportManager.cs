@@ -227,7 +227,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             if (parameters.Password.IsNullOrEmpty() && parameters.AllowUnencryptedPassword)
             {
-                return data;
+                return htmlEncode ? HtmlUtils.HtmlEncode(data) : data;
             }
 
             if (parameters.Mode == HtmlExportMode.NoSecrets)
