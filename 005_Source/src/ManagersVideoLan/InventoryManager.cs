@@ -207,15 +207,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
             htmlDivBody.AppendLine("				</div>");
 
             html.AppendLine("	<head>");
-            html.AppendLine("		<title>systemInformation</title>");
+            html.AppendFormat("		<title>{0}</title>", title);
+            html.AppendLine();
             html.AppendLine("		<meta charset = \"UTF-8\">");
             html.AppendLine("		<style type =\"text/css\"> ");
-            html.AppendFormat("{0}</style>", title);
-            html.AppendLine();
-            html.AppendLine("	</head>");
             html.Append(ManifestManager.GetText("SessionInformationStyle.hbs.css"));
             html.Append(strStyle);
             html.AppendLine("	</style>");
+            html.AppendLine("	</head>");
             html.AppendLine();
             html.AppendLine("	<body>");
             html.Append(htmlDivBody);
@@ -373,7 +372,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 PropertyInfo[] property;
                 object instance = devices[idx];
 
-                resourceTitle = instance.GetType().GetProperty(titlePropertyName).GetValue(instance).ToString();
+                resourceTitle = instance.GetType().GetProperty(titlePropertyName).GetValue(instance)?.ToString();
                 if (showSymbol.Equals(SymbolStyle.Bullet))
                 {
                     sbHtml.AppendLine("<h4 style='display: inline;'>&#8226;</h4>");
