@@ -198,40 +198,41 @@ namespace Daldevel.RemoteDesktopManager.Business
             }
 
             LogManager.LogDebug("WebBrowserManager:" + url, DebugLevel.Debug);
-            var webResponse = WebResponseGetResponseFromUrl(url, lastModifiedUtc);
-
-            if (webResponse == null)
+            using (var webResponse = WebResponseGetResponseFromUrl(url, lastModifiedUtc))
             {
+                if (webResponse == null)
+                {
+                    return result;
+                }
+
+                if (webResponse.StatusCode == HttpStatusCode.NotModified)
+                {
+                    return result;
+                }
+                else if (webResponse.StatusCode == HttpStatusCode.OK)
+                {
+                    result = new ModifiedSinceResponse();
+                    result.StatusCode = webResponse.StatusCode;
+                }
+                else if (webResponse.StatusCode == HttpStatusCode.ServiceUnavailable)
+                {
+                    return result;
+                }
+                else
+                {
+                    return result;
+                }
+
+                result.LastModified = webResponse.LastModified;
+                using (var responseStream = webResponse.GetResponseStream())
+                using (var userdLatestFormCsvFile = new MemoryStream())
+                {
+                    StreamUtils.Copy(responseStream, userdLatestFormCsvFile);
+                    result.ByteArray = userdLatestFormCsvFile.ToArray();
+                }
+
                 return result;
             }
-
-            if (webResponse.StatusCode == HttpStatusCode.NotModified)
-            {
-                return result;
-            }
-            else if (webResponse.StatusCode == HttpStatusCode.OK)
-            {
-                result = new ModifiedSinceResponse();
-                result.StatusCode = webResponse.StatusCode;
-            }
-            else if (webResponse.StatusCode == HttpStatusCode.ServiceUnavailable)
-            {
-                return result;
-            }
-            else
-            {
-                return result;
-            }
-
-            result.LastModified = webResponse.LastModified;
-            using (var responseStream = webResponse.GetResponseStream())
-            using (var userdLatestFormCsvFile = new MemoryStream())
-            {
-                StreamUtils.Copy(responseStream, userdLatestFormCsvFile);
-                result.ByteArray = userdLatestFormCsvFile.ToArray();
-            }
-
-            return result;
         }
 
         public static string ReadFileContentFromWeb(string filenameUrl)
