@@ -390,6 +390,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     {
                         var info = HandleWebException(GetConnectionEx);
 
+                        if (info == null)
+                            return null;
+
                         result = info.Connections.Select(entity => new ConnectionInformation { Entity = entity }).ToList();
 
                         this.ConnectionCacheVersion = info.Version;
@@ -590,6 +593,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 return true;
             
             var cacheValues = HandleWebException(GetConnectionCacheIDAndVersion);
+
+            if (cacheValues == null)
+                return true;
 
             currentMaxVersion = cacheValues.Version;
 
@@ -882,11 +888,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         {
             try
             {
-                string decodedPassword = oldMasterKey != null ? ApplicationPassword.DecryptWithKeyAsString(oldMasterKey) : Encoding.UTF8.GetString(StringUtils.DecodeBase64(ApplicationPassword));
+                string decodedPassword = oldMasterKey != null ? SafeApplicationPassword.DecryptWithKeyAsString(oldMasterKey) : Encoding.UTF8.GetString(StringUtils.DecodeBase64(SafeApplicationPassword));
 
                 if (string.IsNullOrWhiteSpace(decodedPassword) == false)
                 {
-                    ApplicationPassword = newMasterKey != null ? decodedPassword.EncryptWithKeyAsString(newMasterKey) : StringUtils.EncodeBase64(Encoding.UTF8.GetBytes(decodedPassword));
+                    SafeApplicationPassword = newMasterKey != null ? decodedPassword.EncryptWithKeyAsString(newMasterKey) : StringUtils.EncodeBase64(Encoding.UTF8.GetBytes(decodedPassword));
                 }
             }
             catch (Exception ex)
