@@ -83,7 +83,8 @@ namespace Daldevel.RemoteDesktopManager.Business.Data
                 return loadConnectionResult;
 
             mWaitConnectionEvent.Reset();
-            mWaitConnectionEvent.WaitOne();
+            if (!mWaitConnectionEvent.WaitOne(cConnectionTimeout))
+                return CompletionCode.ConnectionTimeOut;
 
             if (mIsConnected)
                 return CompletionCode.Complete;
