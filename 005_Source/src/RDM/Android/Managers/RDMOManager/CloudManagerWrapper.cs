@@ -26,7 +26,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources {
                         }
                     }
                     else {
-                        data = cred.Value; 
+                        data = "<hidden>"; 
                     }
 
                     LogManager.LogDebug(string.Format("ConnectionID : {0} - Credential Value : {1}" , cred.ConnectionID, data)
