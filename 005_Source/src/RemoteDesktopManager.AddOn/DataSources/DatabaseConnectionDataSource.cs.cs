@@ -107,7 +107,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			{
 				if (!value.EndsWith("ESCAPE '!'"))
 				{
-					value += "ESCAPE '!'";
+					value += " ESCAPE '!'";
 				}
 			}
 
@@ -118,7 +118,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 				}
 				else
 				{
-					value = "ESCAPE '!'" + value;
+					value = "ESCAPE '!' " + value;
 				}
 			}
 
