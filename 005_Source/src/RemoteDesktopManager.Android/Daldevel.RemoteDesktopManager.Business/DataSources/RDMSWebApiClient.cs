@@ -33,7 +33,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         }
         public ConnectionLastUsageEntity[] GetConnectionLastUsageLog()
         {
-            return ApiClient.GetConnectionLastUsageLog().Data;
+            return ApiClient?.GetConnectionLastUsageLog().Data;
         }
 
         public string LoginAzure(string username)
@@ -229,7 +229,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             if (SecurityManager.UserInfoID == null)
                 return false;
             
-            return ApiClient.PamCheckin(SecurityManager.UserInfoID.Value, pamCredentialID) == ResultEnum.Success;
+            return ApiClient?.PamCheckin(SecurityManager.UserInfoID.Value, pamCredentialID) == ResultEnum.Success;
         }
 
         public PamCheckout CheckoutPamCredential(PamCheckout checkout)
@@ -255,7 +255,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             var call = new CreatePasswordTemplateCall { Owner = this, PasswordConfiguration = passwordConfiguration };
             var result = ExecuteAction<InfoDataEntity<string>>(call.Invoke, ExecuteActionLogMode.None);
 
-            if (result.Result != ResultEnum.Success)
+            if (result == null || result.Result != ResultEnum.Success)
                 return null;
 
             return result.Data;
