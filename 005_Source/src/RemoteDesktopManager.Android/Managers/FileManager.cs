@@ -231,12 +231,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		{
 			get
 			{
-				if (!Directory.Exists("\\Extensions"))
+				var path = Path.Combine(ApplicationSupportDirectory, "Extensions");
+
+				if (!Directory.Exists(path))
 				{
-					Directory.CreateDirectory("\\Extensions");
+					Directory.CreateDirectory(path);
 				}
 
-				return "\\Extensions";
+				return path;
 			}
 		}
 
@@ -541,7 +543,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public static string[] GetOfflineDataFileNames()
 		{
 			var id = ConnectionManager.DataSource.ID;
-			var path = id.ToString();
+			var path = Path.Combine(LocalApplicationDirectory, id.ToString().ToUpper());
 			if (!Directory.Exists(path))
 			{
 				return new string[0];
