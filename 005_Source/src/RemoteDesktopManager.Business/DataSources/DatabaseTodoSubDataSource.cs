@@ -56,7 +56,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
                 todoFilter.UserInfoID.ForEach(TodoUserInfoID =>
                  {
-                     filterParameters.Add(DataSource.CreateParameter("@AssignedToUserID" + i, DataSource.GetGuidValue(TodoUserInfoID)));
+                     filterParameters.Add(DataSource.CreateParameter("@UserInfoID" + i, DataSource.GetGuidValue(TodoUserInfoID)));
                      i++;
                      filterClausePart = filterClausePart == null ? "?" : filterClausePart + ",?";
                  });
