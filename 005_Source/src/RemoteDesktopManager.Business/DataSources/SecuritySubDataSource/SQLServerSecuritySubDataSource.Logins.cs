@@ -31,7 +31,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             }
             catch (Exception ex)
             {
-                LogManager.LogDebug(string.Format("The command failed: {0}{1}{2}", command, Environment.NewLine, ex.Message), DebugLevel.Warning);
+                LogManager.LogDebug(string.Format("The command failed: {0}", ex.Message), DebugLevel.Warning);
                 errors?.Add(command);
             }
         }
