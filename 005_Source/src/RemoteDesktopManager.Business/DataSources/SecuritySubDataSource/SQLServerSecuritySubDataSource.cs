@@ -1514,7 +1514,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 UIService.ShowMessage(MsgResources.ThePasswordCantBeSetBecauseLoginAlreadyExistsButCreated);
             }
 
-            if (user.UserSecurity.GetCustomSecurityObject().ContainedDatabaseUser)
+            if (user.UserSecurity.GetCustomSecurityObject()?.ContainedDatabaseUser == true)
             {
                 return result;
             }
