@@ -57,7 +57,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             if (attachment != null)
             {
-                return Encoding.UTF8.GetString(ConnectionManager.DataSource.Attachment.GetDocument(attachment));
+                byte[] document = ConnectionManager.DataSource.Attachment.GetDocument(attachment);
+                return document == null ? null : Encoding.UTF8.GetString(document);
             }
 
             return null;
@@ -99,10 +100,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                     case "video/mp4":
                     case "application/xml":
-                    case "application/vnd.ms-excel":
                     case "application/xhtml":
                         return DocumentConnectionType.Xml;
 
+                    case "application/vnd.ms-excel":
                     case "application/xls":
                     case "application/word":
                     case "video/mpeg":
@@ -128,12 +129,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
                         return DocumentConnectionType.Pdf;
 
                     case "application/x-xref":
+                    case "application/json":
                         return DocumentConnectionType.Json;
 
                     case "application/octet-stream":
                     case "application/acrobat":
                     case "application/mp4":
-                    case "application/json":
                         return DocumentConnectionType.InternetShortcut;
                 }
             }
@@ -204,8 +205,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 fileNameWithPath = FileUtils.Combine(directory, $"{fileName}({duplicationCounter}){extension}");
             }
 
-            SaveToFile(item, fileNameWithPath, false);
-            return true;
+            return WriteToFile(item, fileNameWithPath);
         }
 
         public static byte[] ExportToBytesEmbeddedAttachment(string connectionID, PrivateAttachmentType privateSubType)
@@ -349,18 +349,26 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             if (string.IsNullOrEmpty(fileName)) return;
 
+            WriteToFile(item, fileName);
+        }
+
+        private static bool WriteToFile(AttachmentItem item, string fileName)
+        {
             try
             {
                 byte[] documentByte = ConnectionManager.DataSource.Attachment.GetDocument(item);
 
-                if (ArrayUtils.IsNullOrEmpty(documentByte)) return;
+                if (ArrayUtils.IsNullOrEmpty(documentByte)) return true;
 
                 File.WriteAllBytes(fileName, documentByte);
             }
             catch (Exception ex)
             {
                 LogManager.LogSilentError(ex);
+                return false;
             }
+
+            return true;
         }
 
         public static PrivateAttachmentType ToPrivateAttachmentTypeEnum(string privateAttachmentType)
@@ -391,7 +399,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             currentFileName = Path.Combine(path, Path.GetFileName(item.Filename));
 
-            SaveToFile(item, currentFileName, false);
+            if (!WriteToFile(item, currentFileName)) return;
 
             Connection viewItem = new Connection();
             viewItem.Name = item.Title;
