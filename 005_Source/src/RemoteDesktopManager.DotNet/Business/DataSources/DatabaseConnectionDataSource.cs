@@ -129,7 +129,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 						this.PrepareDbCommand(dbCommand);
 						value = dbCommand.ExecuteScalar();
 
-						if (value == DBNull.Value)
+						if (value == null || value == DBNull.Value)
 							return default(T);
 						else
 						{
