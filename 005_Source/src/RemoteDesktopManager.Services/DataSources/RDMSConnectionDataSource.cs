@@ -250,6 +250,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             if (!ServerInfo.SupportsSeparateDataSourceSettingsSavingAPIs)
             {
                 base.SavePermissions(permissionsProvider);
+                return;
             }
 
             var model = new DataSourcePermissionModel();
