@@ -178,6 +178,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 				}
 				num++;
 			}
+			if (list.Count > 0)
+			{
+				list2.Add(new string(list.ToArray()));
+			}
 			return list2.ToArray();
 		}
 
