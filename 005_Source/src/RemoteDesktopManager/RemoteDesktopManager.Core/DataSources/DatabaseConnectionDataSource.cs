@@ -292,9 +292,9 @@ AND
 
                     using (IDataReader dataReader = sqlCommand.ExecuteReader())
                     {
-                        int connectionIdIndex = dataReader.GetOrdinal("ID");
+                        int connectionIdIndex = dataReader.GetOrdinal("ConnectionID");
 
-                        int dataIndex = dataReader.GetOrdinal("Data");
+                        int dataIndex = dataReader.GetOrdinal("Value");
                         int securityGroupIndex = dataReader.GetOrdinal("SecurityGroup");
 
                         while (dataReader.Read()) 
@@ -349,7 +349,7 @@ AND
 
             var dt = GetData(sql, sqlParameters);
 
-            if (dt.Columns.Count != 2)
+            if (dt.Columns.Count != 4)
             {
                 return null;
             }
