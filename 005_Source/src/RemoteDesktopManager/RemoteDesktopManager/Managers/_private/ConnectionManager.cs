@@ -247,6 +247,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         private static bool ExecPreConnectionMacAndVpn(Connection connection)
         {
+            var vpnMode = connection.VPN.Mode;
             try
             {
                 VpnResult vpnResult = null;
@@ -254,7 +255,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
             finally
             {
-                connection.VPN.Mode = VPNMode.Manual;
+                connection.VPN.Mode = vpnMode;
             }
         }
 
