@@ -43,8 +43,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         {
             get
             {
-                if (string.IsNullOrEmpty(fullFileName))
+                if (string.IsNullOrEmpty(fullFileName) || fullFileNameSource != FileName)
                 {
+                    fullFileNameSource = FileName;
                     if (FileName.Contains(Constants.XmlWebFull) || FileName.Contains(Constants.XmlOneDrive) || FileName.StartsWith(Environment.SpecialFolder.CommonApplicationData.ToString()))
                     {
                         fullFileName = FileManager.GetFullPath(FileName);
@@ -321,6 +322,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         private string fullFileName;
 
+        [NonSerialized]
+        private string fullFileNameSource;
+
         private bool? DoSave(Connection connection)
         {
             List<Connection> connections;
@@ -413,7 +417,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     return;
 
                 Destination = Path.Combine(migrationFolder, fileName);
-                Source = xmlConnectionDataSource.FileName;
+                Source = xmlConnectionDataSource.FullFileName;
             }
 
             public override void Migrate()
