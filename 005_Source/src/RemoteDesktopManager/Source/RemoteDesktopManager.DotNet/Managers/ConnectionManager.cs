@@ -216,7 +216,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             if (checkIfAlreadyPrepared)
             {
-                if (!IsAlreadyPrepared(connection))
+                if (IsAlreadyPrepared(connection))
                     return null;
             }
 
