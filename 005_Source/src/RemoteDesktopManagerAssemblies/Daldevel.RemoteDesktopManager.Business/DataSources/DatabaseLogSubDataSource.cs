@@ -198,7 +198,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             {
                 conditions.Add("L.Username LIKE ?");
                 dbDataParameters.Add(this.Parent.CreateParameter("@user", filter.UserName));
-                dbDataParameters.Add(this.Parent.CreateParameter("@loggedUser", filter.UserName));
             }
 
             if (!string.IsNullOrEmpty(filter.MachineName))
@@ -370,9 +369,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             if (!string.IsNullOrEmpty(filter.UserName))
             {
-                conditions.Add("L.LoggedUserName LIKE ?");
+                conditions.Add("L.Username LIKE ?");
                 dbDataParameters.Add(this.Parent.CreateParameter("@p6", filter.UserName));
-                dbDataParameters.Add(this.Parent.CreateParameter("@loggedUser", filter.UserName));
             }
 
             if (!string.IsNullOrEmpty(filter.MachineName))
