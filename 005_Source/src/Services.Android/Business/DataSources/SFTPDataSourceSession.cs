@@ -92,6 +92,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             SftpClientBuilder builder = new SftpClientBuilder(ftpCon);
             session = builder.ProtocolConnection((SftpClient)session);
 
+            authenticationEvent.Reset();
             var completionCode = session.Connect();
 
             if (completionCode != 0 && completionCode != CompletionCode.CustomCodeAuthentificationWait)
@@ -99,7 +100,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 return completionCode;
             }
 
-            authenticationEvent.Reset();
             authenticationEvent.WaitOne();
 
             if (_connected)
@@ -119,7 +119,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             {
                 var transferToken = ((SftpClient)session).Upload(byteArray, m_DestinationFile);
 
-                var completedTransfer = WaitForTransferCompletion(transferToken);
+                var completedTransfer = WaitForTransferCompletion(transferToken, cSaveFileTimeout);
 
                 return IsTransferCompleted(completedTransfer, false);
             }
