@@ -113,7 +113,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             try
             {
                 var id = _web.Upload(byteArray, this.CompletePath);
-                var result = this.GetCompletedTransfer(id, TimeOutMs);
+                var result = this.GetCompletedTransfer(id);
                 return this.HandleResult(result);
             }
             catch (Exception ex)
