@@ -142,7 +142,7 @@ namespace Daldevel.RemoteDesktopManager.Business
                         break;
                     case RtfElementKind.Text:
                         var txt = (IRtfText)element;
-                        finalResult.Append(txt.Text);
+                        finalResult.Append(html ? txt.Text.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;") : txt.Text);
                         break;
                 };
             }
