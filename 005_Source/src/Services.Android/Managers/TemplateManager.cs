@@ -444,7 +444,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			if (result == null) return false;
 			if (!result.Edited) return false;
 
-			SaveDefaultTypeTemplate(defaultTemplateTypeId, conn);
+			ImportExportManager.ExportToRDMFile(GetDefaultTypeTemplateFilePath(defaultTemplateTypeId, subTemplateId), new Connection[] { conn }, true, true, false);
 
 			return true;
 		}
