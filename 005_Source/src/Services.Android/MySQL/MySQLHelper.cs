@@ -170,7 +170,7 @@ namespace Daldevel.RemoteDesktopManager.Business
                 LogManager.LogDebug(ex);
                 try
                 {
-                    var da = new MySqlDataAdapter(SchemaQuery.Replace("{DatabaseInfo}", "DatabaseInfo"), connectionString);
+                    var da = new MySqlDataAdapter(SchemaQuery.Replace("{DatabaseInfo}", "databaseinfo"), connectionString);
                     da.Fill(ds);
                 }
                 catch (Exception ex2)
@@ -183,12 +183,12 @@ namespace Daldevel.RemoteDesktopManager.Business
             if (ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
             {
                 var row = ds.Tables[0].Rows[0];
-                serverVersion = GetItems(row, 0);
+                serverVersion = GetItems(row, 5);
                 serverSchema = GetItems(row, 1);
-                serverDateTime = GetItems(row, 2);
-                serverEngine = GetItems(row, 3);
-                serverVariables = GetItems(row, 4);
-                schemaCommand = GetItems(row, 5);
+                serverDateTime = GetItems(row, 3);
+                serverEngine = GetItems(row, 4);
+                serverVariables = GetItems(row, 2);
+                schemaCommand = GetItems(row, 0);
             }
             else
             {
