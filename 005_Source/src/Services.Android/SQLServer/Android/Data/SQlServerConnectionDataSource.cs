@@ -425,7 +425,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             {
                 using (var connection = CreateDbConnection(ConnectionStringDirect(userName, domain, password)))
                 {
-                    connection.Open();
+                    if (connection.State == ConnectionState.Closed)
+                        connection.Open();
                     return null;
                 }
             }
