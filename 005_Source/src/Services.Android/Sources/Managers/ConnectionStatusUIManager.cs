@@ -168,7 +168,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             {
                 var connection = connections[counter];
 
-                if (connection.ConnectionType != ConnectionType.MetaConnection)
+                if (connection.ConnectionType != ConnectionType.MetaConnection && SecurityManager.EnableEdit(connection))
                 {
                     if (connectionStatusDescriptor.ID == ConnectionStatus.None)
                     {
