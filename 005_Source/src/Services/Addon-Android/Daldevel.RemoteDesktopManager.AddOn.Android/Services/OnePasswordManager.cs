@@ -172,11 +172,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return null;
             }
 
-            AddDatabasePassword(databaseName, passwordResult.Passphrase.ToSecureString());
-
             try
             {
-                return new Keychain((databaseName), passwordResult.Passphrase);
+                var keychain = new Keychain((databaseName), passwordResult.Passphrase);
+                AddDatabasePassword(databaseName, passwordResult.Passphrase.ToSecureString());
+                return keychain;
             }
             catch (ArgumentException ex)
             {
