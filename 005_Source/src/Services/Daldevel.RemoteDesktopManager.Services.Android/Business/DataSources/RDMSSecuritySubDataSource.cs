@@ -262,7 +262,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 {
                     if (connectionDataSource.ID == base.Parent.ID)
                     {
-                        if (base.Parent is RDMSConnectionDataSource rdmsConnectionDataSource && !rdmsConnectionDataSource.PromptForPassword)
+                        if (base.Parent is RDMSConnectionDataSource rdmsConnectionDataSource)
                         {
                             rdmsConnectionDataSource.SetCachePassword(StringUtils.FromSecureString(newPassword));
                             if (!rdmsConnectionDataSource.PromptForPassword)
@@ -666,7 +666,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             if (baseResultEntity.Result == BaseResultEntity.ResultResponse.UserLoginEmailAlreadyExists)
             {
                 UIService.ShowErrorMessage(Properties.MsgResources.UnableToSaveUserDuplicateLoginEmail, false);
-                return SaveDataRowResult.Updated;
+                return SaveDataRowResult.Failed;
             }
             
             UIService.ShowErrorMessage(Properties.MsgResources.UnableToSaveTheUser, (string)baseResultEntity, false);
