@@ -57,7 +57,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         public void PrepareCredentials(Connection connection, string credentialConnectionID, CredentialRepositoryDestination destination, string privateVaultSearchString = null, CredentialResolveMode credentialResolveMode = CredentialResolveMode.UseForcePasswordIfNeeded)
         {
-            CredentialTypeManager.PrepareCredentials(connection, credentialConnectionID, destination, privateVaultSearchString, CredentialResolveMode.UseForcePasswordIfNeeded);
+            CredentialTypeManager.PrepareCredentials(connection, credentialConnectionID, destination, privateVaultSearchString, credentialResolveMode);
         }
 
         public void PrepareCredentialsDomainOnly(Connection connection, string credentialConnectionID, CredentialRepositoryDestination destination)
