@@ -110,6 +110,7 @@ namespace Daldevel.RemoteDesktopManager.Services
                 switch (webBrowserApplication)
                 {
                     case WebBrowserApplication.Safari:
+                        app = "open";
                         browserArgs = "-a " + Safari + " --args ";
                         break;
                     case WebBrowserApplication.Chrome:
@@ -121,6 +122,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 				            return null;
 				        }
 
+				        app = "open";
 				        browserArgs = "-a \"" + "Google Chrome" + "\" --args ";
                         break;
                     case WebBrowserApplication.Firefox:
@@ -132,6 +134,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 				            return null;
 				        }
 
+				        app = "open";
 				        browserArgs = "-a \"" + "Firefox" + "\" --args ";
                         break;
                     case WebBrowserApplication.Opera:
@@ -143,6 +146,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 				            return null;
 				        }
 
+				        app = "open";
 				        browserArgs = "-a \"" + "Opera" + "\" --args ";
                         break;
                     default:
