@@ -1188,7 +1188,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 					case ".png":
 					case ".tif":
 						{
-							using (FileStream fileStream = new FileStream(fileName, FileMode.Open))
+							using (FileStream fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
 							{
 								return BitmapWrapperUtils.FromStream(fileStream);
 							}
