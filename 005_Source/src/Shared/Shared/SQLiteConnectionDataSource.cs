@@ -397,7 +397,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     return new Connection[0];
                 }
                 conn.Open();
-                using (var command = CreateDbCommand("select SecurityGroupID AS SecurityGroup, ID AS ConnectionIDString, SecurityGroupID FROM MainConnectionTable where ConnectionType <> 42", conn))
+                using (var command = CreateDbCommand("select Data, ID AS ConnectionIDString, SecurityGroupID FROM MainConnectionTable where ConnectionType <> 42", conn))
                 {
                     PrepareDbCommand(command);
                     using (var reader = command.ExecuteReader())
@@ -409,8 +409,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                                 var securityInformation = new DatabaseConnectionInformation();
 
                                 securityInformation.ConnectionID = new Guid(reader["ConnectionIDString"].ToString());
-                                securityInformation.Value = reader["SecurityGroup"] as string;
-                                securityInformation.SecurityGroup = (Guid?)reader["SecurityGroup"];
+                                securityInformation.Value = reader["Data"] as string;
+                                var securityGroupID = reader["SecurityGroupID"];
+                                securityInformation.SecurityGroup = securityGroupID is Guid groupID ? groupID : Guid.TryParse(Convert.ToString(securityGroupID), out var parsedID) ? parsedID : (Guid?)null;
 
                                 connectionSecurity.Add(securityInformation);
                             }
