@@ -57,7 +57,7 @@ namespace Daldevel.RemoteDesktopManager.Services
             if (descriptor != null)
             {
                 var typeValue = ((ITypeDescriptor)descriptor).TypeValue;
-                if (TypeValueSupportedList.ContainsKey(typeValue) && (typeValue.ToString() == "OnePasswordManager"))
+                if (descriptor is AddOnConnectionTypeDescriptor && SubTypeSupportedList.ContainsKey(((ITypeDescriptor)descriptor).SubType?.ToLower() ?? string.Empty))
                 {
                     var subType = ((ITypeDescriptor)descriptor).SubType.ToLower();
                     if (SubTypeSupportedList.ContainsKey(subType))
@@ -121,7 +121,7 @@ namespace Daldevel.RemoteDesktopManager.Services
             if (descriptor != null)
             {
                 var typeValue = ((ITypeDescriptor)descriptor).TypeValue;
-                if (TypeValueSupportedList.ContainsKey(typeValue) && (typeValue.ToString() == "OnePasswordManager"))
+                if (descriptor is AddOnConnectionTypeDescriptor && SubTypeSupportedList.ContainsKey(((ITypeDescriptor)descriptor).SubType?.ToLower() ?? string.Empty))
                 {
                     var subType = ((ITypeDescriptor) descriptor).SubType.ToLower();
                     if (SubTypeSupportedList.ContainsKey(subType))
@@ -152,16 +152,21 @@ namespace Daldevel.RemoteDesktopManager.Services
             {
                 if (subTypeSupported == null)
                 {
-                    subTypeSupported = new Dictionary<string, SupportFlags>();
+                    var supported = new Dictionary<string, SupportFlags>();
 
                     var descriptors = ((IBaseConnectionTypeService<ConnectionType, ConnectionTypeDescriptor>)Kernel.ConnectionTypeService).Descriptors;
-                    subTypeSupported.Add(((IAddOn)((AddOnConnectionTypeDescriptor)descriptors.FirstOrDefault(d => d is AddOnConnectionTypeDescriptor addOnDescriptor && addOnDescriptor.SessionAddOn is AzureStorageExplorerAddOn)).SessionAddOn).AddOnID.ToString(), SupportFlags.FmobAdd);
+                    var addOnId = ((IAddOn)((AddOnConnectionTypeDescriptor)descriptors.FirstOrDefault(d => d is AddOnConnectionTypeDescriptor addOnDescriptor && addOnDescriptor.SessionAddOn is AzureStorageExplorerAddOn))?.SessionAddOn)?.AddOnID.ToString();
+                    if (addOnId != null) supported.Add(addOnId, SupportFlags.FmobAdd);
 
                     descriptors = ((IBaseConnectionTypeService<ConnectionType, ConnectionTypeDescriptor>)Kernel.ConnectionTypeService).Descriptors;
-                    subTypeSupported.Add(((IAddOn)((AddOnConnectionTypeDescriptor)descriptors.FirstOrDefault(d => d is AddOnConnectionTypeDescriptor addOnDescriptor && addOnDescriptor.SessionAddOn is AmmyyAdminAddOn)).SessionAddOn).AddOnID.ToString(), SupportFlags.FmobAdd);
+                    addOnId = ((IAddOn)((AddOnConnectionTypeDescriptor)descriptors.FirstOrDefault(d => d is AddOnConnectionTypeDescriptor addOnDescriptor && addOnDescriptor.SessionAddOn is AmmyyAdminAddOn))?.SessionAddOn)?.AddOnID.ToString();
+                    if (addOnId != null) supported.Add(addOnId, SupportFlags.FmobAdd);
 
                     descriptors = ((IBaseConnectionTypeService<ConnectionType, ConnectionTypeDescriptor>)Kernel.ConnectionTypeService).Descriptors;
-                    subTypeSupported.Add(((IAddOn)((AddOnConnectionTypeDescriptor)descriptors.FirstOrDefault(d => d is AddOnConnectionTypeDescriptor addOnDescriptor && addOnDescriptor.SessionAddOn is AnyDeskAddOn)).SessionAddOn).AddOnID.ToString(), SupportFlags.FmobAdd);
+                    addOnId = ((IAddOn)((AddOnConnectionTypeDescriptor)descriptors.FirstOrDefault(d => d is AddOnConnectionTypeDescriptor addOnDescriptor && addOnDescriptor.SessionAddOn is AnyDeskAddOn))?.SessionAddOn)?.AddOnID.ToString();
+                    if (addOnId != null) supported.Add(addOnId, SupportFlags.FmobAdd);
+
+                    subTypeSupported = supported;
                 }
                 else
                 {
