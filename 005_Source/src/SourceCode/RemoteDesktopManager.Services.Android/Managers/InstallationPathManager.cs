@@ -50,7 +50,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                     if (path.EndsWith(".exe", StringComparison.OrdinalIgnoreCase))
                     {
-                        if (!File.Exists(CombinePath(path, ".config")))
+                        if (!File.Exists(path + ".config"))
                         {
                             return false;
                         }
@@ -217,7 +217,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                             {
                                 if (installationPathInfo.DefaultPaths is not null)
                                 {
-                                    var defaultPath = installationPathInfo.DefaultPaths.FirstOrDefault(Directory.Exists);
+                                    var defaultPath = installationPathInfo.DefaultPaths.Select(VariableManager.ExpandVariables).FirstOrDefault(Directory.Exists);
                                     if (!string.IsNullOrEmpty(defaultPath))
                                     {
                                         return new string[] { defaultPath };
@@ -233,7 +233,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     {
                         if (installationPathInfo.DefaultPaths is not null)
                         {
-                            var defaultPath = installationPathInfo.DefaultPaths.FirstOrDefault(Directory.Exists);
+                            var defaultPath = installationPathInfo.DefaultPaths.Select(VariableManager.ExpandVariables).FirstOrDefault(Directory.Exists);
                             if (!string.IsNullOrEmpty(defaultPath))
                             {
                                 return new string[] { defaultPath };
