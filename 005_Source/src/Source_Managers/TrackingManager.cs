@@ -60,7 +60,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             string protocol = subdomains != null ? subdomains[0] : url;
             string bare = subdomains != null ? "/" + subdomains[1] : string.Empty;
             
-            return string.Format("{0}://rdm.{2}{3}?campaign={1}", protocol, campaign, ApplicationManager.Descriptor.TrackingCode, bare);
+            return string.Format("{0}://rdm.{2}{3}?campaign={1}", protocol, campaign, ApplicationManager.Descriptor.TrackingWebSite, bare);
         }
 
         public static void OpenUrl(string url)
