@@ -63,7 +63,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         if (string.IsNullOrEmpty(subject))
           subject = "Technical Support Request";
         subject = ApplicationManager.ApplicationName + " - " + subject;
-        RDMOManager.WebProxy.SendSupportMessage(emailInfo.CompanyName, emailInfo.Email, subject, message, sendMessage, information, attachments);
+        RDMOManager.WebProxy.SendSupportMessage(emailInfo.CompanyName, emailInfo.Email, subject, message, sendMessage, information, attachments == null ? emailAttachmentList : attachments.Concat(emailAttachmentList).ToList());
       }
       return true;
     }
@@ -89,7 +89,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         if (string.IsNullOrEmpty(subject))
           subject = "Technical Support Request";
         subject = ApplicationManager.ApplicationName + " - " + subject;
-        RDMOManager.WebProxy.SendSupportMessage(emailInfo.CompanyName, emailInfo.Email, subject, emailInfo.Message, sendMessage, information, attachments);
+        RDMOManager.WebProxy.SendSupportMessage(emailInfo.CompanyName, emailInfo.Email, subject, emailInfo.Message, sendMessage, information, attachments == null ? emailAttachmentList : attachments.Concat(emailAttachmentList).ToList());
       }
       return true;
     }
