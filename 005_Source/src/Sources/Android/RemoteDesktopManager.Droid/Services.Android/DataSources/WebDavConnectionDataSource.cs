@@ -220,7 +220,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             var index = -1;
             foreach (Connection c in currentList)
             {
-                if (c.ConnectionType == ConnectionType.WebDAV)
+                if (c.ConnectionType == ConnectionType.WebDAV && c.ID == newConnection.ID)
                 {
                     index = currentList.IndexOf(c);
                 }
