@@ -345,7 +345,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				case ConnectionType.Credential:
 					return ConnectionRootType.RepositoryCredential;
 
-				case ConnectionType.Tool:
+				case ConnectionType.DataEntry:
 					return ConnectionRootType.RepositoryDataEntry;
 
 				default:
