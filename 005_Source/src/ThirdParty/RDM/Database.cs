@@ -289,13 +289,13 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 				return;
 			}
 
-			string cmdText = @"SELECT connections_Id, connections_RepositoryID, connections_Type, connections_Host, connections_Credentials, connections_Color, connections_ShortcutFileName, connections_FavoriteOrder, connections_CreatedDate, connections_ModifiedDate, connections_LastAccessed, connections_VaultName, connections_Name, connections_Group, connections_Order, connections_Description, connections_Template, connections_Tag, connections_Security, connections_Deleted, connections_NoReport, connections_UpdatedBy, connections_GeneralEnterpriseCred FROM {0}connections";
+			string cmdText = @"SELECT connections_Id, connections_RepositoryID, connections_Type, connections_Host, connections_Credentials, connections_Color, connections_ShortcutFileName, connections_FavoriteOrder, connections_CreatedDate, connections_ModifiedDate, connections_LastAccessed, connections_VaultName, connections_Name, connections_Group, connections_Order, connections_Description, connections_Template, connections_Tag, connections_Security, connections_Deleted, connections_NoReport, connections_UpdatedBy, connections_GeneralEnterpriseCred, connections_Attachments, connections_Handbook FROM {0}connections";
 
 			cmdText = cmdText.Replace(", connections_GeneralEnterpriseCred", SupportAttachmentCount ? ", connections_General_EnterpriseCredential" : string.Empty);
 			cmdText = cmdText.Replace(", connections_Attachments", SupportAttachmentCount ? ", connections_AttachmentCount" : string.Empty);
 			cmdText = cmdText.Replace(", connections_Handbook", SupportHandbookCount ? ", connections_HandbookCount" : string.Empty);
 
-			cmd.CommandText = cmdText;
+			cmd.CommandText = string.Format(cmdText, SQLTablePrefix);
 		}
 
 		/// <summary>
