@@ -26,6 +26,7 @@ namespace Daldevel.RemoteDesktopManager
         private string _logPath;
         private int _verboseLevel;
         private IntPtr _saveTransfer;
+        private bool _saveSucceeded;
 
 
         #region Properties
@@ -175,11 +176,10 @@ namespace Daldevel.RemoteDesktopManager
 
         public bool SaveConnection(byte[] byteArray)
         {
+            _saveSucceeded = false;
             _saveTransfer = _webDavClient.Upload(byteArray, FileUtils.Combine(CompletePath, _fileName));
 
-            _waitSaveConnections.WaitOne(1293);
-
-            return true;
+            return _waitSaveConnections.WaitOne(1293) && _saveSucceeded;
         }
 
         #endregion
@@ -227,11 +227,13 @@ namespace Daldevel.RemoteDesktopManager
             if (completedTransfer.DaldevelProtocolsCommandType == ResultType.WebDavGet)
             {
                 _waitGetExportedData.Set();
+                _waitGetDirectoryList.Set();
                 return;
             }
             // The upload of a new file (see the list) is not a save: a save waits for its own upload.
             if (completedTransfer.DaldevelProtocolsCommandType == ResultType.WebDavUpload && completedTransfer.Id == _saveTransfer)
             {
+                _saveSucceeded = completedTransfer.Result == CompletionCode.Success;
                 _waitSaveConnections.Set();
                 return;
             }
