@@ -104,7 +104,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 ExecuteNonQuery(string.Format("DELETE FROM {0}UserRoaming " +
                                               "WHERE RepositoryID = @RepositoryId " +
                                               "AND Setting = @Setting " +
-                                              "AND [Key] = @Key ",
+                                              "AND [Key] = @Key; " +
+                                              "INSERT INTO {0}UserRoaming " +
+                                              "(RepositoryID, Setting, [Key], Value, [DateTime], Login_WindowsUserName, Login_RDMUserName) " +
+                                              "VALUES (@RepositoryId, @Setting, @Key, @Value, @DateTime, @Login_WindowsUserName, @Login_RDMUserName)",
                     this.SQLTablePrefix), parameters);
             }
         }
