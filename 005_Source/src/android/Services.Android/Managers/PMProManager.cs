@@ -589,7 +589,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 }
 
                 string userName = string.Empty;
-                PMProToken[] tokens = DataSourceService.UserSettings.PMProTokenArray;
+                PMProToken[] tokens = GetAllLocalTokens();
 
                 // seek for the user connected to given token
                 for (int i = 0; i < tokens.Length; i++)
