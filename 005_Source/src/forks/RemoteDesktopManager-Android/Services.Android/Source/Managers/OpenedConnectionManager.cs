@@ -102,7 +102,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
             Guid key = connectionWatcher.ConnectionResult.ID;
             obj[key.ToString()] = SessionID.FromConnection(connection);
 
-            connectionWatchers.Add(connectionWatcher);
+            lock (connectionWatchersLock)
+            {
+                connectionWatchers.Add(connectionWatcher);
+            }
 
             LastOpenConnection = (connection).Clone(true, false);
 
@@ -387,6 +390,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             updateTimer.Enabled = false;
             UpdateOpenedConnections();
+            updateTimer.Enabled = false;
+            lock (connectionWatchersLock)
             foreach (ConnectionWatcher connectionWatcher in OpenedConnectionManager.connectionWatchers)
             {
                 string outComment = null;
@@ -497,7 +502,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                                                 vpnConnection = connection.VPN;
                                             }
 
-                                            bool confirmCloseVPN = vpnConnection != null && vpnConnection.CloseMode == VPNConnectionCloseMode.prompt;
+                                            bool confirmCloseVPN = vpnConnection != null && vpnConnection.CloseMode == VPNConnectionCloseMode.prompt && UIService.ShowConfirmationMessage(string.Format(MsgResources.ConfirmCloseVPN, vpnResult.Name), false, MessageBoxIcon.Asterisk);
                                             bool force = false;
                                             if (vpnConnection != null && vpnConnection.CloseMode == VPNConnectionCloseMode.close_if_no_other_connections_are_open)
                                             {
