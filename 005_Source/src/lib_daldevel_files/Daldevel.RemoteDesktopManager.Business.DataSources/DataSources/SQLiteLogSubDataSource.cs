@@ -695,6 +695,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 DataSource.CreateParameter("ConnectionName_", DBNull.Value),
                 DataSource.CreateParameter("ConnectionTypeName_", DBNull.Value),
                 DataSource.CreateParameter("ConnectionID_", DBNull.Value),
+                DataSource.CreateParameter("ConnectionUserName_", DBNull.Value),
                 DataSource.CreateParameter("StartDateTime_", ((LogAuditInfo)info).StartDateTime),
                 DataSource.CreateParameter("EndDateTime_", DBNull.Value),
                 DataSource.CreateParameter("StartDateTimeUTC_", ((LogAuditInfo)info).StartDateTimeUtc),
@@ -702,7 +703,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 DataSource.CreateParameter("GroupName_", DBNull.Value),
                 DataSource.CreateParameter("Comment_", ToDBString(((LogAuditInfo)info).Comment)),
                 DataSource.CreateParameter("LoggedUserName_", ToDBString(SecurityManager.CurrentLoggedUserName, 255)),
-                DataSource.CreateParameter("ConnectionUserName_", DBNull.Value),
                 DataSource.CreateParameter("Prompt_", DBNull.Value),
                 DataSource.CreateParameter("TicketNumber_", DBNull.Value),
                 DataSource.CreateParameter("SecurityGroup_", DBNull.Value),
@@ -835,6 +835,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     if (!connectionID.HasValue && !historyID.HasValue && !date.HasValue)
                     {
                         sql = sql + whereStatement + " [DateModified] < ?";
+                        parameters.Add(DataSource.CreateParameter("DateModified_", DateTime.Now));
                         whereStatement = " AND";
                         try
                         {
@@ -862,6 +863,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                         if (!connectionID.HasValue)
                         {
                             sql = sql + whereStatement + " [DateModified] < ?";
+                            parameters.Add(DataSource.CreateParameter("DateModified_", date.Value));
                             whereStatement = " AND";
                             try
                             {
