@@ -216,7 +216,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 							movedConnection.CreationSource = "";
 							ConnectionManager.SaveConnection(ConnectionManager.DataSource, movedConnection, null, ConnectionDataSourceDestination.Default);
 
-							string message = string.Format(string.Format(BusinessResources.LogMessage_SyncMovedConnectionXToY, movedConnection.NameExpanded, action.Source.Sync.EntryMismatchDestinationGroup), movedConnection.NameExpanded);
+							string message = string.Format(BusinessResources.LogMessage_SyncMovedConnectionXToY, movedConnection.NameExpanded, action.Source.Sync.EntryMismatchDestinationGroup);
 
 							log.AddMessage(message);
 							LogManager.LogConnectionInformation(action.Source, message);
@@ -306,7 +306,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			Task t = new Task(new Action(delegate
 			{
-				SyncTypeManager.Sync(result, connection, true);
+				SyncTypeManager.Sync(result, connection, false);
 			}));
 
 			t.ContinueWith((task) =>
@@ -374,7 +374,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 					if (SecurityRoleManager.CanExecute(conn))
 					{
 						SyncConnectionResult result = new SyncConnectionResult(1, dataSourceId, repositoryId);
-						SyncTypeManager.Sync(result, conn, false);
+						SyncTypeManager.Sync(result, conn, true);
 						ProcessResult(result);
 					}
 				}
