@@ -149,7 +149,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     args = new IDbDataParameter[]
                     {
                         this.Database.CreateParameter(Resources.Constants.ParameterGroupInfoId, Database.GetGuidValue(groupInfoId)),
-                        this.Database.CreateParameter(Resources.Constants.ParameterUpdatedId, Database.GetGuidValue(groupInfoId)),
+                        this.Database.CreateParameter(Resources.Constants.ParameterUpdatedId, DBNull.Value),
                         this.Database.CreateParameter(Resources.Constants.ParameterModified, DateTime.UtcNow),
                         this.Database.CreateParameter(Resources.Constants.ParameterWindowsUserName, ToDBString(SecurityManager.CurrentWindowsUserName, 0)),
                         this.Database.CreateParameter(Resources.Constants.ParameterLoggedUserName, ToDBString(SecurityManager.CurrentLoggedUserName, 0)),
@@ -211,7 +211,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                         _newRepositoryExist = this.Database.ExecuteScalar<object>(string.Format(sqlf, this.Database.SQLTablePrefix), args) != null;
                     }
 
-                    var sql = _newRepositoryExist ? $"delete from {{0}}Security where RepositoryId = @RepositoryId" : $"delete from {{0}}Security";
+                    var sql = $"delete from {{0}}Security where RepositoryId = @RepositoryId";
                     sql = $"{sql}; delete from {{0}}ConnectionRepository where Id = @RepositoryId";
 
                     args = new IDbDataParameter[]
@@ -581,6 +581,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             }
             else
             {
+                this.cachedUser = null;
                 LogManager.LogDebug(string.Format(Resources.Constants.LogUserNotFound, CurrentLoggedUserName), DebugLevel.Verbose, false);
             }
             
