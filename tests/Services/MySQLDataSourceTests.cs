@@ -169,8 +169,9 @@ namespace Daldevel.Tests.Services
 			Assert.Equal(ConnectionStateType.LockEdit, state.GetLockEdit(entry.ID.ToString()).State);
 			Assert.Equal(new[] { "CheckedOut", "LockEdit" }, state.GetAllConnectionStates().Select(s => s.State.ToString()).OrderBy(s => s));
 
-			Assert.True(state.CheckIn(entry.ID));
 			Assert.True(state.ReleaseLockEdit(entry.ID));
+			Assert.Equal("patching", state.GetCheckOut(entry.ID.ToString()).Comment);
+			Assert.True(state.CheckIn(entry.ID));
 			Assert.Null(state.GetCheckOut(entry.ID.ToString()));
 			Assert.Null(state.GetLockEdit(entry.ID.ToString()));
 		}
