@@ -95,7 +95,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 					this.PrepareDbCommand(dbCommand);
 					value = dbCommand.ExecuteScalar();
 
-					if (value == DBNull.Value)
+					if (value == null || value == DBNull.Value)
 						return default(T);
 					else
 					{
@@ -153,7 +153,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 					this.PrepareDbCommand(dbCommand);
 					value = dbCommand.ExecuteScalar();
 
-					if (value == DBNull.Value)
+					if (value == null || value == DBNull.Value)
 						return default(T);
 					else
 					{
