@@ -76,13 +76,13 @@ namespace Daldevel.RemoteDesktopManager.Business.Data
             mFtpConnection = ftpConn;
             var fileTransferProtocolService = new FtpNativeClientBuilder(ftpConn);
             mFtpClient = fileTransferProtocolService.ProtocolConnection((FtpClient)mFtpClient);
+            mWaitConnectionEvent.Reset();
             CompletionCode loadConnectionResult = mFtpClient.Connect();
 
             if (loadConnectionResult != CompletionCode.Complete &&
                 loadConnectionResult != CompletionCode.PasswordAuthenticationRequired)
                 return loadConnectionResult;
 
-            mWaitConnectionEvent.Reset();
             if (!mWaitConnectionEvent.WaitOne(cConnectionTimeout))
                 return CompletionCode.ConnectionTimeOut;
 
