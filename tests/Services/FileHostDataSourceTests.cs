@@ -111,7 +111,12 @@ namespace Daldevel.Tests.Services
 					WebDavConnection = new WebDavConnection { Host = "127.0.0.1", Port = server.Port, UserName = "rdm", Password = password, Directory = "" }
 				};
 
-				Forget(SaveReadBackAndDelete(WebDav("Secret-1")));
+				var copy = SaveReadBackAndDelete(WebDav("Secret-1"));
+				// An entry of WebDAV type stays when another entry is saved.
+				Assert.Equal(true, copy.SaveConnection(new Connection { Name = "dav01", ConnectionType = ConnectionType.WebDAV, Host = "10.0.0.9" }));
+				Assert.Equal(true, copy.SaveConnection(new Connection { Name = "web04", ConnectionType = ConnectionType.RDPConfigured, Host = "10.0.0.10" }));
+				Assert.Equal(new[] { "dav01", "db01", "web04" }, copy.GetConnections().Select(c => c.Name).OrderBy(n => n));
+				Forget(copy);
 
 				Program.Start(Answer);
 				Assert.False(WebDav("wrong").Initialize());
