@@ -116,6 +116,10 @@ namespace Daldevel.Tests.Services
 				Assert.Equal(true, copy.SaveConnection(new Connection { Name = "dav01", ConnectionType = ConnectionType.WebDAV, Host = "10.0.0.9" }));
 				Assert.Equal(true, copy.SaveConnection(new Connection { Name = "web04", ConnectionType = ConnectionType.RDPConfigured, Host = "10.0.0.10" }));
 				Assert.Equal(new[] { "dav01", "db01", "web04" }, copy.GetConnections().Select(c => c.Name).OrderBy(n => n));
+				// A save the server refuses (its folder is gone) is reported as failed.
+				System.IO.Directory.Delete(System.IO.Path.Combine(server.Folder, "files"), true);
+				Assert.Equal(false, copy.SaveConnection(new Connection { Name = "web05", ConnectionType = ConnectionType.RDPConfigured, Host = "10.0.0.11" }));
+				System.IO.Directory.CreateDirectory(System.IO.Path.Combine(server.Folder, "files"));
 				Forget(copy);
 
 				Program.Start(Answer);
