@@ -747,10 +747,10 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
 			try
 			{
 				string str = null;
-				str = (oldMasterKey != null ? Managed.DecryptWithKeyAsString(this.DaldevelAccountApplicationPassword, oldMasterKey, 800) : Encoding.UTF8.GetString(StringUtils.DecodeBase64(this.DaldevelAccountApplicationPassword)));
+				str = (oldMasterKey != null ? Managed.DecryptWithKeyAsString(this.SafeDaldevelAccountApplicationPassword, oldMasterKey, 800) : Encoding.UTF8.GetString(StringUtils.DecodeBase64(this.SafeDaldevelAccountApplicationPassword)));
 				if (!string.IsNullOrWhiteSpace(str))
 				{
-					this.DaldevelAccountApplicationPassword = (newMasterKey != null ? Managed.EncryptWithKeyAsString(str, newMasterKey, CipherVersion.Latest) : StringUtils.EncodeBase64(Encoding.UTF8.GetBytes(str)));
+					this.SafeDaldevelAccountApplicationPassword = (newMasterKey != null ? Managed.EncryptWithKeyAsString(str, newMasterKey, CipherVersion.Latest) : StringUtils.EncodeBase64(Encoding.UTF8.GetBytes(str)));
 				}
 			}
 			catch (Exception exception)
