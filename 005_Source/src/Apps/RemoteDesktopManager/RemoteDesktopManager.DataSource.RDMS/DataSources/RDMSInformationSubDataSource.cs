@@ -17,6 +17,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 return;
 
             DataSourceInfoEntity dsInfo = ds.Client.GetDataSourceInfo();
+            if (dsInfo == null)
+                return;
 
             DataSourceInformationManager.AddHeader(sb, UIResources.mnuMyDataSourceInfo, "Data Source Info");
             DataSourceInformationManager.BeginTable(sb, null, "dsinfotable", "tableClass", null);
