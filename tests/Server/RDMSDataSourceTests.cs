@@ -282,6 +282,29 @@ namespace Daldevel.Tests.Server
 		}
 
 		[Fact]
+		public void AUserAskedForThePasswordAtEachLoginChangesItTwice()
+		{
+			using (var server = new RDMSServer())
+			{
+				server.AddUser("alice", "pa55word", null);
+				var dataSource = Open(server, User("alice", "pa55word"), false);
+				dataSource.PromptForPassword = true;
+				OptionManager.Options.DataSourceList.Add(dataSource);
+				dataSource.Login();
+				var user = dataSource.Security.GetUser();
+				string message;
+
+				Assert.True(SecurityManager.LoadSecurity(dataSource));
+				Assert.True(dataSource.Security.ChangePassword(user, Secure("pa55word"), Secure("n3w-pass"), out message));
+				Assert.True(dataSource.Security.ChangePassword(user, Secure("n3w-pass"), Secure("th1rd-pass"), out message));
+				Assert.Equal(ServerLoginResult.Success, new RDMSWebClient(server.BaseAddress).LoginWithPartial("alice", new LoginParameters { Password = "th1rd-pass" }).Data.Result);
+				dataSource.Logoff();
+				OptionManager.Options.DataSourceList.Remove(dataSource);
+				Application.Shutdown();
+			}
+		}
+
+		[Fact]
 		public void AnExpiredPasswordIsChangedUnderThePolicyBeforeTheLoginCompletes()
 		{
 			using (var server = new RDMSServer())
