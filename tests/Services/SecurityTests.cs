@@ -147,6 +147,7 @@ namespace Daldevel.Tests.Services
 			Assert.True(lockService.IsLocked);
 			Assert.True(lockService.EnsureApplicationUnlocked("Lock-2024!"));
 			lockService.ClearApplicationLogon();
+			Assert.Equal("account secret", OptionManager.Options.DaldevelAccountApplicationPassword);
 			OptionManager.Options.DaldevelAccountApplicationPassword = null;
 			Assert.False(lockService.IsLocked);
 			ConnectionManager.DeleteConnection(ConnectionManager.DataSource, entry);
