@@ -48,6 +48,21 @@ namespace Daldevel.Tests.Spiceworks
 		}
 
 		[Fact]
+		public void DevicesWhoseDataHoldsTheWordRecordAreRead()
+		{
+			using (var server = new SpiceworksServer("admin@example.com", "secret"))
+			{
+				server.AddDevice("recorder01", "Video,records", "Linux");
+				var client = SpiceworksManager.Login(server.BaseAddress, "admin@example.com", "secret").WebClient;
+
+				var devices = client.GetDevices().SpiceworksDevices;
+
+				Assert.Equal("recorder01", devices.Single().name);
+				Assert.Equal(new[] { "video", "records", "linux" }, SpiceworksManager.GetDeviceGroups(devices[0]));
+			}
+		}
+
+		[Fact]
 		public void AnEmptyDeviceListIsReportedAsNoData()
 		{
 			using (var server = new SpiceworksServer("admin@example.com", "secret"))
