@@ -120,6 +120,9 @@ namespace Daldevel.Tests.Wayk
 			Assert.Equal((5, 3, 1), (NowPeer.Get("mouse.x"), NowPeer.Get("mouse.y"), NowPeer.Get("mouse.buttons")));
 			Assert.Equal((5, 3), position);
 			Assert.Equal((0x41, 1), (NowPeer.Get("key.code"), NowPeer.Get("key.flags")));
+			// Delete is an extended key, not the numpad's decimal point.
+			sharee.HandleVirtualKeyCodeDown(0x2E);
+			Assert.Equal(0x12E, NowPeer.Get("key.code"));
 
 			Assert.False(sharee.GetViewOnlyMode());
 			sharee.ToggleViewOnlyMode();
