@@ -61,6 +61,10 @@ namespace Daldevel.Tests.Services
 			QuickConnectManager.QuickConnect(new QuickConnectParameter { QuickConnectType = QuickConnectType.TelnetRaw, HostName = "127.0.0.1", Port = port });
 			Assert.Equal("ShowCustomConfirmationMessage", prompts.Last());
 			Assert.Equal(count + 2, Android.App.Application.StartedActivities.Length);
+
+			// A web address typed without its scheme opens as a web page.
+			Assert.True(QuickConnectManager.QuickConnect(new QuickConnectParameter { QuickConnectType = QuickConnectType.HttpHttps, HostName = "intranet.example.lan" }));
+			Assert.Equal("http://intranet.example.lan", EntryHost.Handed(count + 2).Single().WebBrowserUrl);
 			Application.Shutdown();
 		}
 
