@@ -113,6 +113,9 @@ namespace Daldevel.Tests.Services
 			var updated = ConnectionStringManager.UpdateConnectionStringToNewValue(connectionString, ConnectionStringManager.PasswordParamNames, "n3w", ConnectionStringDataProviderType.Odbc);
 			Assert.Equal("n3w", ConnectionStringManager.GetParamValueFromConnectionString(updated, ConnectionStringManager.PasswordParamNames));
 			Assert.Equal("ann", ConnectionStringManager.GetParamValueFromConnectionString(updated, ConnectionStringManager.UserIdParamNames));
+			// A password given to an entry whose connection string is still empty starts one.
+			updated = ConnectionStringManager.UpdateConnectionStringToNewValue(string.Empty, ConnectionStringManager.PasswordParamNames, "n3w", ConnectionStringDataProviderType.Odbc);
+			Assert.Equal("n3w", ConnectionStringManager.GetParamValueFromConnectionString(updated, ConnectionStringManager.PasswordParamNames));
 
 			Assert.Equal(new[] { ConnectionStringManager.DataProviderOleDBDataProviderDisplayName }, ConnectionStringManager.GetDataProvidersDisplayNamesFromDataSource(ConnectionStringDataSourceType.Access));
 			Assert.Equal(new[] { ConnectionStringManager.DataProviderSqlDataProviderDisplayName }, ConnectionStringManager.GetDataProvidersDisplayNamesFromDataSource(ConnectionStringManager.GetDataSourceTypeFromDisplayName(ConnectionStringManager.DataSourceSqlFileDataSourceDisplayName)));
