@@ -540,7 +540,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static string GetSavedUsernameForToken(string token)
         {
-            var tokens = DataSourceService.UserSettings.PMProTokenArray;
+            var tokens = GetAllLocalTokens();
 
             for (int i = 0; i < tokens.Length; i++)
             {
