@@ -13,6 +13,7 @@ namespace Daldevel.Tests.Services
 		public void NewEntriesAreMadeFromTheTemplatesOfTheirType()
 		{
 			// The user sets the port and the user name in the editor of the default SSH template.
+			var port = 2222;
 			EntryHost.Start((method, args) =>
 			{
 				if (method.Name != "ShowConnectionEditor")
@@ -21,7 +22,7 @@ namespace Daldevel.Tests.Services
 				}
 
 				var edited = ((ConnectionEditorParameters)args[0]).Connection;
-				edited.HostPort = 2222;
+				edited.HostPort = port;
 				edited.HostUserName = "deploy";
 				return new ConnectionEditorResult { Edited = true };
 			});
@@ -36,6 +37,11 @@ namespace Daldevel.Tests.Services
 			Assert.Equal(new object[] { ConnectionType.SSHShell, 2222, "deploy" }, new object[] { ssh.ConnectionType, ssh.HostPort, ssh.HostUserName });
 			Assert.Equal(new object[] { ConnectionType.RDPConfigured, "administrator", rdpTemplate.ID.ToString() }, new object[] { rdp.ConnectionType, rdp.HostUserName, rdp.TemplateSourceID });
 			Assert.NotEqual(rdpTemplate.ID, rdp.ID);
+
+			// A sub-template edited afterwards has its own file and leaves the default template as it was.
+			port = 2200;
+			Assert.True(TemplateManager.EditDefaultTypeTemplate(sshType, "Jump"));
+			Assert.Equal(new[] { 2222, 2200 }, new[] { ConnectionManager.CreateConnectionInstance(ConnectionType.SSHShell, true).HostPort, TemplateManager.CreateDefaultTypeTemplate(sshType, "Jump", true, string.Empty).HostPort });
 
 			// A template that is gone makes no entry.
 			TemplateManager.RemoveLocalTemplate(rdpTemplate);
