@@ -187,5 +187,17 @@ namespace Daldevel.Tests.Services
 			Assert.Equal("Very strong", ((PasswordStrengthService)ServiceContainer.Resolve<IPasswordStrengthService>()).GetQualityText(9));
 			Application.Shutdown();
 		}
+
+		[Fact]
+		public void TheOfflineFilesStayReadableAfterTheOfflinePasswordChanges()
+		{
+			EntryHost.Start();
+			OfflineManager.SetPrivateConnections("<private vault/>", "cache-1");
+			OfflineManager.ChangeOfflineSecurity(OfflineSecurity.Weak, "Offline-Pass-1", false);
+			Assert.Equal(new[] { "<private vault/>", "cache-1" }, new[] { OfflineManager.PrivateConnections, OfflineManager.PrivateConnectionCacheID });
+			OfflineManager.ChangeOfflineSecurity(OfflineSecurity.Weak, string.Empty, false);
+			OfflineManager.ClearCache(DataSourceManager.DataSource, null);
+			Application.Shutdown();
+		}
 	}
 }
