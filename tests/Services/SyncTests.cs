@@ -31,6 +31,14 @@ namespace Daldevel.Tests.Services
 			// The instances have their entries: a second synchronization adds none.
 			Synchronize(synchronizer);
 			Assert.Equal(2, ConnectionManager.Connections.Count(c => c.CreationSource == windows.InstanceId || c.CreationSource == linux.InstanceId));
+
+			// An entry the synchronizer no longer finds is moved to a folder whose name has braces.
+			synchronizer.Sync.EntryMismatchDestinationGroup = "Retired {old}";
+			var moved = new SyncConnectionResult(1, DataSourceManager.DataSourceID, RepositoryManager.RepositoryID);
+			moved.AddAction(new SyncConnectionAction(synchronizer, null, null, new[] { made[1] }));
+			moved.CompleteTask();
+			Assert.EndsWith(linux.InstanceId + " to Retired {old}", SyncTypeManager.ProcessResult(moved).Message.Trim());
+			Assert.Equal("Retired {old}", made[1].Group);
 			EC2SyncDescriptor.Instances.Clear();
 			Application.Shutdown();
 		}
