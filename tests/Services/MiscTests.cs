@@ -54,7 +54,8 @@ namespace Daldevel.Tests.Services
 			{
 				OperatingSystem = new RemoteOperatingSystem { TotalVisibleMemorySize = 8 },
 				Processors = new[] { new InventorySystemInformation.RemoteItem { Name = "Xeon E-2224" } },
-				NetworkAdapters = new[] { new InventorySystemInformation.RemoteItem { Description = "Intel I219-LM" } },
+				// An adapter read without a description.
+				NetworkAdapters = new[] { new InventorySystemInformation.RemoteItem { Description = "Intel I219-LM" }, new InventorySystemInformation.RemoteItem { Name = "eth1" } },
 				// A drive read without a name.
 				LogicalDrives = new[] { new InventorySystemInformation.RemoteItem { Name = string.Empty, Description = "C:" } }
 			};
@@ -68,6 +69,10 @@ namespace Daldevel.Tests.Services
 			Assert.Contains("Xeon E-2224", html);
 			Assert.Contains("Intel I219-LM", html);
 			Assert.Contains("8192", html);
+			Assert.Contains("eth1", html);
+			// The style sheet is in the head, the title in its title.
+			Assert.Contains("<title>Server</title>", html);
+			Assert.True(html.IndexOf(".exportHtmlSection-Large", StringComparison.Ordinal) < html.IndexOf("</head>", StringComparison.Ordinal));
 			// Each section has its icon, scaled and encoded by the program.
 			var icon = Regex.Match(html, "__exportHtmlSection-Hardware[^<]*</style>data:image/png;base64,([^\\s<]+)").Groups[1].Value;
 			using (var image = new System.Drawing.Bitmap(new MemoryStream(Convert.FromBase64String(icon))))
