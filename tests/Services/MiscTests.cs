@@ -134,10 +134,13 @@ namespace Daldevel.Tests.Services
 			Program.Start(null);
 			// An unbalanced "\b" left open at the end.
 			var rtf = @"{\rtf1\ansi\ansicpg1252{\fonttbl{\f0 Arial;}}{\colortbl;\red0\green0\blue0;}\f0 Plain \b bold\b0 , \i italic\i0 , {\ul under} caf\'e9\par Next \b end}";
+			// Text with markup characters.
+			var markup = @"{\rtf1\ansi\f0 if a<b && c>d then <i>}";
 			var rtfHelper = ServiceContainer.Resolve<IRtfHelperService>();
 
 			Assert.Equal("Plain <b>bold</b>, <i>italic</i>, <u>under</u> café" + Environment.NewLine + "Next <b>end</b>", RtfHelper.ToHtml(rtf));
 			Assert.Equal("Plain bold, italic, under café" + Environment.NewLine + "Next end", RtfHelper.ToText(rtf));
+			Assert.Equal("if a&lt;b &amp;&amp; c&gt;d then &lt;i&gt;", RtfHelper.ToHtml(markup));
 			Assert.NotNull(rtfHelper);
 			Application.Shutdown();
 		}
