@@ -1443,7 +1443,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 && sqlException.Message.Contains(Resources.Constants.IndexLoginEmail))
             {
                 UIService.ShowValidationMessage(MsgResources.UnableToSaveUserDuplicateLoginEmail);
-                return SaveDataRowResult.ItemUpdated;
+                return SaveDataRowResult.NoItemSaved;
             }
 
             this.Parent.LogError(e, true);
