@@ -14,7 +14,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         {
             CustomSecurity customSecurity = user.UserSecurity.GetCustomSecurityObject() ?? new CustomSecurity();
             bool integratedSecurity = customSecurity.IntegratedSecurity;
-            bool createLogin = !editMode && user.UserSecurity.ServerUserType != ServerUserType.Custom && !CheckIfUserExists(user.UserSecurity.Name);
+            bool createLogin = !editMode && user.UserSecurity.ServerUserType != ServerUserType.Custom && !CheckIfUserExists(integratedSecurity ? MySQLConnectionDataSource.GetMySqlUserNameFromDomainName(user.UserSecurity.Name) : user.UserSecurity.Name);
             UpdateMySQLSecuritySpecificInfo(user);
 
             using (IDbConnection dbConnection = this.MySQLConnectionDataSource.CreateDbConnection(null))
