@@ -202,6 +202,7 @@ namespace Daldevel.Tests.Services
 			{
 				Assert.Equal("Router", dataSource.Log.GetAdministrationLog(new LogAdministrationFilter()).Single().ConnectionName);
 				Assert.Single(dataSource.Log.GetLog(new LogFilter { ConnectionID = entry.ID, RepositoryID = ConnectionDefinitionManager.DefaultRepositoryID.ToString() }));
+				Assert.Single(dataSource.Log.GetLog(new LogFilter { ConnectionID = entry.ID, UserName = opened.Username, MachineName = opened.MachineName }));
 				Assert.Equal(entry.ID, dataSource.Log.GetOpenedConnections().Single().ConnectionID);
 				Assert.Equal(opened.ID, dataSource.Log.GetOpenedConnectionInfo(entry.ID).Single().ID);
 				Assert.Empty(dataSource.Log.GetHistoryDeleted());
