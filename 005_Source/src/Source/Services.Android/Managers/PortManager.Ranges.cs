@@ -14,29 +14,5 @@ namespace Daldevel.RemoteDesktopManager.Managers
             wellKnownPorts = new[] { new PortInfo(0, 1023, true, true, true) };
             registeredPorts = new[] { new PortInfo(1024, 49151, true, true, true) };
         }
-
-        /// <summary>
-        /// A candidate port and whether a range holds it.
-        /// </summary>
-        private sealed class bpf
-        {
-            public int clx;
-
-            /// <summary>
-            /// Whether the well-known port range holds the candidate.
-            /// </summary>
-            public bool a(PortInfo portInfo)
-            {
-                return portInfo.FromPort <= this.clx && this.clx <= portInfo.ToPort;
-            }
-
-            /// <summary>
-            /// Whether the registered port range holds the candidate.
-            /// </summary>
-            public bool b(PortInfo portInfo)
-            {
-                return portInfo.FromPort <= this.clx && this.clx <= portInfo.ToPort;
-            }
-        }
     }
 }

@@ -46,31 +46,30 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             while (true)
             {
-                PortManager.bpf candidate = new PortManager.bpf();
-                candidate.clx = PortManager.random.Next(fromValue, toValue);
+                int port = PortManager.random.Next(fromValue, toValue);
 
-                if (triedPorts.Contains(candidate.clx))
+                if (triedPorts.Contains(port))
                 {
                     if (triedPorts.Count != toValue - fromValue)
                         continue;
                     return ports.ToArray();
                 }
 
-                triedPorts.Add(candidate.clx);
+                triedPorts.Add(port);
 
-                if (excludeWellKnownPorts && Enumerable.Any<PortManager.PortInfo>((IEnumerable<PortManager.PortInfo>)PortManager.wellKnownPorts, new Func<PortManager.PortInfo, bool>(candidate.a)))
+                if (excludeWellKnownPorts && PortManager.wellKnownPorts.Any(range => range.FromPort <= port && port <= range.ToPort))
                     continue;
 
-                if (excludeRegisteredPorts && Enumerable.Any<PortManager.PortInfo>((IEnumerable<PortManager.PortInfo>)PortManager.registeredPorts, new Func<PortManager.PortInfo, bool>(candidate.b)))
+                if (excludeRegisteredPorts && PortManager.registeredPorts.Any(range => range.FromPort <= port && port <= range.ToPort))
                     continue;
 
-                if (excludeSessionsPorts && PortManager.sessionPorts.Contains(candidate.clx))
+                if (excludeSessionsPorts && PortManager.sessionPorts.Contains(port))
                     continue;
 
-                if (excludedCustomPorts != null && System.Linq.Enumerable.Contains<int>((IEnumerable<int>)excludedCustomPorts, candidate.clx))
+                if (excludedCustomPorts != null && excludedCustomPorts.Contains(port))
                     continue;
 
-                ports.Add(candidate.clx);
+                ports.Add(port);
                 if (ports.Count == numberOfPorts)
                 {
                     ports.Sort();
