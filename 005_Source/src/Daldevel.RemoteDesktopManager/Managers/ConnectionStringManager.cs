@@ -25,7 +25,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         public const string DataSourceSqlDataSourceDisplayName = "Microsoft SQL Server";
         public const string DataSourceSqlFileDataSourceDisplayName = "Microsoft SQL Server Database File";
 
-        private static bool? cis;
+        private static bool? isSqlCompactInstalled;
 
         public static string[] DataProviderDisplayNames
         {
@@ -64,19 +64,19 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             get
             {
-                if (!cis.HasValue)
+                if (!isSqlCompactInstalled.HasValue)
                 {
                     try
                     {
                         var assembly = Assembly.LoadWithPartialName("System.Data.SqlServerCe");
-                        cis = assembly != null;
+                        isSqlCompactInstalled = assembly != null;
                     }
                     catch
                     {
-                        cis = false;
+                        isSqlCompactInstalled = false;
                     }
                 }
-                return cis.GetValueOrDefault();
+                return isSqlCompactInstalled.GetValueOrDefault();
             }
         }
 
