@@ -34,7 +34,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
         /// <summary>
         /// The application password while the user has set none.
         /// </summary>
-        private string f()
+        private string GetDefaultSafeApplicationPassword()
         {
             return string.Empty;
         }

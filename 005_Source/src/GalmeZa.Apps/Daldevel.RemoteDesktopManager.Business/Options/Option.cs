@@ -196,7 +196,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
 
         private bool CheckDefaultSafeApplicationPassword()
         {
-            return ValidateSafeApplicationPassword(f());
+            return ValidateSafeApplicationPassword(GetDefaultSafeApplicationPassword());
         }
 
         private bool CanDecryptSafeApplicationPassword(string key)
@@ -496,7 +496,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
             CopyOptionParameters = new ConnectionCopyParameters();
             LastPassIsDesktopMode = global::l.c(4) != 0;
             PromptForCredentialsOnEmptyPrivateVaultSearchResult = global::l.c(4) != 0;
-            SetSafeApplicationPassword(f());
+            SetSafeApplicationPassword(GetDefaultSafeApplicationPassword());
 
             RoboFormDevideId = string.Empty;
             SynchronizerAutomaticRefreshTimer = global::l.c(33);
