@@ -42,7 +42,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
         /// <summary>
         /// Gives every option that declares a <see cref="DefaultValueAttribute"/> that value.
         /// </summary>
-        private void g()
+        private void ApplyDefaultValues()
         {
             foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(this))
             {

@@ -231,7 +231,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
             passwordConfigurationTemplates = new List<PasswordConfiguration>();
             passwordGenerator = new PasswordConfiguration();
             InstalledCertificates = new List<global::Services.Android.CertificateItem>();
-            g();
+            ApplyDefaultValues();
 
             IncludeDocumentsInFilter = global::l.c(4) != 0;
             IncludeContactsInFilter = global::l.c(4) != 0;
