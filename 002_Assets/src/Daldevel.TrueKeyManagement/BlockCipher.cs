@@ -186,7 +186,7 @@ internal class BlockCipher
 
 		for (var index = ResourceTables.GetInt32(2); index < keyWords; index += ResourceTables.GetInt32(4))
 		{
-			words[index] = WordConverter.g(BitConverter.ToUInt32(key, index * ResourceTables.GetInt32(5)));
+			words[index] = WordConverter.SwapByteOrder(BitConverter.ToUInt32(key, index * ResourceTables.GetInt32(5)));
 		}
 
 		for (var index = keyWords; index < total; index += ResourceTables.GetInt32(4))

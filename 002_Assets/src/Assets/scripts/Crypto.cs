@@ -98,9 +98,9 @@ namespace Daldevel.TrueKeyManagement
 
         private static byte[] EncryptBlock(BlockCipher cipher, byte[] data)
         {
-            uint[] words = Enumerable.Range(0, 4).Select(index => WordConverter.g(BitConverter.ToUInt32(data, index * 4))).ToArray();
+            uint[] words = Enumerable.Range(0, 4).Select(index => WordConverter.SwapByteOrder(BitConverter.ToUInt32(data, index * 4))).ToArray();
             Block result = cipher.Encrypt(BlockCipher.SplitIntoBlocks(words)[0]);
-            return Enumerable.Range(0, 4).SelectMany(index => BitConverter.GetBytes(WordConverter.g(result[index]))).ToArray();
+            return Enumerable.Range(0, 4).SelectMany(index => BitConverter.GetBytes(WordConverter.SwapByteOrder(result[index]))).ToArray();
         }
 
         public class DeviceInfo
