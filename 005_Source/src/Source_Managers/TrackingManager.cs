@@ -137,15 +137,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         #region Private Methods
 
-        private static void OpenUrlImpl(string acn)
+        private static void OpenUrlImpl(string url)
         {
-            if (string.IsNullOrWhiteSpace(acn))
+            if (string.IsNullOrWhiteSpace(url))
                 return;
 
-            if ((acn.StartsWith("http://", System.StringComparison.InvariantCultureIgnoreCase) == false && acn.StartsWith("https://", System.StringComparison.InvariantCultureIgnoreCase) == false))
-                acn = "http://" + acn;
+            if ((url.StartsWith("http://", System.StringComparison.InvariantCultureIgnoreCase) == false && url.StartsWith("https://", System.StringComparison.InvariantCultureIgnoreCase) == false))
+                url = "http://" + url;
 
-            Android.Net.Uri uri = Android.Net.Uri.Parse(acn);
+            Android.Net.Uri uri = Android.Net.Uri.Parse(url);
             Intent intent = new Intent(Intent.ActionView, uri);
             Android.Support.V4.App.FragmentActivity activity = ApplicationUtils.CurrentActivity;
             if (activity != null)
