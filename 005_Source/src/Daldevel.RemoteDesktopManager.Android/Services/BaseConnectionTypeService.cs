@@ -111,9 +111,9 @@ namespace Daldevel.RemoteDesktopManager.Services
         }
 
 
-        private IBaseConnectionTypeService ResolveService(ConnectionType bm)
+        private IBaseConnectionTypeService ResolveService(ConnectionType connectionType)
         {
-            var provider = new ProviderResolver(bm);
+            var provider = new ProviderResolver(connectionType);
 
             return (IBaseConnectionTypeService) ServiceContainer.Resolve(typeof(IBaseConnectionTypeService<,>).MakeGenericType(provider.ServiceType, provider.Type));
         }
