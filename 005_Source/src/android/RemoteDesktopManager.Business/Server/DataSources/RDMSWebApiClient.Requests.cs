@@ -22,8 +22,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
     /// </summary>
     public sealed partial class RDMSWebApiClient : IRDMSClient
     {
-        private delegate TResult bsa<out TResult>() where TResult : BaseResultEntity;
-
         private const int DefaultTwoFactorEmailInterval = 10;
 
         /// <summary>
@@ -67,24 +65,24 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         #region Execution
 
-        private BaseResultEntity ExecuteResultAction<TResult>(bsa<TResult> action)
+        private BaseResultEntity ExecuteResultAction<TResult>(WebApiFunction<TResult> action)
             where TResult : BaseResultEntity
         {
             return Save(action);
         }
 
-        private TResult ExecuteDataAction<TResult>(bsa<InfoDataEntity<TResult>> action)
+        private TResult ExecuteDataAction<TResult>(WebApiFunction<InfoDataEntity<TResult>> action)
         {
             return GetData(action);
         }
 
-        private BaseResultEntity ExecuteServicesAction<TResult>(bsa<TResult> action)
+        private BaseResultEntity ExecuteServicesAction<TResult>(WebApiFunction<TResult> action)
             where TResult : BaseResultEntity
         {
             return Save(action);
         }
 
-        private BaseResultEntity ExecuteServicesOrLogAction<TResult>(bsa<TResult> action, ExecuteActionLogMode logMode)
+        private BaseResultEntity ExecuteServicesOrLogAction<TResult>(WebApiFunction<TResult> action, ExecuteActionLogMode logMode)
             where TResult : BaseResultEntity
         {
             var result = (BaseResultEntity)ExecuteAction(action, logMode);
@@ -98,13 +96,13 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             return new BaseResultEntity { Result = SaveResult.Error };
         }
 
-        private TResult ExecuteServicesActionOrDefault<TResult>(bsa<TResult> action)
+        private TResult ExecuteServicesActionOrDefault<TResult>(WebApiFunction<TResult> action)
             where TResult : BaseResultEntity
         {
             return ExecuteAction(action, ExecuteActionLogMode.None);
         }
 
-        private TResult ExecuteServicesDataAction<TResult>(bsa<InfoDataEntity<TResult>> action)
+        private TResult ExecuteServicesDataAction<TResult>(WebApiFunction<InfoDataEntity<TResult>> action)
         {
             return GetData(action);
         }

@@ -57,7 +57,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             this.u_.ProfilerEnabled = ProfileService.IsRemoteEnabled;
         }
 
-        private TResult ExecuteAction<TResult>(bsa<TResult> action, ExecuteActionLogMode logMode = default(ExecuteActionLogMode))
+        private TResult ExecuteAction<TResult>(WebApiFunction<TResult> action, ExecuteActionLogMode logMode = default(ExecuteActionLogMode))
             where TResult : BaseResultEntity
         {
             if (this.UserCanceled)
@@ -186,7 +186,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             }
         }
 
-        private TResult GetData<TResult>(bsa<InfoDataEntity<TResult>> action)
+        private TResult GetData<TResult>(WebApiFunction<InfoDataEntity<TResult>> action)
         {
             var infoDataEntity = this.ExecuteAction(action, (ExecuteActionLogMode)global::l.c(0));
 
@@ -199,7 +199,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             return default(TResult);
         }
 
-        private TResult[] GetMultipleData<TResult>(bsa<InfoMultipleDataEntity<TResult>> action)
+        private TResult[] GetMultipleData<TResult>(WebApiFunction<InfoMultipleDataEntity<TResult>> action)
         {
             var multDataEntity = this.ExecuteAction(action, (ExecuteActionLogMode)global::l.c(0));
 
@@ -212,7 +212,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             return new TResult[global::l.c(0)];
         }
 
-        private BaseResultEntity Save<TResult>(bsa<TResult> action)
+        private BaseResultEntity Save<TResult>(WebApiFunction<TResult> action)
             where TResult : BaseResultEntity
         {
             var saveInfo = (BaseResultEntity)this.ExecuteAction(action, (ExecuteActionLogMode)global::l.c(0));
@@ -229,14 +229,14 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             };
         }
 
-        private TResult ExecuteWithLogin<TResult>(bsa<TResult> action)
+        private TResult ExecuteWithLogin<TResult>(WebApiFunction<TResult> action)
             where TResult : BaseResultEntity
         {
             PrepareLogin();
             return action();
         }
 
-        private void LogNoResult<TResult>(bsa<TResult> action)
+        private void LogNoResult<TResult>(WebApiFunction<TResult> action)
             where TResult : BaseResultEntity
         {
             string key = global::k.a(11264);
@@ -248,7 +248,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             LogManager.LogSilentError(string.Format(global::k.a(82246), key));
         }
 
-        private TResult Retry<TResult>(bsa<TResult> action, string key)
+        private TResult Retry<TResult>(WebApiFunction<TResult> action, string key)
             where TResult : BaseResultEntity
         {
             Thread.Sleep(global::l.c(1302));
