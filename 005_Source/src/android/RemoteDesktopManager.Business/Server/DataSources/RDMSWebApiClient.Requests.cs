@@ -27,7 +27,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// <summary>
         /// Set at construction: an expired session is logged in again and the request retried.
         /// </summary>
-        private bool cvo;
+        private bool retryExpiredSession;
 
         #region Web client
 
@@ -48,8 +48,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         private RDMSWebClient v_ => ApiClient;
 
         private RDMSWebClient serverCache => ApiClient;
-
-        private bool cvp => cvo;
 
         /// <summary>
         /// An offline data source has no server to prepare a login for.

@@ -16,7 +16,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
     {
         public RDMSWebApiClient()
         {
-            this.cvo = global::l.c(4) != 0;
+            this.retryExpiredSession = global::l.c(4) != 0;
         }
 
         public BaseResultEntity UploadAttachmentDocument(Guid attachmentID, byte[] data)
@@ -82,7 +82,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                         return default(TResult);
                     }
 
-                    if (this.cvp && (int)response.Result == global::l.c(33))
+                    if (this.retryExpiredSession && (int)response.Result == global::l.c(33))
                     {
                         this.DataSource.IsLogged = global::l.c(0) != 0;
                         return this.Retry(action, key);
@@ -90,7 +90,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
                     if (response.ErrorMessage == global::k.a(11281))
                     {
-                        if (!this.cvp)
+                        if (!this.retryExpiredSession)
                         {
                             throw new UserCancelConnectionException();
                         }
