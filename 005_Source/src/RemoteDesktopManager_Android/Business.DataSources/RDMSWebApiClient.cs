@@ -21,7 +21,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public void PrepareLogin()
 		{
-			if (cvq)
+			if (IsOffline)
 			{
 				return;
 			}

@@ -52,7 +52,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// <summary>
         /// An offline data source has no server to prepare a login for.
         /// </summary>
-        private bool cvq => DataSource == null || DataSource.IsOffline;
+        private bool IsOffline => DataSource == null || DataSource.IsOffline;
 
         private void EndTransaction()
         {
