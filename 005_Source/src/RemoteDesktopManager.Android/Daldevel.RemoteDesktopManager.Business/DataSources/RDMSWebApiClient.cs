@@ -26,11 +26,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         private RDMSConnectionDataSource m_dataSource;
         private RDMSWebClient m_webClient;
 
-        private RDMSWebClient wc
-        {
-            get => m_webClient;
-            set => m_webClient = value;
-        }
         public ConnectionLastUsageEntity[] GetConnectionLastUsageLog()
         {
             return ApiClient?.GetConnectionLastUsageLog().Data;
@@ -60,11 +55,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             {
                 if (AzureAuthManager.AuthResult != null)
                 {
-                    wc.BearerToken = AzureAuthManager.AuthResult.AccessToken;
+                    webClient.BearerToken = AzureAuthManager.AuthResult.AccessToken;
                 }
                 else
                 {
-                    wc.BearerToken = null;
+                    webClient.BearerToken = null;
                 }
             }
         }
@@ -76,11 +71,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public bool UserCanceled
         {
-            get => wc == null ? m_userCanceled : wc.UserCanceled;
+            get => webClient == null ? m_userCanceled : webClient.UserCanceled;
             set
             {
-                if (wc != null)
-                    wc.UserCanceled = value;
+                if (webClient != null)
+                    webClient.UserCanceled = value;
                 else
                     m_userCanceled = value;
             }
@@ -95,7 +90,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     if (DataSource.TestLoginMode)
                     {
                         DataSource.Login(!DataSource.IsTwoFactorServerRequired);
-                        return wc;
+                        return webClient;
                     }
 
                     for (int i = (int) RetryCount.Infinite; i >= (int) RetryCount.NotSet; i--)
@@ -107,7 +102,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                             if (UserCanceled)
                                 return null;
 
-                            return wc;
+                            return webClient;
                         }
                         catch (Exception ex)
                         {

@@ -18,7 +18,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
     /// <summary>
     /// The requests of <see cref="RDMSWebApiClient"/> that its other pieces call or that callers use through
     /// <see cref="IRDMSClient"/>: each one goes to the server through 003's <see cref="RDMSWebClient"/>, before login on
-    /// the bare web client (<c>u_</c>), after login on the logged-in one (<c>v_</c>), and hands back the unwrapped result.
+    /// the bare web client (<c>webClient</c>), after login on the logged-in one (<c>v_</c>), and hands back the unwrapped result.
     /// </summary>
     public sealed partial class RDMSWebApiClient : IRDMSClient
     {
@@ -39,8 +39,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             get => m_webClient;
             set => m_webClient = value;
         }
-
-        private RDMSWebClient u_ => m_webClient;
 
         /// <summary>
         /// The web client of a logged-in session: logs in first when needed.
@@ -112,12 +110,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         private InfoDataEntity<bool> ab()
         {
-            return u_.GetForcePublicIPValidation();
+            return webClient.GetForcePublicIPValidation();
         }
 
         private InfoDataEntity<bool> bg()
         {
-            return u_.ValidateToken();
+            return webClient.ValidateToken();
         }
 
         #endregion
@@ -136,7 +134,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             parameters.LocalMachineName = EnvironmentUtils.MachineName;
             parameters.LocalUserName = SecurityManager.CurrentWindowsUserName;
 
-            var dataEntity = ExecuteWithLogin(() => u_.LoginRsa(userName, parameters));
+            var dataEntity = ExecuteWithLogin(() => webClient.LoginRsa(userName, parameters));
 
             if (dataEntity?.Data == null)
             {
@@ -171,14 +169,14 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         {
             PrepareLogin();
 
-            if (u_ == null)
+            if (webClient == null)
             {
                 return false;
             }
 
             try
             {
-                var serverInformation = u_.GetServerInformation();
+                var serverInformation = webClient.GetServerInformation();
                 return serverInformation != null && serverInformation.Result == SaveResult.Success;
             }
             catch (WebException ex)
@@ -190,7 +188,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public WebServerInfo GetServerInformation()
         {
-            var dataEntity = ExecuteWithLogin(() => u_.GetServerInformation());
+            var dataEntity = ExecuteWithLogin(() => webClient.GetServerInformation());
 
             return dataEntity != null && dataEntity.Result == SaveResult.Success ? dataEntity.Data : null;
         }
@@ -262,7 +260,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public int GetTwoFactorEmailInterval()
         {
-            var dataEntity = ExecuteWithLogin(() => u_.GetTwoFactorEmailInterval());
+            var dataEntity = ExecuteWithLogin(() => webClient.GetTwoFactorEmailInterval());
 
             if (dataEntity != null && dataEntity.Result == SaveResult.Success)
             {
@@ -313,12 +311,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public BaseResultEntity SendValidationCodeEmail()
         {
-            return ExecuteWithLogin(() => u_.SendValidationCodeEmail());
+            return ExecuteWithLogin(() => webClient.SendValidationCodeEmail());
         }
 
         public BaseResultEntity SendValidationCodeEmail(string receipient, string secretKey)
         {
-            return ExecuteWithLogin(() => u_.SendValidationCodeEmail(receipient, secretKey));
+            return ExecuteWithLogin(() => webClient.SendValidationCodeEmail(receipient, secretKey));
         }
 
         public BaseResultEntity SendValidationCodeEmail(Guid userID, string receipient, string secretKey)
@@ -328,12 +326,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public Message SendValidationCodeSms()
         {
-            return ExecuteWithLogin(() => u_.SendValidationCodeSms())?.Data;
+            return ExecuteWithLogin(() => webClient.SendValidationCodeSms())?.Data;
         }
 
         public Message SendValidationCodeSms(string receipient, string secretKey)
         {
-            return ExecuteWithLogin(() => u_.SendValidationCodeSms(receipient, secretKey))?.Data;
+            return ExecuteWithLogin(() => webClient.SendValidationCodeSms(receipient, secretKey))?.Data;
         }
 
         public Message SendValidationCodeSms(Guid userID, string receipient, string secretKey)
@@ -944,7 +942,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             public SaveInfoEntity Invoke()
             {
-                return Owner.u_.ChangePassword(ChangePasswordID, NewPassword);
+                return Owner.webClient.ChangePassword(ChangePasswordID, NewPassword);
             }
         }
 

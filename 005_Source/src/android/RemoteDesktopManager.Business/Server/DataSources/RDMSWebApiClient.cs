@@ -21,7 +21,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public BaseResultEntity UploadAttachmentDocument(Guid attachmentID, byte[] data)
         {
-            return this.Save<SaveInfoEntity>(() => this.u_.UploadAttachmentDocument(attachmentID, data));
+            return this.Save<SaveInfoEntity>(() => this.webClient.UploadAttachmentDocument(attachmentID, data));
         }
 
         public bool ValidateToken()
@@ -49,12 +49,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         private void UpdateProfilerEnabled()
         {
-            if (this.u_ == null)
+            if (this.webClient == null)
             {
                 return;
             }
 
-            this.u_.ProfilerEnabled = ProfileService.IsRemoteEnabled;
+            this.webClient.ProfilerEnabled = ProfileService.IsRemoteEnabled;
         }
 
         private TResult ExecuteAction<TResult>(WebApiFunction<TResult> action, ExecuteActionLogMode logMode = default(ExecuteActionLogMode))
@@ -264,7 +264,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 }
                 catch (NullReferenceException)
                 {
-                    if (this.u_ != null)
+                    if (this.webClient != null)
                     {
                         throw;
                     }
@@ -304,7 +304,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         private InfoDataEntity<bool> GenerateSendAlternateEmailValidationCodeRequest()
         {
-            return this.u_.GenerateSendAlternateEmailValidationCode();
+            return this.webClient.GenerateSendAlternateEmailValidationCode();
         }
 
         private InfoDataEntity<AccountInfoEntity> GetAccountInfoWithLogin()
@@ -314,7 +314,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         private InfoDataEntity<AccountInfoEntity> GetAccountInfoRequest()
         {
-            return this.u_.GetAccountInfo();
+            return this.webClient.GetAccountInfo();
         }
 
         private InfoMultipleDataEntity<ConnectionStateInformation> GetAllConnectionStatesRequest()
@@ -324,7 +324,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         private InfoDataEntity<AuthAnvilSettingsEntity> GetAuthAnvilSettingsRequest()
         {
-            return this.u_.GetAuthAnvilSettings();
+            return this.webClient.GetAuthAnvilSettings();
         }
 
         private InfoDataEntity<BackupJobEntity> GetBackupJobRequest()
@@ -340,7 +340,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         private InfoDataEntity<CustomUserPasswordPolicy>
             GetCustomUserPasswordPolicyRequest()
         {
-            return this.u_.GetCustomUserPasswordPolicy();
+            return this.webClient.GetCustomUserPasswordPolicy();
         }
 
         private InfoDataEntity<DataSourceInfoEntity> GetDataSourceInfoRequest()
@@ -367,7 +367,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         private InfoDataEntity<DuoSettingsEntity> GetDuoSettingsRequest()
         {
-            return this.u_.GetDuoSettings(this.DataSource.ServerInfo.SupportsEncryptedDuoFields);
+            return this.webClient.GetDuoSettings(this.DataSource.ServerInfo.SupportsEncryptedDuoFields);
         }
 
         private InfoDataEntity<DataSourceSettings> GetDataSourceSettingsRequest()
