@@ -51,7 +51,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public void ResetServerCache(ServerCacheElement cacheElement)
 		{
-			serverCache.InvalidateCacheElement(cacheElement);
+			ApiClient.InvalidateCacheElement(cacheElement);
 		}
 
 		public void ResetWebClient()

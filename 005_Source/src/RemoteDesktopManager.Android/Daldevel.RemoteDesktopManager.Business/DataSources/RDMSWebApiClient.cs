@@ -81,6 +81,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             }
         }
         
+        /// <summary>
+        /// The web client of a logged-in session: logs in first when needed.
+        /// </summary>
         private RDMSWebClient ApiClient
         {
             get

@@ -18,7 +18,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
     /// <summary>
     /// The requests of <see cref="RDMSWebApiClient"/> that its other pieces call or that callers use through
     /// <see cref="IRDMSClient"/>: each one goes to the server through 003's <see cref="RDMSWebClient"/>, before login on
-    /// the bare web client (<c>webClient</c>), after login on the logged-in one (<c>v_</c>), and hands back the unwrapped result.
+    /// the bare web client (<c>webClient</c>), after login on the logged-in one (<c>ApiClient</c>), and hands back the unwrapped result.
     /// </summary>
     public sealed partial class RDMSWebApiClient : IRDMSClient
     {
@@ -39,13 +39,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             get => m_webClient;
             set => m_webClient = value;
         }
-
-        /// <summary>
-        /// The web client of a logged-in session: logs in first when needed.
-        /// </summary>
-        private RDMSWebClient v_ => ApiClient;
-
-        private RDMSWebClient serverCache => ApiClient;
 
         /// <summary>
         /// An offline data source has no server to prepare a login for.
@@ -198,7 +191,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             try
             {
                 Guid id = Guid.NewGuid();
-                string response = GetData(() => v_.GetServerTime(id));
+                string response = GetData(() => ApiClient.GetServerTime(id));
 
                 var buffer = Convert.FromBase64String(response);
                 var idBytes = new byte[16];
@@ -218,7 +211,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         {
             try
             {
-                return GetMultipleData(() => v_.GetServerVersions());
+                return GetMultipleData(() => ApiClient.GetServerVersions());
             }
             catch
             {
@@ -228,7 +221,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public ServerDiagnostic GetServerDiagnostic()
         {
-            return GetData(() => v_.GetServerDiagnostic());
+            return GetData(() => ApiClient.GetServerDiagnostic());
         }
 
         public UserEntity GetCurrentUser(string password)
@@ -241,7 +234,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 LocalUserName = SecurityManager.CurrentWindowsUserName
             };
 
-            return GetData(() => v_.GetCurrentUser(parameters));
+            return GetData(() => ApiClient.GetCurrentUser(parameters));
         }
 
         #endregion
@@ -272,14 +265,14 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public TwoFactorInfo GetTwoFactorInfo(string userSecurityEntityID)
         {
-            return GetData(() => v_.GetEncrypted2FAInfo(Guid.Parse(userSecurityEntityID)));
+            return GetData(() => ApiClient.GetEncrypted2FAInfo(Guid.Parse(userSecurityEntityID)));
         }
 
         public BaseResultEntity SaveTwoFactorInfo(TwoFactorInfo twoFactorInfo)
         {
             PrepareLogin();
 
-            var result = Save(() => v_.SaveTwoFactorInfo(twoFactorInfo));
+            var result = Save(() => ApiClient.SaveTwoFactorInfo(twoFactorInfo));
             if (result.Result == SaveResult.Success)
             {
                 ((RDMSSecuritySubDataSource)DataSource.Security).ResetCachedUserTwoFactorInfo();
@@ -291,7 +284,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public BaseResultEntity SaveTwoFactorInfo(string userSecurityEntityID, TwoFactorInfo twoFactorInfo)
         {
-            var result = Save(() => v_.SaveTwoFactorInfo(userSecurityEntityID, twoFactorInfo));
+            var result = Save(() => ApiClient.SaveTwoFactorInfo(userSecurityEntityID, twoFactorInfo));
             if (result.Result == SaveResult.Success)
             {
                 ((RDMSSecuritySubDataSource)DataSource.Security).ResetCachedUserTwoFactorInfo();
@@ -306,7 +299,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public void SetResetTwoFactor(string userID, bool resetTwoFactor)
         {
-            ExecuteAction(() => v_.SetResetTwoFactor(userID, resetTwoFactor), ExecuteActionLogMode.NoLog);
+            ExecuteAction(() => ApiClient.SetResetTwoFactor(userID, resetTwoFactor), ExecuteActionLogMode.NoLog);
         }
 
         public BaseResultEntity SendValidationCodeEmail()
@@ -321,7 +314,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public BaseResultEntity SendValidationCodeEmail(Guid userID, string receipient, string secretKey)
         {
-            return Save(() => v_.SendValidationCodeEmail(userID, receipient, secretKey));
+            return Save(() => ApiClient.SendValidationCodeEmail(userID, receipient, secretKey));
         }
 
         public Message SendValidationCodeSms()
@@ -336,7 +329,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public Message SendValidationCodeSms(Guid userID, string receipient, string secretKey)
         {
-            return GetData(() => v_.SendValidationCodeSms(userID, receipient, secretKey));
+            return GetData(() => ApiClient.SendValidationCodeSms(userID, receipient, secretKey));
         }
 
         #endregion
@@ -352,7 +345,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 RepositoryID = repositoryID
             };
 
-            return GetData(() => v_.GetData(options));
+            return GetData(() => ApiClient.GetData(options));
         }
 
         public DataSourceInfoEntity GetDataSourceInfo()
@@ -377,24 +370,24 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public string GetDataSourceSettingHistoryData(int historyData)
         {
-            return GetData(() => v_.GetDataSourceSettingHistoryData(historyData));
+            return GetData(() => ApiClient.GetDataSourceSettingHistoryData(historyData));
         }
 
         public bool DeleteDataSourceSettingHistory(int historyId)
         {
-            var result = ExecuteAction(() => v_.DeleteDataSourceSettingHistory(historyId), ExecuteActionLogMode.None);
+            var result = ExecuteAction(() => ApiClient.DeleteDataSourceSettingHistory(historyId), ExecuteActionLogMode.None);
 
             return result != null && result.Result == SaveResult.Success;
         }
 
         public CacheValues GetConnectionCacheIDAndVersion(Guid dataSourceID)
         {
-            return GetData(() => v_.GetConnectionCacheIDAndVersion(dataSourceID.ToString()));
+            return GetData(() => ApiClient.GetConnectionCacheIDAndVersion(dataSourceID.ToString()));
         }
 
         public byte[] GetMaxSessionVersion(Guid dataSourceID)
         {
-            return GetData(() => v_.GetMaxSessionVersion(dataSourceID.ToString()));
+            return GetData(() => ApiClient.GetMaxSessionVersion(dataSourceID.ToString()));
         }
 
         public string GetConnectionOverridesHash()
@@ -409,17 +402,17 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public BackupLogEntity[] GetDatabaseBackupLogs(string backupLogId)
         {
-            return GetMultipleData(() => v_.GetDatabaseBackupLogs(backupLogId));
+            return GetMultipleData(() => ApiClient.GetDatabaseBackupLogs(backupLogId));
         }
 
         public RemoteCommandBatchResult ExecuteBatchRemoteCommands(RemoteCommandBatchInput input)
         {
-            return GetData(() => v_.ExecuteBatchRemoteCommands(input));
+            return GetData(() => ApiClient.ExecuteBatchRemoteCommands(input));
         }
 
         public RemoteCommandResult ExecuteRemoteCommand(string commandName, RemoteCommandInput input)
         {
-            return GetData(() => v_.ExecuteRemoteCommand(commandName, input));
+            return GetData(() => ApiClient.ExecuteRemoteCommand(commandName, input));
         }
 
         public CustomUserPasswordPolicy GetCustomUserPasswordPolicy()
@@ -433,36 +426,36 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public ConnectionInfoEntity[] GetConnectionsWithMultiVaultFilter(Guid[] repositoryIDs, MultiVaultSearchItemParameters searchParameters)
         {
-            return GetMultipleData(() => v_.GetConnectionsWithMultiVaultFilter(repositoryIDs, searchParameters));
+            return GetMultipleData(() => ApiClient.GetConnectionsWithMultiVaultFilter(repositoryIDs, searchParameters));
         }
 
         public ConnectionType[] GetConnectionTypes(Guid[] repositoryIDs)
         {
-            return GetMultipleData(() => v_.GetConnectionTypes(repositoryIDs));
+            return GetMultipleData(() => ApiClient.GetConnectionTypes(repositoryIDs));
         }
 
         public CredentialEntryDetails GetCredentialEntryDetails(Guid connectionId)
         {
-            byte[] data = GetData(() => v_.GetCredentialEntryDetails(connectionId));
+            byte[] data = GetData(() => ApiClient.GetCredentialEntryDetails(connectionId));
 
             return data != null ? (CredentialEntryDetails)SerializationManager.LoadObjectFromBytes(data, typeof(CredentialEntryDetails)) : null;
         }
 
         public EntrySummary GetCredentialsTree(Guid repositoryId)
         {
-            return GetData(() => v_.GetCredentialTree(repositoryId));
+            return GetData(() => ApiClient.GetCredentialTree(repositoryId));
         }
 
         public string GetPersonalConnectionCacheID()
         {
-            var info = ExecuteAction(() => v_.GetPersonnalConnectionCacheID(), ExecuteActionLogMode.LogNoWarningIfNoSuchMethod);
+            var info = ExecuteAction(() => ApiClient.GetPersonnalConnectionCacheID(), ExecuteActionLogMode.LogNoWarningIfNoSuchMethod);
 
             return info != null ? info.Data : string.Empty;
         }
 
         public string GetPersonalConnections()
         {
-            return GetData(() => v_.GetPersonnalConnections());
+            return GetData(() => ApiClient.GetPersonnalConnections());
         }
 
         public ConnectionStateInformation[] GetAllConnectionStates()
@@ -472,47 +465,47 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public ConnectionStateInformationDetail GetCheckOut(Guid connectionID)
         {
-            return GetData(() => v_.GetCheckOut(connectionID));
+            return GetData(() => ApiClient.GetCheckOut(connectionID));
         }
 
         public ConnectionStateInformationDetail GetLockEdit(Guid connectionID)
         {
-            return GetData(() => v_.GetLockEdit(connectionID));
+            return GetData(() => ApiClient.GetLockEdit(connectionID));
         }
 
         public BaseResultEntity LockEdit(Guid connectionID)
         {
-            return Save(() => v_.LockEdit(connectionID));
+            return Save(() => ApiClient.LockEdit(connectionID));
         }
 
         public ConnectionHistoryEntity[] GetHistory(Guid connectionID)
         {
-            return GetMultipleData(() => v_.GetHistory(connectionID));
+            return GetMultipleData(() => ApiClient.GetHistory(connectionID));
         }
 
         public string GetHistoryData(Guid connectionID, int historyID)
         {
-            return GetData(() => v_.GetHistoryData(connectionID, historyID));
+            return GetData(() => ApiClient.GetHistoryData(connectionID, historyID));
         }
 
         public ConnectionHistoryEntity[] GetHistoryDeleted()
         {
-            return GetMultipleData(() => v_.GetHistoryDeleted());
+            return GetMultipleData(() => ApiClient.GetHistoryDeleted());
         }
 
         public void DeleteHistory(Guid? connectionID, int? historyID, DateTime? date)
         {
-            ExecuteAction(() => v_.DeleteHistory(connectionID, historyID, date), ExecuteActionLogMode.None);
+            ExecuteAction(() => ApiClient.DeleteHistory(connectionID, historyID, date), ExecuteActionLogMode.None);
         }
 
         public void EntriesDeleteHistory(Guid? connectionID, int? historyID, DateTime? date)
         {
-            ExecuteAction(() => v_.EntriesDeleteHistory(connectionID, historyID, date), ExecuteActionLogMode.None);
+            ExecuteAction(() => ApiClient.EntriesDeleteHistory(connectionID, historyID, date), ExecuteActionLogMode.None);
         }
 
         public void TruncateHistory(DateTime date)
         {
-            ExecuteAction(() => v_.TruncateHistory(date.ToUniversalTime()), ExecuteActionLogMode.NoLog);
+            ExecuteAction(() => ApiClient.TruncateHistory(date.ToUniversalTime()), ExecuteActionLogMode.NoLog);
         }
 
         #endregion
@@ -521,22 +514,22 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public AttachmentItem[] GetAttachments(string connectionID)
         {
-            return GetMultipleData(() => v_.GetAttachments(connectionID));
+            return GetMultipleData(() => ApiClient.GetAttachments(connectionID));
         }
 
         public AttachmentItem[] GetPrivateAttachments(string connectionID, PrivateAttachmentType privateAttachmentType)
         {
-            return GetMultipleData(() => v_.GetPrivateAttachments(connectionID, privateAttachmentType.ToString()));
+            return GetMultipleData(() => ApiClient.GetPrivateAttachments(connectionID, privateAttachmentType.ToString()));
         }
 
         public string GetEmbeddedAttachment(string connectionID, PrivateAttachmentType privateAttachmentType)
         {
-            return GetData(() => v_.GetEmbeddedAttachment(connectionID, privateAttachmentType.ToString()));
+            return GetData(() => ApiClient.GetEmbeddedAttachment(connectionID, privateAttachmentType.ToString()));
         }
 
         public byte[] DownloadAttachmentDocument(Guid attachmentID)
         {
-            return GetData(() => v_.DownloadAttachmentDocument(attachmentID));
+            return GetData(() => ApiClient.DownloadAttachmentDocument(attachmentID));
         }
 
         #endregion
@@ -545,39 +538,39 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public ConnectionHandbookPage[] GetConnectionHandbookPages(Guid connectionID)
         {
-            return GetMultipleData(() => v_.GetConnectionHandbookPages(connectionID));
+            return GetMultipleData(() => ApiClient.GetConnectionHandbookPages(connectionID));
         }
 
         public ConnectionHandbookPageHistory[] GetConnectionHandbookPagesHistory(Guid connectionID)
         {
-            return GetMultipleData(() => v_.GetConnectionHandbookPagesHistory(connectionID));
+            return GetMultipleData(() => ApiClient.GetConnectionHandbookPagesHistory(connectionID));
         }
 
         public ConnectionHandbookPage[] GetHandbookPagesWithDataFilter(string filter)
         {
-            return GetMultipleData(() => v_.GetHandbookPagesWithDataFilter(filter));
+            return GetMultipleData(() => ApiClient.GetHandbookPagesWithDataFilter(filter));
         }
 
         public ConnectionHandbookPage UpdateConnectionHandbookPage(ConnectionHandbookPage connectionHandbookPage)
         {
-            return GetData(() => v_.UpdateConnectionHandbookPage(connectionHandbookPage));
+            return GetData(() => ApiClient.UpdateConnectionHandbookPage(connectionHandbookPage));
         }
 
         public BaseResultEntity UpdateConnectionHandbookPageSummaries(ConnectionHandbookPageSummary[] summaries)
         {
-            return Save(() => v_.UpdateConnectionHandbookPageSummaries(summaries));
+            return Save(() => ApiClient.UpdateConnectionHandbookPageSummaries(summaries));
         }
 
         public bool DeleteConnectionHandbookPage(Guid pageID)
         {
-            var result = ExecuteAction(() => v_.DeleteConnectionHandbookPage(pageID), ExecuteActionLogMode.None);
+            var result = ExecuteAction(() => ApiClient.DeleteConnectionHandbookPage(pageID), ExecuteActionLogMode.None);
 
             return result != null && result.Result == SaveResult.Success;
         }
 
         public bool DeleteConnectionHandbookHistory(string historyID)
         {
-            var result = ExecuteAction(() => v_.DeleteConnectionHandbookHistory(historyID), ExecuteActionLogMode.None);
+            var result = ExecuteAction(() => ApiClient.DeleteConnectionHandbookHistory(historyID), ExecuteActionLogMode.None);
 
             return result != null && result.Result == SaveResult.Success;
         }
@@ -588,67 +581,67 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public ConnectionLogEntity[] GetAdministrationLogs(LogAdministrationFilter logFilter)
         {
-            return GetMultipleData(() => v_.GetAdministrationLogs(logFilter)) ?? new ConnectionLogEntity[0];
+            return GetMultipleData(() => ApiClient.GetAdministrationLogs(logFilter)) ?? new ConnectionLogEntity[0];
         }
 
         public ConnectionLogEntity[] GetLogEntries(LogFilterEntity logFilter)
         {
-            return GetMultipleData(() => v_.GetLogEntries(logFilter)) ?? new ConnectionLogEntity[0];
+            return GetMultipleData(() => ApiClient.GetLogEntries(logFilter)) ?? new ConnectionLogEntity[0];
         }
 
         public ConnectionLogEntity[] GetOpenedConnectionInfo(Guid connectionID)
         {
-            return GetMultipleData(() => v_.GetOpenedConnectionInfo(connectionID));
+            return GetMultipleData(() => ApiClient.GetOpenedConnectionInfo(connectionID));
         }
 
         public ConnectionLogEntity[] GetOpenedConnections()
         {
-            return GetMultipleData(() => v_.GetOpenedConnections());
+            return GetMultipleData(() => ApiClient.GetOpenedConnections());
         }
 
         public LoginAttemptEntity[] GetLoginAttempt(LoginAttemptFilterEntity filter)
         {
-            return GetMultipleData(() => v_.GetLoginAttempt(filter));
+            return GetMultipleData(() => ApiClient.GetLoginAttempt(filter));
         }
 
         public LogMessageEntity[] GetLogMessages(LogServerFilter filter)
         {
-            return GetMultipleData(() => v_.GetLogMessages(filter));
+            return GetMultipleData(() => ApiClient.GetLogMessages(filter));
         }
 
         public string[] GetLogProfilers()
         {
-            return GetMultipleData(() => v_.GetLogProfilers());
+            return GetMultipleData(() => ApiClient.GetLogProfilers());
         }
 
         public string[] GetMachineNames()
         {
-            return GetMultipleData(() => v_.GetMachineNames());
+            return GetMultipleData(() => ApiClient.GetMachineNames());
         }
 
         public string[] GetGroupNames()
         {
-            return GetMultipleData(() => v_.GetGroupNames());
+            return GetMultipleData(() => ApiClient.GetGroupNames());
         }
 
         public string[] GetUserNames()
         {
-            return GetMultipleData(() => v_.GetLoggedUserNames());
+            return GetMultipleData(() => ApiClient.GetLoggedUserNames());
         }
 
         public string GetConnectionLogsBackup(DeleteConnectionLogFilter filter)
         {
-            return GetData(() => v_.GetConnectionLogsBackup(filter));
+            return GetData(() => ApiClient.GetConnectionLogsBackup(filter));
         }
 
         public bool DeleteConnectionLogs(DeleteConnectionLogFilter filter)
         {
-            return GetData(() => v_.DeleteConnectionLogs(filter));
+            return GetData(() => ApiClient.DeleteConnectionLogs(filter));
         }
 
         public BaseResultEntity UpdateLogEntry(ConnectionLogEntity logEntry)
         {
-            return Save(() => v_.UpdateLogEntry(logEntry));
+            return Save(() => ApiClient.UpdateLogEntry(logEntry));
         }
 
         /// <summary>
@@ -664,7 +657,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 CloseMode = (int)logEntryId.CloseMode
             };
 
-            return Save(() => v_.UpdateLogEntryEnd(logEntry));
+            return Save(() => ApiClient.UpdateLogEntryEnd(logEntry));
         }
 
         #endregion
@@ -673,147 +666,147 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public UserEntity GetUser(Guid userId)
         {
-            return GetData(() => v_.GetUser(userId));
+            return GetData(() => ApiClient.GetUser(userId));
         }
 
         public UserEntity[] GetUsers()
         {
-            return GetMultipleData(() => v_.GetUsers());
+            return GetMultipleData(() => ApiClient.GetUsers());
         }
 
         public UserListItem[] GetUsersList()
         {
-            return GetMultipleData(() => v_.GetUsersList());
+            return GetMultipleData(() => ApiClient.GetUsersList());
         }
 
         public string[] GetUsersLocked()
         {
-            return GetMultipleData(() => v_.GetUsersLocked());
+            return GetMultipleData(() => ApiClient.GetUsersLocked());
         }
 
         public Guid[] GetUsersWithSubscription()
         {
-            return GetMultipleData(() => v_.GetUsersWithSubscription());
+            return GetMultipleData(() => ApiClient.GetUsersWithSubscription());
         }
 
         public Guid[] GetUserGroupInfos(Guid userInfoId)
         {
-            return GetMultipleData(() => v_.GetUserGroupInfos(userInfoId));
+            return GetMultipleData(() => ApiClient.GetUserGroupInfos(userInfoId));
         }
 
         public UserInfoHistoryEntity[] GetUserInfoHistories(Guid userInfoID)
         {
-            return GetMultipleData(() => v_.GetUserInfoHistories(userInfoID));
+            return GetMultipleData(() => ApiClient.GetUserInfoHistories(userInfoID));
         }
 
         public string GetUserInfoHistoryData(int historyID)
         {
-            return GetData(() => v_.GetUserInfoHistoryData(historyID));
+            return GetData(() => ApiClient.GetUserInfoHistoryData(historyID));
         }
 
         public UserRoamingSettingModel GetUserRoamingSettings(UserRoamingSettingType settingType, string cacheId)
         {
-            return GetData(() => v_.GetUserRoamingSettings(settingType, cacheId));
+            return GetData(() => ApiClient.GetUserRoamingSettings(settingType, cacheId));
         }
 
         public SubscriptionEntity[] GetSubscriptions(Guid userId)
         {
-            return GetMultipleData(() => v_.GetSubscriptions(userId));
+            return GetMultipleData(() => ApiClient.GetSubscriptions(userId));
         }
 
         public GroupInfoEntity[] GetGroupInfos()
         {
-            return GetMultipleData(() => v_.GetGroupInfos());
+            return GetMultipleData(() => ApiClient.GetGroupInfos());
         }
 
         public GroupInfoEntity[] GetGroupInfosByUserInfoId(Guid userInfoId)
         {
-            return GetMultipleData(() => v_.GetGroupInfos(userInfoId));
+            return GetMultipleData(() => ApiClient.GetGroupInfos(userInfoId));
         }
 
         public GroupInfoHistoryEntity[] GetGroupInfoHistories(Guid groupInfoID)
         {
-            return GetMultipleData(() => v_.GetGroupInfoHistories(groupInfoID));
+            return GetMultipleData(() => ApiClient.GetGroupInfoHistories(groupInfoID));
         }
 
         public string GetGroupInfoHistoryData(int historyID)
         {
-            return GetData(() => v_.GetGroupInfoHistoryData(historyID));
+            return GetData(() => ApiClient.GetGroupInfoHistoryData(historyID));
         }
 
         public SecurityGroupAssignment[] GetSecurityGroupAssignments(Guid securityGroupId)
         {
-            return GetMultipleData(() => v_.GetSecurityGroupAssignments(securityGroupId));
+            return GetMultipleData(() => ApiClient.GetSecurityGroupAssignments(securityGroupId));
         }
 
         public RepositoryEntity[] GetRepositories()
         {
-            return GetMultipleData(() => v_.GetRepositories());
+            return GetMultipleData(() => ApiClient.GetRepositories());
         }
 
         public RepositoryEntity GetRepository(Guid repositoryID)
         {
-            return GetData(() => v_.GetRepository(repositoryID));
+            return GetData(() => ApiClient.GetRepository(repositoryID));
         }
 
         public string GetRepositoryName(Guid repositoryID)
         {
-            return GetData(() => v_.GetRepositoryName(repositoryID));
+            return GetData(() => ApiClient.GetRepositoryName(repositoryID));
         }
 
         public RepositoryAssignmentEntity[] GetRepositoryRoles(Guid repositoryId)
         {
-            return GetMultipleData(() => v_.GetRepositoryRoles(repositoryId));
+            return GetMultipleData(() => ApiClient.GetRepositoryRoles(repositoryId));
         }
 
         public RepositoryAssignmentEntity[] GetRepositoryUsers(Guid repositoryId)
         {
-            return GetMultipleData(() => v_.GetRepositoryUsers(repositoryId));
+            return GetMultipleData(() => ApiClient.GetRepositoryUsers(repositoryId));
         }
 
         public bool IsRepositoryEmpty(Guid repositoryID)
         {
-            return GetData(() => v_.IsRepositoryEmpty(repositoryID));
+            return GetData(() => ApiClient.IsRepositoryEmpty(repositoryID));
         }
 
         public RoleEntity[] GetRoles()
         {
-            return GetMultipleData(() => v_.GetRoles());
+            return GetMultipleData(() => ApiClient.GetRoles());
         }
 
         public RoleAssignment[] GetRoleAssignments(Guid roleId)
         {
-            return GetMultipleData(() => v_.GetRoleAssignments(roleId));
+            return GetMultipleData(() => ApiClient.GetRoleAssignments(roleId));
         }
 
         public ServerUserType[] SupportedServerUserTypes()
         {
-            return GetMultipleData(() => v_.SupportedServerUserTypes());
+            return GetMultipleData(() => ApiClient.SupportedServerUserTypes());
         }
 
         public BaseResultEntity SaveUser(UserEntity user, SaveUserElement saveElement)
         {
-            return Save(() => v_.SaveUser(user, saveElement));
+            return Save(() => ApiClient.SaveUser(user, saveElement));
         }
 
         public BaseResultEntity UpdateUserName(UserEntity user)
         {
-            return Save(() => v_.UpdateUserName(user));
+            return Save(() => ApiClient.UpdateUserName(user));
         }
 
         public BaseResultEntity UnlockUsers(string[] users)
         {
-            return Save(() => v_.UnlockUsers(users));
+            return Save(() => ApiClient.UnlockUsers(users));
         }
 
         public BaseResultEntity SaveUserSettings(string xml)
         {
-            return Save(() => v_.SaveUserSettings(xml));
+            return Save(() => ApiClient.SaveUserSettings(xml));
         }
 
         public BaseResultEntity SaveUserRoamingSetting(UserRoamingSettingModel roamingSetting)
         {
-            return Save(() => v_.SaveUserRoamingSetting(roamingSetting));
+            return Save(() => ApiClient.SaveUserRoamingSetting(roamingSetting));
         }
 
         public SaveInfoItem[] SaveSubscriptions(SubscriptionEntity[] subscriptions)
@@ -823,42 +816,42 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 return new SaveInfoItem[0];
             }
 
-            return GetMultipleData(() => v_.SaveSubscriptions(subscriptions));
+            return GetMultipleData(() => ApiClient.SaveSubscriptions(subscriptions));
         }
 
         public BaseResultEntity SaveSecurityGroupsAssignments(Guid securityGroupId, SecurityGroupAssignment[] assigments)
         {
-            return Save(() => v_.SaveSecurityGroupAssignments(securityGroupId, assigments));
+            return Save(() => ApiClient.SaveSecurityGroupAssignments(securityGroupId, assigments));
         }
 
         public BaseResultEntity DeleteUserInfo(Guid id)
         {
-            return Save(() => v_.DeleteUserInfo(id));
+            return Save(() => ApiClient.DeleteUserInfo(id));
         }
 
         public BaseResultEntity DeleteUserInfoHistory(int historyID)
         {
-            return Save(() => v_.DeleteUserInfoHistory(historyID));
+            return Save(() => ApiClient.DeleteUserInfoHistory(historyID));
         }
 
         public BaseResultEntity DeleteGroupInfo(Guid securityGroupId)
         {
-            return Save(() => v_.DeleteGroupInfo(securityGroupId));
+            return Save(() => ApiClient.DeleteGroupInfo(securityGroupId));
         }
 
         public BaseResultEntity DeleteGroupInfoHistory(int historyID)
         {
-            return Save(() => v_.DeleteGroupInfoHistory(historyID));
+            return Save(() => ApiClient.DeleteGroupInfoHistory(historyID));
         }
 
         public BaseResultEntity DeleteRepository(Guid repositoryId, Guid? newRepositoryID)
         {
-            return Save(() => v_.DeleteRepository(repositoryId, newRepositoryID));
+            return Save(() => ApiClient.DeleteRepository(repositoryId, newRepositoryID));
         }
 
         public BaseResultEntity DeleteRoleInfo(Guid id)
         {
-            return Save(() => v_.DeleteRoleInfo(id));
+            return Save(() => ApiClient.DeleteRoleInfo(id));
         }
 
         #endregion
@@ -867,12 +860,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public TodoEntity[] GetTodoData(RDMSTodoFilter todoFilter)
         {
-            return GetMultipleData(() => v_.GetTodoData(todoFilter));
+            return GetMultipleData(() => ApiClient.GetTodoData(todoFilter));
         }
 
         public BaseResultEntity SaveTodo(TodoEntity todo)
         {
-            return Save(() => v_.SaveTodo(todo));
+            return Save(() => ApiClient.SaveTodo(todo));
         }
 
         #endregion
@@ -881,22 +874,22 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public BrokeringTreeItem GetPamBrokeringTree()
         {
-            return ExecuteAction(() => v_.GetPamBrokeringTree(), ExecuteActionLogMode.LogNoWarningIfNoSuchMethod)?.Data;
+            return ExecuteAction(() => ApiClient.GetPamBrokeringTree(), ExecuteActionLogMode.LogNoWarningIfNoSuchMethod)?.Data;
         }
 
         public PamCredentialForBrokering GetPamCredentialsForBrokeringById(string credentialPAMID)
         {
-            return ExecuteAction(() => v_.GetPamCredentialsForBrokeringById(Guid.Parse(credentialPAMID)), ExecuteActionLogMode.LogNoWarningIfNoSuchMethod)?.Data;
+            return ExecuteAction(() => ApiClient.GetPamCredentialsForBrokeringById(Guid.Parse(credentialPAMID)), ExecuteActionLogMode.LogNoWarningIfNoSuchMethod)?.Data;
         }
 
         public EntryNextAction GetPamNextAction(Guid connectionID)
         {
-            return ExecuteAction(() => v_.GetPamNextAction(connectionID), ExecuteActionLogMode.LogNoWarningIfNoSuchMethod)?.Data;
+            return ExecuteAction(() => ApiClient.GetPamNextAction(connectionID), ExecuteActionLogMode.LogNoWarningIfNoSuchMethod)?.Data;
         }
 
         public System.Security.SecureString GetPamPassword(string credentialPAMID)
         {
-            return ExecuteAction(() => v_.GetPamPassword(Guid.Parse(credentialPAMID)), ExecuteActionLogMode.LogNoWarningIfNoSuchMethod)?.Data;
+            return ExecuteAction(() => ApiClient.GetPamPassword(Guid.Parse(credentialPAMID)), ExecuteActionLogMode.LogNoWarningIfNoSuchMethod)?.Data;
         }
 
         #endregion
@@ -911,7 +904,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             public SaveInfoEntity Invoke()
             {
-                return Owner.v_.AddLogEntry(LogEntry);
+                return Owner.ApiClient.AddLogEntry(LogEntry);
             }
         }
 
@@ -925,7 +918,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             public BaseResultEntity Invoke()
             {
-                return Owner.v_.AddUser(User, Password);
+                return Owner.ApiClient.AddUser(User, Password);
             }
         }
 
@@ -956,7 +949,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             public SaveInfoEntity Invoke()
             {
-                return Owner.v_.ChangePassword(OldPassword, NewPassword);
+                return Owner.ApiClient.ChangePassword(OldPassword, NewPassword);
             }
         }
 
@@ -968,7 +961,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             public SaveInfoEntity Invoke()
             {
-                return Owner.v_.CheckIn(ConnectionID);
+                return Owner.ApiClient.CheckIn(ConnectionID);
             }
         }
 
@@ -984,7 +977,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             public SaveInfoEntity Invoke()
             {
-                return Owner.v_.CheckOut(ConnectionID, Comment, ExpirationDate);
+                return Owner.ApiClient.CheckOut(ConnectionID, Comment, ExpirationDate);
             }
         }
 
@@ -996,7 +989,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             public InfoDataEntity<PamCheckout> Invoke()
             {
-                return Owner.v_.CheckoutPamCredential(Checkout);
+                return Owner.ApiClient.CheckoutPamCredential(Checkout);
             }
         }
 
@@ -1008,7 +1001,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             public InfoDataEntity<ConnectionHandbookPage> Invoke()
             {
-                return Owner.v_.CreateConnectionHandbookPage(ConnectionHandbookPage);
+                return Owner.ApiClient.CreateConnectionHandbookPage(ConnectionHandbookPage);
             }
         }
 
@@ -1020,7 +1013,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             public InfoDataEntity<string> Invoke()
             {
-                return Owner.v_.CreatePasswordConfiguration(PasswordConfiguration);
+                return Owner.ApiClient.CreatePasswordConfiguration(PasswordConfiguration);
             }
         }
 
@@ -1032,7 +1025,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             public DeleteInfoEntity Invoke()
             {
-                return Owner.v_.DeleteAttachment(Attachment);
+                return Owner.ApiClient.DeleteAttachment(Attachment);
             }
         }
 
@@ -1044,7 +1037,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             public DeleteInfoEntity Invoke()
             {
-                return Owner.v_.DeleteConnection(Connection.ID.ToString());
+                return Owner.ApiClient.DeleteConnection(Connection.ID.ToString());
             }
         }
 
@@ -1056,7 +1049,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             public InfoDataEntity<byte[]> Invoke()
             {
-                return Owner.v_.DownloadRecording(RecordingId);
+                return Owner.ApiClient.DownloadRecording(RecordingId);
             }
         }
 

@@ -288,13 +288,13 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         private InfoDataEntity<bool> BackupNowRequest()
         {
-            this.v_.BackupNow();
+            this.ApiClient.BackupNow();
             return null;
         }
 
         private InfoDataEntity<string[]> GenerateAlternateBackupCodesRequest()
         {
-            return this.v_.GenerateAlternateBackupCodes();
+            return this.ApiClient.GenerateAlternateBackupCodes();
         }
 
         private InfoDataEntity<bool> GenerateSendAlternateEmailValidationCodeWithLogin()
@@ -319,7 +319,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         private InfoMultipleDataEntity<ConnectionStateInformation> GetAllConnectionStatesRequest()
         {
-            return this.v_.GetAllConnectionStates();
+            return this.ApiClient.GetAllConnectionStates();
         }
 
         private InfoDataEntity<AuthAnvilSettingsEntity> GetAuthAnvilSettingsRequest()
@@ -329,12 +329,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         private InfoDataEntity<BackupJobEntity> GetBackupJobRequest()
         {
-            return this.v_.GetBackupJob();
+            return this.ApiClient.GetBackupJob();
         }
 
         private InfoDataEntity<string> GetConnectionOverridesHashRequest()
         {
-            return this.v_.GetConnectionOverridesHash();
+            return this.ApiClient.GetConnectionOverridesHash();
         }
 
         private InfoDataEntity<CustomUserPasswordPolicy>
@@ -345,19 +345,19 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         private InfoDataEntity<DataSourceInfoEntity> GetDataSourceInfoRequest()
         {
-            return this.v_.GetDataSourceInfo();
+            return this.ApiClient.GetDataSourceInfo();
         }
 
         private InfoDataEntity<DataSourcePermissionModel>
             GetDataSourcePermissionsRequest()
         {
-            return this.v_.GetDataSourcePermissions();
+            return this.ApiClient.GetDataSourcePermissions();
         }
 
         private InfoMultipleDataEntity<DataSourceSettingHistoryEntity>
             GetDataSourceSettingHistoriesRequest()
         {
-            return this.v_.GetDataSourceSettingHistories();
+            return this.ApiClient.GetDataSourceSettingHistories();
         }
 
         private InfoDataEntity<DuoSettingsEntity> GetDuoSettingsWithLogin()
@@ -372,7 +372,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         private InfoDataEntity<DataSourceSettings> GetDataSourceSettingsRequest()
         {
-            return this.v_.GetDataSourceSettings(global::l.c(4) != 0);
+            return this.ApiClient.GetDataSourceSettings(global::l.c(4) != 0);
         }
 
         private InfoDataEntity<bool> ExecuteBooleanRequestWithLogin()
