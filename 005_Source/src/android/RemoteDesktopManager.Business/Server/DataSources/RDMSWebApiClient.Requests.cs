@@ -101,16 +101,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             return BackupNowRequest();
         }
 
-        private InfoDataEntity<bool> ab()
-        {
-            return webClient.GetForcePublicIPValidation();
-        }
-
-        private InfoDataEntity<bool> bg()
-        {
-            return webClient.ValidateToken();
-        }
-
         #endregion
 
         #region Login

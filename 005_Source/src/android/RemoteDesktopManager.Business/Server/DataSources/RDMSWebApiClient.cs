@@ -26,7 +26,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public bool ValidateToken()
         {
-            return this.GetData<bool>(() => this.bg());
+            return this.GetData<bool>(() => this.webClient.ValidateToken());
         }
 
         private static void LogProfilerLogs(RDMSLoginInfo loginInfo)
@@ -377,7 +377,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         private InfoDataEntity<bool> ExecuteBooleanRequestWithLogin()
         {
-            return this.ExecuteWithLogin(() => this.ab());
+            return this.ExecuteWithLogin(() => this.webClient.GetForcePublicIPValidation());
         }
     }
 }
