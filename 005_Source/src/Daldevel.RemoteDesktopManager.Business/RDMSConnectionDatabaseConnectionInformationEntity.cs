@@ -3,12 +3,12 @@ using Daldevel.RemoteDesktopManager.Business.Entities;
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>
-    /// An entry received from the server (<see cref="d"/>) with the connection read from it (<see cref="c"/>).
+    /// An entry received from the server (<see cref="Entity"/>) with the connection read from it (<see cref="Connection"/>).
     /// </summary>
     public class RDMSConnectionDatabaseConnectionInformationEntity
     {
-        public Connection c { get; set; }
+        public Connection Connection { get; set; }
 
-        public ConnectionInfoEntity d { get; set; }
+        public ConnectionInfoEntity Entity { get; set; }
     }
 }

@@ -346,7 +346,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         private void BuildConnectionTreeStructure(List<ConnectionInfoWrapper> wrappers, List<Connection> result)
         {
             realProcessConnectionForLoad(wrappers.Where(w => w.Entity != null)
-                .Select(w => new RDMSConnectionDatabaseConnectionInformationEntity { d = w.Entity }), result);
+                .Select(w => new RDMSConnectionDatabaseConnectionInformationEntity { Entity = w.Entity }), result);
         }
 
         private DataSourceSettings EntityToDataSourceSettings(DataSourceSettingsEntity entity)
@@ -359,7 +359,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// </summary>
         private static bool checkIgnoredFlag(RDMSConnectionDatabaseConnectionInformationEntity entity, DebugStopwatch additionals, DebugStopwatch storage, DebugStopwatch deserialization)
         {
-            return entity != null && entity.c != null;
+            return entity != null && entity.Connection != null;
         }
 
         /// <summary>

@@ -156,15 +156,15 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         {
             return new DatabaseConnectionInformation()
             {
-                ConnectionID = f.d.ID,
-                RepositoryID = !f.d.RepositoryID.HasValue ? RepositoryManager.DefaultRepositoryIDString : f.d.RepositoryID.ToString(),
-                Value = f.d.Data,
+                ConnectionID = f.Entity.ID,
+                RepositoryID = !f.Entity.RepositoryID.HasValue ? RepositoryManager.DefaultRepositoryIDString : f.Entity.RepositoryID.ToString(),
+                Value = f.Entity.Data,
                 Object = f,
-                SecurityGroup = f.d.SecurityGroup,
-                AttachmentCount = f.d.AttachmentCount,
-                AttachmentPrivateCount = f.d.AttachmentPrivateCount,
-                TodoOpenCount = f.d.TodoOpenCount,
-                HandbookCount = f.d.HandbookCount,
+                SecurityGroup = f.Entity.SecurityGroup,
+                AttachmentCount = f.Entity.AttachmentCount,
+                AttachmentPrivateCount = f.Entity.AttachmentPrivateCount,
+                TodoOpenCount = f.Entity.TodoOpenCount,
+                HandbookCount = f.Entity.HandbookCount,
             };
         }
 
@@ -226,8 +226,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                             foreach (DatabaseConnectionInformation item in source1)
                             {
                                 databaseConnection = (RDMSConnectionDatabaseConnectionInformationEntity)item.Object;
-                                databaseConnection.c = item.Connection;
-                                entity = databaseConnection.d;
+                                databaseConnection.Connection = item.Connection;
+                                entity = databaseConnection.Entity;
 
                                 if (string.IsNullOrEmpty(item.Data) && entity.IntelligentCacheAction == IntelligentCacheAction.Unchanged)
                                 {
@@ -253,7 +253,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                                     continue;
                                 }
 
-                                Connection connection = databaseConnection.c;
+                                Connection connection = databaseConnection.Connection;
 
                                 if (connection != null)
                                 {
