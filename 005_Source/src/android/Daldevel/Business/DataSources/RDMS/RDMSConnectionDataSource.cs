@@ -152,19 +152,19 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             }
         }
 
-        private static DatabaseConnectionInformation toDatabaseConnectionInformation(RDMSConnectionDatabaseConnectionInformationEntity f)
+        private static DatabaseConnectionInformation toDatabaseConnectionInformation(RDMSConnectionDatabaseConnectionInformationEntity information)
         {
             return new DatabaseConnectionInformation()
             {
-                ConnectionID = f.Entity.ID,
-                RepositoryID = !f.Entity.RepositoryID.HasValue ? RepositoryManager.DefaultRepositoryIDString : f.Entity.RepositoryID.ToString(),
-                Value = f.Entity.Data,
-                Object = f,
-                SecurityGroup = f.Entity.SecurityGroup,
-                AttachmentCount = f.Entity.AttachmentCount,
-                AttachmentPrivateCount = f.Entity.AttachmentPrivateCount,
-                TodoOpenCount = f.Entity.TodoOpenCount,
-                HandbookCount = f.Entity.HandbookCount,
+                ConnectionID = information.Entity.ID,
+                RepositoryID = !information.Entity.RepositoryID.HasValue ? RepositoryManager.DefaultRepositoryIDString : information.Entity.RepositoryID.ToString(),
+                Value = information.Entity.Data,
+                Object = information,
+                SecurityGroup = information.Entity.SecurityGroup,
+                AttachmentCount = information.Entity.AttachmentCount,
+                AttachmentPrivateCount = information.Entity.AttachmentPrivateCount,
+                TodoOpenCount = information.Entity.TodoOpenCount,
+                HandbookCount = information.Entity.HandbookCount,
             };
         }
 
