@@ -242,11 +242,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			{
 				return;
 			}
-			if (ces.d_)
+			if (connectionCache.d_)
 			{
 				return;
 			}
-			ces.d();
+			connectionCache.d();
 		}
 	}
 }

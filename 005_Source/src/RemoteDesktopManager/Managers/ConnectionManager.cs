@@ -346,7 +346,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 //Get user override data for current datasource
                 var conUserOverrideData = ds.Security.GetConnectionOverrides();
                 ConnectionOverrideManager.ConnectionUserOverridesSaverString = conUserOverrideData;
-                ces.e_.ForEach(con =>
+                connectionCache.e_.ForEach(con =>
                 {
                 });
 

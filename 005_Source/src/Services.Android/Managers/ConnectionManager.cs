@@ -38,7 +38,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     else
                     {
                         OfflineManager.AddOrUpdate(connection, connectionDataSource);
-                        ces.ProcessConnectionsAdded(connection);
+                        connectionCache.ProcessConnectionsAdded(connection);
                     }
 
                     Kernel.UIService.LoadAllConnectionView(true);
@@ -66,7 +66,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 Connection duplicate = FindConnection(connection.ID);
                 if (duplicate != null)
                 {
-                    ces.ProcessConnectionsDeleted(duplicate);
+                    connectionCache.ProcessConnectionsDeleted(duplicate);
                     duplicate.Dispose();
                 }
 
@@ -88,7 +88,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     {
                         if (!isSharedTemplate)
                         {
-                            ces.ProcessConnectionsAdded(connection);
+                            connectionCache.ProcessConnectionsAdded(connection);
                         }
 
                         OfflineManager.Merge(connection, null);

@@ -23,7 +23,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// The cache of the entries of the current data source.
         /// </summary>
-        private static DelayedLoadDataBinding ces;
+        private static DelayedLoadDataBinding connectionCache;
 
         /// <summary>
         /// Group entries found by name (weak references).
@@ -214,7 +214,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 }
             }
 
-            Sort(ces.e_);
+            Sort(connectionCache.e_);
             SetLoaded(dataSource);
             RaisePendingChange();
         }
@@ -224,10 +224,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         private static void o(BaseConnectionDataSource dataSource, Connection[] connections)
         {
-            ces.c();
+            connectionCache.c();
             PopulateDataSource();
             DataSource_FillCallback(dataSource, FilterConnections(connections));
-            Sort(ces.e_);
+            Sort(connectionCache.e_);
             SetLoaded(dataSource);
             RaisePendingChange();
         }
@@ -245,7 +245,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return;
             }
 
-            ces.a(connection);
+            connectionCache.a(connection);
             OfflineManager.Merge(connection, null);
 
             if (isMainGroup && ConnectionDefinitionManager.IsGroupType(connection, false))
@@ -308,7 +308,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         private static void RaiseOnAfterRestoreConnections(object sender, bool partial, string source, Connection[] connections)
         {
-            ces.c();
+            connectionCache.c();
             PopulateDataSource();
             RefreshDataSource(DataSource, true);
         }
@@ -822,18 +822,18 @@ namespace Daldevel.RemoteDesktopManager.Managers
         }
 
         /// <summary>
-        /// The connection cache as the pieces that read <c>_cache</c> see it: a view of <see cref="ces"/>.
+        /// The connection cache as the pieces that read <c>_cache</c> see it: a view of <see cref="connectionCache"/>.
         /// </summary>
         private struct ConnectionCache
         {
-            public List<Connection> Value => new List<Connection>(ces.e_);
+            public List<Connection> Value => new List<Connection>(connectionCache.e_);
 
             public Dictionary<string, Connection> GroupsCached
             {
                 get
                 {
                     var groups = new Dictionary<string, Connection>(StringComparer.OrdinalIgnoreCase);
-                    foreach (var connection in ces.h().Where(c => c != null && c.IsGroup && c.GroupMain != null))
+                    foreach (var connection in connectionCache.h().Where(c => c != null && c.IsGroup && c.GroupMain != null))
                     {
                         if (!groups.ContainsKey(connection.GroupMain))
                         {
@@ -847,12 +847,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             public Connection[] ToArray()
             {
-                return ces.h();
+                return connectionCache.h();
             }
 
             public void Refresh(bool force)
             {
-                ces.Rebuild(force);
+                connectionCache.Rebuild(force);
             }
         }
 
@@ -1035,7 +1035,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             public void ae(Connection connection)
             {
-                ces.f(cached => cached == connection);
+                connectionCache.f(cached => cached == connection);
             }
         }
 

@@ -17,7 +17,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         static ConnectionManager()
         {
-            ces = new DelayedLoadDataBinding();
+            connectionCache = new DelayedLoadDataBinding();
             _defaultDataSourceSettings = new DataSourceSettings();
             ceu = new Dictionary<string, WeakReference>();
             cev = new object();
@@ -264,15 +264,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                 if (reload)
                 {
-                    ces.c();
+                    connectionCache.c();
                 }
 
-                ces.b(aj(connections, true));
+                connectionCache.b(aj(connections, true));
 
                 TemplateManager.SharedTemplates.Clear();
                 TemplateManager.SharedTemplates.AddRange(offlineConnections.Where(c => c.IsTemplate));
 
-                LogManager.LogDebug(DebugStopwatchManager.IndentMessage("Offline connections loaded: {0}", ces.ConnectionCacheListCount), DebugLevel.Debug, false);
+                LogManager.LogDebug(DebugStopwatchManager.IndentMessage("Offline connections loaded: {0}", connectionCache.ConnectionCacheListCount), DebugLevel.Debug, false);
 
                 if (dataSource.CachingEnabled)
                 {

@@ -50,11 +50,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             if (connections != null && connections.Length > 1)
             {
-                var remove = ces.e_.Where(o => o.Id == connection.Id)
+                var remove = connectionCache.e_.Where(o => o.Id == connection.Id)
                     .ToArray();
-                ces.f(o => o.Id == connection.Id);
+                connectionCache.f(o => o.Id == connection.Id);
                 remove.ForEach(Options.Instance.Credentials.ReleaseReference);
-                ces.b(connections);
+                connectionCache.b(connections);
             }
 
             CheckConflicts();
@@ -97,7 +97,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             try
             {
-                var sub = ces.h();
+                var sub = connectionCache.h();
 
                 for (var i = 0; i < sub.Length; i++)
                 {

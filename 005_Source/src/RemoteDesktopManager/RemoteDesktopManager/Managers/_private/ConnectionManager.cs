@@ -60,7 +60,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             if (id == Guid.Empty)
                 return;
 
-            ces.f(x => x.ID == id);
+            connectionCache.f(x => x.ID == id);
         }
 
         internal static bool AddOnHandleAllConnection(Connection connectionToOpen, List<Connection> importConnections, bool shouldImport = false)
@@ -104,7 +104,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         private static void ConnectionEvent(Connection connection, bool open)
         {
-            ces.a(connection);
+            connectionCache.a(connection);
 
             if (open)
             {

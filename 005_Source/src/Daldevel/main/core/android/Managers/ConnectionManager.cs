@@ -119,7 +119,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 connection.UpdateDateTime = DateTime.Now;
                 connection.OfflineAction = OfflineAction.Deleted;
                 OfflineManager.AddOrUpdate(connection, connectionDataSource);
-                ces.e(connection);
+                connectionCache.e(connection);
                 LogManager.LogConnectionDeleted(connection);
                 connection.Dispose();
                 UIService.LoadAllConnectionView(true);
@@ -132,7 +132,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return false;
             }
 
-            ces.e(connection);
+            connectionCache.e(connection);
 
             if (destination == ConnectionDataSourceDestination.Current)
             {
@@ -179,7 +179,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 }
             }
 
-            ces.e(connection);
+            connectionCache.e(connection);
             LogManager.LogConnectionShortcutDeleted(connection);
             GroupConnectionTypeManager.DeleteMultiGroups(connection, connection.GroupMain);
             SaveConnection(connectionDataSource, connection, null, ConnectionDataSourceDestination.Current, true);

@@ -111,11 +111,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
             state.b = filterFlag;
             if (connection == null)
                 return;
-            List<Business.Connection> connections = ConnectionManager.ces.e_.Where(new Func<Business.Connection, bool>(state.a)).ToList();
+            List<Business.Connection> connections = ConnectionManager.connectionCache.e_.Where(new Func<Business.Connection, bool>(state.a)).ToList();
             if (connection.IntelligentCacheAction == IntelligentCacheAction.Cache)
-                ConnectionManager.ces.a(connection);
+                ConnectionManager.connectionCache.a(connection);
             else if (ConnectionDefinitionManager.IsGroupType(connection, false))
-                ConnectionManager.at(connection, ConnectionManager.ces, true);
+                ConnectionManager.at(connection, ConnectionManager.connectionCache, true);
             connections.ForEach(ConnectionManager.bnn.chn ?? (ConnectionManager.bnn.chn = new Action<Business.Connection>(ConnectionManager.bnn.cgi.ae)));
             if (mergeOfflineChanges)
                 OfflineManager.Merge(connection, (Business.DataSources.BaseConnectionDataSource) null);
