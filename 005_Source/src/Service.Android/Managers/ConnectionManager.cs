@@ -245,7 +245,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 					return cfb;
 				}
 
-				var cachedGroup = x(ceu, groupName);
+				var cachedGroup = x(groupsByName, groupName);
 
 				if (cachedGroup != null)
 				{
@@ -270,7 +270,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 				if (cachedGroup != null)
 				{
-					aw(ceu, groupName, cachedGroup);
+					aw(groupsByName, groupName, cachedGroup);
 					return cachedGroup;
 				}
 

@@ -28,7 +28,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// Group entries found by name (weak references).
         /// </summary>
-        private static Dictionary<string, WeakReference> ceu;
+        private static Dictionary<string, WeakReference> groupsByName;
 
         private static object cev;
 
@@ -250,7 +250,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             if (isMainGroup && ConnectionDefinitionManager.IsGroupType(connection, false))
             {
-                aw(ceu, connection.GroupMain, connection);
+                aw(groupsByName, connection.GroupMain, connection);
             }
         }
 

@@ -19,7 +19,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             connectionCache = new DelayedLoadDataBinding();
             _defaultDataSourceSettings = new DataSourceSettings();
-            ceu = new Dictionary<string, WeakReference>();
+            groupsByName = new Dictionary<string, WeakReference>();
             cev = new object();
             cew = new System.Timers.Timer();
             cex = new Dictionary<string, WeakReference>();

@@ -289,7 +289,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         private static void PopulateDataSource()
         {
-            ceu.Clear();
+            groupsByName.Clear();
             cex.Clear();
             cfb = null;
         }
