@@ -130,7 +130,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         static void DataSourceRefreshTimer_Tick(object o, EventArgs e)
         {
             bool isRefreshing = false;
-            cew.Enabled = false;
+            autoRefreshTimer.Enabled = false;
 
             try
             {
@@ -147,7 +147,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             finally
             {
                 if (!isRefreshing)
-                    cew.Enabled = true;
+                    autoRefreshTimer.Enabled = true;
             }
         }
 

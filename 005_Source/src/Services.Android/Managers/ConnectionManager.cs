@@ -288,7 +288,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
             set
             {
-                cew.Enabled = false;
+                autoRefreshTimer.Enabled = false;
 
                 if (value == null || value == cey)
                 {

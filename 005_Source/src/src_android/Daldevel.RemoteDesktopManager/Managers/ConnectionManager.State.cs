@@ -35,7 +35,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// Refreshes the current data source when it asks for an automatic refresh.
         /// </summary>
-        private static System.Timers.Timer cew;
+        private static System.Timers.Timer autoRefreshTimer;
 
         /// <summary>
         /// Virtual group entries made for a group name (weak references).
@@ -178,15 +178,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             SetDataSourceItemAsVerified(dataSource, true);
 
-            cew.Elapsed -= DataSourceRefreshTimer_Tick;
-            cew.Elapsed += DataSourceRefreshTimer_Tick;
-            cew.Interval = Math.Max(MinimumAutoRefreshInterval, dataSource.AutoRefreshInterval);
-            cew.Enabled = dataSource.IsAutoRefreshSupported;
+            autoRefreshTimer.Elapsed -= DataSourceRefreshTimer_Tick;
+            autoRefreshTimer.Elapsed += DataSourceRefreshTimer_Tick;
+            autoRefreshTimer.Interval = Math.Max(MinimumAutoRefreshInterval, dataSource.AutoRefreshInterval);
+            autoRefreshTimer.Enabled = dataSource.IsAutoRefreshSupported;
         }
 
         public static void UnregisterDataSource(BaseConnectionDataSource dataSource)
         {
-            cew.Enabled = false;
+            autoRefreshTimer.Enabled = false;
 
             if (dataSource == null)
             {

@@ -21,7 +21,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             _defaultDataSourceSettings = new DataSourceSettings();
             groupsByName = new Dictionary<string, WeakReference>();
             cev = new object();
-            cew = new System.Timers.Timer();
+            autoRefreshTimer = new System.Timers.Timer();
             cex = new Dictionary<string, WeakReference>();
             cfp = new Dictionary<BaseConnectionDataSource, bool>();
         }
