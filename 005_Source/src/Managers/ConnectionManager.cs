@@ -81,13 +81,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
         public static Daldevel.RemoteDesktopManager.Business.Connection GetVirtualGroupConnection(string groupName)
         {
             Daldevel.RemoteDesktopManager.Business.Connection
-                conn = cex.Get<string, Daldevel.RemoteDesktopManager.Business.Connection>(
+                conn = virtualGroupsByName.Get<string, Daldevel.RemoteDesktopManager.Business.Connection>(
                     groupName);
 
             if (conn is null)
             {
                 conn = CreateVirtualGroupConnection(groupName);
-                cex.Set(groupName, conn);
+                virtualGroupsByName.Set(groupName, conn);
             }
 
             return conn;

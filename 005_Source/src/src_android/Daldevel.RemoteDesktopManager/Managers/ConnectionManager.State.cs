@@ -40,7 +40,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// Virtual group entries made for a group name (weak references).
         /// </summary>
-        private static Dictionary<string, WeakReference> cex;
+        private static Dictionary<string, WeakReference> virtualGroupsByName;
 
         private static BaseConnectionDataSource cey;
 

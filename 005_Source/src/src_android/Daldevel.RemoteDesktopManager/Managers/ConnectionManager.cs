@@ -22,7 +22,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             groupsByName = new Dictionary<string, WeakReference>();
             cev = new object();
             autoRefreshTimer = new System.Timers.Timer();
-            cex = new Dictionary<string, WeakReference>();
+            virtualGroupsByName = new Dictionary<string, WeakReference>();
             cfp = new Dictionary<BaseConnectionDataSource, bool>();
         }
 

@@ -290,7 +290,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         private static void PopulateDataSource()
         {
             groupsByName.Clear();
-            cex.Clear();
+            virtualGroupsByName.Clear();
             cfb = null;
         }
 
