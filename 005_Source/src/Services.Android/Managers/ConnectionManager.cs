@@ -282,15 +282,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
             {
                 if (DataSources.Length == 0)
                     return null;
-                if (cey == null)
-                    cey = DataSources[0];
-                return cey;
+                if (dataSource == null)
+                    dataSource = DataSources[0];
+                return dataSource;
             }
             set
             {
                 autoRefreshTimer.Enabled = false;
 
-                if (value == null || value == cey)
+                if (value == null || value == dataSource)
                 {
                     return;
                 }
@@ -306,13 +306,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                 try
                 {
-                    if (cey != null)
+                    if (dataSource != null)
                     {
-                        cey.BeforeUnselect();
-                        cey.ResetConnectionCache();
+                        dataSource.BeforeUnselect();
+                        dataSource.ResetConnectionCache();
                     }
 
-                    cey = value;
+                    dataSource = value;
 
                     if (SecurityManager.CustomSecurity != null)
                     {
@@ -322,9 +322,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     OptionManager.OptionExtension.DisableSaveStates();
                     try
                     {
-                        cey.UserCancelled = false;
+                        dataSource.UserCancelled = false;
 
-                        cey.RestUserCache();
+                        dataSource.RestUserCache();
                         RepositoryManager.ResetCache();
                     }
                     finally
@@ -334,7 +334,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 }
                 finally
                 {
-                    DataSourceManager.OnDataSourceChanged(cey, EventArgs.Empty);
+                    DataSourceManager.OnDataSourceChanged(dataSource, EventArgs.Empty);
                 }
             }
         }

@@ -42,7 +42,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         private static Dictionary<string, WeakReference> virtualGroupsByName;
 
-        private static BaseConnectionDataSource cey;
+        private static BaseConnectionDataSource dataSource;
 
         /// <summary>
         /// The virtual group that stands for the root.
