@@ -237,12 +237,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 						return null;
 					}
 
-					if (cfb == null)
+					if (rootVirtualGroup == null)
 					{
-						cfb = CreateVirtualGroupConnection(null);
+						rootVirtualGroup = CreateVirtualGroupConnection(null);
 					}
 
-					return cfb;
+					return rootVirtualGroup;
 				}
 
 				var cachedGroup = x(groupsByName, groupName);

@@ -47,7 +47,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// The virtual group that stands for the root.
         /// </summary>
-        private static Connection cfb;
+        private static Connection rootVirtualGroup;
 
         private static int cfm;
 

@@ -291,7 +291,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             groupsByName.Clear();
             virtualGroupsByName.Clear();
-            cfb = null;
+            rootVirtualGroup = null;
         }
 
         #endregion
