@@ -76,20 +76,20 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public static int SessionCount
 		{
-			get { return cfm; }
-			private set { cfm = value; }
+			get { return sessionCount; }
+			private set { sessionCount = value; }
 		}
 
 		public static int SessionScriptToolCount
 		{
-			get { return cfn; }
-			private set { cfn = value; }
+			get { return sessionScriptToolCount; }
+			private set { sessionScriptToolCount = value; }
 		}
 
 		public static int SubConnectionCount
 		{
-			get { return cfo; }
-			private set { cfo = value; }
+			get { return subConnectionCount; }
+			private set { subConnectionCount = value; }
 		}
 
 		public static bool AreEquals(Connection c1, Connection c2)

@@ -49,11 +49,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         private static Connection rootVirtualGroup;
 
-        private static int cfm;
+        private static int sessionCount;
 
-        private static int cfn;
+        private static int sessionScriptToolCount;
 
-        private static int cfo;
+        private static int subConnectionCount;
 
         /// <summary>
         /// Data sources registered for a refresh, and whether they still have to be loaded.
