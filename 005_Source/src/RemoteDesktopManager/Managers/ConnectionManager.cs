@@ -72,10 +72,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <param name="ds">Datasource</param>
         static bool ProcessBeginRefreshDataSource(BaseConnectionDataSource ds)
         {
-            if (!cfp.ContainsKey(ds))
-                cfp.AddOrUpdate(ds, true);
+            if (!dataSourcesToRefresh.ContainsKey(ds))
+                dataSourcesToRefresh.AddOrUpdate(ds, true);
 
-            return cfp[ds];
+            return dataSourcesToRefresh[ds];
         }
 
         /// <summary>
@@ -158,7 +158,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <param name="v">Value</param>
         static void SetDataSourceItemAsVerified(BaseConnectionDataSource ds, bool v)
         {
-            cfp.AddOrUpdate(ds, v);
+            dataSourcesToRefresh.AddOrUpdate(ds, v);
         }
 
         /// <summary>

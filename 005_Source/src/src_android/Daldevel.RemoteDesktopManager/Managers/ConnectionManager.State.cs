@@ -58,7 +58,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// Data sources registered for a refresh, and whether they still have to be loaded.
         /// </summary>
-        private static Dictionary<BaseConnectionDataSource, bool> cfp;
+        private static Dictionary<BaseConnectionDataSource, bool> dataSourcesToRefresh;
 
         private static bool cfq;
 
@@ -193,7 +193,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return;
             }
 
-            cfp.Remove(dataSource);
+            dataSourcesToRefresh.Remove(dataSource);
             if (string.Equals(cfr, dataSource.ID.ToString(), StringComparison.Ordinal))
             {
                 cfr = null;

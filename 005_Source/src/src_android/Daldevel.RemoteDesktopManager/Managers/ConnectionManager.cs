@@ -23,7 +23,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             cev = new object();
             autoRefreshTimer = new System.Timers.Timer();
             virtualGroupsByName = new Dictionary<string, WeakReference>();
-            cfp = new Dictionary<BaseConnectionDataSource, bool>();
+            dataSourcesToRefresh = new Dictionary<BaseConnectionDataSource, bool>();
         }
 
         #endregion
