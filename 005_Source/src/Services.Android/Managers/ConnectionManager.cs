@@ -339,6 +339,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
         }
 
-        public static bool RefreshingConnections { get => cfq; private set => cfq = value; }
+        public static bool RefreshingConnections { get => refreshingConnections; private set => refreshingConnections = value; }
     }
 }

@@ -60,7 +60,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         private static Dictionary<BaseConnectionDataSource, bool> dataSourcesToRefresh;
 
-        private static bool cfq;
+        private static bool refreshingConnections;
 
         /// <summary>
         /// The ID of the data source whose entries are loaded.
