@@ -174,7 +174,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             DataSource.Logoff(true);
             IsReady = false;
-            cfr = null;
+            loadedDataSourceID = null;
             IsInLogOffState = true;
             try
             {

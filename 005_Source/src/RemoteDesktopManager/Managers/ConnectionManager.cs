@@ -267,14 +267,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return false;
 
             //Check for empty loaded data source
-            if (string.IsNullOrEmpty(cfr))
+            if (string.IsNullOrEmpty(loadedDataSourceID))
                 return false;
 
             //Check for datasource id
-            if (string.Equals(cfr, ds.ID.ToString(), StringComparison.Ordinal))
+            if (string.Equals(loadedDataSourceID, ds.ID.ToString(), StringComparison.Ordinal))
             {
                 //Check for repository id
-                if (string.Equals(cfs, ds.RepositoryID, StringComparison.Ordinal))
+                if (string.Equals(loadedRepositoryID, ds.RepositoryID, StringComparison.Ordinal))
                 {
                     return true;
                 }
@@ -330,8 +330,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         public static void ClearLoadedDataSource()
         {
-            cfr = string.Empty;
-            cfs = string.Empty;
+            loadedDataSourceID = string.Empty;
+            loadedRepositoryID = string.Empty;
         }
         #endregion
         #region "Method connection"

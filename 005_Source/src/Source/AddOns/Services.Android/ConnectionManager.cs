@@ -174,7 +174,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <remarks>Call this method when associated variable or log source are changed.</remarks>
         public static void ResetCache()
         {
-            cfr = null;
+            loadedDataSourceID = null;
 
             DataSource.ResetConnectionCache();
             GroupInfoManager.ResetCache();

@@ -65,12 +65,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// The ID of the data source whose entries are loaded.
         /// </summary>
-        private static string cfr;
+        private static string loadedDataSourceID;
 
         /// <summary>
         /// The repository whose entries are loaded.
         /// </summary>
-        private static string cfs;
+        private static string loadedRepositoryID;
 
         private static DataSourceSettings cfa => DataSourceSettings;
 
@@ -129,7 +129,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     return false;
                 }
 
-                cfr = null;
+                loadedDataSourceID = null;
                 OpenDataSource(dataSource, true);
                 return true;
             }
@@ -165,7 +165,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return;
             }
 
-            cfr = null;
+            loadedDataSourceID = null;
             OpenDataSource(dataSource, true);
         }
 
@@ -194,9 +194,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
 
             dataSourcesToRefresh.Remove(dataSource);
-            if (string.Equals(cfr, dataSource.ID.ToString(), StringComparison.Ordinal))
+            if (string.Equals(loadedDataSourceID, dataSource.ID.ToString(), StringComparison.Ordinal))
             {
-                cfr = null;
+                loadedDataSourceID = null;
             }
         }
 
@@ -234,8 +234,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         private static void SetLoaded(BaseConnectionDataSource dataSource)
         {
-            cfr = dataSource.ID.ToString();
-            cfs = dataSource.RepositoryID;
+            loadedDataSourceID = dataSource.ID.ToString();
+            loadedRepositoryID = dataSource.RepositoryID;
         }
 
         private static void AddConnectionInternal(Connection connection, bool isMainGroup)

@@ -217,7 +217,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                         LoadConnections(true);
                         
                         IsReady = false;
-                        cfr = null;
+                        loadedDataSourceID = null;
                     }
                 }
 
