@@ -23,8 +23,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 {
                     if (value)
                     {
-                        cfu = null;
-                        cfv = null;
+                        cachedArray = null;
+                        applicationCacheById = null;
                     }
                     IsUpToDate = !value;
                 }
@@ -32,26 +32,26 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             private bool IsUpToDate
             {
-                get { return cfw; }
-                set { cfw = value; }
+                get { return isUpToDate; }
+                set { isUpToDate = value; }
             }
 
             public Dictionary<string, Connection> ApplicationCacheById
             {
                 get
                 {
-                    if (cfv == null)
+                    if (applicationCacheById == null)
                     {
                         try
                         {
-                            cfv = ConnectionCache.Where(c => c.ConnectionType == ConnectionType.Application).ToList().GroupBy(c => c.GroupMain, c => c).ToDictionary(g => g.Key, g => g.FirstOrDefault());
+                            applicationCacheById = ConnectionCache.Where(c => c.ConnectionType == ConnectionType.Application).ToList().GroupBy(c => c.GroupMain, c => c).ToDictionary(g => g.Key, g => g.FirstOrDefault());
                         }
                         catch
                         {
-                            cfv = ConnectionCache.ToList().Where(c => c.ConnectionType == ConnectionType.Application).GroupBy(c => c.GroupMain, c => c).ToDictionary(g => g.Key, g => g.FirstOrDefault());
+                            applicationCacheById = ConnectionCache.ToList().Where(c => c.ConnectionType == ConnectionType.Application).GroupBy(c => c.GroupMain, c => c).ToDictionary(g => g.Key, g => g.FirstOrDefault());
                         }
                     }
-                    return cfv;
+                    return applicationCacheById;
                 }
             }
 
@@ -111,15 +111,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     return;
 
                 GenerateConnectionFromProvider(ConnectionCache);
-                cfu = null;
+                cachedArray = null;
                 IsDirty = false;
             }
 
             public Connection[] GetCache()
             {
-                if (cfu == null)
-                    cfu = ConnectionCache.ToArray();
-                return cfu;
+                if (cachedArray == null)
+                    cachedArray = ConnectionCache.ToArray();
+                return cachedArray;
             }
         }
     }

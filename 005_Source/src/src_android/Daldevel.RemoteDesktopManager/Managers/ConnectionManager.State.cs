@@ -925,11 +925,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         internal partial class ConnectionCacheClass
         {
-            private Connection[] cfu;
+            private Connection[] cachedArray;
 
-            private Dictionary<string, Connection> cfv;
+            private Dictionary<string, Connection> applicationCacheById;
 
-            private bool cfw;
+            private bool isUpToDate;
 
             /// <summary>
             /// The cached entries; setting them replaces the cache.
