@@ -30,8 +30,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         private static Dictionary<string, WeakReference> groupsByName;
 
-        private static object cev;
-
         /// <summary>
         /// Refreshes the current data source when it asks for an automatic refresh.
         /// </summary>

@@ -20,7 +20,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
             connectionCache = new DelayedLoadDataBinding();
             _defaultDataSourceSettings = new DataSourceSettings();
             groupsByName = new Dictionary<string, WeakReference>();
-            cev = new object();
             autoRefreshTimer = new System.Timers.Timer();
             virtualGroupsByName = new Dictionary<string, WeakReference>();
             dataSourcesToRefresh = new Dictionary<BaseConnectionDataSource, bool>();
