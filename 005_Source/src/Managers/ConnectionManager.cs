@@ -95,8 +95,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static void InvokeConnectionChanged()
         {
-            if (cfc != null)
-                cfc();
+            if (CurrentConnectionChanged != null)
+                CurrentConnectionChanged();
         }
 
         public static bool IsExcludedType(string typeID)

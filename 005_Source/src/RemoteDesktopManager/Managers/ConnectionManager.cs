@@ -177,10 +177,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
             //Check app version and show warning message
             if (new Version(Kernel.SystemService.AssemblyVersion) > new Version(clientVersion))
             {
-                if (string.IsNullOrEmpty(cfa.MaximalMacVersionMessage))
+                if (string.IsNullOrEmpty(DataSourceSettings.MaximalMacVersionMessage))
                     Kernel.UIService.ShowWarningMessage(string.Format(Properties.MsgResources.DataSourceMaximalVersionCheckFailed, clientVersion, DataSource.Name), false);
                 else
-                    Kernel.UIService.ShowWarningMessage(cfa.MaximalMacVersionMessage, false);
+                    Kernel.UIService.ShowWarningMessage(DataSourceSettings.MaximalMacVersionMessage, false);
 
                 if (!string.IsNullOrEmpty(link) && IsWebLink(link))
                 {
@@ -294,10 +294,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
             //Check app version and show warning message
             if (new Version(Kernel.SystemService.AssemblyVersion) > new Version(clientVersion))
             {
-                if (string.IsNullOrEmpty(cfa.MaximalMacVersionMessage))
+                if (string.IsNullOrEmpty(DataSourceSettings.MaximalMacVersionMessage))
                     Kernel.UIService.ShowWarningMessage(string.Format(Properties.MsgResources.DataSourceMaximalVersionCheckFailed, clientVersion, DataSource.Name), false);
                 else
-                    Kernel.UIService.ShowWarningMessage(cfa.MaximalMacVersionMessage, false);
+                    Kernel.UIService.ShowWarningMessage(DataSourceSettings.MaximalMacVersionMessage, false);
 
                 if (!string.IsNullOrEmpty(link) && IsWebLink(link))
                 {

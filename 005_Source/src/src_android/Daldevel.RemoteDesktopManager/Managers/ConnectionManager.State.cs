@@ -70,10 +70,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         private static string loadedRepositoryID;
 
-        private static DataSourceSettings cfa => DataSourceSettings;
-
-        private static Action cfc => CurrentConnectionChanged;
-
         private static string Host => UIResources.lblHost;
 
         public static DataSourceSaveMode SaveMode => OfflineManager.IsOffline ? DataSourceSaveMode.Offline : DataSourceSaveMode.Connections;
