@@ -198,7 +198,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// Loads the entries the data source sent with the intelligent cache: each one is cached, replaced, closed or
         /// removed as its <see cref="IntelligentCacheAction"/> says.
         /// </summary>
-        private static void a(BaseConnectionDataSource dataSource, Connection[] connections, bool mergeOfflineChanges)
+        private static void LoadCachedConnections(BaseConnectionDataSource dataSource, Connection[] connections, bool mergeOfflineChanges)
         {
             if (connections != null)
             {

@@ -200,7 +200,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     {
                         using (DebugStopwatchManager.Create("ConnectionManager.LoadCachedConnections", true, ProfilerLevel.Normal))
                         {
-                            a(dataSource, connections, true);
+                            LoadCachedConnections(dataSource, connections, true);
                         }
                     }
                     else
