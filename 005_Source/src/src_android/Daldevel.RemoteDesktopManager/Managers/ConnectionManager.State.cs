@@ -216,7 +216,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// Loads all the entries of a data source that does not cache them.
         /// </summary>
-        private static void o(BaseConnectionDataSource dataSource, Connection[] connections)
+        private static void LoadAllConnections(BaseConnectionDataSource dataSource, Connection[] connections)
         {
             connectionCache.c();
             PopulateDataSource();

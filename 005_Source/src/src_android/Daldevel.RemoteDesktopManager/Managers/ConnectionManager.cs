@@ -207,7 +207,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     {
                         using (DebugStopwatchManager.Create("ConnectionManager.LoadConnections", true, ProfilerLevel.Normal))
                         {
-                            o(dataSource, connections);
+                            LoadAllConnections(dataSource, connections);
                         }
                     }
                 }
