@@ -251,7 +251,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// Checks that entries can be loaded at all: the application registration is ready and there is a data source.
         /// </summary>
-        private static bool bd()
+        private static bool CanLoadConnections()
         {
             return RegistrationManager.IsReady && DataSource != null;
         }

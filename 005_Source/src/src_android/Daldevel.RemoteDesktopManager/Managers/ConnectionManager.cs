@@ -34,7 +34,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             using (DebugStopwatchManager.Create("ConnectionManager.OpenDataSource", true, ProfilerLevel.Normal))
             {
                 IsReady = false;
-                if (!bd())
+                if (!CanLoadConnections())
                 {
                     return;
                 }
