@@ -256,11 +256,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
             return RegistrationManager.IsReady && DataSource != null;
         }
 
-        private static bool bh(BaseConnectionDataSource dataSource)
-        {
-            return ProcessDataSourceSetting(dataSource);
-        }
-
         /// <summary>
         /// A hub data source is only opened while it can be reached.
         /// </summary>

@@ -77,7 +77,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                         return;
                     }
 
-                    if (!bh(dataSource))
+                    if (!ProcessDataSourceSetting(dataSource))
                     {
                         return;
                     }
