@@ -256,14 +256,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
             return RegistrationManager.IsReady && DataSource != null;
         }
 
-        /// <summary>
-        /// A hub data source is only opened while it can be reached.
-        /// </summary>
-        private static bool be(BaseConnectionDataSource dataSource)
-        {
-            return DataSourceManager.IsDataSourceOnline(dataSource);
-        }
-
         private static bool bn(BaseConnectionDataSource dataSource)
         {
             return CheckForSameDataSourceRefresh(dataSource);

@@ -50,7 +50,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     return;
                 }
 
-                if (dataSource.DataSourceType == DataSourceType.DaldevelHub && !be(dataSource))
+                if (dataSource.DataSourceType == DataSourceType.DaldevelHub && !DataSourceManager.IsDataSourceOnline(dataSource))
                 {
                     return;
                 }
