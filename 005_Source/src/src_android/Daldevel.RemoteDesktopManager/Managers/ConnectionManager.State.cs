@@ -256,11 +256,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
             return RegistrationManager.IsReady && DataSource != null;
         }
 
-        private static bool bn(BaseConnectionDataSource dataSource)
-        {
-            return CheckForSameDataSourceRefresh(dataSource);
-        }
-
         private static bool j(BaseConnectionDataSource dataSource)
         {
             return dataSource.UserCancelled;

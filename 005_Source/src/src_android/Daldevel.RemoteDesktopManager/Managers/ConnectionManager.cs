@@ -237,7 +237,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             LoadOfflineDataSourceSettings(dataSource);
 
-            if (!reload && bn(dataSource))
+            if (!reload && CheckForSameDataSourceRefresh(dataSource))
             {
                 return true;
             }
