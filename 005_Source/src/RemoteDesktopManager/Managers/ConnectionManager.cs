@@ -248,7 +248,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
             else
             {
-                if (j(ds))
+                if (ds.UserCancelled)
                 {
                     //Cancel connection 
                     throw new UserCancelConnectionException();

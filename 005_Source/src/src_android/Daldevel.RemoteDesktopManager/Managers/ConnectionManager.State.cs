@@ -256,11 +256,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
             return RegistrationManager.IsReady && DataSource != null;
         }
 
-        private static bool j(BaseConnectionDataSource dataSource)
-        {
-            return dataSource.UserCancelled;
-        }
-
         private static bool aa(BaseConnectionDataSource dataSource)
         {
             return CheckConnectionOverridesChanged(dataSource);
