@@ -338,7 +338,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         static bool ProcessOverriddenDataSourceConnections(BaseConnectionDataSource ds)
         {
-            if (!aa(ds))
+            if (!CheckConnectionOverridesChanged(ds))
                 return false;
 
             using (DebugStopwatch timer = DebugStopwatchManager.Create("ProcessOverriddenDataSourceConnections", true))

@@ -256,11 +256,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
             return RegistrationManager.IsReady && DataSource != null;
         }
 
-        private static bool aa(BaseConnectionDataSource dataSource)
-        {
-            return CheckConnectionOverridesChanged(dataSource);
-        }
-
         private static void DataSourceProxy(BaseConnectionDataSource dataSource, Action<BaseConnectionDataSource> action)
         {
             if (dataSource == null || action == null)
