@@ -283,11 +283,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         #region Filtering
 
-        private static Connection[] aj(Connection[] connections, bool applySecurity)
-        {
-            return FilterConnections(connections, applySecurity);
-        }
-
         /// <summary>
         /// Leaves out the empty slots and the entries the data source asked to remove from the cache.
         /// </summary>

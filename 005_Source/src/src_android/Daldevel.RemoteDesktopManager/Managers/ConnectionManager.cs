@@ -266,7 +266,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     connectionCache.c();
                 }
 
-                connectionCache.b(aj(connections, true));
+                connectionCache.b(FilterConnections(connections, true));
 
                 TemplateManager.SharedTemplates.Clear();
                 TemplateManager.SharedTemplates.AddRange(offlineConnections.Where(c => c.IsTemplate));
