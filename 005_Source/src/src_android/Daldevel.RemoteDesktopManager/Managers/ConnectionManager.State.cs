@@ -286,7 +286,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// Leaves out the empty slots and the entries the data source asked to remove from the cache.
         /// </summary>
-        private static Connection[] ar(Connection[] connections)
+        private static Connection[] RemoveCacheRemovals(Connection[] connections)
         {
             return connections.Where(c => c != null && c.IntelligentCacheAction != IntelligentCacheAction.RemoveFromCache).ToArray();
         }

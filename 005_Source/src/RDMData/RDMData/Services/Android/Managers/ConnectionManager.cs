@@ -202,7 +202,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             if (connections != null && connections.Length != 0)
             {
-                connections = ConnectionManager.ar(connections);
+                connections = ConnectionManager.RemoveCacheRemovals(connections);
                 if (applySecurity)
                 {
                     connections = ConnectionManager.t(connections, false);
