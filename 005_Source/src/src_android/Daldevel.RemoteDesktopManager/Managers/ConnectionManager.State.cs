@@ -291,16 +291,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
             return connections.Where(c => c != null && c.IntelligentCacheAction != IntelligentCacheAction.RemoveFromCache).ToArray();
         }
 
-        private static Connection[] t(Connection[] connections, bool offline)
-        {
-            return FilterListWithSecurity(connections, offline);
-        }
-
-        private static Connection[] e(Connection[] connections)
-        {
-            return ExpandGroups(connections);
-        }
-
         private static Connection[] GetProcessedMultiGroupsNew(IEnumerable<Connection> connections)
         {
             return ExpandGroups(connections);

@@ -205,9 +205,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 connections = ConnectionManager.RemoveCacheRemovals(connections);
                 if (applySecurity)
                 {
-                    connections = ConnectionManager.t(connections, false);
+                    connections = ConnectionManager.FilterListWithSecurity(connections, false);
                     connections = SecurityRoleManager.FilterSecurity(connections);
-                    connections = ConnectionManager.e(connections);
+                    connections = ConnectionManager.ExpandGroups(connections);
                 }
             }
             return connections;
