@@ -245,7 +245,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 					return rootVirtualGroup;
 				}
 
-				var cachedGroup = x(groupsByName, groupName);
+				var cachedGroup = GetCachedConnection(groupsByName, groupName);
 
 				if (cachedGroup != null)
 				{

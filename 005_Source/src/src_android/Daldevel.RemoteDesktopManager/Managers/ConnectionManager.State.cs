@@ -390,11 +390,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         #region Cache
 
-        private static Connection x(Dictionary<string, WeakReference> cache, string key)
-        {
-            return GetCachedConnection(cache, key);
-        }
-
         private static void aw(Dictionary<string, WeakReference> cache, string key, Connection connection)
         {
             if (key == null)
