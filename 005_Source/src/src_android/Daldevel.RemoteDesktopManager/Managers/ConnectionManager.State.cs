@@ -397,7 +397,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return;
             }
 
-            CreateFileWatcher(cache, key, connection);
+            SetCachedConnection(cache, key, connection);
         }
 
         /// <summary>

@@ -70,23 +70,23 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
         }
 
-        private static void CreateFileWatcher(Dictionary<string, WeakReference> fileWatchers, 
-            string sessionId, 
+        private static void SetCachedConnection(Dictionary<string, WeakReference> cache, 
+            string key, 
             Connection connection)
         {
-            if (fileWatchers == null)
+            if (cache == null)
             {
                 return;
             }
 
-            lock (fileWatchers)
+            lock (cache)
             {
-                if (fileWatchers.ContainsKey(sessionId))
+                if (cache.ContainsKey(key))
                 {
-                    fileWatchers.Remove(sessionId);
+                    cache.Remove(key);
                 }
 
-                fileWatchers.Add(sessionId, new WeakReference(connection));
+                cache.Add(key, new WeakReference(connection));
             }
         }
 
