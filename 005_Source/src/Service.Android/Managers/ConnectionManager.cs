@@ -270,7 +270,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 				if (cachedGroup != null)
 				{
-					aw(groupsByName, groupName, cachedGroup);
+					CacheConnection(groupsByName, groupName, cachedGroup);
 					return cachedGroup;
 				}
 

@@ -244,7 +244,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             if (isMainGroup && ConnectionDefinitionManager.IsGroupType(connection, false))
             {
-                aw(groupsByName, connection.GroupMain, connection);
+                CacheConnection(groupsByName, connection.GroupMain, connection);
             }
         }
 
@@ -390,7 +390,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         #region Cache
 
-        private static void aw(Dictionary<string, WeakReference> cache, string key, Connection connection)
+        private static void CacheConnection(Dictionary<string, WeakReference> cache, string key, Connection connection)
         {
             if (key == null)
             {
