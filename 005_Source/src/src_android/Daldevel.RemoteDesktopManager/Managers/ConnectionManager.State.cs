@@ -403,7 +403,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// Puts a folder entry read again from the data source in the cache, in place of its older copies.
         /// </summary>
-        private static void at(Connection connection, bnl cache, bool resetGroupCaches)
+        private static void ReplaceCachedGroup(Connection connection, bnl cache, bool resetGroupCaches)
         {
             cache.f(c => c.ID == connection.ID);
             cache.a(connection);

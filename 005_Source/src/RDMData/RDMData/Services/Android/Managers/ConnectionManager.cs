@@ -115,7 +115,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             if (connection.IntelligentCacheAction == IntelligentCacheAction.Cache)
                 ConnectionManager.connectionCache.a(connection);
             else if (ConnectionDefinitionManager.IsGroupType(connection, false))
-                ConnectionManager.at(connection, ConnectionManager.connectionCache, true);
+                ConnectionManager.ReplaceCachedGroup(connection, ConnectionManager.connectionCache, true);
             connections.ForEach(ConnectionManager.bnn.chn ?? (ConnectionManager.bnn.chn = new Action<Business.Connection>(ConnectionManager.bnn.cgi.ae)));
             if (mergeOfflineChanges)
                 OfflineManager.Merge(connection, (Business.DataSources.BaseConnectionDataSource) null);
