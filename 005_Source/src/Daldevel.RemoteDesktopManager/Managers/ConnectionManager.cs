@@ -230,7 +230,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		private static void NotifyChange(Connection connection, bnl pending, bool force = false)
 		{
-			if (c(connection, pending.e_, force))
+			if (ConcernsConnections(connection, pending.e_, force))
 			{
 				pending.d();
 			}

@@ -417,7 +417,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// Whether a change of the entry concerns the given entries (or is forced).
         /// </summary>
-        private static bool c(Connection connection, List<Connection> connections, bool force)
+        private static bool ConcernsConnections(Connection connection, List<Connection> connections, bool force)
         {
             if (force)
             {
