@@ -21,7 +21,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			if (applyCredentials)
 			{
-				connection = q(connection, false, true);
+				connection = GetLinkedConnectionSafe(connection, false, true);
 
 				if (connection == null)
 				{
@@ -41,7 +41,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			if (applyCredentials)
 			{
-				connection = q(connection, false, true);
+				connection = GetLinkedConnectionSafe(connection, false, true);
 
 				if (connection == null)
 				{
@@ -68,7 +68,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			if (applyCredentials)
 			{
-				connection = q(connection, false, true);
+				connection = GetLinkedConnectionSafe(connection, false, true);
 
 				if (connection == null)
 				{
@@ -99,7 +99,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			if (applyCredentials)
 			{
-				connection = q(connection, false, false);
+				connection = GetLinkedConnectionSafe(connection, false, false);
 
 				if (connection == null)
 				{
@@ -119,7 +119,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			if (applyCredentials)
 			{
-				connection = q(connection, false, true);
+				connection = GetLinkedConnectionSafe(connection, false, true);
 
 				if (connection == null)
 				{

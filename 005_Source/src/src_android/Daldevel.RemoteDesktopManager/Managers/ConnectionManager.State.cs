@@ -557,11 +557,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         #region Opening
 
-        private static Connection q(Connection connection, bool applyVPN, bool applyOverrideCredentials)
-        {
-            return GetLinkedConnectionSafe(connection, applyVPN, applyOverrideCredentials);
-        }
-
         /// <summary>
         /// The entry with its linked credentials applied, on a copy; null when they cannot be resolved.
         /// </summary>
