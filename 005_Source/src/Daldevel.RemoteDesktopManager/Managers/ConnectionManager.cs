@@ -44,7 +44,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			{
 				return false;
 			}
-			Connection jumpConnection = u(connection);
+			Connection jumpConnection = FindJumpConnection(connection);
 			if (jumpConnection == null || jumpConnection.ConnectionType != ConnectionType.RDPConfigured)
 			{
 				return false;

@@ -582,11 +582,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
             return PrepareConnection(connection, false, false);
         }
 
-        private static Connection u(Connection connection)
-        {
-            return FindJumpConnection(connection);
-        }
-
         private static Connection GetJumpConnection(Connection connection)
         {
             return FindJumpConnection(connection);
