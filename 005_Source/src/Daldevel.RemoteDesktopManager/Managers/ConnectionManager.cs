@@ -86,7 +86,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 					return true;
 				}
 			}
-			if (connection.VPN.Application == VPNApplication.Custom && !i(connection))
+			if (connection.VPN.Application == VPNApplication.Custom && !OpenCustomVpnIfNeeded(connection))
 			{
 				return false;
 			}

@@ -670,7 +670,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// A custom VPN must be opened before the session goes through the jump host.
         /// </summary>
-        private static bool i(Connection connection)
+        private static bool OpenCustomVpnIfNeeded(Connection connection)
         {
             if (VPNManager.IsOpened(connection))
             {
