@@ -720,7 +720,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// The DNS domain of a host name (what follows its first dot).
         /// </summary>
-        private static string v(string hostName)
+        private static string GetHostDomain(string hostName)
         {
             int dot = hostName.IndexOf('.');
             return dot > 0 && dot < hostName.Length - 1 ? hostName.Substring(dot + 1) : null;

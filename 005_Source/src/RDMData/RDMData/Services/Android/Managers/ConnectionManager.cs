@@ -233,7 +233,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return;
             if (connection.DomainHostOverride || connection.DomainOverrideType == DomainOverrideType.Host)
             {
-                string hostDomain = ConnectionManager.v(hostName);
+                string hostDomain = ConnectionManager.GetHostDomain(hostName);
                 if (!string.IsNullOrEmpty(hostDomain))
                     connection.HostDomain = hostDomain;
                 return;
