@@ -749,9 +749,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// Unlocks a data source locked until its second factor is given again.
         /// </summary>
-        private static class f
+        private static class TwoFactorUnlocker
         {
-            public static bool d()
+            public static bool Unlock()
             {
                 return DataSource != null && DataSource.UnlockTwoFactor();
             }

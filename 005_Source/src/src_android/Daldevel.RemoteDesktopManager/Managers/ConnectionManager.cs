@@ -39,7 +39,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     return;
                 }
 
-                if (dataSource.IsTwoFactorLocked && !f.d())
+                if (dataSource.IsTwoFactorLocked && !TwoFactorUnlocker.Unlock())
                 {
                     return;
                 }
