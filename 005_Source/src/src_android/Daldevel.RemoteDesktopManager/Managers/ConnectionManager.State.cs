@@ -218,7 +218,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         private static void LoadAllConnections(BaseConnectionDataSource dataSource, Connection[] connections)
         {
-            connectionCache.c();
+            connectionCache.Clear();
             PopulateDataSource();
             DataSource_FillCallback(dataSource, FilterConnections(connections));
             Sort(connectionCache.e_);
@@ -239,7 +239,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return;
             }
 
-            connectionCache.a(connection);
+            connectionCache.Add(connection);
             OfflineManager.Merge(connection, null);
 
             if (isMainGroup && ConnectionDefinitionManager.IsGroupType(connection, false))
@@ -274,7 +274,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         private static void RaiseOnAfterRestoreConnections(object sender, bool partial, string source, Connection[] connections)
         {
-            connectionCache.c();
+            connectionCache.Clear();
             PopulateDataSource();
             RefreshDataSource(DataSource, true);
         }
@@ -405,8 +405,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         private static void ReplaceCachedGroup(Connection connection, bnl cache, bool resetGroupCaches)
         {
-            cache.f(c => c.ID == connection.ID);
-            cache.a(connection);
+            cache.RemoveAll(c => c.ID == connection.ID);
+            cache.Add(connection);
 
             if (resetGroupCaches)
             {
@@ -769,7 +769,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 get
                 {
                     var groups = new Dictionary<string, Connection>(StringComparer.OrdinalIgnoreCase);
-                    foreach (var connection in connectionCache.h().Where(c => c != null && c.IsGroup && c.GroupMain != null))
+                    foreach (var connection in connectionCache.GetCache().Where(c => c != null && c.IsGroup && c.GroupMain != null))
                     {
                         if (!groups.ContainsKey(connection.GroupMain))
                         {
@@ -783,7 +783,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             public Connection[] ToArray()
             {
-                return connectionCache.h();
+                return connectionCache.GetCache();
             }
 
             public void Refresh(bool force)
@@ -803,21 +803,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             protected List<Connection> cft => ConnectionCache;
 
-            public void a(Connection connection)
-            {
-                Add(connection);
-            }
-
-            public void b(Connection[] connections)
-            {
-                AddRange(connections);
-            }
-
-            public void c()
-            {
-                Clear();
-            }
-
             public void d()
             {
                 Rebuild(true);
@@ -830,16 +815,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 {
                     RemoveAll(cached => cached == connection || cached.ID == connection.ID);
                 }
-            }
-
-            public void f(Predicate<Connection> match)
-            {
-                RemoveAll(match);
-            }
-
-            public Connection[] h()
-            {
-                return GetCache();
             }
 
             public void ProcessConnectionsAdded(Connection connection)
@@ -971,7 +946,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             public void ae(Connection connection)
             {
-                connectionCache.f(cached => cached == connection);
+                connectionCache.RemoveAll(cached => cached == connection);
             }
         }
 

@@ -263,10 +263,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                 if (reload)
                 {
-                    connectionCache.c();
+                    connectionCache.Clear();
                 }
 
-                connectionCache.b(FilterConnections(connections, true));
+                connectionCache.AddRange(FilterConnections(connections, true));
 
                 TemplateManager.SharedTemplates.Clear();
                 TemplateManager.SharedTemplates.AddRange(offlineConnections.Where(c => c.IsTemplate));

@@ -52,9 +52,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
             {
                 var remove = connectionCache.e_.Where(o => o.Id == connection.Id)
                     .ToArray();
-                connectionCache.f(o => o.Id == connection.Id);
+                connectionCache.RemoveAll(o => o.Id == connection.Id);
                 remove.ForEach(Options.Instance.Credentials.ReleaseReference);
-                connectionCache.b(connections);
+                connectionCache.AddRange(connections);
             }
 
             CheckConflicts();
@@ -97,7 +97,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             try
             {
-                var sub = connectionCache.h();
+                var sub = connectionCache.GetCache();
 
                 for (var i = 0; i < sub.Length; i++)
                 {

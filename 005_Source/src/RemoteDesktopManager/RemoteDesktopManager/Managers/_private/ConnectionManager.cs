@@ -60,7 +60,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             if (id == Guid.Empty)
                 return;
 
-            connectionCache.f(x => x.ID == id);
+            connectionCache.RemoveAll(x => x.ID == id);
         }
 
         internal static bool AddOnHandleAllConnection(Connection connectionToOpen, List<Connection> importConnections, bool shouldImport = false)
@@ -104,7 +104,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         private static void ConnectionEvent(Connection connection, bool open)
         {
-            connectionCache.a(connection);
+            connectionCache.Add(connection);
 
             if (open)
             {

@@ -113,7 +113,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return;
             List<Business.Connection> connections = ConnectionManager.connectionCache.e_.Where(new Func<Business.Connection, bool>(state.a)).ToList();
             if (connection.IntelligentCacheAction == IntelligentCacheAction.Cache)
-                ConnectionManager.connectionCache.a(connection);
+                ConnectionManager.connectionCache.Add(connection);
             else if (ConnectionDefinitionManager.IsGroupType(connection, false))
                 ConnectionManager.ReplaceCachedGroup(connection, ConnectionManager.connectionCache, true);
             connections.ForEach(ConnectionManager.bnn.chn ?? (ConnectionManager.bnn.chn = new Action<Business.Connection>(ConnectionManager.bnn.cgi.ae)));
