@@ -230,7 +230,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		private static void NotifyChange(Connection connection, bnl pending, bool force = false)
 		{
-			if (ConcernsConnections(connection, pending.e_, force))
+			if (ConcernsConnections(connection, pending.ConnectionCache, force))
 			{
 				pending.d();
 			}
@@ -242,7 +242,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			{
 				return;
 			}
-			if (connectionCache.d_)
+			if (RefreshingConnections)
 			{
 				return;
 			}

@@ -32,7 +32,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			{
 				try
 				{
-					return connectionCache.e_.Where(e => e.IsSessionTool).ToArray();
+					return connectionCache.ConnectionCache.Where(e => e.IsSessionTool).ToArray();
 				}
 				catch (Exception ex)
 				{
@@ -48,7 +48,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			{
 				try
 				{
-					return connectionCache.e_.Where(e => e.IsVPN).ToArray();
+					return connectionCache.ConnectionCache.Where(e => e.IsVPN).ToArray();
 				}
 				catch (Exception ex)
 				{

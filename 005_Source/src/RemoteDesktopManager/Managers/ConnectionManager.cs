@@ -346,7 +346,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 //Get user override data for current datasource
                 var conUserOverrideData = ds.Security.GetConnectionOverrides();
                 ConnectionOverrideManager.ConnectionUserOverridesSaverString = conUserOverrideData;
-                connectionCache.e_.ForEach(con =>
+                connectionCache.ConnectionCache.ForEach(con =>
                 {
                 });
 

@@ -208,7 +208,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 }
             }
 
-            Sort(connectionCache.e_);
+            Sort(connectionCache.ConnectionCache);
             SetLoaded(dataSource);
             RaisePendingChange();
         }
@@ -221,7 +221,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             connectionCache.Clear();
             PopulateDataSource();
             DataSource_FillCallback(dataSource, FilterConnections(connections));
-            Sort(connectionCache.e_);
+            Sort(connectionCache.ConnectionCache);
             SetLoaded(dataSource);
             RaisePendingChange();
         }
@@ -762,7 +762,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         private struct ConnectionCache
         {
-            public List<Connection> Value => new List<Connection>(connectionCache.e_);
+            public List<Connection> Value => new List<Connection>(connectionCache.ConnectionCache);
 
             public Dictionary<string, Connection> GroupsCached
             {
@@ -797,12 +797,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         internal class bnl : ConnectionCacheClass
         {
-            public List<Connection> e_ => ConnectionCache;
-
-            public bool d_ => RefreshingConnections;
-
-            protected List<Connection> cft => ConnectionCache;
-
             public void d()
             {
                 Rebuild(true);

@@ -345,7 +345,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             public int ConnectionCacheListCount
             {
-                get { return cft.Count; }
+                get { return ConnectionCache.Count; }
             }
         }
         #endregion

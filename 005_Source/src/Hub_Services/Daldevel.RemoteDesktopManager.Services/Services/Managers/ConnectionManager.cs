@@ -50,7 +50,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             if (connections != null && connections.Length > 1)
             {
-                var remove = connectionCache.e_.Where(o => o.Id == connection.Id)
+                var remove = connectionCache.ConnectionCache.Where(o => o.Id == connection.Id)
                     .ToArray();
                 connectionCache.RemoveAll(o => o.Id == connection.Id);
                 remove.ForEach(Options.Instance.Credentials.ReleaseReference);

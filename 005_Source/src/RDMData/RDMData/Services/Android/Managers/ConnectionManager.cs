@@ -111,7 +111,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             state.b = filterFlag;
             if (connection == null)
                 return;
-            List<Business.Connection> connections = ConnectionManager.connectionCache.e_.Where(new Func<Business.Connection, bool>(state.a)).ToList();
+            List<Business.Connection> connections = ConnectionManager.connectionCache.ConnectionCache.Where(new Func<Business.Connection, bool>(state.a)).ToList();
             if (connection.IntelligentCacheAction == IntelligentCacheAction.Cache)
                 ConnectionManager.connectionCache.Add(connection);
             else if (ConnectionDefinitionManager.IsGroupType(connection, false))
