@@ -232,7 +232,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		{
 			if (ConcernsConnections(connection, pending.ConnectionCache, force))
 			{
-				pending.d();
+				pending.RebuildAndNotify();
 			}
 		}
 
@@ -246,7 +246,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			{
 				return;
 			}
-			connectionCache.d();
+			connectionCache.RebuildAndNotify();
 		}
 	}
 }

@@ -797,7 +797,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         internal class bnl : ConnectionCacheClass
         {
-            public void d()
+            public void RebuildAndNotify()
             {
                 Rebuild(true);
                 InvokeConnectionChanged();
