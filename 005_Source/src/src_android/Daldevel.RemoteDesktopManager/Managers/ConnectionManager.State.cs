@@ -803,7 +803,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 InvokeConnectionChanged();
             }
 
-            public void e(Connection connection)
+            public void RemoveByID(Connection connection)
             {
                 if (connection != null)
                 {
@@ -819,7 +819,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             public void ProcessConnectionsDeleted(Connection connection)
             {
-                e(connection);
+                RemoveByID(connection);
                 RaisePendingChange();
             }
         }

@@ -119,7 +119,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 connection.UpdateDateTime = DateTime.Now;
                 connection.OfflineAction = OfflineAction.Deleted;
                 OfflineManager.AddOrUpdate(connection, connectionDataSource);
-                connectionCache.e(connection);
+                connectionCache.RemoveByID(connection);
                 LogManager.LogConnectionDeleted(connection);
                 connection.Dispose();
                 UIService.LoadAllConnectionView(true);
@@ -132,7 +132,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return false;
             }
 
-            connectionCache.e(connection);
+            connectionCache.RemoveByID(connection);
 
             if (destination == ConnectionDataSourceDestination.Current)
             {
@@ -179,7 +179,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 }
             }
 
-            connectionCache.e(connection);
+            connectionCache.RemoveByID(connection);
             LogManager.LogConnectionShortcutDeleted(connection);
             GroupConnectionTypeManager.DeleteMultiGroups(connection, connection.GroupMain);
             SaveConnection(connectionDataSource, connection, null, ConnectionDataSourceDestination.Current, true);
