@@ -228,7 +228,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			BackupManager.Backup(DataSource, Connections, EntryCount);
 		}
 
-		private static void NotifyChange(Connection connection, bnl pending, bool force = false)
+		private static void NotifyChange(Connection connection, ConnectionCacheView pending, bool force = false)
 		{
 			if (ConcernsConnections(connection, pending.ConnectionCache, force))
 			{

@@ -403,7 +403,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// Puts a folder entry read again from the data source in the cache, in place of its older copies.
         /// </summary>
-        private static void ReplaceCachedGroup(Connection connection, bnl cache, bool resetGroupCaches)
+        private static void ReplaceCachedGroup(Connection connection, ConnectionCacheView cache, bool resetGroupCaches)
         {
             cache.RemoveAll(c => c.ID == connection.ID);
             cache.Add(connection);
@@ -795,7 +795,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// The connection cache under the short names the pieces use; changes are announced unless a refresh holds them back.
         /// </summary>
-        internal class bnl : ConnectionCacheClass
+        internal class ConnectionCacheView : ConnectionCacheClass
         {
             public void RebuildAndNotify()
             {
@@ -824,7 +824,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
         }
 
-        internal partial class DelayedLoadDataBinding : bnl
+        internal partial class DelayedLoadDataBinding : ConnectionCacheView
         {
         }
 
