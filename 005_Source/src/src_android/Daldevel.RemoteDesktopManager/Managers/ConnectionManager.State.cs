@@ -890,25 +890,25 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// Which cached entries an entry read again from the data source replaces.
         /// </summary>
-        private sealed class bnu
+        private sealed class ReplacedEntryMatch
         {
-            public Connection cil;
+            public Connection Connection;
 
-            public bool b;
+            public bool SameGroupOnly;
 
-            public bool a(Connection cached)
+            public bool Matches(Connection cached)
             {
-                if (cached == null || cached.ID != cil.ID)
+                if (cached == null || cached.ID != Connection.ID)
                 {
                     return false;
                 }
 
-                if (cil.IntelligentCacheAction == IntelligentCacheAction.Nothing || cil.IntelligentCacheAction == IntelligentCacheAction.Unchanged)
+                if (Connection.IntelligentCacheAction == IntelligentCacheAction.Nothing || Connection.IntelligentCacheAction == IntelligentCacheAction.Unchanged)
                 {
                     return false;
                 }
 
-                return !b || string.Equals(cached.GroupMain, cil.GroupMain, StringComparison.OrdinalIgnoreCase);
+                return !SameGroupOnly || string.Equals(cached.GroupMain, Connection.GroupMain, StringComparison.OrdinalIgnoreCase);
             }
         }
 

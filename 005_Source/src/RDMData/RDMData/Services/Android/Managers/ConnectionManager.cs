@@ -106,12 +106,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         private static void UpdateConnectionCache(Business.Connection connection, bool mergeOfflineChanges, bool filterFlag = false)
         {
-            ConnectionManager.bnu state = new ConnectionManager.bnu();
-            state.cil = connection;
-            state.b = filterFlag;
+            ConnectionManager.ReplacedEntryMatch state = new ConnectionManager.ReplacedEntryMatch();
+            state.Connection = connection;
+            state.SameGroupOnly = filterFlag;
             if (connection == null)
                 return;
-            List<Business.Connection> connections = ConnectionManager.connectionCache.ConnectionCache.Where(new Func<Business.Connection, bool>(state.a)).ToList();
+            List<Business.Connection> connections = ConnectionManager.connectionCache.ConnectionCache.Where(new Func<Business.Connection, bool>(state.Matches)).ToList();
             if (connection.IntelligentCacheAction == IntelligentCacheAction.Cache)
                 ConnectionManager.connectionCache.Add(connection);
             else if (ConnectionDefinitionManager.IsGroupType(connection, false))
