@@ -915,17 +915,17 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// Pings the host of an entry before its VPN is opened.
         /// </summary>
-        private sealed class bnv
+        private sealed class VpnPingState
         {
-            public Connection cim;
+            public Connection Connection;
 
-            public bool b;
+            public bool IsOnline;
 
-            public VpnResult c;
+            public VpnResult VpnResult;
 
-            public void a()
+            public void Ping()
             {
-                b = PingManager.IsOnline(cim.ToIsOnlineParameter());
+                IsOnline = PingManager.IsOnline(Connection.ToIsOnlineParameter());
             }
         }
 

@@ -140,18 +140,18 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         private static bool PingVPN(Business.Connection connection, ref Business.VpnResult vpnResult)
         {
-            ConnectionManager.bnv state = new ConnectionManager.bnv();
-            state.cim = connection;
-            if (string.IsNullOrEmpty(ConnectionTypeManager.GetHost(state.cim)))
+            ConnectionManager.VpnPingState state = new ConnectionManager.VpnPingState();
+            state.Connection = connection;
+            if (string.IsNullOrEmpty(ConnectionTypeManager.GetHost(state.Connection)))
             {
                 LogManager.LogInfo(Daldevel.RemoteDesktopManager.Properties.MsgResources.UnableToDetectTheHostAvailability);
                 return false;
             }
-            state.b = false;
-            state.c = vpnResult;
-            Kernel.UIService.ShowWaitProgress(Daldevel.RemoteDesktopManager.Properties.MsgResources.PingForVPN, new Action(state.a));
-            vpnResult = state.c;
-            return state.b;
+            state.IsOnline = false;
+            state.VpnResult = vpnResult;
+            Kernel.UIService.ShowWaitProgress(Daldevel.RemoteDesktopManager.Properties.MsgResources.PingForVPN, new Action(state.Ping));
+            vpnResult = state.VpnResult;
+            return state.IsOnline;
         }
 
         private static bool ResolveAlternateHost(Business.Connection connection)
