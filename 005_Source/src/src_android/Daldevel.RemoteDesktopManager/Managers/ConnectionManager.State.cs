@@ -932,13 +932,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// Removes a replaced entry from the cache.
         /// </summary>
-        private sealed class bnn
+        private sealed class ReplacedEntryRemover
         {
-            public static readonly bnn cgi = new bnn();
+            public static readonly ReplacedEntryRemover Instance = new ReplacedEntryRemover();
 
-            public static Action<Connection> chn;
+            public static Action<Connection> RemoveAction;
 
-            public void ae(Connection connection)
+            public void Remove(Connection connection)
             {
                 connectionCache.RemoveAll(cached => cached == connection);
             }

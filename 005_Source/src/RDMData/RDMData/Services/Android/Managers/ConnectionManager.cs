@@ -116,7 +116,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 ConnectionManager.connectionCache.Add(connection);
             else if (ConnectionDefinitionManager.IsGroupType(connection, false))
                 ConnectionManager.ReplaceCachedGroup(connection, ConnectionManager.connectionCache, true);
-            connections.ForEach(ConnectionManager.bnn.chn ?? (ConnectionManager.bnn.chn = new Action<Business.Connection>(ConnectionManager.bnn.cgi.ae)));
+            connections.ForEach(ConnectionManager.ReplacedEntryRemover.RemoveAction ?? (ConnectionManager.ReplacedEntryRemover.RemoveAction = new Action<Business.Connection>(ConnectionManager.ReplacedEntryRemover.Instance.Remove)));
             if (mergeOfflineChanges)
                 OfflineManager.Merge(connection, (Business.DataSources.BaseConnectionDataSource) null);
             if (connection.IntelligentCacheAction != IntelligentCacheAction.Close)
