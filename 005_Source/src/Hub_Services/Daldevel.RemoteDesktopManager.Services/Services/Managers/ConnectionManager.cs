@@ -176,9 +176,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             var interval = DataSource.AutoRefreshInterval;
 
-            if (interval < 30000)
+            if (interval < MinimumAutoRefreshInterval)
             {
-                interval = 30000;
+                interval = MinimumAutoRefreshInterval;
             }
 
             ThreadManager.Invoke(() =>
