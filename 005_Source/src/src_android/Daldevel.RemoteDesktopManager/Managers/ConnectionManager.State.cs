@@ -11,8 +11,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
     /// <summary>
     /// The state of <see cref="ConnectionManager"/> that its pieces share (the connection cache, the loaded data source, the
-    /// group caches, the counts) and the helpers they call under the short names the pieces use. Where a piece calls a
-    /// helper under one name and another piece holds it under another, the short name hands on to that helper.
+    /// group caches, the counts) and the helpers they call.
     /// </summary>
     public static partial class ConnectionManager
     {
@@ -793,7 +792,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         }
 
         /// <summary>
-        /// The connection cache under the short names the pieces use; changes are announced unless a refresh holds them back.
+        /// The connection cache as the pieces use it; changes are announced unless a refresh holds them back.
         /// </summary>
         internal class ConnectionCacheView : ConnectionCacheClass
         {
