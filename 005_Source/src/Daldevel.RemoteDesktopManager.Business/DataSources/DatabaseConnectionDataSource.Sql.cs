@@ -23,12 +23,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// <summary>
         /// The address the host name of the server resolved to (resolved once).
         /// </summary>
-        private string csb;
+        private string resolvedHostIP;
 
         /// <summary>
         /// Whether the server keeps its data encrypted (read once).
         /// </summary>
-        private bool? crm;
+        private bool? isServerEncrypted;
 
         #region Dialect
 

@@ -16,12 +16,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public bool IsServerEncrypted()
         {
-            if (!crm.HasValue)
+            if (!isServerEncrypted.HasValue)
             {
-                crm = Convert.ToBoolean(ExecuteScalar<string>(string.Format("SELECT IsCrm FROM {0}{1} WHERE ID = 0", SQLTablePrefix, "Information")));
+                isServerEncrypted = Convert.ToBoolean(ExecuteScalar<string>(string.Format("SELECT IsCrm FROM {0}{1} WHERE ID = 0", SQLTablePrefix, "Information")));
             }
 
-            return crm.Value;
+            return isServerEncrypted.Value;
         }
 
         public void LogDebug(Exception ex)

@@ -141,11 +141,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 return null;
             }
 
-            if (csb == null)
+            if (resolvedHostIP == null)
             {
-                this.csb = Kernel.PingService.ResolveHostIP(hostname) ?? hostname;
+                this.resolvedHostIP = Kernel.PingService.ResolveHostIP(hostname) ?? hostname;
             }
-            return csb;
+            return resolvedHostIP;
         }      
 
         #endregion
