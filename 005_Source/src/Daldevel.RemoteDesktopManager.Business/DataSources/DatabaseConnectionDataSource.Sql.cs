@@ -35,18 +35,18 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// <summary>
         /// The current date and time on the server.
         /// </summary>
-        internal virtual string x => "CURRENT_TIMESTAMP";
+        internal virtual string CurrentTimestampSql => "CURRENT_TIMESTAMP";
 
         /// <summary>
         /// The column of the data source settings that holds the ID of the data source.
         /// </summary>
-        internal virtual string y => "DataSourceID";
+        internal virtual string DataSourceIDColumn => "DataSourceID";
 
         /// <summary>
         /// The condition that keeps the rows of the current repository (the global repository and, for the default
         /// repository, the rows of no repository included).
         /// </summary>
-        internal virtual string w => string.IsNullOrEmpty(SQLRepositoryFilter)
+        internal virtual string RepositoryFilterCondition => string.IsNullOrEmpty(SQLRepositoryFilter)
             ? "(RepositoryID = @REPOSITORYID OR RepositoryID = @GLOBALREPOSITORYID OR (RepositoryID IS NULL AND @REPOSITORYID = @DEFAULTREPOSITORYID))"
             : SQLRepositoryFilter;
 

@@ -328,7 +328,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             dbCommandList.Add(CreateParameter("@LoggedUserName", ToDBString(SecurityManager.CurrentLoggedUserName)));
             dbCommandList.Add(CreateParameter("@CreatorUserName", ToDBString(SecurityManager.CurrentWindowsUserName)));
 
-            ExecuteNonQuery(string.Format("INSERT INTO {0}DATA_SOURCE_SETTINGS ([{1}], [SettingsState], [Description], [DataSourceKeywords], [DataSourceType], [CreatorUserName], [LoggedUserName]) VALUES (@DataSourceID, @Settings, @Description, @DataSourceKeywords, @DataSourceType, @CreatorUserName, @LoggedUserName)", SQLTablePrefix, y),
+            ExecuteNonQuery(string.Format("INSERT INTO {0}DATA_SOURCE_SETTINGS ([{1}], [SettingsState], [Description], [DataSourceKeywords], [DataSourceType], [CreatorUserName], [LoggedUserName]) VALUES (@DataSourceID, @Settings, @Description, @DataSourceKeywords, @DataSourceType, @CreatorUserName, @LoggedUserName)", SQLTablePrefix, DataSourceIDColumn),
                 dbTransaction, dbCommandList.ToArray());
         }
 

@@ -92,7 +92,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     {
                         DatabaseParent.OpenConnection(conn);
                         {
-                            string sql = String.Format("select ConnectionID,UserID,State,ExpirationDate,MachineName from {0}ConnectionState where RepositoryID = @RepositoryID and(expirationDate>{1} or expirationDate is null)", DatabaseParent.SQLTablePrefix, DatabaseParent.x, DatabaseParent.SQLGetDateAdd("dd", 60 * 24 * 31, DatabaseParent.x));
+                            string sql = String.Format("select ConnectionID,UserID,State,ExpirationDate,MachineName from {0}ConnectionState where RepositoryID = @RepositoryID and(expirationDate>{1} or expirationDate is null)", DatabaseParent.SQLTablePrefix, DatabaseParent.CurrentTimestampSql, DatabaseParent.SQLGetDateAdd("dd", 60 * 24 * 31, DatabaseParent.CurrentTimestampSql));
                             using (IDataReader r = DatabaseParent.ExecuteReader(sql, conn, param))
                             {
                                 while (r.Read())

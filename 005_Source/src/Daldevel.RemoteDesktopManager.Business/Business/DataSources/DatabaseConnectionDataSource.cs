@@ -185,9 +185,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             string repositoryFilter = string.Empty;
             if (includeMovedToOtherRepo)
             {
-                repositoryFilter = String.Format(@"AND NOT EXISTS (SELECT 1 FROM [{0}_REPOSITORYMOVE] as rm WITH (READUNCOMMITTED) WHERE rm.REPOSITORYMOVENEWID = {0}.{1}ID)", tableAlias, w);
+                repositoryFilter = String.Format(@"AND NOT EXISTS (SELECT 1 FROM [{0}_REPOSITORYMOVE] as rm WITH (READUNCOMMITTED) WHERE rm.REPOSITORYMOVENEWID = {0}.{1}ID)", tableAlias, RepositoryFilterCondition);
             }
-            dbCommand.CommandText = dbCommand.CommandText.Replace("{filter}", string.Format(" {0} {1}{2}", filterPrefix, w, repositoryFilter));
+            dbCommand.CommandText = dbCommand.CommandText.Replace("{filter}", string.Format(" {0} {1}{2}", filterPrefix, RepositoryFilterCondition, repositoryFilter));
           
             tableAlias = tableAlias == "c" ? String.Empty : tableAlias;
 

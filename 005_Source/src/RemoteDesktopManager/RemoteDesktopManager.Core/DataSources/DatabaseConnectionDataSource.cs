@@ -263,7 +263,7 @@ AND
 						ON v.id1 = CONNECTIONGROUP_ID
 					EXCEPT SELECT ID FROM [vConnection] WHERE VaultConnectionExcluded = @VaultConnectionExcluded AND RepositoryID = @RepositoryId
 )";
-                return this.GetData(string.Format(diagnosticSql, this.SQLTablePrefix, this.w, Daldevel.RemoteDesktopManager.DatabaseConstants.VaultConnectionExcludedColName, "@SubjectId"), sqlParameters);
+                return this.GetData(string.Format(diagnosticSql, this.SQLTablePrefix, this.RepositoryFilterCondition, Daldevel.RemoteDesktopManager.DatabaseConstants.VaultConnectionExcludedColName, "@SubjectId"), sqlParameters);
             }
         }
 
@@ -334,7 +334,7 @@ AND
             }
             else
             {
-                string whereClause = string.Format(" WHERE {0}", this.w);
+                string whereClause = string.Format(" WHERE {0}", this.RepositoryFilterCondition);
 
                 IDbDataParameter operationIDParam = this.CreateParameter("@OperationId", this.GetGuidValue(this.RepositoryID, ConnectionDefinitionManager.DefaultRepositoryID));
                 IDbDataParameter subjectIdParam = this.CreateParameter("@SubjectId", this.GetGuidValue(ConnectionDefinitionManager.DefaultRepositoryID));

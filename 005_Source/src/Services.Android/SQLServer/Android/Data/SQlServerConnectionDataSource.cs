@@ -718,7 +718,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         [DefaultValue(false)]
         public bool UserNameEditable { get; set; }
 
-        internal override string w => global::k.a(58827);
+        internal override string RepositoryFilterCondition => global::k.a(58827);
 
         protected override bool SupportAttachmentCount => true;
 
