@@ -53,7 +53,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// <summary>
         /// What goes before the columns of a SELECT that returns at most <paramref name="count"/> rows (none by default).
         /// </summary>
-        internal virtual string ac(int count = 1)
+        internal virtual string GetTopClause(int count = 1)
         {
             return string.Empty;
         }
@@ -61,14 +61,14 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// <summary>
         /// What ends a SELECT that returns at most <paramref name="count"/> rows, when the database does not limit them up front.
         /// </summary>
-        internal virtual string ae(int count = 1)
+        internal virtual string GetLimitClause(int count = 1)
         {
             if (count < 1)
             {
                 count = 1;
             }
 
-            return string.IsNullOrEmpty(ac(count)) ? "LIMIT " + count : string.Empty;
+            return string.IsNullOrEmpty(GetTopClause(count)) ? "LIMIT " + count : string.Empty;
         }
 
         internal virtual string ab(string connectionString, string database = null, int? timeout = null)

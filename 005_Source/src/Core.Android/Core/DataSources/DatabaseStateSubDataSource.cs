@@ -132,9 +132,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 string sql = "SELECT ConnectionID, RepositoryID, UserID, State, Comment, ExpirationDate, MachineName, CreationDate, CreationUsername, CreationLoggedUserName "
                     + "FROM {0}ConnectionState";
 
-                sql = sql.Replace("SELECT ", "SELECT " + DatabaseParent.ac(1) + " ");
+                sql = sql.Replace("SELECT ", "SELECT " + DatabaseParent.GetTopClause(1) + " ");
 
-                sql += " WHERE ConnectionID = @ConnectionID AND State = @State AND (ExpirationDate IS NULL OR ExpirationDate > @ExpirationDate) ORDER BY CreationDate DESC " + DatabaseParent.ae(1);
+                sql += " WHERE ConnectionID = @ConnectionID AND State = @State AND (ExpirationDate IS NULL OR ExpirationDate > @ExpirationDate) ORDER BY CreationDate DESC " + DatabaseParent.GetLimitClause(1);
 
                 IDbDataParameter[] param = new IDbDataParameter[]
                     {
@@ -204,9 +204,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 string sql = "SELECT ConnectionID, RepositoryID, UserID, State, MachineName, CreationDate, CreationUsername, CreationLoggedUserName "
                     + "FROM {0}ConnectionState";
 
-                sql = sql.Replace("SELECT ", "SELECT " + DatabaseParent.ac(1) + " ");
+                sql = sql.Replace("SELECT ", "SELECT " + DatabaseParent.GetTopClause(1) + " ");
 
-                sql += " WHERE ConnectionID = @ConnectionID AND (State = @State) AND (ExpirationDate IS NULL OR ExpirationDate > @ExpirationDate) ORDER BY CreationDate DESC " + DatabaseParent.ae(1);
+                sql += " WHERE ConnectionID = @ConnectionID AND (State = @State) AND (ExpirationDate IS NULL OR ExpirationDate > @ExpirationDate) ORDER BY CreationDate DESC " + DatabaseParent.GetLimitClause(1);
 
                 IDbDataParameter[] param = new IDbDataParameter[]
                     {

@@ -59,7 +59,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             return builder.ToString();
         }
 
-        internal override string ac(int count = 1)
+        internal override string GetTopClause(int count = 1)
         {
             if (count < 1)
                 count = 1;
