@@ -71,9 +71,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             return string.IsNullOrEmpty(GetTopClause(count)) ? "LIMIT " + count : string.Empty;
         }
 
-        internal virtual string ab(string connectionString, string database = null, int? timeout = null)
+        internal virtual string GetConnectionStringWithAppendDatabaseParameters(string connectionString, string database = null, int? connectionTimeout = null)
         {
-            if (string.IsNullOrEmpty(connectionString) || (database == null && timeout == null))
+            if (string.IsNullOrEmpty(connectionString) || (database == null && connectionTimeout == null))
             {
                 return connectionString;
             }
@@ -84,17 +84,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 builder["Database"] = database;
             }
 
-            if (timeout != null)
+            if (connectionTimeout != null)
             {
-                builder["Connection Timeout"] = timeout.Value;
+                builder["Connection Timeout"] = connectionTimeout.Value;
             }
 
             return builder.ConnectionString;
-        }
-
-        internal virtual string GetConnectionStringWithAppendDatabaseParameters(string connectionString, string database = null, int? connectionTimeout = null)
-        {
-            return ab(connectionString, database, connectionTimeout);
         }
 
         internal virtual string GetDatabaseVersionFormatString(int count = 1)

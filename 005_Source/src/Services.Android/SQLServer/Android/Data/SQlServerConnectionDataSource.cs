@@ -38,7 +38,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             return string.Format(global::k.a(57580), first, second);
         }
 
-        internal override string ab(string connectionString, string database = null, int? timeout = null)
+        internal override string GetConnectionStringWithAppendDatabaseParameters(string connectionString, string database = null, int? timeout = null)
         {
             if (string.IsNullOrEmpty(connectionString)) return connectionString;
 
