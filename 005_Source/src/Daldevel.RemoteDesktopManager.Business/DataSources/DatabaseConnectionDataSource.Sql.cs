@@ -281,11 +281,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             ConvertConnectionInformations(connectionInformations, connections);
         }
 
-        private void i(List<DatabaseConnectionInformation> connectionInformations, List<Connection> connections)
-        {
-            ConvertConnectionInformations(connectionInformations, connections);
-        }
-
         private void TryCreateFavoriteEntriesWithForcedGuid(List<DatabaseConnectionInformation> connectionInformations, List<Connection> connections)
         {
             ConvertConnectionInformations(connectionInformations, connections);
@@ -294,11 +289,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         private static void ExtractLog(DatabaseConnectionInformation connectionInformation)
         {
             ReplaceDebugCredentialValue(connectionInformation);
-        }
-
-        private IDbCommand g(IDbConnection dbConnection, Guid connectionId)
-        {
-            return GetXmlConnectionCommand(dbConnection, connectionId);
         }
 
         /// <summary>
@@ -515,16 +505,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         #endregion
 
         #region User roaming settings
-
-        private void j(Guid userId, UserRoamingSettingType settingType)
-        {
-            UpdateUserRoamingSetting(userId, settingType);
-        }
-
-        private bool l(UserRoamingSettingType settingType)
-        {
-            return UserRoamingSettingExists(settingType);
-        }
 
         private void s(UserRoamingSettingType settingType, string cacheId, string data, Guid userId)
         {

@@ -80,7 +80,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 					bool flag3 = string.IsNullOrEmpty(data);
 					if (flag3)
 					{
-						this.j(guid, settingType);
+						this.UpdateUserRoamingSetting(guid, settingType);
 					}
 					else
 					{
@@ -91,7 +91,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 							guid2 = Guid.NewGuid();
 							cacheId = guid2.ToString();
 						}
-						bool flag5 = this.l(settingType);
+						bool flag5 = this.UserRoamingSettingExists(settingType);
 						if (flag5)
 						{
 							DatabaseConnectionDataSource.z(settingType, cacheId, data, guid);
@@ -205,7 +205,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			{
 				List<Connection> list = new List<Connection>();
 				List<DatabaseConnectionInformation> list2 = new List<DatabaseConnectionInformation>();
-				using (IDbCommand dbCommand = this.g(transaction.Connection, id))
+				using (IDbCommand dbCommand = this.GetXmlConnectionCommand(transaction.Connection, id))
 				{
 					dbCommand.Transaction = transaction;
 					using (DebugStopwatch debugStopwatch = DebugStopwatchManager.Create(this.FormatLogSQL(dbCommand.CommandText), true, ProfilerLevel.SLOW))
@@ -215,7 +215,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 							this.ReadDatabaseConnectionInformation(dataReader, list2);
 						}
 					}
-					this.i(list2, list);
+					this.ConvertConnectionInformations(list2, list);
 				}
 				foreach (DatabaseConnectionInformation databaseConnectionInformation in list2)
 				{
