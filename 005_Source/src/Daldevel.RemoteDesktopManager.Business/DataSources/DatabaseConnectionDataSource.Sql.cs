@@ -506,7 +506,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         #region User roaming settings
 
-        private void s(UserRoamingSettingType settingType, string cacheId, string data, Guid userId)
+        private void InsertUserRoamingSetting(UserRoamingSettingType settingType, string cacheId, string data, Guid userId)
         {
             ExecuteNonQuery(string.Format("INSERT INTO {0}UserRoamingSetting (SettingGuid, SettingName, SettingKey, SettingData) VALUES (@PsId, @SettingName, @SettingKey, @SettingData)", SQLTablePrefix),
                 new[]
@@ -521,7 +521,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// <summary>
         /// Replaces the setting the user already has, in the data source in use.
         /// </summary>
-        private static void z(UserRoamingSettingType settingType, string cacheId, string data, Guid userId)
+        private static void UpdateCurrentUserRoamingSetting(UserRoamingSettingType settingType, string cacheId, string data, Guid userId)
         {
             if (!(ConnectionManager.DataSource is DatabaseConnectionDataSource dataSource))
             {

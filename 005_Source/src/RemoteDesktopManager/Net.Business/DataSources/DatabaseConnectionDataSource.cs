@@ -94,11 +94,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 						bool flag5 = this.UserRoamingSettingExists(settingType);
 						if (flag5)
 						{
-							DatabaseConnectionDataSource.z(settingType, cacheId, data, guid);
+							DatabaseConnectionDataSource.UpdateCurrentUserRoamingSetting(settingType, cacheId, data, guid);
 						}
 						else
 						{
-							this.s(settingType, cacheId, data, guid);
+							this.InsertUserRoamingSetting(settingType, cacheId, data, guid);
 						}
 					}
 				}
