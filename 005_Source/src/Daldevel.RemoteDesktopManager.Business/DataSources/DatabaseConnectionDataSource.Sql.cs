@@ -13,7 +13,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
     /// <summary>
     /// The SQL pieces of <see cref="DatabaseConnectionDataSource"/> that its other pieces and its sub data sources ask
-    /// for, and the helpers they call under names other than those the pieces hold them under (the short name hands on).
+    /// for, and the helpers they call under names other than those the pieces hold them under (the name they call hands on).
     /// Each database overrides the dialect parts it writes differently.
     /// </summary>
     public abstract partial class DatabaseConnectionDataSource : BaseConnectionDataSource, IDatabaseUpdater
