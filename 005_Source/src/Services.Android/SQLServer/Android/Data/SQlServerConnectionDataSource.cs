@@ -1374,7 +1374,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         protected override bool IsReadyToQueryDatabase()
         {
-            if (!this.m_)
+            if (!this.SqlAzure)
                 return this.LoginMode != SqlServerLoginMode.Azure;
 
             return true;
