@@ -646,14 +646,14 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             return this.ExecuteScalar<Guid>("SELECT UserPartID from Version LIMIT 1;").ToString();
         }
 
-        private string GetConnectionString(string bcm)
+        private string GetConnectionString(string password)
         {
             var builder = new SqliteConnectionStringBuilder();
             builder.DataSource = DatabasePathExpanded;
 
-            if (!string.IsNullOrEmpty(bcm))
+            if (!string.IsNullOrEmpty(password))
             {
-                builder.Password = bcm;
+                builder.Password = password;
             }
 
             return InjectAdvancedSettings(builder.ConnectionString);
