@@ -150,11 +150,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             return MinVersion;
         }
 
-        private List<DatabaseConnectionInformation> ReadDataSource(IDbCommand cmd, out List<Connection> conn, out byte[] configVersion, out int cachedCount, out RepositoryEntity aro)
+        private List<DatabaseConnectionInformation> ReadDataSource(IDbCommand cmd, out List<Connection> conn, out byte[] configVersion, out int cachedCount, out RepositoryEntity repository)
         {
             var resultInfo = new List<DatabaseConnectionInformation>();
             cachedCount = 0;
-            aro = null;
+            repository = null;
             conn = new List<Connection>();
             configVersion = MinVersion;
 
@@ -172,7 +172,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
                     configVersion = LoadConnectionCacheVersion(reader);
 
-                    aro = ReadRepository(reader);
+                    repository = ReadRepository(reader);
                 }
             }
 
