@@ -242,126 +242,126 @@ WHERE `ConnectionHandbookPageID` = @ID;
             this.DataSource.ExecuteNonQuery(sql, parameters.ToArray());
         }
 
-        private static ConnectionHandbookPage ParseHandbookPageFromRow(DataRow ath)
+        private static ConnectionHandbookPage ParseHandbookPageFromRow(DataRow row)
         {
-            var connection = new ConnectionHandbookPage();
+            var page = new ConnectionHandbookPage();
 
-            if (!ath["ConnectionHandbookPageID"].IsNullOrDBNullOrEmpty())
+            if (!row["ConnectionHandbookPageID"].IsNullOrDBNullOrEmpty())
             {
-                connection.ID = ath["ConnectionHandbookPageID"].ToString();
+                page.ID = row["ConnectionHandbookPageID"].ToString();
             }
 
-            if (!ath["ConnectionID"].IsNullOrDBNullOrEmpty())
+            if (!row["ConnectionID"].IsNullOrDBNullOrEmpty())
             {
-                connection.ConnectionID = ath["ConnectionID"].ToString();
+                page.ConnectionID = row["ConnectionID"].ToString();
             }
 
-            if (!ath["Name"].IsNullOrDBNullOrEmpty())
+            if (!row["Name"].IsNullOrDBNullOrEmpty())
             {
-                connection.Name = ath["Name"].ToString();
+                page.Name = row["Name"].ToString();
             }
 
-            if (!ath["Data"].IsNullOrDBNullOrEmpty())
+            if (!row["Data"].IsNullOrDBNullOrEmpty())
             {
-                connection.Data = ath["Data"].ToString();
+                page.Data = row["Data"].ToString();
             }
 
-            if (!ath["SortPriority"].IsNullOrDBNullOrEmpty())
+            if (!row["SortPriority"].IsNullOrDBNullOrEmpty())
             {
-                connection.SortPriority = (int)ath["SortPriority"];
+                page.SortPriority = (int)row["SortPriority"];
             }
 
-            if (!ath["HandbookDefault"].IsNullOrDBNullOrEmpty())
+            if (!row["HandbookDefault"].IsNullOrDBNullOrEmpty())
             {
-                connection.Default = Convert.ToBoolean(ath["HandbookDefault"]);
-            }
-
-
-            if (!ath["CreationDate"].IsNullOrDBNullOrEmpty())
-            {
-                connection.CreationDate = DateTime.Parse(ath["CreationDate"].ToString());
-            }
-
-            if (!ath["CreationUser"].IsNullOrDBNullOrEmpty())
-            {
-                connection.CreationUsername = ath["CreationUser"].ToString();
-            }
-
-            if (!ath["CreationLoginUser"].IsNullOrDBNullOrEmpty())
-            {
-                connection.CreationLoggedUsername = ath["CreationLoginUser"].ToString();
-            }
-
-            if (!ath["ModifiedDate/*ModifiedDateTime*/"].IsNullOrDBNullOrEmpty())
-            {
-                connection.ModifiedDate = DateTime.Parse(ath["ModifiedDate/*ModifiedDateTime*/"].ToString());
-            }
-
-            if (!ath["ModifiedUser"].IsNullOrDBNullOrEmpty())
-            {
-                connection.ModifiedUsername = ath["ModifiedUser"].ToString();
+                page.Default = Convert.ToBoolean(row["HandbookDefault"]);
             }
 
 
-            if (!ath["ModifiedLoginUser"].IsNullOrDBNullOrEmpty())
+            if (!row["CreationDate"].IsNullOrDBNullOrEmpty())
             {
-                connection.ModifiedLoggedUsername = ath["ModifiedLoginUser"].ToString();
+                page.CreationDate = DateTime.Parse(row["CreationDate"].ToString());
             }
 
-            return connection;
+            if (!row["CreationUser"].IsNullOrDBNullOrEmpty())
+            {
+                page.CreationUsername = row["CreationUser"].ToString();
+            }
+
+            if (!row["CreationLoginUser"].IsNullOrDBNullOrEmpty())
+            {
+                page.CreationLoggedUsername = row["CreationLoginUser"].ToString();
+            }
+
+            if (!row["ModifiedDate/*ModifiedDateTime*/"].IsNullOrDBNullOrEmpty())
+            {
+                page.ModifiedDate = DateTime.Parse(row["ModifiedDate/*ModifiedDateTime*/"].ToString());
+            }
+
+            if (!row["ModifiedUser"].IsNullOrDBNullOrEmpty())
+            {
+                page.ModifiedUsername = row["ModifiedUser"].ToString();
+            }
+
+
+            if (!row["ModifiedLoginUser"].IsNullOrDBNullOrEmpty())
+            {
+                page.ModifiedLoggedUsername = row["ModifiedLoginUser"].ToString();
+            }
+
+            return page;
         }
 
-        private static ConnectionHandbookPageHistory ParseHandbookPageHistoryFromRow(DataRow ati)
+        private static ConnectionHandbookPageHistory ParseHandbookPageHistoryFromRow(DataRow row)
         {
-            var connection = new ConnectionHandbookPageHistory();
+            var history = new ConnectionHandbookPageHistory();
 
-            if (!ati["ConnectionHandbookPageHistoryID"].IsNullOrDBNullOrEmpty())
+            if (!row["ConnectionHandbookPageHistoryID"].IsNullOrDBNullOrEmpty())
             {
-                connection.ID = ati["ConnectionHandbookPageHistoryID"].ToString();
+                history.ID = row["ConnectionHandbookPageHistoryID"].ToString();
             }
 
-            if (!ati["ConnectionHandbookPageID"].IsNullOrDBNullOrEmpty())
+            if (!row["ConnectionHandbookPageID"].IsNullOrDBNullOrEmpty())
             {
-                connection.ConnectionHandbookPageID = ati["ConnectionHandbookPageID"].ToString();
+                history.ConnectionHandbookPageID = row["ConnectionHandbookPageID"].ToString();
             }
 
-            if (!ati["ConnectionID"].IsNullOrDBNullOrEmpty())
+            if (!row["ConnectionID"].IsNullOrDBNullOrEmpty())
             {
-                connection.ConnectionID = ati["ConnectionID"].ToString();
+                history.ConnectionID = row["ConnectionID"].ToString();
             }
 
-            if (!ati["Name"].IsNullOrDBNullOrEmpty())
+            if (!row["Name"].IsNullOrDBNullOrEmpty())
             {
-                connection.Name = ati["Name"].ToString();
+                history.Name = row["Name"].ToString();
             }
 
-            if (!ati["Data"].IsNullOrDBNullOrEmpty())
+            if (!row["Data"].IsNullOrDBNullOrEmpty())
             {
-                connection.Data = ati["Data"].ToString();
+                history.Data = row["Data"].ToString();
             }
 
-            if (!ati["ModifiedDate/*ModifiedDateTime*/"].IsNullOrDBNullOrEmpty())
+            if (!row["ModifiedDate/*ModifiedDateTime*/"].IsNullOrDBNullOrEmpty())
             {
-                connection.ModifiedDate = DateTime.Parse(ati["ModifiedDate/*ModifiedDateTime*/"].ToString());
+                history.ModifiedDate = DateTime.Parse(row["ModifiedDate/*ModifiedDateTime*/"].ToString());
             }
 
-            if (!ati["ModifiedUser"].IsNullOrDBNullOrEmpty())
+            if (!row["ModifiedUser"].IsNullOrDBNullOrEmpty())
             {
-                connection.ModifiedUsername = ati["ModifiedUser"].ToString();
+                history.ModifiedUsername = row["ModifiedUser"].ToString();
             }
 
 
-            if (!ati["ModifiedLoginUser"].IsNullOrDBNullOrEmpty())
+            if (!row["ModifiedLoginUser"].IsNullOrDBNullOrEmpty())
             {
-                connection.ModifiedLoggedUsername = ati["ModifiedLoginUser"].ToString();
+                history.ModifiedLoggedUsername = row["ModifiedLoginUser"].ToString();
             }
 
-            if (!ati["HistoryType"].IsNullOrDBNullOrEmpty())
+            if (!row["HistoryType"].IsNullOrDBNullOrEmpty())
             {
-                connection.HistoryType = ati["HistoryType"].ToString();
+                history.HistoryType = row["HistoryType"].ToString();
             }
 
-            return connection;
+            return history;
         }
 
     }
