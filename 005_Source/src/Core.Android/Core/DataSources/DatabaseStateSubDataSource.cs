@@ -284,7 +284,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 }
                 catch (System.Data.SqlClient.SqlException sqlException)
                 {
-                    if (ErrorManager.IsSQLException(sqlException, new int[] { 2601 }))
+                    if (ErrorManager.IsSQLException(sqlException, Resources.Constants.SQLErrorNumberDuplicateKey))
                     {
                         return true;
                     }
