@@ -33,7 +33,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 connection.ID != Guid.Empty &&
                 CheckOutExists(connection.ID) == false)
             {
-                IDbDataParameter[] param_ = new IDbDataParameter[]
+                IDbDataParameter[] parameters = new IDbDataParameter[]
                     {
                         DatabaseParent.CreateParameter("ConnectionStateID", Guid.NewGuid()),
                         DatabaseParent.CreateParameter("ConnectionID", connection.ID),
@@ -49,7 +49,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     };
                 string sqlReset = "INSERT INTO {0}ConnectionState (ConnectionStateID, ConnectionID, RepositoryID, UserID, State, Comment, ExpirationDate, MachineName, CreationDate, CreationUserName, CreationLoggedUserName) "
                                   + "VALUES (@ConnectionStateID, @ConnectionID, @RepositoryID, @UserID, @State, @Comment, @ExpirationDate, @MachineName, @CreationDate, @CreationUsername, @CreationLoggedUserName)";
-                DatabaseParent.ExecuteNonQuery(string.Format(sqlReset, DatabaseParent.SQLTablePrefix), param_);
+                DatabaseParent.ExecuteNonQuery(string.Format(sqlReset, DatabaseParent.SQLTablePrefix), parameters);
                 return true;
             }
 
@@ -263,7 +263,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
                 DateTime expireDate = DateTime.UtcNow.AddMinutes(5);
 
-                IDbDataParameter[] param_ = new IDbDataParameter[]
+                IDbDataParameter[] parameters = new IDbDataParameter[]
                     {
                         DatabaseParent.CreateParameter("ConnectionStateID", Guid.NewGuid()),
                         DatabaseParent.CreateParameter("ConnectionID", connection.ID),
@@ -280,7 +280,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                                   + "VALUES (@ConnectionStateID, @ConnectionID, @RepositoryID, @UserID, @State, @ExpirationDate, @MachineName, @CreationDate, @CreationUsername, @CreationLoggedUserName)";
                 try
                 {
-                    DatabaseParent.ExecuteNonQuery(string.Format(sqlReset, DatabaseParent.SQLTablePrefix), param_);
+                    DatabaseParent.ExecuteNonQuery(string.Format(sqlReset, DatabaseParent.SQLTablePrefix), parameters);
                 }
                 catch (System.Data.SqlClient.SqlException sqlException)
                 {
