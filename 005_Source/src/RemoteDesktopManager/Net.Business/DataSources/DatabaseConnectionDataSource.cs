@@ -21,8 +21,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		{
 			using (IDbConnection dbConnection = this.CreateDbConnection(connectionString))
 			{
-				bool flag = dbConnection == null;
-				if (!flag)
+				if (dbConnection != null)
 				{
 					this.OpenConnection(dbConnection);
 					using (IDbTransaction dbTransaction = dbConnection.BeginTransaction())
@@ -46,8 +45,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		{
 			using (IDbConnection dbConnection = this.CreateDbConnection(default(int?)))
 			{
-				bool flag = dbConnection == null;
-				if (!flag)
+				if (dbConnection != null)
 				{
 					this.OpenConnection(dbConnection);
 					using (IDbTransaction dbTransaction = dbConnection.BeginTransaction())
@@ -69,30 +67,23 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public override void SaveUserRoamingSettings(UserRoamingSettingType settingType, string cacheId, string data)
 		{
-			bool flag = OfflineManager.IsOffline;
-			if (!flag)
+			if (!OfflineManager.IsOffline)
 			{
 				Guid? userInfoID = SecurityManager.UserInfoID;
 				Guid guid = (userInfoID != null) ? userInfoID.GetValueOrDefault() : Guid.Empty;
-				bool flag2 = guid == Guid.Empty;
-				if (!flag2)
+				if (guid != Guid.Empty)
 				{
-					bool flag3 = string.IsNullOrEmpty(data);
-					if (flag3)
+					if (string.IsNullOrEmpty(data))
 					{
 						this.UpdateUserRoamingSetting(guid, settingType);
 					}
 					else
 					{
-						bool flag4 = string.IsNullOrEmpty(cacheId);
-						Guid guid2;
-						if (flag4)
+						if (string.IsNullOrEmpty(cacheId))
 						{
-							guid2 = Guid.NewGuid();
-							cacheId = guid2.ToString();
+							cacheId = Guid.NewGuid().ToString();
 						}
-						bool flag5 = this.UserRoamingSettingExists(settingType);
-						if (flag5)
+						if (this.UserRoamingSettingExists(settingType))
 						{
 							DatabaseConnectionDataSource.UpdateCurrentUserRoamingSetting(settingType, cacheId, data, guid);
 						}
@@ -114,8 +105,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 				{
 					schemaXml = this.GetSchemaXml();
 				}
-				bool flag = RDMOManager.SendSchemaMessage(schemaXml, body);
-				if (flag)
+				if (RDMOManager.SendSchemaMessage(schemaXml, body))
 				{
 					UIService.ShowMessage(MsgResources.YourDatabaseSchemaWasSentToUsForAnalysisThankYou);
 				}
@@ -144,30 +134,26 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public string[] SplitConnectionString(string connectionString)
 		{
-			bool flag = false;
+			bool inQuotes = false;
 			char c = '\0';
 			List<char> list = new List<char>();
 			List<string> list2 = new List<string>();
 			int num = 0;
 			while (num < connectionString.Length)
 			{
-				bool flag2 = !flag;
-				bool flag3 = connectionString[num] == '\'' || connectionString[num] == '"';
-				bool flag4 = flag && connectionString[num] == c;
-				bool flag6 = connectionString[num] == ';';
-				if (flag2 && flag3)
+				if (!inQuotes && (connectionString[num] == '\'' || connectionString[num] == '"'))
 				{
 					c = connectionString[num];
-					flag = true;
+					inQuotes = true;
 					list.Add(connectionString[num]);
 				}
-				else if (flag4)
+				else if (inQuotes && connectionString[num] == c)
 				{
 					c = '\0';
-					flag = false;
+					inQuotes = false;
 					list.Add(connectionString[num]);
 				}
-				else if (!flag && flag6)
+				else if (!inQuotes && connectionString[num] == ';')
 				{
 					list2.Add(new string(list.ToArray()));
 					list.Clear();
@@ -227,9 +213,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		internal virtual DataSourceSettings GetDataSourceSettings(IDbTransaction dbTransaction)
 		{
-			bool flag = !this.SupportStoredDataSourceSettings;
 			DataSourceSettings result;
-			if (flag)
+			if (!this.SupportStoredDataSourceSettings)
 			{
 				result = new DataSourceSettings
 				{
@@ -261,8 +246,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		protected void AddParameters(IDbCommand dbCommand, IDbDataParameter[] dbParameters)
 		{
-			bool flag = ArrayUtils.IsNullOrEmpty(dbParameters);
-			if (!flag)
+			if (!ArrayUtils.IsNullOrEmpty(dbParameters))
 			{
 				IDbDataParameter[] array = dbParameters;
 				for (int i = 0; i < array.Length; i++)
@@ -275,9 +259,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		protected string FormatLogSQL(IDbCommand command)
 		{
-			bool flag = BusinessManager.OptionService.IsProfilerLevel(ProfilerLevel.SLOW);
 			string result;
-			if (flag)
+			if (BusinessManager.OptionService.IsProfilerLevel(ProfilerLevel.SLOW))
 			{
 				string text = "SQL: " + command.CommandText;
 				IEnumerable<IDataParameter> source = command.Parameters.Cast<IDataParameter>();
@@ -316,16 +299,14 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		protected static int ReadInt(IDataReader dataReader, int columnIndex)
 		{
-			bool flag = dataReader == null;
 			int result;
-			if (flag)
+			if (dataReader == null)
 			{
 				result = 0;
 			}
 			else
 			{
-				bool flag2 = dataReader.IsDBNull(columnIndex);
-				if (flag2)
+				if (dataReader.IsDBNull(columnIndex))
 				{
 					result = 0;
 				}
@@ -339,24 +320,21 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		protected Guid? ReadNullGuid(IDataReader dataReader, int columnIndex)
 		{
-			bool flag = dataReader == null;
 			Guid? result;
-			if (flag)
+			if (dataReader == null)
 			{
 				result = null;
 			}
 			else
 			{
-				bool flag2 = dataReader.IsDBNull(columnIndex);
-				if (flag2)
+				if (dataReader.IsDBNull(columnIndex))
 				{
 					result = null;
 				}
 				else
 				{
 					object value = dataReader.GetValue(columnIndex);
-					bool flag3 = value is Guid;
-					if (flag3)
+					if (value is Guid)
 					{
 						result = new Guid?((Guid)value);
 					}
@@ -371,16 +349,14 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		protected static string ReadNullString(IDataReader dataReader, int columnIndex)
 		{
-			bool flag = dataReader == null;
 			string result;
-			if (flag)
+			if (dataReader == null)
 			{
 				result = null;
 			}
 			else
 			{
-				bool flag2 = dataReader.IsDBNull(columnIndex);
-				if (flag2)
+				if (dataReader.IsDBNull(columnIndex))
 				{
 					result = null;
 				}
@@ -394,23 +370,20 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		protected static object ToDBString(string value, int maxLength = 0)
 		{
-			bool flag = value == null;
 			object result;
-			if (flag)
+			if (value == null)
 			{
 				result = DBNull.Value;
 			}
 			else
 			{
-				bool flag2 = maxLength <= 0;
-				if (flag2)
+				if (maxLength <= 0)
 				{
 					result = value;
 				}
 				else
 				{
-					bool flag3 = value.Length < maxLength;
-					if (flag3)
+					if (value.Length < maxLength)
 					{
 						result = value;
 					}
@@ -425,9 +398,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		protected static object ToDBString(string value)
 		{
-			bool flag = value == null;
 			object result;
-			if (flag)
+			if (value == null)
 			{
 				result = DBNull.Value;
 			}
@@ -440,8 +412,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		protected void AddParameter(IDbCommand dbCommand, string name, object value)
 		{
-			bool flag = dbCommand == null;
-			if (!flag)
+			if (dbCommand != null)
 			{
 				IDbDataParameter dbDataParameter = dbCommand.CreateParameter();
 				dbDataParameter.ParameterName = name;
