@@ -136,8 +136,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		{
 			bool inQuotes = false;
 			char c = '\0';
-			List<char> list = new List<char>();
-			List<string> list2 = new List<string>();
+			List<char> part = new List<char>();
+			List<string> parts = new List<string>();
 			int num = 0;
 			while (num < connectionString.Length)
 			{
@@ -145,30 +145,30 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 				{
 					c = connectionString[num];
 					inQuotes = true;
-					list.Add(connectionString[num]);
+					part.Add(connectionString[num]);
 				}
 				else if (inQuotes && connectionString[num] == c)
 				{
 					c = '\0';
 					inQuotes = false;
-					list.Add(connectionString[num]);
+					part.Add(connectionString[num]);
 				}
 				else if (!inQuotes && connectionString[num] == ';')
 				{
-					list2.Add(new string(list.ToArray()));
-					list.Clear();
+					parts.Add(new string(part.ToArray()));
+					part.Clear();
 				}
 				else
 				{
-					list.Add(connectionString[num]);
+					part.Add(connectionString[num]);
 				}
 				num++;
 			}
-			if (list.Count > 0)
+			if (part.Count > 0)
 			{
-				list2.Add(new string(list.ToArray()));
+				parts.Add(new string(part.ToArray()));
 			}
-			return list2.ToArray();
+			return parts.ToArray();
 		}
 
 		public virtual string SQLGetDateAdd(string datepart, int number, string dateString)
@@ -189,8 +189,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		{
 			using (DebugStopwatch loadStopwatch = DebugStopwatchManager.Create("DatabaseConnectionDataSource.GetConnections", true, ProfilerLevel.NORMAL))
 			{
-				List<Connection> list = new List<Connection>();
-				List<DatabaseConnectionInformation> list2 = new List<DatabaseConnectionInformation>();
+				List<Connection> connections = new List<Connection>();
+				List<DatabaseConnectionInformation> connectionInformations = new List<DatabaseConnectionInformation>();
 				using (IDbCommand dbCommand = this.GetXmlConnectionCommand(transaction.Connection, id))
 				{
 					dbCommand.Transaction = transaction;
@@ -198,16 +198,16 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 					{
 						using (IDataReader dataReader = dbCommand.ExecuteReader())
 						{
-							this.ReadDatabaseConnectionInformation(dataReader, list2);
+							this.ReadDatabaseConnectionInformation(dataReader, connectionInformations);
 						}
 					}
-					this.ConvertConnectionInformations(list2, list);
+					this.ConvertConnectionInformations(connectionInformations, connections);
 				}
-				foreach (DatabaseConnectionInformation databaseConnectionInformation in list2)
+				foreach (DatabaseConnectionInformation databaseConnectionInformation in connectionInformations)
 				{
 					databaseConnectionInformation.Dispose();
 				}
-				return list.ToArray();
+				return connections.ToArray();
 			}
 		}
 
@@ -445,12 +445,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			if (isVersionHistorySupported)
 			{
 				string commandText = string.Format("UPDATE {0}MainConnectionTable SET DELETED_UTC = @DELETED_UTC, DELETED_BY_USER = @DELETED_BY_USER, DELETED_BY_WINDOWS_SID = @DELETED_BY_WINDOWS_SID WHERE ID = @CONNECTION_ID;", this.SQLTablePrefix);
-				List<IDbDataParameter> list = new List<IDbDataParameter>();
-				list.Add(this.CreateParameter("DELETED_UTC", DateTime.UtcNow));
-				list.Add(this.CreateParameter("DELETED_BY_WINDOWS_SID", DatabaseConnectionDataSource.ToDBString(SecurityManager.CurrentWindowsUserName)));
-				list.Add(this.CreateParameter("DELETED_BY_USER", DatabaseConnectionDataSource.ToDBString(SecurityManager.CurrentLoggedUserName)));
-				list.Add(this.CreateParameter("CONNECTION_ID", base.GetGuidValue(connection.ID, null)));
-				this.ExecuteNonQuery(commandText, dbTransaction, list.ToArray(), -1);
+				List<IDbDataParameter> parameters = new List<IDbDataParameter>();
+				parameters.Add(this.CreateParameter("DELETED_UTC", DateTime.UtcNow));
+				parameters.Add(this.CreateParameter("DELETED_BY_WINDOWS_SID", DatabaseConnectionDataSource.ToDBString(SecurityManager.CurrentWindowsUserName)));
+				parameters.Add(this.CreateParameter("DELETED_BY_USER", DatabaseConnectionDataSource.ToDBString(SecurityManager.CurrentLoggedUserName)));
+				parameters.Add(this.CreateParameter("CONNECTION_ID", base.GetGuidValue(connection.ID, null)));
+				this.ExecuteNonQuery(commandText, dbTransaction, parameters.ToArray(), -1);
 			}
 			IDbDataParameter[] dbParameters = new IDbDataParameter[]
 			{
