@@ -444,7 +444,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			if (result == null) return false;
 			if (!result.Edited) return false;
 
-			ImportExportManager.ExportToRDMFile(GetDefaultTypeTemplateFilePath(defaultTemplateTypeId, subTemplateId), new Connection[] { conn }, true, true, false);
+			SaveDefaultTypeTemplate(defaultTemplateTypeId, subTemplateId, conn);
 
 			return true;
 		}
@@ -909,11 +909,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return UIResources.lblDefaultTemplate;
 		}
 
-		static void SaveDefaultTypeTemplate(string defaultTemplateTypeId, Connection connection)
+		static void SaveDefaultTypeTemplate(string defaultTemplateTypeId, string subTemplateId, Connection connection)
 		{
 			var connections = new Connection[] { connection };
 
-			var path = GetDefaultTypeTemplateFilePath(defaultTemplateTypeId, null);
+			var path = GetDefaultTypeTemplateFilePath(defaultTemplateTypeId, subTemplateId);
 
 			ImportExportManager.ExportToRDMFile(path, connections, true, true, false);
 		}
