@@ -24,6 +24,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
         private const string PrivateConnectionsCacheIDExtension = ".privateid";
         private const string UserOverridesExtension = ".overrides";
         private const string EngineExtension = ".engine";
+        // The extensions of a data source's offline files (null: the file without one).
+        private static readonly string[] OfflineFileExtensions = new[] { null, SettingsExtension, UserExtension, PrivateConnectionsExtension, PrivateConnectionsCacheIDExtension, UserOverridesExtension, EngineExtension };
 
         private static readonly object _lock = new object();
         private static readonly Dictionary<Guid, Connection> _connections = new Dictionary<Guid, Connection>();
@@ -194,11 +196,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
         public static void ChangeOfflineSecurity(OfflineSecurity offlineSecurity, string offlinePassword, bool promptForPassword)
         {
             // Read the offline files with the current key before it changes.
-            var extensions = new[] { null, SettingsExtension, UserExtension, PrivateConnectionsExtension, PrivateConnectionsCacheIDExtension, UserOverridesExtension, EngineExtension };
             var contents = new List<Tuple<BaseConnectionDataSource, string, string>>();
             foreach (var offlineDataSource in OptionManager.Options.DataSourceList)
             {
-                foreach (var extension in extensions)
+                foreach (var extension in OfflineFileExtensions)
                 {
                     try
                     {
@@ -784,9 +785,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return false;
             }
 
-            var extensions = new[] { null, SettingsExtension, UserExtension, PrivateConnectionsExtension, PrivateConnectionsCacheIDExtension, UserOverridesExtension, EngineExtension };
             var result = true;
-            foreach (var extension in extensions)
+            foreach (var extension in OfflineFileExtensions)
             {
                 var fileName = GetFileName(dataSource, extension);
                 if (!File.Exists(fileName))
