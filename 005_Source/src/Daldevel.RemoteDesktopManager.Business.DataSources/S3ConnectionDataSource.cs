@@ -373,10 +373,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         public override bool DeleteConnection(Connection connection)
         {
             List<Connection> listConnection = new List<Connection>();
-            string connectionData = this.LoadConnectionData();
-            if (connectionData == null)
+            Connection[] arrConnection = this.LoadConnections();
+            if (arrConnection == null)
                 return false;
-            Connection[] arrConnection = string.IsNullOrEmpty(connectionData) ? new Connection[0] : (Connection[])SerializationManager.LoadObjectFromString(connectionData, typeof(Connection[]));
             if (!ArrayUtils.IsNullOrEmpty(arrConnection))
                 listConnection.AddRange(arrConnection);
 
@@ -390,8 +389,16 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public override Connection[] GetConnections()
         {
+            return this.LoadConnections() ?? new Connection[0];
+        }
+
+        /// <summary>The entries stored in the object, none when it is empty; null when it could not be read.</summary>
+        private Connection[] LoadConnections()
+        {
             var connectionData = this.LoadConnectionData();
-            if (string.IsNullOrEmpty(connectionData))
+            if (connectionData == null)
+                return null;
+            if (connectionData.Length == 0)
                 return new Connection[0];
 
             return (Connection[])SerializationManager.LoadObjectFromString(connectionData, typeof(Connection[]));
@@ -405,10 +412,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         public override bool? SaveConnection(Connection connection)
         {
             List<Connection> listConnection = new List<Connection>();
-            string connectionData = this.LoadConnectionData();
-            if (connectionData == null)
+            Connection[] arrConnection = this.LoadConnections();
+            if (arrConnection == null)
                 return false;
-            Connection[] arrConnection = string.IsNullOrEmpty(connectionData) ? new Connection[0] : (Connection[])SerializationManager.LoadObjectFromString(connectionData, typeof(Connection[]));
             if (!ArrayUtils.IsNullOrEmpty(arrConnection))
                 listConnection.AddRange(arrConnection);
 
