@@ -410,8 +410,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
                                 securityInformation.ConnectionID = new Guid(reader["ConnectionIDString"].ToString());
                                 securityInformation.Value = reader["Data"] as string;
-                                var securityGroupID = reader["SecurityGroupID"];
-                                securityInformation.SecurityGroup = securityGroupID is Guid groupID ? groupID : Guid.TryParse(Convert.ToString(securityGroupID), out var parsedID) ? parsedID : (Guid?)null;
+                                securityInformation.SecurityGroup = ReadNullGuid(reader, reader.GetOrdinal("SecurityGroupID"));
 
                                 connectionSecurity.Add(securityInformation);
                             }
