@@ -14,8 +14,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         private readonly AutoResetEvent _signal;
         private bool _isConnected;
 
-        private const int TimeOutMs = 200;
-
         private string _path;
         public string CompleteDirectories
         {
