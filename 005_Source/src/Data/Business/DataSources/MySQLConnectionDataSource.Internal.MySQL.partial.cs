@@ -113,10 +113,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         internal override string GetDatabaseVersionFormatString(int count = 1)
         {
-            if (count < 1)
-                count = 1;
-
-            return string.Format("(UPPER(colm_name) = 'DATABASEVERSION' OR colm_name = 'NoSyncActions' OR colm_name = 'NoSyncConnections')", count);
+            return "(UPPER(colm_name) = 'DATABASEVERSION' OR colm_name = 'NoSyncActions' OR colm_name = 'NoSyncConnections')";
         }
     }
 }
