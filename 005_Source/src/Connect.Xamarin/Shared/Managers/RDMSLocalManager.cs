@@ -1145,16 +1145,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             var TemplateHTMLToParse = GetEmailTemplate(MailMessageConstant.UserCredentialsFileName, cultureCode);
 
             //New Culture Info
-            CultureInfo culture;
-
-            try
-            {
-                culture = new CultureInfo(cultureCode);
-            }
-            catch
-            {
-                culture = new CultureInfo(string.Empty);
-            }
+            CultureInfo culture = GetCultureOrInvariant(cultureCode);
 
             var subject = $"{MailMessageConstant.EmailSubject} - " +
                 $"{BusinessResources.ResourceManager.GetString("MailSubject_UpdateAccountConfirmation", culture)}";
