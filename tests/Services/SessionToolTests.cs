@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Host;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Services;
 using Xunit;
@@ -13,7 +14,8 @@ namespace Daldevel.Tests.Services
 		[Fact]
 		public void SessionToolsRunOnTheSessionOrSayTheyAreNotSupported()
 		{
-			var prompts = EntryHost.Start();
+			var trust = Android.App.Result.Canceled;
+			var prompts = EntryHost.Start((method, args) => method.Name == "ShowGenericModalMessageDialog" ? trust : HostPrompt.DefaultAnswer(method, args));
 			var key = DebianServer.NewSshKey();
 			using (var sshd = DebianServer.Sftp(key.PublicKey))
 			{
@@ -22,6 +24,11 @@ namespace Daldevel.Tests.Services
 				session.Terminal.PrivateKeyData = key.PrivateKey;
 				var local = Tool(SessionToolConnectionType.CommandLine, "echo local $HOST$");
 				var remote = Tool(SessionToolConnectionType.SSHCommandLine, "echo remote $(whoami)");
+
+				// The server's key is shown to the user, and the command does not run on a server the user does not trust.
+				Assert.False(SessionToolTypeManager.Run(SessionToolTypeManager.Prepare(remote, session), session).Success);
+				Assert.Equal("ShowGenericModalMessageDialog", prompts.Last());
+				trust = Android.App.Result.Ok;
 
 				var localResult = SessionToolTypeManager.Run(SessionToolTypeManager.Prepare(local, session), session);
 				var remoteResult = SessionToolTypeManager.Run(SessionToolTypeManager.Prepare(remote, session), session);
@@ -33,6 +40,9 @@ namespace Daldevel.Tests.Services
 				var psexec = SessionToolTypeManager.Run(Tool(SessionToolConnectionType.PSExec, "ipconfig"), session);
 				Assert.False(psexec.Success);
 				Assert.Equal("ShowMessage", prompts.Last());
+
+				// A quick script is offered when every selected entry is a session that takes one.
+				Assert.Equal(QuickScriptActionState.Enabled, ConnectionManager.CanExecuteQuickScript(new[] { session }));
 			}
 
 			Application.Shutdown();

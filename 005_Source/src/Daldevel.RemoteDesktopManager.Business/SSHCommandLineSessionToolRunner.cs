@@ -2,12 +2,15 @@ using System;
 using System.IO;
 using System.Text;
 using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
 using Renci.SshNet;
+using static Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>
-    /// Runs the command of the tool on the host of the session over SSH (SSH.NET), with the credentials of the session.
+    /// Runs the command of the tool on the host of the session over SSH (SSH.NET), with the credentials of the session,
+    /// once the user trusts the key of the server.
     /// </summary>
     public class SSHCommandLineSessionToolRunner : ISessionToolRunner
     {
@@ -17,6 +20,9 @@ namespace Daldevel.RemoteDesktopManager.Business
             {
                 using (var client = new SshClient(CreateConnectionInfo(currentConnection)))
                 {
+                    client.HostKeyReceived += (sender, e) => e.CanTrust = UIService.ShowGenericModalMessageDialog(UIResources.gbNewFingerprint,
+                        string.Format(MsgResources.SSHCheckFingerPrintWarning, client.ConnectionInfo.Host, BitConverter.ToString(e.FingerPrint).Replace('-', ':').ToLowerInvariant()),
+                        DialogType.Question, new[] { UIResources.butCancel, UIResources.butNo, UIResources.butYes }) != Android.App.Result.Canceled;
                     client.Connect();
                     var command = client.RunCommand(sessionTool.Tools.CommandLine);
                     return new ToolExecuteResult { Success = command.ExitStatus == 0, Output = command.Result + command.Error };

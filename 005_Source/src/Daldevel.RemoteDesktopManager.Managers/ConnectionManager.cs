@@ -183,7 +183,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			}
 			if (currentConnections.Any(c => c.CanExecuteQuickScript == false) == true) return QuickScriptActionState.Grayed;
 
-			return QuickScriptActionState.None;
+			return QuickScriptActionState.Enabled;
 		}
 
 		public static bool CanExecuteScript(Connection[] currentConnections)

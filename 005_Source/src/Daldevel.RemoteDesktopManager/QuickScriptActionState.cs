@@ -3,6 +3,7 @@ namespace Daldevel.RemoteDesktopManager
     public enum QuickScriptActionState
     {
         None,
-        Grayed
+        Grayed,
+        Enabled
     }
 }
