@@ -32,6 +32,7 @@ namespace Daldevel.Tests.Services
 
 		private readonly List<string> errors = new List<string>();
 		private readonly Queue<string> selections = new Queue<string>();
+		private readonly Queue<string> passphrases = new Queue<string>();
 		private readonly PasswordServer server = new PasswordServer();
 
 		public PasswordManagerTests()
@@ -103,6 +104,15 @@ namespace Daldevel.Tests.Services
 			Assert.True(service.TryGetItem("1", out var first));
 			Assert.True(service.TryGetItem("2", out var second));
 			Assert.Equal(new[] { "root", "r00t!", "admin", "4dm1n" }, new[] { first.Username, first.Password, second.Username, second.Password });
+
+			// A wrong passphrase typed at the prompt is not kept: the user is asked again.
+			var prompted = new CredentialsConnection { PasswordBoxAccountName = User };
+			passphrases.Enqueue("wrong");
+			passphrases.Enqueue("pb-secret");
+			service.Init(prompted);
+			Assert.False(service.IsInitialized);
+			service.Init(prompted);
+			Assert.True(service.IsInitialized);
 		}
 
 		[Fact]
@@ -225,6 +235,8 @@ namespace Daldevel.Tests.Services
 					break;
 				case "ShowSelectOnePasswordEntry":
 					return new PasswordManagerEntryResult { UuId = selections.Dequeue() };
+				case "ShowPasswordBoxLogin":
+					return new PasswordManagerLoginResult { Passphrase = passphrases.Dequeue() };
 			}
 
 			return HostPrompt.DefaultAnswer(method, args);

@@ -379,9 +379,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                 try
                 {
-                    credentialsConnection.PasswordBoxPassword = result.Passphrase;
-
                     vault = InitializeVault(credentialsConnection.PasswordBoxAccountName, result.Passphrase);
+
+                    credentialsConnection.PasswordBoxPassword = result.Passphrase;
 
                     AddVaultPassword(credentialsConnection.PasswordBoxAccountName, StringUtils.ToSecureString(result.Passphrase));
 
