@@ -49,6 +49,13 @@ namespace Daldevel.Tests.Services
 		}
 
 		[Fact]
+		public void AConnectionStringThatDoesNotParseIsReportedByTheConnectionTests()
+		{
+			Assert.Equal(TestDatabaseConnectionCode.Error, RDMSManager.TestConnection("no such setting").Code);
+			Assert.Equal(TestDatabaseConnectionCode.ErrorInQuery, RDMSManager.TestDatabaseConnection("no such setting").Code);
+		}
+
+		[Fact]
 		public void TheUsersAreReadThroughSqlClient()
 		{
 			var dataSource = new SQLServerConnectionDataSource { Server = _server, Database = "rdm", LoginMode = SqlServerLoginMode.Default, User = "rdm", Password = "Rdm-Pa55", Timeout = 2 };

@@ -91,11 +91,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return new TestDatabaseConnectionResult(TestDatabaseConnectionCode.EmptyConnectionString);
             }
 
-            using (SqlConnection conn = new SqlConnection(new SqlConnectionStringBuilder(connectionString)
-            { InitialCatalog = string.Empty, FailoverPartner = string.Empty }.ToString()))
+            using (SqlConnection conn = new SqlConnection())
             {
                 try
                 {
+                    conn.ConnectionString = new SqlConnectionStringBuilder(connectionString)
+                    { InitialCatalog = string.Empty, FailoverPartner = string.Empty }.ToString();
                     conn.Open();
                     return new TestDatabaseConnectionResult(TestDatabaseConnectionCode.Success);
                 }
@@ -121,10 +122,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
             
 
-            using (SqlConnection conn = new SqlConnection(connectionString))
+            using (SqlConnection conn = new SqlConnection())
             {
                 try
                 {
+                    conn.ConnectionString = connectionString;
                     if (OptionManager.Options.IsDebugLevel(DebugLevel.PasswordList))
                     {
                         SqlConnectionStringBuilder sqlstring = new SqlConnectionStringBuilder(connectionString);
