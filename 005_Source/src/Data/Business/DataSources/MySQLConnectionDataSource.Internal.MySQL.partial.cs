@@ -83,8 +83,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             if (dbTransaction == null)
                 return;
 
-            ExecuteNonQuery(
-              "delete C from {PREFIX}CONNECTION C where C.ID = @CONNECTION_ID", dbTransaction);
+            foreach (var connection in connections)
+                ExecuteNonQuery(
+                  string.Format("delete C from {0}{1} C where C.ID = @CONNECTION_ID", SQLTablePrefix, TableConnection), dbTransaction,
+                  new[] { CreateParameter("@CONNECTION_ID", GetGuidValue(connection.ID, null)) });
 
         }
 
