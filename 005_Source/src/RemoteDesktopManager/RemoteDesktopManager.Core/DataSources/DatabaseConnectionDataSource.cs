@@ -133,7 +133,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
                 IDbDataParameter operationIDParam = this.CreateParameter("@OperationId", repositoryID);
                 IDbDataParameter subjectIdParam = this.CreateParameter("@SubjectId", ConnectionDefinitionManager.DefaultRepositoryID.ToString());
-                IDbDataParameter[] sqlParameters = new IDbDataParameter[] { operationIDParam, subjectIdParam };
+                IDbDataParameter repositoryIdParam = this.CreateParameter("@RepositoryId", repositoryID);
+                IDbDataParameter vaultConnectionExcludedParam = this.CreateParameter("@VaultConnectionExcluded", false);
+                IDbDataParameter[] sqlParameters = new IDbDataParameter[] { operationIDParam, subjectIdParam, repositoryIdParam, vaultConnectionExcludedParam };
                 
                 string diagnosticSql = @"
 SELECT * FROM (
@@ -190,7 +192,7 @@ SELECT
 		,0 AS Recent
 	FROM   [{0}vConnection]
 	LEFT JOIN [{0}vConnection.Attachment] ON [vConnection.Attachment].ID = [vConnection].[GlobalSearch]
-	WHERE  [{0}vConnection].[VaultConnectionExcluded] = @{1} AND [{0}vConnection].[RepositoryID] =  @OperationId
+	WHERE  [{0}vConnection].[VaultConnectionExcluded] = @{2} AND [{0}vConnection].[RepositoryID] =  @OperationId
 UNION
     SELECT *, 6 AS [ConnectionSharingType], '' AS Urls, '' AS HelpstringNotes, '' AS IconName, '' AS Icon, '0' AS UserName, '0' AS GroupPassword, '' AS SecurityGroup, 0 AS Favorite, 0 AS Recent FROM {0}vConnection WHERE RepositoryID <> @OperationId
 UNION
@@ -224,7 +226,7 @@ SELECT [vConnection].*
 		,0 AS Recent
 		FROM [{0}vConnection]
 		LEFT JOIN [{0}vConnection.Attachment] ON [vConnection.Attachment].ID = [vConnection].[GlobalSearch]
-		WHERE VaultConnectionExcluded = @{1} AND [RepositoryID] = @RepositoryId
+		WHERE VaultConnectionExcluded = @{2} AND [RepositoryID] = @RepositoryId
 UNION
 SELECT [vConnection].*
         ,2 AS [ConnectionSharingType]
@@ -255,7 +257,7 @@ SELECT [vConnection].*
 		,0 AS Recent
 		FROM [{0}vConnection]
 		LEFT JOIN [{0}vConnection.Attachment] ON [vConnection.Attachment].ID = [vConnection].[GlobalSearch]
-		WHERE VaultConnectionExcluded = @{1} AND [RepositoryID] = @RepositoryId
+		WHERE VaultConnectionExcluded = @{2} AND [RepositoryID] = @RepositoryId
 AND 
 [{0}vConnection].ID NOT IN (
 					SELECT CHILD_CONNECTION_ID FROM CONNECTIONGROUP 
